@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using GTA;
+
+namespace Test
+{
+    class ButtonTest : Script
+    {
+
+
+        private bool bOn;//Ligaï¿½ï¿½o de NADA
+        public string keyValue; //"NADA";
+        public string lineValue;//"no";
+        public string line;//"";
+
+        
+
+        private byte[] loadFile(String path)
+        {
+            FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
+            byte[] buffur = new byte[fs.Length];
+            fs.Read(buffur, 0, Convert.ToInt32(fs.Length));
+            fs.Close();
+            fs.Dispose();
+
+            return buffur;
+        }
+
+
+        public ButtonTest()
+        {
+            this.KeyDown += new KeyEventHandler(ButtonSwitch_KeyDown);
+        }
+
+
+        private void ButtonSwitch_KeyDown(object sender, KeyEventArgs e)
+        {
+            switch (e.Key)
+            {
+                case System.Windows.Forms.Keys.NumPad0:
+                    bOn = !bOn;
+                    if (!bOn) GTA.Game.DisplayText("EPM: AUTO", 30000);
+                    if (bOn) GTA.Game.DisplayText("EPM: MANUAL", 30000);
+                    break;
+            }
+
+        }
+        public string ReadSettings(string key, int keyT, String which1, string iniFilePath)
+        {
+            // Functiona Duty: Comandar Todos do Ficheiro de Configuraï¿½ï¿½o
+            // Argumentos Portas: Chave; Valor da Chave; Valor 2 ; Localizaï¿½ï¿½o do Ficheiro; ???
+            lineValue = "no";
+            using (FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
+
+            using (StreamReader reader = new StreamReader(fs))
+            {
+                bool found = false;
+                while ((line = reader.ReadLine()) != null && !found)
+                {
+                    // Attempt to filter all ini entries
+                    if (!line.StartsWith("#"))
+                    {
+                        // Only take non-commented lines
+                        string[] vehData = line.Split(',');
+                        string kval = null;
+                        string verification = null;
+                        if (keyT == 10)
+                        {
+                            kval = vehData[10];
+                            verification = "1";
+                        }
+                        else
+                        {
+                            kval = vehData[keyT];
+                            verification = which1;
+                        }
+
+                        if (vehData[0] == key && kval.ToString() == verification)
+                        {
+                            keyValue = line;
+                            found = true;
+                            break;
+                        }
+                        else
+                        {
+                            keyValue = "NADA";
+                            found = false;
+                        }
+                    }
+                }
+
+                reader.Close();
+            }
+            return keyValue;
+        }
+    }
+}

@@ -1,0 +1,432 @@
+namespace Test
+{
+    using System;
+    using System.Windows.Forms;
+    using GTA;
+    using GTA.Native;
+
+    class ChopShopExample4 : Script
+    {
+
+        string vehLine;
+        public int door;
+        public string keyValue;
+        public string lineValue;
+        public string line;
+        public float keepRais;
+        public string oeffnWinkl;
+        public string brakeSpeed;
+
+        private bool bOpen = false;
+
+        public bool bOn = true;
+        public bool itBreaks = false;
+        public bool brakePressed = false;
+        public bool brkHelp = false;
+
+        public int doorNumb = 4;
+
+        public ChopShopExample4()
+        {
+            Tick += ChopShopExample_Tick;
+            Tick += PressKeyBrake;
+            KeyDown += ChopShopExample_KeyDown;
+            KeyDown += GetKeypress;
+        }
+
+        private void PressKeyBrake(object sender, EventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle vehicle = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] iniLine = vehLine.Split(',');
+                    if (Game.isGameKeyPressed((GameKey)1091))
+                    {
+                        itBreaks = true;
+                        brakePressed = true;
+                        if (iniLine[9] == "1")
+                        {
+                            Game.DisplayText("Bremse: " + brakePressed);
+                        }
+                    }
+                    else
+                    {
+                        itBreaks = false;
+                        brakePressed = false;
+                    }
+                }
+            }
+        }
+
+        private void ReleaseKeyBrake(object sender, GTA.KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle vehicle = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] iniLine = vehLine.Split(',');
+                    if (e.Key.ToString().Trim() == "Down")
+                    {
+                        itBreaks = false;
+                        brakePressed = false;
+                        if (iniLine[9] == "1")
+                        {
+                            Game.DisplayText("Bremse: " + brakePressed);
+                        }
+                    }
+                }
+            }
+        }
+
+        private void ChopShopExample_KeyDown(object sender, GTA.KeyEventArgs e)
+        {
+            string wert;
+            switch (e.Key)
+            {
+                case Keys.NumPad0:
+                    {
+                        bOn = !bOn;
+                        if (Player.Character.isInVehicle())
+                        {
+                            Vehicle vehicle = Player.Character.CurrentVehicle;
+                            vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                            wert = vehLine;
+                            if (vehLine != "NADA")
+                            {
+                                string[] iniLine = vehLine.Split(',');
+                                if (iniLine[9] == "1")
+                                {
+                                    wert = bOn.ToString();
+                                    Game.DisplayText("Speed: " + vehicle.Speed + " State: " + wert + " | INI Line: " + vehLine.Replace(",", ", "));
+                                }
+                            }
+                        }
+                        break;
+                    }
+                case Keys.NumPad8:
+                    {
+                        if (Player.Character.isInVehicle())
+                        {
+                            Vehicle vehicle = Player.Character.CurrentVehicle;
+                            vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                            wert = vehLine;
+                            if (vehLine != "NADA")
+                            {
+                                string[] iniLine = vehLine.Split(',');
+                                if (iniLine[9] == "1")
+                                {
+                                    wert = bOn.ToString();
+                                    Game.DisplayText("Speed: " + vehicle.Speed + " State: " + wert + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+                                }
+                                else
+                                {
+                                    Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString());
+                                }
+                            }
+                            else
+                            {
+                                Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString());
+                            }
+                        }
+                        break;
+                    }
+            }
+        }
+
+        private void GetKeypress(object sender, GTA.KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle myCar = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(myCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+
+                if (vehLine != "NADA")
+                {
+                    string[] iniLine = vehLine.Split(',');
+                    if (iniLine[6] == "1")
+                    {
+                        if (!bOn | iniLine[19] == "1")
+                        {
+                            if (e.Key.ToString() == iniLine[4] | iniLine[14] == "1" & e.Key.ToString() == iniLine[5])
+                            {
+                                int doorID = Convert.ToInt32(iniLine[1]);
+                                float moveDeg = float.Parse(iniLine[2]);
+                                float moveSpeed = float.Parse(iniLine[11]);
+                                if (iniLine[12] == "1")
+                                {
+                                    for (float i = 0; !myCar.Door((VehicleDoor)doorID).isFullyOpen; i++)
+                                    {
+                                        Wait(20);
+                                        myCar.Door((VehicleDoor)doorID).Angle = moveSpeed;
+                                        moveSpeed += float.Parse(iniLine[11]);
+                                        if (myCar.Door((VehicleDoor)doorID).isFullyOpen) { myCar.Door((VehicleDoor)doorID).Open(); if (iniLine[14] == "1") { bOpen = true; } break; }
+                                        else
+                                        {
+                                            if (i >= 250) { myCar.Door((VehicleDoor)doorID).Open(); if (iniLine[14] == "1") { bOpen = true; } break; }
+                                        }
+                                    }
+                                }
+                                else
+                                {
+                                    myCar.Door((VehicleDoor)doorID).Open();
+                                    if (iniLine[14] == "1") { bOpen = true; }
+                                }
+                            }
+                            if (e.Key.ToString() == iniLine[5] | bOpen)
+                            {
+                                door = Convert.ToInt32(iniLine[1]);
+                                float oldSpeed = float.Parse(iniLine[2]);
+                                if (myCar.Speed <= oldSpeed | iniLine[14] == "1")
+                                {
+                                    if (iniLine[14] == "1")
+                                    {
+                                        int myWait = (int.Parse(iniLine[15]) * 1000);
+                                        Wait(myWait);
+                                    }
+                                    if (iniLine[12] == "1")
+                                    {
+                                        float keepHandelWinkl = myCar.Door((VehicleDoor)door).Angle;
+                                        for (float i = 0; i <= 150; i++)
+                                        {
+                                            Wait(20);
+                                            myCar.Door((VehicleDoor)door).Angle = keepHandelWinkl;
+                                            keepHandelWinkl -= float.Parse(iniLine[11]);
+                                            if (myCar.Door((VehicleDoor)door).Angle <= float.Parse(iniLine[11])) { myCar.Door((VehicleDoor)door).Close(); if (iniLine[14] == "1") { bOpen = false; } break; }
+                                        }
+                                    }
+                                    else
+                                    {
+                                        myCar.Door((VehicleDoor)door).Close();
+                                        if (iniLine[14] == "1") { bOpen = false; }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        private void ChopShopExample_Tick(object sender, EventArgs e)
+        {
+            if (bOn)
+            {
+                if (Player.Character.isInVehicle())
+                {
+                    Vehicle myCar = Player.Character.CurrentVehicle;
+                    vehLine = ReadSettings(myCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+
+                    if (vehLine != "NADA")
+                    {
+                        string[] iniLine = vehLine.Split(',');
+                        int door = Convert.ToInt32(iniLine[1]);
+                        float moveSpeed = float.Parse(iniLine[2]);
+                        float speedClose = float.Parse(iniLine[3]);
+                        if (iniLine[7] == "1")
+                        {
+                            if (myCar.Speed >= moveSpeed)
+                            {
+                                if (float.Parse(iniLine[13]) <= 0.0001)
+                                {
+                                    oeffnWinkl = "200";
+                                }
+                                else
+                                {
+                                    oeffnWinkl = iniLine[13];
+                                }
+                                if (float.Parse(iniLine[21]) <= 0.0001)
+                                {
+                                    brakeSpeed = "200";
+                                }
+                                else
+                                {
+                                    brakeSpeed = iniLine[21];
+                                }
+                                float keepHandelWinkl = myCar.Door((VehicleDoor)door).Angle;
+                                if (iniLine[12] == "1")
+                                {
+                                    for (float i = 0; myCar.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl); i++)
+                                    {
+                                        Wait(20);
+                                        keepRais = keepHandelWinkl;
+                                        myCar.Door((VehicleDoor)door).Angle = keepHandelWinkl;
+                                        keepHandelWinkl += float.Parse(iniLine[11]);
+                                        if (myCar.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl)) { break; }
+                                        else
+                                        {
+                                            if (i >= 250) { myCar.Door((VehicleDoor)door).Open(); break; }
+                                        }
+                                    }
+                                    brkHelp = false;
+                                    if (itBreaks && iniLine[8] == "1")
+                                    {
+                                        float doorAngle = myCar.Door((VehicleDoor)door).Angle;
+                                        float doorAngleBrake = doorAngle;
+                                        for (float i = 0; myCar.Door((VehicleDoor)door).Angle <= 250f; i++)
+                                        {
+                                            Wait(20);
+                                            float keepRaisBrake = doorAngle;
+                                            myCar.Door((VehicleDoor)door).Angle = doorAngleBrake;
+                                            doorAngleBrake += float.Parse(brakeSpeed);
+                                            if (myCar.Door((VehicleDoor)door).isFullyOpen) { break; }
+                                            else
+                                            {
+                                                if (myCar.Door((VehicleDoor)door).Angle >= 359f) { break; }
+                                                else
+                                                {
+                                                    if (i >= 350) { myCar.Door((VehicleDoor)door).Open(); break; }
+                                                }
+                                            }
+                                        }
+                                        float moveForce = float.Parse(iniLine[20]);
+                                        var moveForceSpeed = new Vector3(0, moveForce, 0);
+                                        myCar.ApplyForceRelative(moveForceSpeed);
+                                        brkHelp = true;
+                                        keepHandelWinkl = 0;
+                                    }
+                                    else
+                                    {
+                                        if (brkHelp)
+                                        {
+                                            float doorAngle = myCar.Door((VehicleDoor)door).Angle;
+                                            for (float i = 0; myCar.Door((VehicleDoor)door).Angle > 0f; i++)
+                                            {
+                                                Wait(20);
+                                                myCar.Door((VehicleDoor)door).Angle = doorAngle;
+                                                doorAngle -= float.Parse(brakeSpeed);
+                                                if (!myCar.Door((VehicleDoor)door).isOpen) { break; }
+                                                else
+                                                {
+                                                    if (i >= 350) { myCar.Door((VehicleDoor)door).Close(); break; }
+                                                }
+                                            }
+                                            brkHelp = false;
+                                        }
+                                        myCar.Door((VehicleDoor)door).Angle = keepRais;
+                                    }
+                                }
+                                else
+                                {
+                                    myCar.Door((VehicleDoor)door).Open();
+                                }
+                            }
+                            else
+                            {
+                                if (iniLine[8] == "1")
+                                {
+                                    if (brkHelp)
+                                    {
+                                        float doorAngle = myCar.Door((VehicleDoor)door).Angle;
+                                        for (float i = 0; myCar.Door((VehicleDoor)door).Angle > 0f; i++)
+                                        {
+                                            Wait(20);
+                                            myCar.Door((VehicleDoor)door).Angle = doorAngle;
+                                            doorAngle -= float.Parse(brakeSpeed);
+                                            if (!myCar.Door((VehicleDoor)door).isOpen) { break; }
+                                            else
+                                            {
+                                                if (i >= 350) { myCar.Door((VehicleDoor)door).Close(); break; }
+                                            }
+                                        }
+                                        brkHelp = false;
+                                    }
+                                }
+                            }
+                            if (myCar.Speed <= speedClose)
+                            {
+                                if (iniLine[12] == "1")
+                                {
+                                    float doorHandle = myCar.Door((VehicleDoor)door).Angle;
+                                    for (float i = 0; i <= 150; i++)
+                                    {
+                                        Wait(20);
+                                        myCar.Door((VehicleDoor)door).Angle = doorHandle;
+                                        doorHandle -= float.Parse(iniLine[11]);
+                                        if (myCar.Door((VehicleDoor)door).Angle <= float.Parse(iniLine[11]))
+                                        {
+                                            float doorAngle = myCar.Door((VehicleDoor)door).Angle;
+                                            for (float j = 0; myCar.Door((VehicleDoor)door).Angle > 0f; j++)
+                                            {
+                                                Wait(20);
+                                                myCar.Door((VehicleDoor)door).Angle = doorAngle;
+                                                doorAngle -= float.Parse(brakeSpeed);
+                                                if (!myCar.Door((VehicleDoor)door).isOpen) { break; }
+                                                else
+                                                {
+                                                    if (j >= 350) { myCar.Door((VehicleDoor)door).Close(); break; }
+                                                }
+                                            }
+                                            break;
+                                        }
+                                    }
+                                }
+                                else
+                                {
+                                    float doorAngle = myCar.Door((VehicleDoor)door).Angle;
+                                    for (float i = 0; myCar.Door((VehicleDoor)door).Angle > 0f; i++)
+                                    {
+                                        Wait(20);
+                                        myCar.Door((VehicleDoor)door).Angle = doorAngle;
+                                        doorAngle -= float.Parse(brakeSpeed);
+                                        if (!myCar.Door((VehicleDoor)door).isOpen) { break; }
+                                        else
+                                        {
+                                            if (i >= 350) { myCar.Door((VehicleDoor)door).Close(); break; }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+
+        }
+
+        private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
+        {
+            lineValue = "no";
+            using (var fileStream = new System.IO.FileStream(iniFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+            using (var streamReader = new System.IO.StreamReader(fileStream))
+            {
+                bool isRasterItemLine = false;
+                string[] values;
+                string wert;
+                while ((line = streamReader.ReadLine()) != null & !isRasterItemLine)
+                {
+                    if (line.StartsWith("#")) { continue; }
+                    values = line.Split(',');
+                    if (keyT == 10)
+                    {
+                        wert = values[10];
+                        which1 = "1";
+                    }
+                    else
+                    {
+                        wert = values[keyT];
+                    }
+                    if (values[0] == key & wert.ToString() == which1)
+                    {
+                        keyValue = line;
+                        isRasterItemLine = true;
+                        streamReader.Close();
+                        break;
+                    }
+                    else
+                    {
+                        keyValue = "NADA";
+                        isRasterItemLine = false;
+                    }
+                }
+                streamReader.Close();
+                return keyValue;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,990 @@
+using System;
+using System.Windows.Forms;
+using System.IO;
+using GTA;
+using GTA.Native;
+
+namespace EPM_v1_5
+{
+    class EPM5 : GTA.Script
+    {
+        private bool bOpen = false;
+        private string vehLine;
+
+        public int door;
+        public string keyValue;
+        public string lineValue;
+        public string line;
+        public float keepRais;
+        public string oeffnWinkl;
+        public string brakeSpeed;
+
+        public string keyHash;
+        public string keyAut;
+        public string keyMan;
+        public string keyRolL;
+        public string keyRolR;
+        public string keyPitD;
+        public string keyPitU;
+        public string keyLift;
+        public string keySink;
+        public string keyYawL;
+        public string keyYawR;
+
+        public string bOn = "Auto";
+        public bool itBreaks = false;
+        public bool brakePressed = false;
+        public bool brkHelp = false;
+        public Int32 doorNumb = 5;
+        public int myKeyWatch = 0;
+
+        public EPM5()
+        {
+            // Tick-events
+            Tick += GetLightsOnOff_Tick;
+            Tick += PlanePropeller_Tick;
+            Tick += ChopShopExample_Tick;
+            Tick += PressKeyBrake;
+
+            // Key-Press-events
+            KeyDown += PlaneTrigger_KeyDown;
+            KeyUp += PlaneTrigger_KeyUp;
+            KeyDown += PlaneElevatorTrigger_KeyDown;
+            KeyUp += PlaneElevatorTrigger_KeyUp;
+            KeyDown += ChopShopExample_KeyDown;
+            KeyDown += GetKeypress;
+
+            // Special event
+            Tick += GetSpecialDoors;
+
+            Tick += MyKeyWatcher;
+
+            keyHash = ReadConfig(1, "./scripts/moveDoors.conf");
+            keyAut = ReadConfig(2, "./scripts/moveDoors.conf");
+            keyMan = ReadConfig(3, "./scripts/moveDoors.conf");
+            keyRolL = ReadConfig(4, "./scripts/moveDoors.conf");
+            keyRolR = ReadConfig(5, "./scripts/moveDoors.conf");
+            keyPitD = ReadConfig(6, "./scripts/moveDoors.conf");
+            keyPitU = ReadConfig(7, "./scripts/moveDoors.conf");
+            keyLift = ReadConfig(8, "./scripts/moveDoors.conf");
+            keySink = ReadConfig(9, "./scripts/moveDoors.conf");
+            keyYawL = ReadConfig(10, "./scripts/moveDoors.conf");
+            keyYawR = ReadConfig(11, "./scripts/moveDoors.conf");
+
+        }
+        // #####################################################################################################################
+        // #####################################################################################################################
+        // KEY DOWN EVENTS
+        // #####################################################################################################################
+        // #####################################################################################################################
+       private void PlaneTrigger_KeyDown(object sender, GTA.KeyEventArgs e)
+        {
+            // Lenk- /Heckklappe einfahren (HOCH / RUNTER)
+            if(Player.Character.isInVehicle())
+            {
+                Vehicle closedCar = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(closedCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if(vehLine != "NADA")
+                {
+                    var allLines = vehLine.Split(',');
+                    if (allLines[23] == "1" & allLines[25] == "3")
+                    {
+                        if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
+                        {
+                            var doorID = Convert.ToInt32(allLines[1]);
+                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+
+
+                            if (e.Key.ToString() == allLines[4])
+                            {
+                                var watcher = float.Parse(allLines[24]);
+                                if (allLines[12] == "1")
+                                {
+                                    float d2 = 0;
+                                    while (!closedCar.Door((VehicleDoor)doorID).isFullyOpen)
+                                    {
+                                        Wait(20);
+                                        closedCar.Door((VehicleDoor)doorID).Angle = watcher;
+                                        watcher += float.Parse(allLines[11]);
+                                        if (closedCar.Door((VehicleDoor)doorID).isFullyOpen)
+                                        {
+                                            closedCar.Door((VehicleDoor)doorID).Close();
+                                            break;
+                                        }
+                                        if (d2 >= 250)
+                                        {
+                                            closedCar.Door((VehicleDoor)doorID).Close();
+                                            break;
+                                        }
+                                        d2++;
+                                    }
+                                }
+                                else
+                                {
+                                    closedCar.Door((VehicleDoor)doorID).Close();
+                                }
+                            }
+                            else closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+                        }
+                    }
+                }
+            }
+        }
+
+        // #####################################################################################################################
+        // #####################################################################################################################
+        // KEY UP EVENTS
+        // #####################################################################################################################
+        // #####################################################################################################################
+        private void PlaneTrigger_KeyUp(object sender, GTA.KeyEventArgs e)
+        {
+            if(Player.Character.isInVehicle())
+            {
+                Vehicle closedCar = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(closedCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if(vehLine != "NADA")
+                {
+                    var allLines = vehLine.Split(',');
+                    if (allLines[23] == "1")
+                    {
+                        if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
+                        {
+                            var doorID = Convert.ToInt32(allLines[1]);
+                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+
+                            if (e.Key.ToString() == allLines[4])
+                            {
+                                var watcher = float.Parse(allLines[24]);
+                                if (allLines[12] == "1")
+                                {
+                                    float d2 = 0;
+                                    while (closedCar.Door((VehicleDoor)doorID).Angle > float.Parse(allLines[24]))
+                                    {
+                                        Wait(20);
+                                        closedCar.Door((VehicleDoor)doorID).Angle = watcher;
+                                        watcher -= float.Parse(allLines[11]);
+                                        if (d2 >= 250)
+                                        {
+                                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+                                            break;
+                                        }
+                                        d2++;
+                                    }
+
+
+                                }
+                                else
+                                {
+                                    closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+                                }
+                            }
+
+                            else
+                            { closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]); }
+                        }
+                    }
+                }
+            }
+        }
+
+        // #####################################################################################################################
+        // #####################################################################################################################
+        // KEY DOWN ELEVATOR EVENTS
+        // #####################################################################################################################
+        // #####################################################################################################################
+        private void PlaneElevatorTrigger_KeyDown(object sender, GTA.KeyEventArgs e)
+        {
+            // Lenk- /Heckklappe einfahren (HOCH / RUNTER)
+            if(Player.Character.isInVehicle())
+            {
+                Vehicle closedCar = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(closedCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if(vehLine != "NADA")
+                {
+                    var allLines = vehLine.Split(',');
+                    if (allLines[23] == "2")
+                    {
+                        if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
+                        {
+                            var doorID = Convert.ToInt32(allLines[1]);
+                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+
+                            if (e.Key.ToString() == allLines[4])
+                            {
+                                myKeyWatch = 1;
+                            }
+                            if (e.Key.ToString() == allLines[5])
+                            {
+                                myKeyWatch = 2;
+                            }
+                            else closedCar.Door((VehicleDoor)doorID).Close();
+                        }
+                    }
+                }
+            }
+        }
+
+        // #####################################################################################################################
+        // #####################################################################################################################
+        // KEY UP ELEVATOR EVENTS
+        // #####################################################################################################################
+        // #####################################################################################################################
+        private void PlaneElevatorTrigger_KeyUp(object sender, GTA.KeyEventArgs e)
+        {
+            // Lenk- /Heckklappe einfahren (HOCH / RUNTER)
+            if(Player.Character.isInVehicle())
+            {
+                Vehicle closedCar = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(closedCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if(vehLine != "NADA")
+                {
+                    var allLines = vehLine.Split(',');
+                    if (allLines[23] == "2")
+                    {
+                        if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
+                        {
+                            var doorID = Convert.ToInt32(allLines[1]);
+                            if (e.Key.ToString() == allLines[4])
+                            {
+                                myKeyWatch = 3;
+                            }
+                            if (e.Key.ToString() == allLines[5])
+                            {
+                                myKeyWatch = 3;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+       // #####################################################################################################################
+       // #####################################################################################################################
+       // WATCHING ... ... ... myKeyWatch
+       // #####################################################################################################################
+       // #####################################################################################################################
+       private void MyKeyWatcher(object sender, EventArgs e)
+       {
+           // Bindet die Monster Trucks an
+           if (Player.Character.isInVehicle())
+           {
+               var monstretruck = Player.Character.CurrentVehicle;
+               vehLine = ReadSettings(monstretruck.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+               if (vehLine != "NADA")
+               {
+                   var allLines = vehLine.Split(',');
+                   if (allLines[23] == "2")
+                   {
+                       if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
+                       {
+                           var doorID = Convert.ToInt32(allLines[1]);
+                           if (myKeyWatch == 0 | myKeyWatch == 3)
+                           {
+                               monstretruck.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+                           }
+                           if (myKeyWatch == 1)
+                           {
+                               if (allLines[12] == "1")
+                               {
+                                   var watcher = monstretruck.Door((VehicleDoor)doorID).Angle;
+                                   float d2 = 0;
+                                   while (monstretruck.Door((VehicleDoor)doorID).Angle <= 300f)
+                                   {
+                                       watcher += float.Parse(allLines[11]);
+                                       if (monstretruck.Door((VehicleDoor)doorID).isFullyOpen)
+                                       {
+                                           monstretruck.Door((VehicleDoor)doorID).Open();
+                                           break;
+                                       }
+                                       if (d2 >= 250)
+                                       {
+                                           monstretruck.Door((VehicleDoor)doorID).Open();
+                                           break;
+                                       }
+                                       monstretruck.Door((VehicleDoor)doorID).Angle = watcher;
+                                       d2++;
+                                   }
+                               }
+                               else
+                               {
+                                   monstretruck.Door((VehicleDoor)doorID).Open();
+                               }
+                           }
+                           if (myKeyWatch == 2)
+                           {
+                               var watcher = monstretruck.Door((VehicleDoor)doorID).Angle;
+                               float d2 = 0;
+                               while (monstretruck.Door((VehicleDoor)doorID).Angle <= 300f)
+                               {
+                                   Wait(20);
+                                   watcher -= float.Parse(allLines[11]);
+                                   if (!monstretruck.Door((VehicleDoor)doorID).isOpen)
+                                   {
+                                       monstretruck.Door((VehicleDoor)doorID).Close();
+                                       break;
+                                   }
+                                   if (d2 >= 250)
+                                   {
+                                       monstretruck.Door((VehicleDoor)doorID).Close();
+                                       break;
+                                   }
+                                   monstretruck.Door((VehicleDoor)doorID).Angle = watcher;
+                                   d2++;
+                               }
+                           }
+                       }
+                   }
+               }
+           }
+       }
+
+        // #####################################################################################################################
+        // #####################################################################################################################
+        // ALL TICK EVENTS ... ... ... GetSpecialDoors());
+        // #####################################################################################################################
+        // #####################################################################################################################
+        private void PlanePropeller_Tick(object sender, EventArgs e)
+        {
+            // Bindet die Monster Trucks an
+            if(Player.Character.isInVehicle())
+            {
+                Vehicle monstretruck = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(monstretruck.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if(vehLine != "NADA")
+                {
+                    var allLines = vehLine.Split(',');
+                    var doorID = Convert.ToInt32(allLines[1]);
+                    if (allLines[23] == "3")
+                    {
+                        oeffnWinkl = allLines[25];
+                        float d1 = 0;
+                        float d2 = 0;
+                        while (monstretruck.Door((VehicleDoor)doorID).Angle <= float.Parse(oeffnWinkl))
+                        {
+                            Wait(0);
+                            keepRais = d1;
+                            monstretruck.Door((VehicleDoor)doorID).Angle = d1;
+                            d1 += float.Parse(allLines[11]);
+                            if (monstretruck.Door((VehicleDoor)doorID).Angle >= float.Parse(oeffnWinkl))
+                                break;
+                            d2++;
+                        }
+                    }
+                }
+            }
+        }
+
+        // #####################################################################################################################
+        // #####################################################################################################################
+        // Read if door should be a "special" door
+        // #####################################################################################################################
+        // #####################################################################################################################
+        private void GetSpecialDoors(object sender, EventArgs e)
+        {
+            if(Player.Character.isGettingIntoAVehicle)
+            {
+                Vehicle car = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(car.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] allLines = vehLine.Split(',');
+                    if (allLines[22] == "1")
+                    {
+                        // Get prefs and doors
+                        int i = Convert.ToInt32(allLines[1]);
+                        int d = Convert.ToInt32(allLines[2]);
+                        float angleOf1stDoor = car.Door((VehicleDoor)i).Angle;
+                        float kepTrack = angleOf1stDoor;
+                        string maxOffn = allLines[13];
+                        car.Door((VehicleDoor)d).Angle = car.Door((VehicleDoor)i).Angle;
+                    }
+                }
+            }
+            
+            if(Player.Character.isInVehicle())
+            {
+                Vehicle car = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(car.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] allLines = vehLine.Split(',');
+                    
+                    // Get prefs and doors
+                    int i = Convert.ToInt32(allLines[1]);
+                    int d = Convert.ToInt32(allLines[2]);
+                    float angleOf1stDoor = car.Door((VehicleDoor)i).Angle;
+                    float kepTrack = angleOf1stDoor;
+                    string maxOffn = allLines[13];
+
+                    if (allLines[22] == "1")
+                    {
+                        // Update 2nd door according to 1st door
+                        car.Door((VehicleDoor)d).Angle = car.Door((VehicleDoor)i).Angle;
+                    }
+                }
+            }
+        }
+
+        // #####################################################################################################################
+        // #####################################################################################################################
+        // TICK - AUTO LIGHTS
+        // #####################################################################################################################
+        // #####################################################################################################################
+        private void GetLightsOnOff_Tick(object sender, EventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle car = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(car.Model.Hash.ToString(), 10, (doorNumb).ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] allLines = vehLine.Split(',');
+
+                    if (allLines[16] == "1")
+                    {
+                        if (car.LightsOn)
+                        {
+                            // Get prefs and doors
+                            if (allLines[9] == "1")
+                            {
+                                Game.DisplayText("LICHT: AN ");
+                            }
+                            int i = Convert.ToInt32(allLines[1]);
+                            float angleOf1stDoor = car.Door((VehicleDoor)i).Angle;
+                            float kepTrack = angleOf1stDoor;
+                            string maxOffn = allLines[18];
+
+                            if (kepTrack < float.Parse(maxOffn))
+                            {
+                                float d1 = angleOf1stDoor;
+                                while (car.Door((VehicleDoor)i).Angle <= float.Parse(maxOffn))
+                                {
+                                    Wait(20);
+                                    keepRais = d1;
+                                    car.Door((VehicleDoor)i).Angle = d1;
+                                    d1 += float.Parse(allLines[17]);
+                                    if (car.Door((VehicleDoor)i).Angle >= float.Parse(maxOffn))
+                                    {
+                                        car.Door((VehicleDoor)i).Open();
+                                        break;
+                                    }
+                                    if (d1 >= 250)
+                                    {
+                                        car.Door((VehicleDoor)i).Open();
+                                        break;
+                                    }
+                                }
+                            }
+                        }
+                        else
+                        {
+                            if (allLines[9] == "1")
+                            {
+                                Game.DisplayText("LICHT: AUS ");
+                            }
+                            int i = Convert.ToInt32(allLines[1]);
+                            float angleOf1stDoor = car.Door((VehicleDoor)i).Angle;
+                            float kepTrack = angleOf1stDoor;
+                            string maxOffn = allLines[18];
+
+                            var watcher = car.Door((VehicleDoor)i).Angle;
+                            float d2 = 0;
+                            while (car.Door((VehicleDoor)i).Angle > 0f)
+                            {
+                                Wait(20);
+                                car.Door((VehicleDoor)i).Angle = watcher;
+                                watcher -= float.Parse(allLines[17]);
+                                if (!car.Door((VehicleDoor)i).isOpen)
+                                {
+                                    car.Door((VehicleDoor)i).Close();
+                                    break;
+                                }
+                                if (d2 >= 250)
+                                {
+                                    car.Door((VehicleDoor)i).Close();
+                                    break;
+                                }
+                                d2++;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        private void PressKeyBrake(object sender, EventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle Jury = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(Jury.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] allLines = vehLine.Split(',');
+
+                    if (Game.isGameKeyPressed(GameKey.VehicleBrake))
+                    {
+                        itBreaks = true;
+                        brakePressed = true;
+                        if (allLines[9] == "1")
+                        {
+                            Game.DisplayText("Bremse: " + brakePressed);
+                        }
+                    }
+                    else
+                    {
+                        itBreaks = false;
+                        brakePressed = false;
+                    }
+                }
+            }
+        }
+
+        private void ReleaseKeyBrake(object sender, GTA.KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle Jury = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(Jury.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] allLines = vehLine.Split(',');
+
+                    if (e.Key.ToString().Trim() == "Down")
+                    {
+                        itBreaks = false;
+                        brakePressed = false;
+                        if (allLines[9] == "1")
+                        {
+                            Game.DisplayText("Bremse: " + brakePressed);
+                        }
+                    }
+                }
+            }
+        }
+
+        // #####################################################################################################################
+        // #####################################################################################################################
+        // EXAMPLE CHOP SHOP
+        // #####################################################################################################################
+        // #####################################################################################################################
+        private void ChopShopExample_KeyDown(object sender, GTA.KeyEventArgs e)
+        {
+            var value = 0;
+
+            if (e.Key.ToString() == keyAut)
+                value = 1;
+
+            if (e.Key.ToString() == keyMan)
+                value = 2;
+
+            if (e.Key.ToString() == keyHash)
+                value = 3;
+
+            
+            switch (value)
+            {
+                // Flip Trigger for Specials Off<->On (Mouse Event)
+                case 1:
+                    bOn = "Auto";
+                    Game.DisplayText("EPM: AUTO", 15000);
+
+
+                    if (Player.Character.isInVehicle())
+                    {
+                        Vehicle car = Player.Character.CurrentVehicle;
+                        vehLine = ReadSettings(car.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                        var sender1 = vehLine;
+                        if (vehLine != "NADA")
+                        {
+                            string[] allLines = vehLine.Split(',');
+                            if (allLines[9] == "1")
+                            { sender1 = bOn.ToString(); Game.DisplayText("Speed: " + car.Speed + " State: " + sender1 + " | INI Line: " + (vehLine.Replace(",", ", ").ToString())); }
+                        }
+                    }
+                    break;
+                // Flip Trigger for Specials Off<->On (Key Event)
+                case 2:
+                    Game.DisplayText("EPM: MANUAL", 15000);
+                    bOn = "Manual";
+                    break;
+                case 3:
+                    if (Player.Character.isInVehicle())
+                    {
+                        Vehicle car = Player.Character.CurrentVehicle;
+                        vehLine = ReadSettings(car.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                        var sender1 = vehLine;
+                        if (vehLine != "NADA")
+                        {
+                            string[] allLines = vehLine.Split(',');
+                            if (allLines[9] == "1")
+                            { sender1 = bOn.ToString(); Game.DisplayText("Speed: " + car.Speed + " State: " + sender1 + " | INI Line: " + (vehLine.Replace(",", ", ").ToString()) + " | "); }
+                            else
+                            {
+                                Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString(), 15000);
+                            }
+                        }
+                        else Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString(), 15000);
+                    }
+                    break;
+            }
+        }
+
+        // #####################################################################################################################
+        // #####################################################################################################################
+        // KEY PRESS
+        // #####################################################################################################################
+        // #####################################################################################################################
+        private void GetKeypress(object sender, GTA.KeyEventArgs e)
+        {
+            // Bindet die Monster Trucks an
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle monstretruck = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(monstretruck.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    var allLines = vehLine.Split(',');
+
+                    // SocketID
+                    if ((allLines[8] == "0" || allLines[8] == "2") & allLines[6] == "1")
+                    {
+                        if (bOn == "Manual" | allLines[19] == "1") 
+                        {
+                            if (e.Key.ToString() == allLines[4] | allLines[14] == "1" & e.Key.ToString() == allLines[5])
+                            {
+                                int door = Convert.ToInt32(allLines[1]);
+                                float doorAngle = float.Parse(allLines[2]);
+                                float doorRaisSpd = float.Parse(allLines[11]);
+                                if (allLines[12] == "1")
+                                {
+                                    float d2 = 0;
+                                    while (!monstretruck.Door((VehicleDoor)door).isFullyOpen)
+                                    {
+                                        Wait(20);
+                                        monstretruck.Door((VehicleDoor)door).Angle = doorRaisSpd;
+                                        doorRaisSpd += float.Parse(allLines[11]);
+                                        if (monstretruck.Door((VehicleDoor)door).isFullyOpen)
+                                        {
+                                            monstretruck.Door((VehicleDoor)door).Open();
+                                            if (allLines[14] == "1")
+                                            {
+                                                bOpen = true;
+                                            }
+                                            break;
+                                        }
+                                        if (d2 >= 250)
+                                        {
+                                            monstretruck.Door((VehicleDoor)door).Open();
+                                            if (allLines[14] == "1")
+                                            {
+                                                bOpen = true;
+                                            }
+                                            break;
+                                        }
+                                        d2++;
+                                    }
+                                }
+                                else
+                                {
+                                    monstretruck.Door((VehicleDoor)door).Open();
+                                    if (allLines[14] == "1")
+                                    {
+                                        bOpen = true;
+                                    }
+                                }
+                            }
+                            if (e.Key.ToString() == allLines[5] | bOpen)
+                            {
+                                door = Convert.ToInt32(allLines[1]);
+                                float doorAngle = float.Parse(allLines[2]);
+                                if (monstretruck.Speed <= doorAngle | allLines[14] == "1")
+                                {
+                                    if (allLines[14] == "1")
+                                    {
+                                        int waiti = int.Parse(allLines[15]) * 1000;
+                                        Wait(waiti);
+                                    }
+                                    if (allLines[12] == "1")
+                                    {
+                                        float doorlowSpd = monstretruck.Door((VehicleDoor)door).Angle;
+                                        float d2 = 0;
+                                        while (d2 <= 150)
+                                        {
+                                            Wait(20);
+                                            monstretruck.Door((VehicleDoor)door).Angle = doorlowSpd;
+                                            doorlowSpd -= float.Parse(allLines[11]);
+                                            if (monstretruck.Door((VehicleDoor)door).Angle <= float.Parse(allLines[11]))
+                                            {
+                                                monstretruck.Door((VehicleDoor)door).Close();
+                                                if (allLines[14] == "1")
+                                                {
+                                                    bOpen = false;
+                                                }
+                                                break;
+                                            }
+                                            d2++;
+                                        }
+                                    }
+                                    else
+                                    {
+                                        monstretruck.Door((VehicleDoor)door).Close();
+                                        if (allLines[14] == "1")
+                                        {
+                                            bOpen = false;
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        // #####################################################################################################################
+        // #####################################################################################################################
+        // ALL BRAKE PEDAL DOWN                                 ####!!!!!! 
+        // #####################################################################################################################
+        // #####################################################################################################################
+        private void ChopShopExample_Tick(object sender, EventArgs e)
+        {
+            // Bindet die Monster Trucks an
+            if (bOn == "Auto")
+            {
+                if (Player.Character.isInVehicle())
+                {
+                    Vehicle monstretruck = Player.Character.CurrentVehicle;
+                    vehLine = ReadSettings(monstretruck.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                    if (vehLine != "NADA")
+                    {
+                        var allLines = vehLine.Split(',');
+                        var doorID = Convert.ToInt32(allLines[1]);
+                        var doorAngle = float.Parse(allLines[2]);
+                        var minSpd = float.Parse(allLines[3]);
+
+                        // AutoCloseID
+                        if (allLines[7] == "1")
+                        {
+                            if (monstretruck.Speed >= doorAngle)
+                            {
+                                if (float.Parse(allLines[13]) <= 0.0001)
+                                { oeffnWinkl = "200"; }
+                                else oeffnWinkl = allLines[13];
+                                if (float.Parse(allLines[21]) <= 0.0001)
+                                { brakeSpeed = "200"; }
+                                else brakeSpeed = allLines[21];
+
+                                var watcher = monstretruck.Door((VehicleDoor)doorID).Angle;
+
+                                if (allLines[12] == "1")
+                                {
+                                    float d2 = 0;
+                                    while (monstretruck.Door((VehicleDoor)doorID).Angle <= float.Parse(oeffnWinkl))
+                                    {
+                                        Wait(20);
+                                        keepRais = watcher;
+                                        monstretruck.Door((VehicleDoor)doorID).Angle = watcher;
+                                        watcher += float.Parse(allLines[11]);
+                                        if (monstretruck.Door((VehicleDoor)doorID).Angle >= float.Parse(oeffnWinkl))
+                                            break;
+                                        if (d2 >= 250)
+                                        {
+                                            monstretruck.Door((VehicleDoor)doorID).Open();
+                                            break;
+                                        }
+                                        d2++;
+                                    }
+                                    brkHelp = false;
+                                    if (itBreaks == true && (allLines[8] == "1" || allLines[8] == "2"))
+                                    {
+
+                                        var shawdow123 = monstretruck.Door((VehicleDoor)doorID).Angle;
+                                        float addUp = 0;
+                                        while (monstretruck.Door((VehicleDoor)doorID).Angle <= 359f)
+                                        {
+                                            Wait(20);
+                                            float keepm1 = shawdow123;
+                                            monstretruck.Door((VehicleDoor)doorID).Angle = shawdow123;
+                                            shawdow123 += float.Parse(brakeSpeed);
+                                            if (monstretruck.Door((VehicleDoor)doorID).isFullyOpen)
+                                                break;
+                                            if (addUp >= 250)
+                                            {
+                                                monstretruck.Door((VehicleDoor)doorID).Open();
+                                                break;
+                                            }
+                                            addUp++;
+                                        }
+
+                                        float forcex = float.Parse(allLines[20]);
+                                        GTA.Vector3 vec1 = new GTA.Vector3(0.0f, forcex, 0.0f);
+                                        monstretruck.ApplyForceRelative(vec1);
+
+                                        brkHelp = true;
+                                        watcher = 0;
+                                    }
+                                    else
+                                    {
+                                        if (brkHelp == true)
+                                        {
+                                            var shawdow123 = monstretruck.Door((VehicleDoor)doorID).Angle;
+                                            float addUp = 0;
+                                            while (monstretruck.Door((VehicleDoor)doorID).Angle > 0f)
+                                            {
+                                                Wait(20);
+                                                monstretruck.Door((VehicleDoor)doorID).Angle = shawdow123;
+                                                shawdow123 -= float.Parse(brakeSpeed);
+                                                if (!monstretruck.Door((VehicleDoor)doorID).isOpen)
+                                                    break;
+                                                if (addUp >= 250)
+                                                {
+                                                    monstretruck.Door((VehicleDoor)doorID).Close();
+                                                    break;
+                                                }
+                                                addUp++;
+                                            }
+
+                                            brkHelp = false;
+                                        }
+                                        monstretruck.Door((VehicleDoor)doorID).Angle = keepRais;
+                                    }
+                                }
+                                else monstretruck.Door((VehicleDoor)doorID).Open();
+
+                            }
+                            else
+                            {
+                                // Brake ID with brake pedal 
+                                if (allLines[8] == "1" || allLines[8] == "2")
+                                {
+                                    var watcher = monstretruck.Door((VehicleDoor)doorID).Angle;
+                                    float niceTime = 0;
+                                    while (monstretruck.Door((VehicleDoor)doorID).Angle > 0f)
+                                    {
+                                        Wait(20);
+                                        monstretruck.Door((VehicleDoor)doorID).Angle = watcher;
+                                        watcher -= float.Parse(brakeSpeed);
+                                        if (monstretruck.Door((VehicleDoor)doorID).Angle <= 0.001)
+                                        {
+                                            monstretruck.Door((VehicleDoor)doorID).Close();
+                                            break;
+                                        }
+                                        if (!monstretruck.Door((VehicleDoor)doorID).isOpen)
+                                        {
+                                            monstretruck.Door((VehicleDoor)doorID).Close();
+                                            break;
+                                        }
+                                        if (niceTime >= 350)
+                                        {
+                                            monstretruck.Door((VehicleDoor)doorID).Close();
+                                            break;
+                                        }
+                                        niceTime++;
+                                    }
+
+                                }
+                            }
+                            if (monstretruck.Speed <= minSpd)
+                            {
+                                if ((allLines[8] == "0" || allLines[8] == "2") & allLines[12] == "1"){
+
+                                    var watcher = monstretruck.Door((VehicleDoor)doorID).Angle;
+                                    float d2 = 0;
+                                    while (d2 <= 350)
+                                    {
+                                        Wait(20);
+                                        monstretruck.Door((VehicleDoor)doorID).Angle = watcher;
+                                        watcher -= float.Parse(allLines[11]);
+                                        if (monstretruck.Door((VehicleDoor)doorID).Angle <= float.Parse(allLines[11]))
+                                        {
+                                            monstretruck.Door((VehicleDoor)doorID).Close();
+                                            break;
+                                        }
+                                        d2++;
+                                    }
+                                }
+                                else monstretruck.Door((VehicleDoor)doorID).Close();
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        // #####################################################################################################################
+        // #####################################################################################################################
+        // READ INI
+        // #####################################################################################################################
+        // #####################################################################################################################
+        private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
+        {
+            lineValue = "no";
+            using (FileStream filestream = new FileStream(iniFilePath, FileMode.Open, System.IO.FileAccess.Read))
+            using (StreamReader reader = new StreamReader(filestream))
+            {
+                Boolean found = false;
+
+                while ((line = reader.ReadLine()) != null & found == false)
+                {
+                    string allStrings;
+
+                    if (!line.StartsWith("#"))
+                    {
+                        string[] allLines = line.Split(',');
+                        string which2;
+                        if (keyT == 10)
+                        {
+                            allStrings = allLines[10];
+                            which2 = "1";
+                        }
+                        else { allStrings = allLines[keyT]; which2 = which1; }
+
+                        if (allLines[0] == key && allStrings.ToString() == which2)
+                        {
+                            keyValue = line;
+                            found = true;
+                            break;
+                        }
+                        else keyValue = "NADA";
+                        found = false;
+                    }
+                }
+
+                reader.Close();
+            }
+
+            return keyValue;
+        }
+
+        // #####################################################################################################################
+        // #####################################################################################################################
+        // READ CONF
+        // #####################################################################################################################
+        // #####################################################################################################################
+        public string ReadConfig(int keyT, string iniFilePath)
+        {
+            string iName = "";
+            using (FileStream filestream = new FileStream(iniFilePath, FileMode.Open, System.IO.FileAccess.Read))
+            using (StreamReader reader = new StreamReader(filestream))
+            {
+                Boolean found = false;
+                while ((line = reader.ReadLine()) != null & found == false)
+                {
+                    if (line.StartsWith(keyT + ":"))
+                    {
+                        string[] allLines = line.Split(':');
+                        var SettingName = allLines[1];
+                        reader.Close();
+                        iName = allLines[1];
+                        found = true;
+                        break;
+                    }
+                }
+                reader.Close();
+            }
+
+            return iName;
+        }
+
+    }
+}

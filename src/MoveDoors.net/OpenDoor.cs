@@ -1,0 +1,367 @@
+namespace Test {
+
+    using GTA;
+    using System;
+    using System.Windows.Forms;
+    using System.IO;
+
+
+    class ChopShopExample5 : Script {
+        private string vehLine;   
+        private bool bOpen = false;     
+        public bool bOn = true;
+        public int door;
+        public string keyValue;
+        public string lineValue;
+        public string line;
+        public float keepRais;
+        public string oeffnWinkl;
+        public string brakeSpeed;
+
+        public bool itBreaks = false;
+        public bool brakePressed = false;
+        public bool brkHelp = false;
+        public int doorNumb = 5;
+
+        public ChopShopExample5() {
+            this.Tick += new EventHandler(ChopShopExample_Tick);
+            this.Tick += new EventHandler(PressKeyBrake);
+            this.KeyDown += new GTA.KeyEventHandler(ChopShopExample_KeyDown);
+            this.KeyDown += new GTA.KeyEventHandler(GetKeypress);
+        }
+        void PressKeyBrake(object sender, EventArgs e) {
+            if (Player.Character.isInVehicle()) { //exit if player isn't in a vehicle
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = this.ReadSettings(veh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini"); //Door number and ".ini" file path
+                if (vehLine != "NADA") { //exits if the spcific vehicle isn't supported
+                    var DoorSettings = vehLine.Split(',');
+                    if (Game.isGameKeyPressed((GameKey)1091)) {
+                        this.itBreaks = true;
+                        this.brakePressed = true;
+                        if (DoorSettings[9] == "1") {
+                            Game.DisplayText("Bremse: " + this.brakePressed.ToString());
+                        }
+                    }
+                    else {
+                        this.itBreaks = false;
+                        this.brakePressed = false;
+                        if (DoorSettings[9] == "1") {
+                            Game.DisplayText("Bremse: " + this.brakePressed.ToString());
+                        }
+                    }
+                }
+            }
+        }
+
+        void ChopShopExample_KeyDown(object sender, GTA.KeyEventArgs e) {
+            switch (e.Key) {
+                //Switches to temporarily open/close the door manually
+                case Keys.NumPad0:
+                    this.bOn = !this.bOn;
+                    if (this.Player.Character.isInVehicle()) {
+                        string state;
+                        Vehicle veh = Player.Character.CurrentVehicle;
+                        vehLine = this.ReadSettings(veh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                        state = vehLine;
+                        if (vehLine != "NADA") {
+                            var DoorSettings = vehLine.Split(',');
+                            if (DoorSettings[9] == "1") {
+                                state = bOn.ToString();
+                                Game.DisplayText("Speed: " + veh.Speed + " State: " + state + " | " + "INI Line: " + vehLine.Replace(",",", "));
+                            }
+                        }
+                    }
+                    break;
+                case Keys.NumPad8:
+                    if (this.Player.Character.isInVehicle()) {
+                        string state;
+                        Vehicle veh = Player.Character.CurrentVehicle;
+                        vehLine = this.ReadSettings(veh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                        state = vehLine;
+                        if (vehLine != "NADA") {
+                            var DoorSettings = vehLine.Split(',');
+                            if (DoorSettings[9] == "1") {
+                                state = bOn.ToString();
+                                Game.DisplayText("Speed: " + veh.Speed + " State: " + state + " | " + "INI Line: " + vehLine.Replace(",",", ") + " | ");
+                            }
+                            else {
+                                Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString());
+                            }
+                        }
+                        else {
+                            Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString());
+                        }
+                    }
+                break;
+            }
+        }
+
+        void GetKeypress(object sender, GTA.KeyEventArgs e) {
+
+            if (this.Player.Character.isInVehicle()) { 
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = this.ReadSettings(veh.Model.Hash.ToString(), 1, this.doorNumb.ToString(), "./scripts/moveDoors.ini"); //Door number and ".ini" file path
+                if (vehLine != "NADA") { //exits if the spcific vehicle isn't supported
+                    var DoorSettings = vehLine.Split(',');
+                    if (DoorSettings[6] == "1") { //If script "off" exit
+                        if (!this.bOn || DoorSettings[19] == "1") {
+                            if (e.Key.ToString() == DoorSettings[4] || DoorSettings[14] == "1" && e.Key.ToString() == DoorSettings[5]) { //Open Key Pressed...
+                                int IsDoorOne = Convert.ToInt32(DoorSettings[1]);
+                                float DoorOneAngleMax = float.Parse(DoorSettings[2]);
+                                float DoorOneAngle = float.Parse(DoorSettings[11]);
+                                if (DoorSettings[12] == "1") { //SLOWDOWN
+                                    for (int cnt = 0; !veh.Door((VehicleDoor)IsDoorOne).isFullyOpen; cnt++) {
+                                        Wait(20);
+                                        veh.Door((VehicleDoor)IsDoorOne).Angle = DoorOneAngle;
+                                        DoorOneAngle = DoorOneAngle + float.Parse(DoorSettings[11]);
+                                        if (veh.Door((VehicleDoor)IsDoorOne).isFullyOpen) {
+                                            veh.Door((VehicleDoor)IsDoorOne).Open();
+                                            if (DoorSettings[14] == "1") {
+                                                bOpen = true;
+                                            }
+                                            break;
+                                        }
+                                        if (cnt >= 250) {
+                                            veh.Door((VehicleDoor)IsDoorOne).Open();
+                                            if (DoorSettings[14] == "1") {
+                                                bOpen = true;
+                                            }
+                                            break;
+                                        }
+                                    }
+                                }
+                                else {
+                                    veh.Door((VehicleDoor)IsDoorOne).Open();
+                                    if (DoorSettings[14] == "1") {
+                                        bOpen = true;
+                                    }
+                                }
+                            }
+                            if (e.Key.ToString() == DoorSettings[5] || this.bOpen) { // Close Key pressed...
+                                door = Convert.ToInt32(DoorSettings[1]);
+                                float DoorOneAngleMin = float.Parse(DoorSettings[2]);
+                                if (veh.Speed <= DoorOneAngleMin || DoorSettings[14] == "1") {
+                                    if (DoorSettings[14] == "1") {
+                                        int kip = int.Parse(DoorSettings[15]) * 1000;
+                                        Wait(kip);
+                                    }
+                                    if (DoorSettings[12] == "1") { //SLOWDOWN
+                                        float DoorOneAngle = veh.Door((VehicleDoor)door).Angle;
+                                        for (int cnt = 0; cnt <= 150; cnt++) {
+                                            Wait(20);
+                                            veh.Door((VehicleDoor)door).Angle = DoorOneAngle;
+                                            DoorOneAngle = DoorOneAngle - float.Parse(DoorSettings[11]);
+                                            if (veh.Door((VehicleDoor)door).Angle <= float.Parse(DoorSettings[11])) {
+                                                veh.Door((VehicleDoor)door).Close();
+                                                if (DoorSettings[14] == "1") {
+                                                    bOpen = false;
+                                                }
+                                                break;
+                                            }
+                                        }
+                                    }
+                                    else {
+                                        veh.Door((VehicleDoor)door).Close();
+                                        if (DoorSettings[14] == "1") {
+                                            bOpen = false;
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        void ChopShopExample_Tick(object sender, EventArgs e) { ///Automatically open/close door based on speed
+            if (this.bOn) {
+                if (this.Player.Character.isInVehicle()) { 
+                    Vehicle veh = Player.Character.CurrentVehicle;
+                    vehLine = this.ReadSettings(veh.Model.Hash.ToString(), 1, this.doorNumb.ToString(), "./scripts/moveDoors.ini"); //Door number and ".ini" file path
+                    if (vehLine != "NADA") { //exits if the spcific vehicle isn't supported
+                        var DoorSettings = vehLine.Split(',');
+                        int IsDoorOne = Convert.ToInt32(DoorSettings[1]);
+                        float DoorOneAngleMax = float.Parse(DoorSettings[2]);
+                        float DoorOneAngleMin = float.Parse(DoorSettings[3]);                        
+                        if (DoorSettings[7] == "1") { //If script "on" open and close door...
+                            if (veh.Speed >= DoorOneAngleMax) {                        
+                                if (float.Parse(DoorSettings[13]) <= 0.0001) {
+                                    oeffnWinkl = Convert.ToString((float)200);
+                                }
+                                else {
+                                    oeffnWinkl = DoorSettings[13];
+                                }
+                                if (float.Parse(DoorSettings[21]) <= 0.0001) {
+                                    brakeSpeed = Convert.ToString((float)200);
+                                }
+                                else {
+                                    brakeSpeed = DoorSettings[21];
+                                }
+                                float DoorOneAngle = veh.Door((VehicleDoor)IsDoorOne).Angle;
+                                if (DoorSettings[12] == "1") { //SLOWDOWN
+                                    for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle <= float.Parse(oeffnWinkl); cnt++) {                                
+                                        Wait(20);
+                                        keepRais = DoorOneAngle;
+                                        veh.Door((VehicleDoor)IsDoorOne).Angle = DoorOneAngle;                            
+                                        DoorOneAngle = DoorOneAngle + float.Parse(DoorSettings[11]);
+                                        if (veh.Door((VehicleDoor)IsDoorOne).Angle >= float.Parse(oeffnWinkl)) {
+                                            break;
+                                        }
+                                        if (cnt >= 250) {
+                                            veh.Door((VehicleDoor)IsDoorOne).Open();
+                                            break;
+                                        }
+                                        
+                                    }
+                                    brkHelp = false;
+                                    if (this.itBreaks && DoorSettings[8] == "1") {
+                                        float VonMax = veh.Door((VehicleDoor)IsDoorOne).Angle;
+                                        float bwinkl = VonMax;
+                                        for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle <= 250; cnt++) {
+                                            Wait(20);
+                                            veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
+                                            bwinkl = bwinkl + float.Parse(brakeSpeed); //Right, this is how fast the door shall open (value above 1 = faster. Below = slower)
+                                            if (veh.Door((VehicleDoor)IsDoorOne).isFullyOpen) {
+                                                break;
+                                            }
+                                            if (veh.Door((VehicleDoor)IsDoorOne).Angle >= 359) {
+                                                break;
+                                            }
+                                            if (cnt >= 350) {
+                                                veh.Door((VehicleDoor)IsDoorOne).Open();
+                                                break;
+                                            }
+                                        }
+                                        float psax = float.Parse(DoorSettings[20]);
+                                        Vector3 ri = new Vector3(0.0f, psax, 0.0f);
+                                        veh.ApplyForceRelative(ri);
+                                        brkHelp = true; //Brake was applied So we need to Do something
+                                    }
+                                    else {
+                                        if (brkHelp) {
+                                            float bwinkl = veh.Door((VehicleDoor)IsDoorOne).Angle;
+                                            for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle > 0; cnt++) {
+                                                Wait(20);
+                                                veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
+                                                bwinkl = bwinkl - float.Parse(brakeSpeed);
+                                                if (!veh.Door((VehicleDoor)IsDoorOne).isOpen) {
+                                                    break;
+                                                }
+                                                if (cnt >= 350) {
+                                                    veh.Door((VehicleDoor)IsDoorOne).Close();
+                                                    break;
+                                                }
+                                            }
+                                            brkHelp = false;
+                                        }
+                                        veh.Door((VehicleDoor)IsDoorOne).Angle = keepRais;
+                                    }
+                                }
+                                else {
+                                    veh.Door((VehicleDoor)IsDoorOne).Open();
+                                }
+                            }
+                            else {
+                                if (DoorSettings[8] == "1") {
+                                    if (brkHelp) {
+                                        float bwinkl = veh.Door((VehicleDoor)IsDoorOne).Angle;
+                                        for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle > 0; cnt++) {
+                                            Wait(20);
+                                            veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
+                                            bwinkl = bwinkl - float.Parse(brakeSpeed);
+                                            if (!veh.Door((VehicleDoor)IsDoorOne).isOpen) {
+                                                break;
+                                            }
+                                            if (cnt >= 350) {
+                                                veh.Door((VehicleDoor)IsDoorOne).Close();
+                                                break;
+                                            }
+                                        }
+                                        brkHelp = false;
+                                    }
+                                }
+                            }
+                            if (veh.Speed <= DoorOneAngleMin) {    
+                                if (DoorSettings[12] == "1") { //SLOWDOWN
+                                    float DoorOneAngle = veh.Door((VehicleDoor)IsDoorOne).Angle;
+                                    for (int cnt = 0; cnt <= 150; cnt++) {
+                                        Wait(20);
+                                        veh.Door((VehicleDoor)IsDoorOne).Angle = DoorOneAngle;
+                                        DoorOneAngle = DoorOneAngle - float.Parse(DoorSettings[11]);
+                                        if (veh.Door((VehicleDoor)IsDoorOne).Angle <= float.Parse(DoorSettings[11])) {
+                                            float bwinkl = veh.Door((VehicleDoor)IsDoorOne).Angle;
+                                            for (int cntr = 0; veh.Door((VehicleDoor)IsDoorOne).Angle > 0; cntr++) {
+                                                Wait(20);
+                                                veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
+                                                bwinkl = bwinkl - float.Parse(brakeSpeed);
+                                                if (!veh.Door((VehicleDoor)IsDoorOne).isOpen) {
+                                                    break;
+                                                }
+                                                if (cntr >= 350) {
+                                                    veh.Door((VehicleDoor)IsDoorOne).Close();
+                                                    break;
+                                                }
+                                            }
+                                            break;
+                                        }
+                                    } 
+                                }
+                                else {
+                                    float bwinkl = veh.Door((VehicleDoor)IsDoorOne).Angle;
+                                    for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle > 0; cnt++) {
+                                        Wait(20);
+                                        veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
+                                        bwinkl = bwinkl - float.Parse(brakeSpeed);
+                                        if (!veh.Door((VehicleDoor)IsDoorOne).isOpen) {
+                                            break;
+                                        }
+                                        if (cnt >= 350) {
+                                            veh.Door((VehicleDoor)IsDoorOne).Close();
+                                            break;
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        private string ReadSettings(string key, int keyT, string which1, string iniFilePath) {
+            this.lineValue = "no";
+            using (FileStream fileIn = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read)) {
+                using (StreamReader input = new StreamReader(fileIn)) {
+                    bool found = false;
+                    while (((this.line = input.ReadLine()) != null) && !found) {
+                        string str2;
+                        if (!this.line.StartsWith("#")) {
+                            var DoorSettings = this.line.Split(',');
+                            string myKeyT;
+                            if (keyT == 10) {
+                                myKeyT = DoorSettings[10];
+                                str2 = "1";
+                            } else {
+                                myKeyT = DoorSettings[keyT];
+                                str2 = which1;
+                            }
+                            if ((DoorSettings[0] == key) && (myKeyT.ToString() == str2)) {
+                                this.keyValue = this.line;
+                                found = true;
+                                input.Close();
+                                break;
+                            }
+                            this.keyValue = "NADA";
+                            found = false;
+                        }
+                    }
+                    input.Close();
+                }
+            }
+            return this.keyValue;
+        }
+        
+    }
+
+}

@@ -1,0 +1,487 @@
+using System;
+using System.IO;
+using GTA;
+using GTA.Native;
+using System.Windows.Forms;
+
+namespace Test
+{
+    class ChopShopExample1 : Script
+    {
+    	string vehLine;
+    	public int door;
+    	bool bOpen = false;
+    	public bool bOn = true;
+    	public bool itBreaks = false;
+    	public bool brakePressed = false;
+    	public bool brkHelp = false;
+    	public string keyValue;
+    	public string lineValue;
+    	public string line;
+    	public int doorNumb = 1;
+    	public float keepRais;
+    	public string oeffnWinkl;
+   	    public string brakeSpeed;
+
+        public ChopShopExample1()
+        {
+            Tick += new EventHandler(ChopShopExample_Tick);
+            Tick += new EventHandler(PressKeyBrake);
+            KeyDown += new GTA.KeyEventHandler(ChopShopExample_KeyDown);
+            KeyDown += new GTA.KeyEventHandler(GetKeypress);
+        }
+        
+        private void PressKeyBrake(object sender, EventArgs e)
+        {
+        	if(Player.Character.isInVehicle())
+			{
+				Vehicle vehicle = Player.Character.CurrentVehicle;
+				vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", @"./scripts/moveDoors.ini");
+				if (vehLine != "NADA")
+				{
+					string[] splitsVeh = vehLine.Split(',');
+					if(Game.isGameKeyPressed(GameKey.Brake))
+					{
+						itBreaks = true;
+						brakePressed = true;
+						if(splitsVeh[9] == "1")
+						{
+							Game.DisplayText("Bremse: " + brakePressed);
+						}
+					}
+					else
+					{
+						itBreaks = false;
+						brakePressed = false;
+					}
+				}
+			}
+        }
+        
+        private void ReleaseKeyBrake(object sender, GTA.KeyEventArgs e)
+        {
+        	if(Player.Character.isInVehicle())
+			{
+				Vehicle vehicle = Player.Character.CurrentVehicle;
+				vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", @"./scripts/moveDoors.ini");
+				if (vehLine != "NADA")
+				{
+					string[] splitsVeh = vehLine.Split(',');
+					if (e.Key.ToString().Trim() == "Down")
+					{
+						itBreaks = false;
+						brakePressed = false;
+						if(splitsVeh[9] == "1")
+						{
+							Game.DisplayText("Bremse: " + brakePressed);
+						}
+					}
+				}
+			}
+        }
+        
+        private void ChopShopExample_KeyDown(object sender, GTA.KeyEventArgs e)
+        {
+        	string useOn;
+        	switch (e.Key)
+                {
+                    case Keys.NumPad0:
+                        bOn = ! bOn;
+                        if(Player.Character.isInVehicle())
+						{
+							Vehicle vehicle = Player.Character.CurrentVehicle;
+							vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", @"./scripts/moveDoors.ini");
+							useOn = vehLine;
+							if (vehLine != "NADA")
+							{
+								string[] splitsVeh = vehLine.Split(',');
+								if(splitsVeh[9] == "1")
+								{
+									useOn = bOn.ToString();
+									Game.DisplayText("Speed: " + vehicle.Speed + " State: " + useOn + " | INI Line: " + vehLine.Replace(",", ", "));
+								}
+							}
+						}
+                    break;
+                    
+                    case Keys.NumPad8:
+                        if(Player.Character.isInVehicle())
+						{
+							Vehicle vehicle = Player.Character.CurrentVehicle;
+							vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", @"./scripts/moveDoors.ini");
+							useOn = vehLine;
+							if (vehLine != "NADA")
+							{
+								string[] splitsVeh = vehLine.Split(',');
+								if(splitsVeh[9] == "1")
+								{
+									useOn = bOn.ToString();
+									Game.DisplayText("Speed: " + vehicle.Speed + " State: " + useOn + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+								}
+								else
+								{
+									Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString());
+								}
+							}
+							else
+							{
+								Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString());
+							}
+						}
+                    break;
+                }
+        }
+        
+        private void GetKeypress(object sender, GTA.KeyEventArgs e)
+        {
+        	if(Player.Character.isInVehicle())
+			{
+				Vehicle vehicle = Player.Character.CurrentVehicle;
+				vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
+				if (vehLine != "NADA")
+				{
+					string[] splitsVeh = vehLine.Split(',');
+					if(splitsVeh[6] == "1")
+					{
+						if(!bOn || splitsVeh[19] == "1")
+						{
+							if(e.Key.ToString() == splitsVeh[4] || splitsVeh[14] == "1" && e.Key.ToString() == splitsVeh[5])
+							{
+								int door = Convert.ToInt32(splitsVeh[1]);
+								float tVar = float.Parse(splitsVeh[11]);
+								var I = 0;
+								if(splitsVeh[12] == "1")
+								{
+									while(!vehicle.Door((VehicleDoor) door).isFullyOpen)
+									{
+										Wait(20);
+										vehicle.Door((VehicleDoor) door).Angle = tVar;
+										tVar += float.Parse(splitsVeh[11]);
+										if(vehicle.Door((VehicleDoor) door).isFullyOpen)
+										{
+											vehicle.Door((VehicleDoor) door).Open();
+											if(splitsVeh[14] == "1")
+											{
+												bOpen = true;
+											}
+											break;
+										}
+										else if(I >= 250)
+										{
+											vehicle.Door((VehicleDoor) door).Open();
+											if(splitsVeh[14] == "1")
+											{
+												bOpen = true;
+											}										
+											break;
+										}
+										I += 1;
+									}
+								}
+								else
+								{
+									vehicle.Door((VehicleDoor) door).Open();
+									if(splitsVeh[14] == "1")
+									{
+										bOpen = true;
+									}
+								}
+							}
+							if(e.Key.ToString() == splitsVeh[5] || bOpen)
+							{
+								door = Convert.ToInt32(splitsVeh[1]);
+								float wkl = float.Parse(splitsVeh[2]);
+								if(vehicle.Speed <= wkl || splitsVeh[14] == "1")
+								{
+									if(splitsVeh[14] == "1")
+									{
+										int wt = int.Parse(splitsVeh[15]) * 1000;
+										Wait(wt);
+									}
+									if(splitsVeh[12] == "1")
+									{
+										float tVar = vehicle.Door((VehicleDoor) door).Angle;
+										var I = 0;
+										while(I <= 150)
+										{
+											Wait(20);
+											vehicle.Door((VehicleDoor) door).Angle = tVar;
+											tVar -= float.Parse(splitsVeh[11]);
+											if(vehicle.Door((VehicleDoor) door).Angle <= float.Parse(splitsVeh[11]))
+											{
+												vehicle.Door((VehicleDoor) door).Close();
+												if(splitsVeh[14] == "1")
+												{
+													bOpen = false;
+												}
+												break;
+											}
+											I += 1;
+										}
+									}
+									else
+									{
+										vehicle.Door((VehicleDoor) door).Close();
+										if(splitsVeh[14] == "1")
+										{
+											bOpen = false;
+										}
+									}
+								}
+							}
+						}
+					}
+				}
+			}
+        }
+        
+        private void ChopShopExample_Tick(object sender, EventArgs e)
+        {
+        	if(bOn)
+			{
+				if(Player.Character.isInVehicle())
+				{
+					Vehicle vehicle = Player.Character.CurrentVehicle;
+					vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
+					if (vehLine != "NADA")
+					{
+						string[] splitVeh = vehLine.Split(',');
+						int door = Convert.ToInt32(splitVeh[1]);
+						float rSpeed = float.Parse(splitVeh[2]);
+						float lSpeed = float.Parse(splitVeh[3]);
+						if(splitVeh[7] == "1")
+						{
+							if(vehicle.Speed >= rSpeed)
+							{
+								if(float.Parse(splitVeh[13]) <= 0.0001)
+								{
+									oeffnWinkl = 200.ToString();
+								}
+								else
+								{
+									oeffnWinkl = splitVeh[13];
+								}
+								if(float.Parse(splitVeh[21]) <= 0.0001)
+								{
+									brakeSpeed = 200.ToString();
+								}
+								else
+								{
+									brakeSpeed = splitVeh[21];
+								}
+								float tVar = vehicle.Door((VehicleDoor) door).Angle;
+								if(splitVeh[12] == "1")
+								{
+									var I = 0;
+									while(vehicle.Door((VehicleDoor) door).Angle <= float.Parse(oeffnWinkl))
+									{
+										Wait(20);
+										keepRais = tVar;
+										vehicle.Door((VehicleDoor) door).Angle = tVar;
+										tVar += float.Parse(splitVeh[11]);
+										if(vehicle.Door((VehicleDoor) door).Angle >= float.Parse(oeffnWinkl))
+										{
+											break;
+										}
+										else if(I >= 250)
+										{
+											vehicle.Door((VehicleDoor) door).Open();
+											break;
+										}
+										I += 1;
+									}
+									brkHelp = false;
+									if(itBreaks && splitVeh[8] == "1")
+									{
+										float brkRaise = vehicle.Door((VehicleDoor) door).Angle;
+										float brkRaiseTmp = brkRaise;
+										var brkI = 0;
+										while(vehicle.Door((VehicleDoor) door).Angle <= 250)
+										{
+											Wait(20);
+											vehicle.Door((VehicleDoor) door).Angle = brkRaiseTmp;
+											brkRaiseTmp += float.Parse(brakeSpeed);
+											if(vehicle.Door((VehicleDoor) door).isFullyOpen)
+											{
+												break;
+											}
+											else if(vehicle.Door((VehicleDoor) door).Angle >= 359)
+											{
+												break;
+											}
+											else if(brkI >= 350)
+											{
+												vehicle.Door((VehicleDoor) door).Open();
+												break;
+											}
+											brkI += 1;
+										}
+										float brkVar = float.Parse(splitVeh[20]);
+										Vector3 forceRA = new Vector3(0, brkVar, 0);
+										vehicle.ApplyForceRelative(forceRA);
+										brkHelp = true;
+										tVar = 0;
+									}
+									else
+									{
+										if(brkHelp)
+										{
+											float brkRaise = vehicle.Door((VehicleDoor) door).Angle;
+											var brkI = 0;
+											while(vehicle.Door((VehicleDoor) door).Angle > 0)
+											{
+												Wait(20);
+												vehicle.Door((VehicleDoor) door).Angle = brkRaise;
+												brkRaise -= float.Parse(brakeSpeed);
+												if(!vehicle.Door((VehicleDoor) door).isOpen)
+												{
+													break;
+												}
+												else if(brkI >= 350)
+												{
+													vehicle.Door((VehicleDoor) door).Close();
+													break;
+												}
+												brkI += 1;
+											}
+											brkHelp = false;
+										}
+										vehicle.Door((VehicleDoor) door).Angle = keepRais;
+									}
+								}
+								else
+								{
+									vehicle.Door((VehicleDoor) door).Open();
+								}
+							}
+							else
+							{
+								if(splitVeh[8] == "1")
+								{
+									if(brkHelp)
+									{
+										float brkRaise = vehicle.Door((VehicleDoor) door).Angle;
+										var brkI = 0;
+										while(vehicle.Door((VehicleDoor) door).Angle > 0)
+										{
+											Wait(20);
+											vehicle.Door((VehicleDoor) door).Angle = brkRaise;
+											brkRaise -= float.Parse(brakeSpeed);
+											if(!vehicle.Door((VehicleDoor) door).isOpen)
+											{
+												break;
+											}
+											else if(brkI >= 350)
+											{
+												vehicle.Door((VehicleDoor) door).Close();
+												break;
+											}
+											brkI += 1;
+										}
+										brkHelp = false;
+									}
+								}
+							}
+							if(vehicle.Speed <= lSpeed)
+							{
+								if(splitVeh[12] == "1")
+								{
+									float tVar = vehicle.Door((VehicleDoor) door).Angle;
+									var I = 0;
+									while(I <= 150)
+									{
+										Wait(20);
+										vehicle.Door((VehicleDoor) door).Angle = tVar;
+										tVar -= float.Parse(splitVeh[11]);
+										if(vehicle.Door((VehicleDoor) door).Angle <= float.Parse(splitVeh[11]))
+										{
+											float brkRaise = vehicle.Door((VehicleDoor) door).Angle;
+											var brkI = 0;
+											while(vehicle.Door((VehicleDoor) door).Angle > 0)
+											{
+												Wait(20);
+												vehicle.Door((VehicleDoor) door).Angle = brkRaise;
+												brkRaise -= float.Parse(brakeSpeed);
+												if(!vehicle.Door((VehicleDoor) door).isOpen)
+												{
+													break;
+												}
+												else if(brkI >= 350)
+												{
+													vehicle.Door((VehicleDoor) door).Close();
+													break;
+												}
+												brkI += 1;
+											}
+											break;
+										}
+										I += 1;
+									}
+								}
+								else
+								{
+										float brkRaise = vehicle.Door((VehicleDoor) door).Angle;
+										var brkI = 0;
+										while(vehicle.Door((VehicleDoor) door).Angle > 0)
+										{
+											Wait(20);
+											vehicle.Door((VehicleDoor) door).Angle = brkRaise;
+											brkRaise -= float.Parse(brakeSpeed);
+											if(!vehicle.Door((VehicleDoor) door).isOpen)
+											{
+												break;
+											}
+											else if(brkI >= 350)
+											{
+												vehicle.Door((VehicleDoor) door).Close();
+												break;
+											}
+											brkI += 1;
+										}									
+								}
+							}
+						}
+					}
+				}
+			}
+        }
+        private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
+        {
+            lineValue = "no";
+            using (FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
+            using (StreamReader sr = new StreamReader(fs))
+            {
+            	string activS;
+                bool recordFound = false;
+                while ((line = sr.ReadLine()) != null && !recordFound)
+                {
+                	if(!line.StartsWith("#")){
+	                    string[] splits = line.Split(',');
+	                    if(keyT == 10){
+	                    	activS = splits[10];
+	                    	which1 = "1";
+	                    }
+	                    else{
+	                    	activS = splits[keyT]; 
+	                    }
+	                    if (splits[0] == key && activS.ToString() == which1)
+	                    {
+	                        keyValue = line;
+	                        recordFound = true;
+	                        sr.Close();
+	                        break;
+	                    }
+	                    else
+	                    {
+	                        keyValue = "NADA";
+	                        recordFound = false;
+	                        continue;
+	                    }
+                	}
+                }
+                sr.Close();
+            }
+            return keyValue;
+        }
+    }
+}

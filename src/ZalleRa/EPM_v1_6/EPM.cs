@@ -1,0 +1,983 @@
+using System;
+using System.IO;
+using GTA;
+
+namespace EPM_v1_6
+{
+    class EPM4 : Script
+    {
+        string vehLine;
+
+        public int door;
+
+        public string keyValue, lineValue, line;
+
+        public float keepRais;
+
+        public string oeffnWinkl, brakeSpeed, keyHash, keyAut, keyMan;
+
+        bool bOpen = false;
+
+        public string bOn = "Auto";
+
+        public bool itBreaks = false, brakePressed = false, brkHelp = false;
+
+        public int doorNumb = 4;
+
+        public int myKeyWatch = 0;
+
+        public bool downForce = false;
+
+	    public bool propS = false;
+
+        public EPM4()
+        {
+            Tick += GetLightsOnOff_Tick;
+            Tick += PlanePropeller_Tick;
+            Tick += ChopShopExample_Tick;
+            Tick += PressKeyBrake;
+            Tick += PressDown;
+
+            KeyDown += PlaneTrigger_KeyDown;
+            KeyUp += PlaneTrigger_KeyUp;
+
+            KeyDown += PlaneElevatorTrigger_KeyDown;
+            KeyUp += PlaneElevatorTrigger_KeyUp;
+
+            KeyDown += ChopShopExample_KeyDown;
+            KeyDown += GetKeypress;
+            Tick += GetSpecialDoors;
+            Tick += MyKeyWatcher;
+
+            //Wandle Key-Code in String
+            keyHash = ReadConfig(1, "./scripts/moveDoors.conf");
+            keyAut = ReadConfig(2, "./scripts/moveDoors.conf");
+            keyMan = ReadConfig(3, "./scripts/moveDoors.conf");
+        }
+        
+        //------------------------ Funktionen------------------------
+
+        private void PlanePropeller_Tick(object sender, EventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                var b = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != @"NADA")
+                {
+                    string[] vehCodes = vehLine.Split(',');
+                    int doorN = Convert.ToInt32(vehCodes[1]);
+                    if (vehCodes[23] == @"3")
+                    {
+						propS = true;
+                        double vehSpeed = (b.Speed / 10);
+                        double probeSpeed = (b.Speed / 2) + 0.5;
+                        oeffnWinkl = vehCodes[25];
+                        b.Door((VehicleDoor) doorN).Angle = 0.01f;
+
+                        var doorWert = 0.1f;
+                        var rund = 0.1f;
+                        while (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(oeffnWinkl))
+                        {
+                            Wait(1);
+                            keepRais = doorWert;
+                            doorWert += Single.Parse(vehCodes[11]);
+                            b.Door((VehicleDoor) doorN).Angle = doorWert;
+
+                            if (b.Door((VehicleDoor) doorN).Angle >= Single.Parse(oeffnWinkl))
+                                break;
+
+                            if (rund >= Single.Parse(vehCodes[2]))
+                            {
+                                b.Door((VehicleDoor) doorN).Angle = 0.01f;
+                                break;
+                            }
+                            rund++;
+                        }
+                    } else
+					{
+						propS = false;
+					}
+                }
+            }
+        }
+
+        private void PressDown(object sender, EventArgs e)
+        {
+            Interval = 10;
+            if (Player.Character.isInVehicle())
+            {
+                var b = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != @"NADA")
+                {
+                    string[] vehCodes = vehLine.Split(',');
+                    if (vehCodes[6] == "1" && vehCodes[7] == "1")
+                    {
+                        if (vehCodes[24] != "0")
+                        {
+                            int doorN = Convert.ToInt32(vehCodes[1]);
+                            if (b.Door((VehicleDoor) doorN).Angle <= 0.01) return;
+
+                            if (b.Speed >= 2)
+                            {
+                                var downPush = float.Parse(vehCodes[24]);
+                                GTA.Vector3 shiftG = new GTA.Vector3(0, 0, downPush);
+                                b.ApplyForceRelative(shiftG);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        //Trigger for independent toggle with key
+        private void PlaneTrigger_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                var b = Player.Character.CurrentVehicle;
+
+                //write the Door state to var
+                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != @"NADA")
+                {
+                    string[] vehCodes = vehLine.Split(',');
+
+                    //if Toggle
+                    if (vehCodes[23] == @"1" & vehCodes[25] == @"3")
+                    {
+                        if (Convert.ToInt32(vehCodes[1]) == Convert.ToInt32(doorNumb.ToString()))
+                        {
+                            int doorId = Convert.ToInt32(vehCodes[1]);
+                            b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24]);
+
+                            if (e.Key.ToString() == vehCodes[4])
+                            {
+                                var doorWert = Single.Parse(vehCodes[24]);
+                                if (vehCodes[12] == @"1")
+                                {
+                                    var rund = 0f;
+                                    while (!b.Door((VehicleDoor) doorId).isFullyOpen)
+                                    {
+                                        Wait(20);
+                                        b.Door((VehicleDoor) doorId).Angle = doorWert;
+                                        doorWert += Single.Parse(vehCodes[11]);
+                                        if (b.Door((VehicleDoor) doorId).isFullyOpen)
+                                        {
+                                            b.Door((VehicleDoor) doorId).Close();
+                                            break;
+                                        }
+                                        if (rund >= 250f)
+                                        {
+                                            b.Door((VehicleDoor) doorId).Close();
+                                            break;
+                                        }
+                                        rund++;
+                                    }
+                                } else
+                                    b.Door((VehicleDoor) doorId).Close();
+                            }
+                            else
+                            {
+                                b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24]);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        //Trigger for independent toggle with key (key release)
+        private void PlaneTrigger_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                var b = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != @"NADA")
+                {
+                    string[] vehCodes = vehLine.Split(',');
+                    if (vehCodes[23] == @"1")
+                    {
+                        if (Convert.ToInt32(vehCodes[1]) == Convert.ToInt32(doorNumb.ToString()))
+                        {
+                            int doorId = Convert.ToInt32(vehCodes[1]);
+                            b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24]);
+
+                            //schalter Verfahrt Tuer: 
+                            if (e.Key.ToString() == vehCodes[4])
+                            {
+                                var doorWert = Single.Parse(vehCodes[24]);
+                                if (vehCodes[12] == @"1")
+                                {
+                                    var rund = 0f;
+                                    while (b.Door((VehicleDoor) doorId).Angle > Single.Parse(vehCodes[24]))
+                                    {
+                                        Wait(20);
+                                        b.Door((VehicleDoor) doorId).Angle = doorWert;
+                                        doorWert -= Single.Parse(vehCodes[11]);
+                                        if (rund >= 250f)
+                                        {
+                                            b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24]);
+                                            break;
+                                        }
+                                        rund++;
+                                    }
+                                } else
+                                    b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24]);
+                            }
+                            else
+                            {
+                                b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24]);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        //Trigger for elevator (key down)
+        private void PlaneElevatorTrigger_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                var b = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != @"NADA")
+                {
+                    string[] vehCodes = vehLine.Split(',');
+                    if (vehCodes[23] == @"2")
+                    {
+                        int doorN = Convert.ToInt32(vehCodes[1]);
+                        if (Convert.ToInt32(vehCodes[1]) == Convert.ToInt32(doorNumb.ToString()))
+                        {
+                            b.Door((VehicleDoor) doorN).Angle = Single.Parse(vehCodes[24]);
+                            if (e.Key.ToString() == vehCodes[4])
+                            {
+                                myKeyWatch = 1;
+                            }
+                            if (e.Key.ToString() == vehCodes[5])
+                            {
+                                myKeyWatch = 2;
+                            }
+                            else
+                            {
+                                b.Door((VehicleDoor) doorN).Close();
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        //Trigger for elevator (key up)
+        private void PlaneElevatorTrigger_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                var b = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != @"NADA")
+                {
+                    string[] vehCodes = vehLine.Split(',');
+                    if (vehCodes[23] == @"2")
+                    {
+                        int doorN = Convert.ToInt32(vehCodes[1]);
+                        if (Convert.ToInt32(vehCodes[1]) == Convert.ToInt32(doorNumb.ToString()))
+                        {
+                            if (e.Key.ToString() == vehCodes[4])
+                            {
+                                myKeyWatch = 3;
+                            }
+                            if (e.Key.ToString() == vehCodes[5])
+                            {
+                                myKeyWatch = 3;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        //Key Press Watcher, elevator
+        private void MyKeyWatcher(object sender, EventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                var b = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != @"NADA")
+                {
+                    string[] vehCodes = vehLine.Split(',');
+                    if (vehCodes[23] == @"2")
+                    {
+                        if (Convert.ToInt32(vehCodes[1]) == Convert.ToInt32(doorNumb.ToString()))
+                        {
+                            int doorN = Convert.ToInt32(vehCodes[1]);
+                            if (myKeyWatch == 0 | myKeyWatch == 3)
+                            {
+                                b.Door((VehicleDoor) doorN).Angle = Single.Parse(vehCodes[24]);
+                            }
+                            if (myKeyWatch == 1)
+                            {
+                                if (vehCodes[12] == @"1")
+                                {
+                                    var oeffnWert = b.Door((VehicleDoor) doorN).Angle;
+                                    var rund = 0f;
+                                    while (b.Door((VehicleDoor) doorN).Angle <= 300f)
+                                    {
+                                        oeffnWert += Single.Parse(vehCodes[11]);
+                                        if (b.Door((VehicleDoor) doorN).isFullyOpen)
+                                        {
+                                            b.Door((VehicleDoor) doorN).Open();
+                                            break;
+                                        }
+                                        if (rund >= 250f)
+                                        {
+                                            b.Door((VehicleDoor) doorN).Open();
+                                            break;
+                                        }
+                                        b.Door((VehicleDoor) doorN).Angle = oeffnWert;
+
+                                        rund++;
+                                    }
+                                } else
+                                    b.Door((VehicleDoor) doorN).Open();
+                            }
+                            if (myKeyWatch == 2)
+                            {
+                                var n = b.Door((VehicleDoor) doorN).Angle;
+
+                                var rund = 0f;
+                                while (b.Door((VehicleDoor) doorN).Angle <= 300)
+                                {
+                                    Wait(20);
+                                    n -= Single.Parse(vehCodes[11]);
+                                    if (!b.Door((VehicleDoor) doorN).isOpen)
+                                    {
+                                        b.Door((VehicleDoor) doorN).Close();
+                                        break;
+                                    }
+                                    if (rund >= 250f)
+                                    {
+                                        b.Door((VehicleDoor) doorN).Close();
+                                        break;
+                                    }
+                                    b.Door((VehicleDoor) doorN).Angle = n;
+
+                                    rund++;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        //Special Doors
+        private void GetSpecialDoors(object sender, EventArgs e)
+        {
+            //Wenn der Spieler einsteigt
+            if (Player.Character.isGettingIntoAVehicle)
+            {
+                var b = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(b.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != @"NADA")
+                {
+                    string[] vehCodes = vehLine.Split(',');
+                    if (vehCodes[22] == @"1")
+                    {
+                        int door = Convert.ToInt32(vehCodes[1]);
+                        int door2 = Convert.ToInt32(vehCodes[2]);
+                        float f = b.Door((VehicleDoor) door).Angle;
+                        float oeffnWinkl2 = f;
+                        string oeffnWinkl = vehCodes[13];
+                        b.Door((VehicleDoor) door2).Angle = b.Door((VehicleDoor) door).Angle;
+                    }
+                }
+            }
+            if (Player.Character.isInVehicle())
+            {
+                var b = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(b.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != @"NADA")
+                {
+                    string[] vehCodes = vehLine.Split(',');
+                    int door = Convert.ToInt32(vehCodes[1]);
+                    int door2 = Convert.ToInt32(vehCodes[2]);
+                    float f = b.Door((VehicleDoor) door).Angle;
+                    float oeffnWinkl2 = f;
+                    string oeffnWinkl = vehCodes[13];
+                    if (vehCodes[22] == @"1")
+                    {
+                        b.Door((VehicleDoor) door2).Angle = b.Door((VehicleDoor) door).Angle;
+                    }
+                }
+            }
+        }
+
+        //Lights on/off Trigger
+        private void GetLightsOnOff_Tick(object sender, EventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                var b = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(b.Model.Hash.ToString(), 10, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != @"NADA")
+                {
+                    string[] vehCodes = vehLine.Split(',');
+                    if (vehCodes[16] == @"1")
+                    {
+                        if (b.LightsOn)
+                        {
+                            if (vehCodes[9] == @"1")
+                                GTA.Game.DisplayText(@"LICHT: AN ");
+
+                            int doorN = Convert.ToInt32(vehCodes[1]);
+                            float Wert = b.Door((VehicleDoor) doorN).Angle;
+                            float doorWert = Wert;
+                            string Winkl = vehCodes[18];
+
+                            if (doorWert < Single.Parse(Winkl))
+                            {
+                                var rund = 0f;
+                                while (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(Winkl))
+                                {
+                                    Wait(20);
+                                    keepRais = Wert;
+                                    b.Door((VehicleDoor) doorN).Angle = Wert;
+                                    Wert += Single.Parse(vehCodes[17]);
+                                    if (b.Door((VehicleDoor) doorN).Angle >= Single.Parse(Winkl))
+                                    {
+                                        b.Door((VehicleDoor) doorN).Open();
+                                        break;
+                                    }
+                                    if (Wert >= 250f)
+                                    {
+                                        b.Door((VehicleDoor) doorN).Open();
+                                        break;
+                                    }
+                                    rund++;
+                                }
+                            }
+                        }
+                        else
+                        {
+                            if (vehCodes[9] == @"1")
+                                GTA.Game.DisplayText(@"LICHT: AUS ");
+
+                            int doorN = Convert.ToInt32(vehCodes[1]);
+                            float Wert = b.Door((VehicleDoor) doorN).Angle;
+                            float doorWert = Wert;
+                            string Winkl = vehCodes[18];
+
+
+                            var doorN2 = b.Door((VehicleDoor) doorN).Angle;
+                            var rund = 0f;
+
+                            while (b.Door((VehicleDoor) doorN).Angle > 0.000)
+                            {
+                                Wait(Convert.ToInt32(20));
+                                b.Door((VehicleDoor) doorN).Angle = doorN2;
+                                doorN2 -= Single.Parse(vehCodes[17]);
+                                if (!b.Door((VehicleDoor) doorN).isOpen)
+                                {
+                                    b.Door((VehicleDoor) doorN).Close();
+                                    break;
+                                }
+                                if (rund >= 250f)
+                                {
+                                    b.Door((VehicleDoor) doorN).Close();
+                                    break;
+                                }
+                                rund++;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        
+        private void PressKeyBrake(object sender, EventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                var b = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(b.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
+                if (vehLine != @"NADA")
+                {
+                    string[] vehCodes = vehLine.Split(',');
+                    if (Game.isGameKeyPressed(GameKey.SelectWeapon))
+                    {
+                        itBreaks = true;
+                        brakePressed = true;
+                        if (vehCodes[9] == @"1")
+                            GTA.Game.DisplayText(@"Bremse: " + brakePressed);
+                    }
+                    else
+                    {
+                        itBreaks = false;
+                        brakePressed = false;
+                    }
+                }
+            }
+        }
+
+        //K up
+        private void ReleaseKeyBrake(object sender, KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                var b = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(b.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
+                if (vehLine != @"NADA")
+                {
+                    string[] vehCodes = vehLine.Split(',');
+                    if (e.Key.ToString().Trim() == @"Down")
+                    {
+                        itBreaks = false;
+                        brakePressed = false;
+                        if (vehCodes[9] == @"1")
+                            GTA.Game.DisplayText(@"Bremse: " + brakePressed);
+                    }
+                }
+            }
+        }
+
+        //Change Mode,change key, show milage
+        private void ChopShopExample_KeyDown(object sender, KeyEventArgs e)
+        {
+            int testKey = 0;
+
+            if (e.Key.ToString() == keyAut) testKey = 1;
+            if (e.Key.ToString() == keyMan) testKey = 2;
+            if (e.Key.ToString() == keyHash) testKey = 3;
+
+            switch (testKey)
+            {
+                case 1:
+                    bOn = "Auto";
+                    GTA.Game.DisplayText(@"EPM: AUTO", 15000);
+
+                    if (Player.Character.isInVehicle())
+                    {
+                        var b = Player.Character.CurrentVehicle;
+                        vehLine = ReadSettings(b.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
+
+                        string Status = vehLine;
+                        if (vehLine != @"NADA")
+                        {
+                            string[] vehCodes = vehLine.Split(',');
+                            if (vehCodes[9] == "1")
+                            {
+                                Status = bOn.ToString();
+                                GTA.Game.DisplayText("Speed: " + b.Speed + " State: " + Status + " | INI Line: " + vehLine.Replace(",", ", "));
+                            }
+                        }
+                    }
+                    break;
+                case 2:
+                    GTA.Game.DisplayText(@"EPM: MANUAL", 15000);
+                    bOn = "Manual";
+                    break;
+                case 3:
+
+                    if (Player.Character.isInVehicle())
+                    {
+                        var b = Player.Character.CurrentVehicle;
+                        vehLine = ReadSettings(b.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
+
+                        string Status = vehLine;
+                        if (vehLine != @"NADA")
+                        {
+                            string[] vehCodes = vehLine.Split(',');
+
+                            if (vehCodes[9] == "1")
+                            {
+                                Status = bOn.ToString();
+                                GTA.Game.DisplayText("Speed: " + b.Speed + " State: " + Status + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+                            }
+                            else
+                            {
+                                GTA.Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString(), 15000);
+                            }
+                        }
+                        else
+                        {
+                            GTA.Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString(), 15000);
+                        }
+                    }
+                    break;
+            }
+        }
+
+        //manual open the door
+        private void GetKeypress(object sender, KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                var b = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != @"NADA")
+                {
+                    string[] vehCodes = vehLine.Split(',');
+
+                    //if auto or manual opening is allowed:
+                    if ((vehCodes[8] == @"0" | vehCodes[8] == @"2") & vehCodes[6] == @"1")
+                    {
+                        //MANUAL open the door
+                        if (bOn == @"Manual" | vehCodes[19] == @"1")
+                        {
+                            //if up key are pressed
+                            if ((e.Key.ToString()) == (vehCodes[4]) | (vehCodes[14] == @"1") & ((e.Key.ToString()) == (vehCodes[5])))
+                            {
+                                int doorN = Convert.ToInt32(vehCodes[1]);
+                                float oeffnWinkl = Single.Parse(vehCodes[2]);
+                                var doorWert = Single.Parse(vehCodes[11]);
+                                if (vehCodes[12] == @"1")
+                                {
+                                    var rund = 0f;
+                                    while (!b.Door((VehicleDoor) doorN).isFullyOpen)
+                                    {
+                                        Wait(20);
+                                        b.Door((VehicleDoor) doorN).Angle = doorWert;
+                                        doorWert += Single.Parse(vehCodes[11]);
+                                        if (b.Door((VehicleDoor) doorN).isFullyOpen)
+                                        {
+                                            b.Door((VehicleDoor) doorN).Open();
+                                            if (vehCodes[14] == @"1")
+                                            {
+                                                bOpen = true;
+                                            }
+                                            break;
+                                        }
+                                        if (rund >= 250f)
+                                        {
+                                            b.Door((VehicleDoor) doorN).Open();
+                                            if (vehCodes[14] == @"1")
+                                            {
+                                                bOpen = true;
+                                            }
+                                            break;
+                                        }
+                                        rund++;
+                                    }
+                                } else
+                                {
+                                    b.Door((VehicleDoor) doorN).Open();
+                                    if (vehCodes[14] == @"1") {
+                                        bOpen = true;
+                                    }
+                                }
+                            }
+
+                            //if down key are pressed
+                            if (((e.Key.ToString()) == (vehCodes[5])) | bOpen)
+                            {
+                                door = Convert.ToInt32(vehCodes[1]);
+                                float oeffnWinkl = Single.Parse(vehCodes[2]);
+
+                                //Close All is on:
+                                if (vehCodes[14] == @"1")
+                                {
+                                    int Zeit = int.Parse(vehCodes[15]) * 1000;
+                                    Wait(Zeit);
+                                }
+
+                                if (vehCodes[12] == @"1")
+                                {
+                                    float Wert = b.Door((VehicleDoor) door).Angle;
+
+                                    var rund = 0f;
+                                    while (rund <= 150f)
+                                    {
+                                        Wait(20);
+                                        b.Door((VehicleDoor) door).Angle = Wert;
+                                        Wert -= (Single.Parse(vehCodes[11]));
+                                        if (b.Door((VehicleDoor) door).Angle <= Single.Parse(vehCodes[11]))
+                                        {
+                                            b.Door((VehicleDoor) door).Close();
+                                            if (vehCodes[14] == @"1")
+                                            {
+                                                bOpen = false;
+                                            }
+                                            break;
+                                        }
+                                        rund++;
+                                    }
+                                } else
+                                {
+                                    b.Door((VehicleDoor) door).Close();
+                                    if (vehCodes[14] == @"1")
+                                    {
+                                        bOpen = false;
+                                    }
+                                }
+
+                            }
+
+                        }
+                    }
+                }
+            }
+        }
+
+        //AUTOMATIC Mode
+        private void ChopShopExample_Tick(object sender, EventArgs e)
+        {
+            if (bOn == @"Auto")
+            {
+                if (Player.Character.isInVehicle())
+                {
+                    var b = Player.Character.CurrentVehicle;
+                    vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                    if (vehLine != @"NADA")
+                    {
+                        string[] vehCodes = vehLine.Split(',');
+                        int doorN = Convert.ToInt32(vehCodes[1]);
+                        float oeffnSpeed = Single.Parse(vehCodes[2]);
+                        float tuerSpeed = Single.Parse(vehCodes[3]);
+                        if (vehCodes[7] == "1")
+                        {
+                            if (b.Speed >= oeffnSpeed)
+                            {
+                                if (Single.Parse(vehCodes[13]) <= 0.0001)
+                                {
+                                    oeffnWinkl = (200f).ToString();
+                                } else
+                                {
+                                    oeffnWinkl = vehCodes[13];
+                                }
+
+                                if (Single.Parse(vehCodes[21]) <= 0.0001)
+                                {
+                                    brakeSpeed = (200).ToString();
+                                } else
+                                {
+                                    brakeSpeed = vehCodes[21];
+                                }
+
+                                //Tuer oeffnet Wert
+                                var oeffnWert = b.Door((VehicleDoor) doorN).Angle;
+
+                                if (vehCodes[12] == @"1")
+                                {
+                                    var rund = 0f;
+                                    while (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(oeffnWinkl))
+                                    {
+                                        Wait(20);
+                                        keepRais = oeffnWert;
+                                        b.Door((VehicleDoor) doorN).Angle = oeffnWert;
+                                        oeffnWert += Single.Parse(vehCodes[11]);
+                                        if (b.Door((VehicleDoor) doorN).Angle >= Single.Parse(oeffnWinkl))
+                                            break;
+
+                                        if (rund >= 250f)
+                                        {
+                                            b.Door((VehicleDoor) doorN).Open();
+                                            break;
+                                        }
+
+                                        rund++;
+                                    }
+
+                                    brkHelp = false;
+                                    if (itBreaks && vehCodes[8] == @"1" | vehCodes[8] == @"2")
+                                    {
+                                        var wert2 = b.Door((VehicleDoor) doorN).Angle;
+
+                                        var rund2 = 0f;
+                                        while (b.Door((VehicleDoor) doorN).Angle <= 359f)
+                                        {
+                                            Wait(20);
+                                            float keep = wert2;
+                                            b.Door((VehicleDoor) doorN).Angle = wert2;
+                                            wert2 += Single.Parse(brakeSpeed);
+
+                                            if (b.Door((VehicleDoor) doorN).isFullyOpen)
+                                                break;
+
+                                            if (rund2 >= 250f)
+                                            {
+                                                b.Door((VehicleDoor) doorN).Open();
+                                                break;
+                                            }
+
+                                            rund2++;
+                                        }
+                                        var downPush = Single.Parse(vehCodes[20]);
+                                        GTA.Vector3 rel = new GTA.Vector3(0f, downPush, 0f);
+                                        b.ApplyForceRelative(rel);
+                                        brkHelp = true;
+                                        oeffnWert = 0;
+                                    }
+                                    else
+                                    {
+                                        if (brkHelp)
+                                        {
+                                            var wert2 = b.Door((VehicleDoor) doorN).Angle;
+
+                                            var rund2 = 0f;
+                                            while (b.Door((VehicleDoor) doorN).Angle > 0f)
+                                            {
+                                                Wait(20);
+                                                b.Door((VehicleDoor) doorN).Angle = wert2;
+                                                wert2 -= Single.Parse(brakeSpeed);
+                                                if (!b.Door((VehicleDoor) doorN).isOpen)
+                                                {
+                                                    break;
+                                                }
+                                                if (rund2 >= 250f)
+                                                {
+                                                    b.Door((VehicleDoor) doorN).Close();
+                                                    break;
+                                                }
+                                                rund2++;
+                                            }
+                                            brkHelp = false;
+                                        }
+                                        b.Door((VehicleDoor) doorN).Angle = keepRais;
+                                    }
+                                }
+                                else
+                                {
+                                    b.Door((VehicleDoor) doorN).Open();
+                                }
+                            }
+                            else
+                            {
+                                //door close if low speed
+                                if (vehCodes[8] == @"1" | vehCodes[8] == @"2")
+                                {
+                                    var wert2 = b.Door((VehicleDoor) doorN).Angle;
+
+                                    var rund2 = 0f;
+                                    while (b.Door((VehicleDoor) doorN).Angle > 0f)
+                                    {
+                                        Wait(20);
+                                        b.Door((VehicleDoor) doorN).Angle = wert2;
+                                        wert2 -= Single.Parse(brakeSpeed);
+                                        if (b.Door((VehicleDoor) doorN).Angle <= 0.001)
+                                        {
+                                            b.Door((VehicleDoor) doorN).Close();
+                                            break;
+                                        }
+                                        if (!b.Door((VehicleDoor) doorN).isOpen)
+                                        {
+                                            b.Door((VehicleDoor) doorN).Close();
+                                            break;
+                                        }
+                                        if (rund2 >= 350f)
+                                        {
+                                            b.Door((VehicleDoor) doorN).Close();
+                                            break;
+                                        }
+                                        rund2++;
+                                    }
+                                }
+                            }
+
+                            if (b.Speed <= tuerSpeed)
+                            {
+
+                                //door close
+                                if ((vehCodes[8] == @"0" | vehCodes[8] == @"2") && vehCodes[12] == @"1")
+                                {
+                                    var wert2 = b.Door((VehicleDoor) doorN).Angle;
+
+                                    var rund2 = 0f;
+                                    while (rund2 <= 350f)
+                                    {
+                                        Wait(20);
+                                        b.Door((VehicleDoor) doorN).Angle = wert2;
+                                        wert2 -= Single.Parse(vehCodes[11]);
+
+                                        if (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(vehCodes[11]))
+                                        {
+                                            b.Door((VehicleDoor) doorN).Close();
+                                            break;
+                                        }
+                                        rund2++;
+                                    }
+                                } else
+                                    b.Door((VehicleDoor) doorN).Close();
+
+                            } //tuerSpeed Ende
+                        }
+                    }
+                }
+            }
+        }
+
+        //Read Settings from INI
+        private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
+        {
+            lineValue = "no";
+            using (FileStream stream = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
+            {
+                using (StreamReader reader = new StreamReader(stream))
+                {
+                    bool found = false;
+                    while ((line = reader.ReadLine()) != null && !found)
+                    {
+                        if (!line.StartsWith("#"))
+                        {
+                            string[] data = line.Split(',');
+                            string which2;
+                            if (keyT == 10)
+                            {
+                                which2 = data[10];
+                                which1 = "1";
+                            }
+                            else
+                            {
+                                which2 = data[keyT];
+                            }
+                            if (data[0] == key && which2.ToString() == which1)
+                            {
+                                keyValue = line;
+                                found = true;
+                                reader.Close();
+                                break;
+                            }
+                            keyValue = "NADA";
+                            found = false;
+                        }
+                    }
+                    reader.Close();
+                }
+                return keyValue;
+            }
+        }
+
+        public string ReadConfig(int keyT, string iniFilePath)
+        {
+            String KeyWort = "";
+
+            using (FileStream stream = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
+            {
+                using (StreamReader reader = new StreamReader(stream))
+                {
+                    bool found = false;
+                    while ((line = reader.ReadLine()) != null && !found)
+                    {
+                        if (line.StartsWith(keyT + ":"))
+                        {
+                            string[] data = line.Split(':');
+                            string which2 = data[1];
+
+                            reader.Close();
+
+                            KeyWort = data[1];
+                            found = true;
+                            break;
+                        }
+                    }
+                    reader.Close();
+                }
+            }
+            return KeyWort;
+        }
+    }
+}

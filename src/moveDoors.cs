@@ -1,0 +1,628 @@
+using System;
+using System.Windows.Forms;
+
+using GTA;
+using GTA.Native;
+using System.IO;
+
+namespace Test
+{
+    class EPM5 : GTA.Script
+    {
+        private bool bOpen = false;
+        public string bOn = "Auto";
+        private string vehLine;
+        public int door;
+        public string keyValue;
+        public string lineValue;
+        public string line;
+        public bool itBreaks = false;
+        public bool brakePressed = false;
+        public float keepRais;
+        public string oeffnWinkl;
+        public bool brkHelp = false;
+        public string brakeSpeed;
+        public int doorNumb = 5;
+
+        public EPM5()
+        {
+
+            Tick += GetLightsOnOff_Tick;
+            Tick += ChopShopExample_Tick;
+            Tick += PressKeyBrake;
+
+
+            KeyDown += new GTA.KeyEventHandler(ChopShopExample_KeyDown);
+            KeyDown += new GTA.KeyEventHandler(GetKeypress);
+
+        }
+
+        void GetLightsOnOff_Tick(object sender, EventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+
+                Vehicle currVeh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(currVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] Split0 = vehLine.Split(',');
+                    if (Split0[16] == "1")
+                    {
+                        if (currVeh.LightsOn)
+                        {
+                            if (Split0[9] == "1")
+                            {
+                                Game.DisplayText("LICHT: AN ");
+                            }
+                            int doorn = Convert.ToInt32(Split0[1]);
+                            float winkRais0 = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
+                            float winkRais1 = winkRais0;
+                            string speedRes = Split0[18];
+
+                            if (winkRais1 < float.Parse(speedRes))
+                            {
+                                for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle <= float.Parse(speedRes); i++)
+                                {
+
+                                    Wait(20);
+                                    keepRais = winkRais0;
+                                    currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais0;
+                                    winkRais0 += float.Parse(Split0[17]);
+
+                                    if (currVeh.Door((GTA.VehicleDoor)doorn).Angle >= float.Parse(speedRes))
+                                    {
+                                        currVeh.Door((GTA.VehicleDoor)doorn).Open();
+                                        break;
+                                    }
+                                    if (winkRais0 >= 250)
+                                    {
+                                        currVeh.Door((GTA.VehicleDoor)doorn).Open();
+                                        break;
+                                    }
+                                }
+                            }
+
+                        }
+                        else
+                        {
+                            if (Split0[9] == "1")
+                            {
+                                Game.DisplayText("LICHT: AUS ");
+                            }
+                            int doorn = Convert.ToInt32(Split0[1]);
+                            float winkRais0 = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
+                            float winkRais1 = winkRais0;
+                            string speedRes = Split0[18];
+                            float winkRais = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
+
+
+                            for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle > 0; i++)
+                            {
+                                Wait(20);
+                                currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais;
+                                winkRais -= float.Parse(Split0[17]);
+                                if (!currVeh.Door((GTA.VehicleDoor)doorn).isOpen)
+                                {
+                                    currVeh.Door((GTA.VehicleDoor)doorn).Close();
+                                    break;
+                                }
+                                if (i >= 250)
+                                {
+                                    currVeh.Door((GTA.VehicleDoor)doorn).Close();
+                                    break;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+
+
+        }
+
+
+        void PressKeyBrake(object sender, EventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle currVeh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(currVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] Split0 = vehLine.Split(',');
+                    if (Game.isGameKeyPressed(GameKey.MoveBackward))
+                    {
+                        itBreaks = true;
+                        brakePressed = true;
+                        if (Split0[9] == "1")
+                        {
+                            Game.DisplayText("Bremse: " + brakePressed);
+                        }
+                    }
+                    else
+                    {
+                        itBreaks = false;
+                        brakePressed = false;
+                    }
+
+                }
+            }
+        }
+
+        void ReleaseKeyBrake(object sender, GTA.KeyEventArgs e)
+        {
+
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle currVeh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(currVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] Split0 = vehLine.Split(',');
+
+                    if (e.Key.ToString().Trim() == "Down")
+                    {
+                        itBreaks = false;
+                        brakePressed = false;
+                        if (Split0[9] == "1")
+                        {
+                            Game.DisplayText("Bremse: " + brakePressed);
+                        }
+
+                    }
+
+                }
+            }
+        }
+
+
+
+        void ChopShopExample_KeyDown(object sender, GTA.KeyEventArgs e)
+        {
+
+
+
+            switch (e.Key)
+            {
+                case Keys.NumPad0:
+                    bOn = "Auto";
+                    Game.DisplayText("EPM: AUTO", 15000);
+                    if (Player.Character.isInVehicle())
+                    {
+                        Vehicle currVeh = Player.Character.CurrentVehicle;
+                        string lineValue0 = vehLine = ReadSettings(currVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+
+                        if (vehLine != "NADA")
+                        {
+
+                            string[] Split0 = vehLine.Split(',');
+                            if (Split0[9] == "1")
+                            {
+                                lineValue0 = bOn.ToString();
+                                Game.DisplayText("Speed: " + currVeh.Speed + " State: " + lineValue0 + " | INI Line: " + vehLine.Replace(",", ", "));
+                            }
+
+                        }
+                    }
+
+                    break;
+                case Keys.NumPad2:
+                    Game.DisplayText("EPM: MANUAL", 15000);
+                    bOn = "Manual";
+                    break;
+
+
+                case Keys.NumPad8:
+                    if (Player.Character.isInVehicle())
+                    {
+                        Vehicle currVeh = Player.Character.CurrentVehicle;
+                        string lineValue0 = vehLine = ReadSettings(currVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+
+                        if (vehLine != "NADA")
+                        {
+
+                            string[] Split0 = vehLine.Split(',');
+                            if (Split0[9] == "1")
+                            {
+                                lineValue0 = bOn.ToString();
+                                Game.DisplayText("Speed: " + currVeh.Speed + " State: " + lineValue0 + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+                            }
+                            else
+                            {
+                                Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString(), 15000);
+                            }
+                        }
+                        else
+                        {
+                            Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString(), 15000);
+
+                        }
+                    }
+                    break;
+
+                case Keys.NumPad1:
+                    break;
+
+
+
+            } //end switch
+
+        } //end chopshop key_down
+
+
+
+
+        void GetKeypress(object sender, GTA.KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle currVeh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(currVeh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+
+                if (vehLine != "NADA")
+                {
+
+                    string[] Split0 = vehLine.Split(',');
+
+
+                    if ((Split0[8] == "0" || Split0[8] == "2") && Split0[6] == "1")
+                    {
+                        if (bOn == "Manual" | Split0[19] == "1")
+                        {
+
+                            if ((e.Key.ToString() == Split0[4]) | (Split0[14] == "1" & e.Key.ToString() == Split0[5]))
+                            {
+                                int s = Convert.ToInt32(Split0[1]);
+                                float g = float.Parse(Split0[2]);
+                                float winkRais = float.Parse(Split0[11]);
+
+                                if (Split0[12] == "1")
+                                {
+                                    for (float i = 0; !currVeh.Door((GTA.VehicleDoor)s).isFullyOpen; i++)
+                                    {
+
+                                        Wait(20);
+                                        currVeh.Door((GTA.VehicleDoor)s).Angle = winkRais;
+                                        winkRais += float.Parse(Split0[11]);
+
+                                        if (currVeh.Door((GTA.VehicleDoor)s).isFullyOpen)
+                                        {
+                                            currVeh.Door((GTA.VehicleDoor)s).Open();
+                                            if (Split0[14] == "1")
+                                            {
+                                                bOpen = true;
+                                            }
+                                            break;
+                                        }
+                                        if (i >= 250)
+                                        {
+                                            currVeh.Door((GTA.VehicleDoor)s).Open();
+                                            if (Split0[14] == "1")
+                                            {
+                                                bOpen = true;
+                                            }
+                                            break;
+                                        }
+                                    }
+                                }
+                                else
+                                {
+                                    currVeh.Door((GTA.VehicleDoor)s).Open();
+                                    if (Split0[14] == "1")
+                                    {
+                                        bOpen = true;
+                                    }
+                                }
+
+                            }
+
+
+                            if ((e.Key.ToString() == Split0[5] | bOpen) == true)
+                            {
+                                door = Convert.ToInt32(Split0[1]);
+                                float v = float.Parse(Split0[2]);
+
+                                if (currVeh.Speed <= v | Split0[14] == "1")
+                                {
+
+                                    if (Split0[14] == "1")
+                                    {
+                                        int ljs = int.Parse(Split0[15]) * 1000;
+                                        Wait(ljs);
+
+                                        
+                                    }
+
+                                    if (Split0[12] == "1")
+                                    {
+                                        float winkRais = currVeh.Door((GTA.VehicleDoor)door).Angle;
+
+                                        for (float i = 0; i <= 150; i++)
+                                        {
+
+                                            Wait(20);
+
+                                            currVeh.Door((GTA.VehicleDoor)door).Angle = winkRais;
+                                            winkRais -= float.Parse(Split0[11]);
+                                            if (currVeh.Door((GTA.VehicleDoor)door).Angle <= float.Parse(Split0[11]))
+                                            {
+                                                currVeh.Door((GTA.VehicleDoor)door).Close();
+                                                if (Split0[14] == "1")
+                                                {
+                                                    bOpen = false;
+                                                }
+                                                break;
+                                            }
+                                        }
+                                    }
+                                    else
+                                    {
+                                        currVeh.Door((GTA.VehicleDoor)door).Close();
+                                        if (Split0[14] == "1")
+                                        {
+                                            bOpen = false;
+                                        }
+                                    }
+
+                                }
+                            }
+                        } //end if manual
+                    }//end if its a door
+                } //end if ini file not empty
+            }// end if is in vehicle
+        } //end void get keypress
+
+
+        void ChopShopExample_Tick(object sender, EventArgs e)
+        {
+
+
+            if (bOn == "Auto")
+            {
+                if (Player.Character.isInVehicle())
+                {
+                    Vehicle currVeh = Player.Character.CurrentVehicle;
+                    vehLine = ReadSettings(currVeh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+
+                    if (vehLine != "NADA")
+                    {
+                        string[] Split0 = vehLine.Split(',');
+                        int doorn = Convert.ToInt32(Split0[1]);
+                        float speedHigh = float.Parse(Split0[2]);
+                        float speedLow = float.Parse(Split0[3]);
+                        if (Split0[7] == "1")
+                        {
+                            if (currVeh.Speed >= speedHigh)
+                            {
+
+
+                                if (float.Parse(Split0[13]) <= 0.0001)
+                                {
+                                    oeffnWinkl = 200.ToString();
+                                }
+                                else
+                                {
+                                    oeffnWinkl = Split0[13];
+                                }
+
+                                if (float.Parse(Split0[21]) <= 0.0001)
+                                {
+                                    brakeSpeed = 200.ToString();
+                                }
+                                else
+                                {
+                                    brakeSpeed = Split0[21];
+                                }
+
+
+
+                                float winkRais0 = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
+
+                                if (Split0[12] == "1")
+                                {
+                                    for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle <= float.Parse(oeffnWinkl); i++)
+                                    {
+                                        Wait(20);
+                                        keepRais = winkRais0;
+                                        currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais0;
+                                        winkRais0 += float.Parse(Split0[11]);
+                                        if (currVeh.Door((GTA.VehicleDoor)doorn).Angle >= float.Parse(oeffnWinkl))
+                                        {
+                                            break;
+                                        }
+                                        if (i >= 250)
+                                        {
+                                            currVeh.Door((GTA.VehicleDoor)doorn).Open();
+                                            break;
+                                        }
+                                    }
+
+                                    brkHelp = false;
+                                    if (itBreaks && (Split0[8] == "1" || Split0[8] == "2"))
+                                    {
+
+                                        float brRa = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
+                                        for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle <= 359; i++)
+                                        {
+                                            Wait(20);
+                                            float luft = brRa;
+                                            currVeh.Door((GTA.VehicleDoor)doorn).Angle = brRa;
+                                            brRa += float.Parse(brakeSpeed);
+                                            if (currVeh.Door((GTA.VehicleDoor)doorn).isFullyOpen)
+                                            {
+                                                break;
+                                            }
+                                            if (i >= 250)
+                                            {
+                                                currVeh.Door((GTA.VehicleDoor)doorn).Open();
+
+                                                break;
+                                            }
+                                        }
+
+                                        float specBreakSpeed = float.Parse(Split0[20]);
+                                        Vector3 up = new Vector3(0f, specBreakSpeed, 0f);
+                                        currVeh.ApplyForceRelative(up);
+                                        brkHelp = true;
+                                        winkRais0 = 0;
+                                    }
+                                    else
+                                    {
+                                        if (brkHelp)
+                                        {
+                                            float winkRais21 = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
+                                            for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle > 0; i++)
+                                            {
+                                                Wait(20);
+                                                currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais21;
+                                                winkRais21 -= float.Parse(brakeSpeed);
+                                                if (!currVeh.Door((GTA.VehicleDoor)doorn).isOpen)
+                                                {
+                                                    break;
+                                                }
+                                                if (i >= 250)
+                                                {
+                                                    currVeh.Door((GTA.VehicleDoor)doorn).Close();
+                                                    break;
+                                                }
+
+                                            }
+                                            brkHelp = false;
+                                        }
+
+
+                                        currVeh.Door((GTA.VehicleDoor)doorn).Angle = keepRais;
+                                    }
+
+                                }
+                                else
+                                {
+                                    currVeh.Door((GTA.VehicleDoor)doorn).Open();
+                                }
+                            }
+                            else
+                            {
+
+                                if ((Split0[8] == "1") || (Split0[8] == "2"))
+                                {
+                                    float winkRais1 = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
+                                    for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle > 0; i++)
+                                    {
+                                        Wait(20);
+
+                                        currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais1;
+                                        winkRais1 -= float.Parse(brakeSpeed);
+                                        if (currVeh.Door((GTA.VehicleDoor)doorn).Angle <= 0.001)
+                                        {
+                                            currVeh.Door((GTA.VehicleDoor)doorn).Close();
+                                            break;
+                                        }
+                                        else
+                                        {
+                                            if (!currVeh.Door((GTA.VehicleDoor)doorn).isOpen)
+                                            {
+                                                currVeh.Door((GTA.VehicleDoor)doorn).Close();
+                                                break;
+                                            }
+                                            if (i >= 350)
+                                            {
+                                                currVeh.Door((GTA.VehicleDoor)doorn).Close();
+                                                break;
+                                            }
+                                        }
+
+
+                                    }
+
+                                }
+
+
+                            }
+                            if (currVeh.Speed <= speedLow)
+                            {
+                                if ((Split0[8] == "0" || Split0[8] == "2") && Split0[12] == "1")
+                                {
+                                    float winkRais1 = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
+                                    for (float i = 0; i <= 350; i++)
+                                    {
+                                        Wait(20);
+
+
+                                        currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais1;
+                                        winkRais1 -= float.Parse(Split0[11]);
+                                        if (currVeh.Door((GTA.VehicleDoor)doorn).Angle <= float.Parse(Split0[11]))
+                                        {
+                                            currVeh.Door((GTA.VehicleDoor)doorn).Close();
+                                            break;
+                                        }
+
+
+                                    }
+                                }
+                                else
+                                {
+                                    currVeh.Door((GTA.VehicleDoor)doorn).Close();
+                                }
+
+                            }
+
+                        }
+                    }
+                }
+            }
+        }
+
+        string ReadSettings(string key, int keyT, string which1, string iniFilePath)
+        {
+            lineValue = "no";
+
+            using (FileStream fileStream = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
+            using (StreamReader file = new StreamReader(fileStream))
+            {
+                bool lineFound = false;
+                while (((line = file.ReadLine()) != null) && (!lineFound))
+                {
+                    if (!line.StartsWith("#"))
+                    {
+                        string[] Split0 = line.Split(',');
+                        
+                        string currValue;
+                        string f;
+                        if (keyT == 10)
+                        {
+                            currValue = Split0[10];
+                            f = "1";
+                        }
+                        else
+                        {
+                            currValue = Split0[keyT];
+                            f = which1;
+                        }
+                        if (Split0[0] == key && currValue.ToString() == f)
+                        {
+                            keyValue = line;
+                            lineFound = true;
+                            file.Close();
+                            break;
+                        }
+                        else
+                        {
+                            keyValue = "NADA";
+                            lineFound = false;
+                        }
+                    }
+
+                }
+
+
+                file.Close();
+
+            }
+            return keyValue;
+        }
+
+
+    }
+
+}

@@ -1,0 +1,897 @@
+using System;
+using System.IO;
+using GTA;
+using GTA.Native;
+
+namespace EPM_v1_5
+{
+    class EPM3 : Script
+    {
+        string vehLine;
+        public int door;
+
+        public string keyValue;
+        public string lineValue;
+        public string line;
+        public float keepRais;
+        public string oeffnWinkl;
+        public string brakeSpeed;
+
+        public string  keyHash;
+        public string keyAut;
+        public string keyMan;
+        public string keyRolL;
+        public string keyRolR;
+        public string keyPitD;
+        public string keyPitU;
+        public string keyLift;
+        public string keySink;
+        public string keyYawL;
+        public string keyYawR;
+
+        
+        Boolean bOpen = false;
+        public string bOn = "Auto";
+        public Boolean itBreaks = false;
+        public Boolean brakePressed = false;
+        public Boolean brkHelp = false;
+  
+        public int doorNumb = 3;
+        public int myKeyWatch = 0;
+
+        public EPM3() //Initialize my script
+        {
+            Tick += GetLightsOnOff_Tick;
+            Tick += PlanePropeller_Tick;
+            Tick += ChopShopExample_Tick;
+            Tick += PressKeyBrake;
+
+            KeyDown += PlaneTrigger_KeyDown;
+            KeyUp += PlaneTrigger_KeyUp;
+
+            KeyDown += PlaneElevatorTrigger_KeyDown;
+            KeyUp += PlaneElevatorTrigger_KeyUp;
+
+            KeyDown += ChopShopExample_KeyDown;
+            KeyDown += GetKeypress;
+
+            Tick += GetSpecialDoors;
+            Tick += MyKeyWatcher;
+
+            keyHash = ReadConfig(1, "./scripts/moveDoors.conf");
+            keyAut = ReadConfig(2, "./scripts/moveDoors.conf");
+            keyMan = ReadConfig(3, "./scripts/moveDoors.conf");
+            keyRolL = ReadConfig(4, "./scripts/moveDoors.conf");
+            keyRolR = ReadConfig(5, "./scripts/moveDoors.conf");
+            keyPitD = ReadConfig(6, "./scripts/moveDoors.conf");
+            keyPitU = ReadConfig(7, "./scripts/moveDoors.conf");
+            keyLift = ReadConfig(8, "./scripts/moveDoors.conf");
+            keySink = ReadConfig(9, "./scripts/moveDoors.conf");
+            keyYawL = ReadConfig(10, "./scripts/moveDoors.conf");
+            keyYawR = ReadConfig(11, "./scripts/moveDoors.conf");
+
+        }
+        void PlaneTrigger_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if(vehLine!="NADA")
+                {
+                    string[] Data = vehLine.Split(',');
+                    if(Data[23] == "1" & Data[25] =="3")
+                    {
+                        if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
+                        {
+                            int intDoor = Convert.ToInt32(Data[1]);
+                            veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                            if (e.Key.ToString() == Data[4])
+                            {
+                                float ovaT = float.Parse(Data[24]);
+                                if (Data[12] == "1")
+                                {
+                                    int i = 0;
+                                    while (!veh.Door((VehicleDoor)intDoor).isFullyOpen)
+                                    {
+                                        Wait(20);
+                                        veh.Door((VehicleDoor)intDoor).Angle = ovaT;
+                                        ovaT = ovaT + float.Parse(Data[11]);
+                                        if (veh.Door((VehicleDoor)intDoor).isFullyOpen)
+                                        {
+                                            veh.Door((VehicleDoor)intDoor).Close();
+                                            break;
+                                        }
+                                        if (i >= 250)
+                                        {
+                                            veh.Door((VehicleDoor)intDoor).Close();
+                                            break;
+                                        }
+                                        i++;
+                                    }
+                                }
+                                else
+                                {
+                                    veh.Door((VehicleDoor)intDoor).Close();
+                                }
+                            }
+                            else
+                            {
+                                veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        void PlaneTrigger_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1,doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if(vehLine!="NADA")
+                {
+                    string[] Data = vehLine.Split(',');
+                    if(Data[23] == "1")
+                    {
+                        if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
+                        {
+                            int intDoor = Convert.ToInt32(Data[1]);
+                            veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+
+                            if (e.Key.ToString() == Data[4])
+                            {
+                                float ovaT = float.Parse(Data[24]);
+                                if (Data[12] == "1")
+                                {
+                                    int i = 0;
+                                    while (veh.Door((VehicleDoor)intDoor).Angle > float.Parse(Data[24]))
+                                    {
+                                        Wait(20);
+                                        veh.Door((VehicleDoor)intDoor).Angle = ovaT;
+                                        ovaT = ovaT - float.Parse(Data[11]);
+                                        if (i >= 250)
+                                        {
+                                            veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                                            break;
+                                        }
+                                        i++;
+                                    }
+                                }
+                                else
+                                {
+                                    veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                                }
+                            }
+                            else
+                            {
+                                veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        void PlaneElevatorTrigger_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if(vehLine!="NADA")
+                {
+                    string[] Data = vehLine.Split(',');
+                    if( Data[23] == "2")
+                    {
+                        if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
+                        {
+                            int intDoor = Convert.ToInt32(Data[1]);
+                            veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                            if (e.Key.ToString() == Data[4])
+                            {
+                                myKeyWatch = 1;
+                            }
+                            if (e.Key.ToString() == Data[5])
+                            {
+                                myKeyWatch = 2;
+                            }
+                            else
+                            {
+                                veh.Door((VehicleDoor)intDoor).Close();
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        void PlaneElevatorTrigger_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] Data = vehLine.Split(',');
+                    if (Data[23] == "2")
+                    {
+                        if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
+                        {
+                            int intDoor = Convert.ToInt32(Data[1]);
+                            if (e.Key.ToString() == Data[4])
+                            {
+                                myKeyWatch = 3;
+                            }
+                            if (e.Key.ToString() == Data[5])
+                            {
+                                myKeyWatch = 3;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        void MyKeyWatcher(object sender, EventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] Data = vehLine.Split(',');
+                    if (Data[23] == "2")
+                    {
+                        if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
+                        {
+                            int intDoor = Convert.ToInt32(Data[1]);
+                            if (myKeyWatch == 0 | myKeyWatch == 3)
+                            {
+                                veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                            }
+                            if (myKeyWatch == 1)
+                            {
+                                if (Data[12] == "1")
+                                {
+                                    float ovaT = veh.Door((VehicleDoor)intDoor).Angle;
+                                    int i = 0;
+                                    while (veh.Door((VehicleDoor)intDoor).Angle <= 300)
+                                    {
+                                        ovaT = ovaT + float.Parse(Data[11]);
+                                        if (veh.Door((VehicleDoor)intDoor).isFullyOpen)
+                                        {
+                                            veh.Door((VehicleDoor)intDoor).Open();
+                                            break;
+                                        }
+                                        if (i >= 250)
+                                        {
+                                            veh.Door((VehicleDoor)intDoor).Open();
+                                            break;
+                                        }
+                                        veh.Door((VehicleDoor)intDoor).Angle = ovaT;
+                                        i++;
+                                    }
+                                }
+                                else
+                                {
+                                    veh.Door((VehicleDoor)intDoor).Open();
+                                }
+                            }
+                            if (myKeyWatch == 2)
+                            {
+                                float ovaT = veh.Door((VehicleDoor)intDoor).Angle;
+                                int i = 0;
+                                while (veh.Door((VehicleDoor)intDoor).Angle <= 300)
+                                {
+                                    Wait(20);
+                                    ovaT = ovaT - float.Parse(Data[11]);
+                                    if (!veh.Door((VehicleDoor)intDoor).isOpen)
+                                    {
+                                        veh.Door((VehicleDoor)intDoor).Close();
+                                        break;
+                                    }
+                                    if (i >= 250)
+                                    {
+                                        veh.Door((VehicleDoor)intDoor).Close();
+                                        break;
+                                    }
+                                    veh.Door((VehicleDoor)intDoor).Angle = ovaT;
+                                    i++;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        void PlanePropeller_Tick(object sender, EventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+
+                if(vehLine!="NADA")
+                {
+                    string[] Data = vehLine.Split(',');
+                    int intDoor = Convert.ToInt32(Data[1]);
+
+                    if(Data[23] == "3")
+                    {
+                        oeffnWinkl = Data[25];
+                        float i = 0;
+                        int n = 0;
+                        while (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(oeffnWinkl))
+                        {
+                            Wait(0);
+                            keepRais = i;
+                            veh.Door((VehicleDoor)intDoor).Angle = i;
+                            i = i + float.Parse(Data[11]);
+                            if (veh.Door((VehicleDoor)intDoor).Angle >= float.Parse(oeffnWinkl)) { break; }
+                            n++;
+                        }
+                    }
+                }
+            }
+        }
+        void GetSpecialDoors(object sender, EventArgs e)
+        {
+            if (Player.Character.isGettingIntoAVehicle)
+            {
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if(vehLine!="NADA")
+                {
+                    string[] Data = vehLine.Split(',');
+                    if(Data[22] == "1")
+                    {
+                        int intDoor = Convert.ToInt32(Data[1]);
+                        int intDoor2 = Convert.ToInt32(Data[2]);
+                        float nnn = veh.Door((VehicleDoor)intDoor).Angle;
+                        float ovaT = nnn;
+                        string nnnn = Data[13];
+                        veh.Door((VehicleDoor)intDoor2).Angle = veh.Door((VehicleDoor)intDoor).Angle;
+                    }
+                }
+            }
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if(vehLine!="NADA")
+                {
+                    string[] Data = vehLine.Split(',');
+                    int intDoor = Convert.ToInt32(Data[1]);
+                    int intDoor2 = Convert.ToInt32(Data[2]);
+                    float nnn = veh.Door((VehicleDoor)intDoor).Angle;
+                    float ovaT = nnn;
+                    string nnnn = Data[13];
+                    if(Data[22] == "1")
+                    {
+                        veh.Door((VehicleDoor)intDoor2).Angle = veh.Door((VehicleDoor)intDoor).Angle;
+                    }
+                }
+            }
+        }
+        void GetLightsOnOff_Tick(object sender, EventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] Data = vehLine.Split(',');
+                    if (Data[16] == "1")
+                    {
+                        if (veh.LightsOn)
+                        {
+                            if (Data[9] == "1")
+                            {
+                                Game.DisplayText("LICHT: AN ");
+                            }
+                            int intDoor = Convert.ToInt32(Data[1]);
+                            float rais = veh.Door((VehicleDoor)intDoor).Angle;
+                            float ovaT = rais;
+                            string sObentOen = Data[18];
+
+                            if (ovaT < float.Parse(sObentOen))
+                            {
+                                int i = 0;
+                                while (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(sObentOen))
+                                {
+                                    Wait(20);
+                                    keepRais = rais;
+                                    veh.Door((VehicleDoor)intDoor).Angle = rais;
+                                    rais = rais + float.Parse(Data[17]);
+                                    if (veh.Door((VehicleDoor)intDoor).Angle >= float.Parse(sObentOen))
+                                    {
+                                        veh.Door((VehicleDoor)intDoor).Open();
+                                        break;
+                                    }
+                                    if (rais >= 250)
+                                    {
+                                        veh.Door((VehicleDoor)intDoor).Open();
+                                        break;
+                                    }
+                                    i++;
+                                }
+                            }
+                        }
+                        else
+                        {
+                            if (Data[9] == "1")
+                            {
+                                Game.DisplayText("LICHT: AUS ");
+                            }
+                            int intDoor = Convert.ToInt32(Data[1]);
+                            float rais = veh.Door((VehicleDoor)intDoor).Angle;
+                            float ovaT = rais;
+                            string sObentOen = Data[18];
+
+                            float inAbs = veh.Door((VehicleDoor)intDoor).Angle;
+                            int i = 0;
+                            while (veh.Door((VehicleDoor)intDoor).Angle > 0)
+                            {
+                                Wait(20);
+                                veh.Door((VehicleDoor)intDoor).Angle = inAbs;
+                                inAbs = inAbs - float.Parse(Data[17]);
+                                if (!veh.Door((VehicleDoor)intDoor).isOpen)
+                                {
+                                    veh.Door((VehicleDoor)intDoor).Close();
+                                    break;
+                                }
+                                if (i >= 250)
+                                {
+                                    veh.Door((VehicleDoor)intDoor).Close();
+                                    break;
+                                }
+                                i++;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        void PressKeyBrake(object sender, EventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] Data = vehLine.Split(',');
+                    if (Game.isGameKeyPressed(GameKey.VehicleFlyAttack))
+                    {
+                        itBreaks = true;
+                        brakePressed = true;
+                        if (Data[9] == "1")
+                        {
+                            Game.DisplayText("Bremse: " + brakePressed);
+                        }
+                    }
+                    else
+                    {
+                        itBreaks = false;
+                        brakePressed = false;
+                    }
+                }
+
+            }
+        }
+        void ReleaseKeyBrake(object sender, KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1","./scripts/moveDoors.ini");
+                if (vehLine != "NADA")
+                {
+                    string[] Data = vehLine.Split(',');
+                    if (e.Key.ToString().Trim() == "Down")
+                    {
+                        itBreaks = false;
+                        brakePressed = false;
+                        if (Data[9] == "1")
+                        {
+                            Game.DisplayText("Bremse: " + brakePressed);
+                        }
+                    }
+                }
+
+            }
+        }
+        void ChopShopExample_KeyDown(object sender, KeyEventArgs e)
+        {
+            int b = 0;
+            string a;
+            if (e.Key.ToString() == keyAut) b = 1;
+            if (e.Key.ToString() == keyMan) b = 2;
+            if (e.Key.ToString() == keyHash) b = 3;
+            switch (b)
+            {
+                case 1:
+                    bOn = "Auto";
+                    Game.DisplayText("EPM: AUTO",15000);
+                    if (Player.Character.isInVehicle())
+                    {
+                        Vehicle veh = Player.Character.CurrentVehicle;
+                        vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1","./scripts/moveDoors.ini");
+                        a = vehLine;
+                        if(vehLine !="NADA")
+                        {
+                            string[] Data = vehLine.Split(',');
+                            if (Data[9] == "1")
+                            {
+                                a = bOn.ToString();
+                                Game.DisplayText("Speed: " + veh.Speed + " State: " + a + " | INI Line: " + vehLine.Replace(",", ", "));
+                            }
+                        }
+                    }
+                    break;
+                case 2:
+                    Game.DisplayText("EPM: MANUAL",15000);
+                    bOn = "Manual";
+                    break;
+                case 3:
+                    if (Player.Character.isInVehicle())
+                    {
+                        Vehicle veh = Player.Character.CurrentVehicle;
+                        vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1","./scripts/moveDoors.ini");
+                        a = vehLine;
+                        if(vehLine !="NADA")
+                        {
+                            string[] Data = vehLine.Split(',');
+                            if(Data[9] == "1")
+                            {
+                                a = bOn.ToString();
+                                Game.DisplayText("Speed: " + veh.Speed + " State: " + a + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+                            }
+                            else
+                            {
+                                Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString(),15000);
+                            }
+                        }
+                        else
+                        {
+                            Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString(),15000);
+                        }
+                    }
+                    break;
+            }
+        }
+        void GetKeypress(object sender, KeyEventArgs e)
+        {
+            if (Player.Character.isInVehicle())
+            {
+                Vehicle veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+
+                if(vehLine!="NADA")
+                {
+                    string[] Data = vehLine.Split(',');
+                    if ((Data[8] == "0" | Data[8] == "2") & Data[6] == "1")
+                    {
+                        if (bOn == "Manual" | Data[19] == "1")
+                        {
+                            if (e.Key.ToString() == Data[4] | (Data[14] == "1" & e.Key.ToString() == Data[5]))
+                            {
+                                int intDoor = Convert.ToInt32(Data[1]);
+                                float rais = float.Parse(Data[2]);
+                                float ovaT = float.Parse(Data[11]);
+                                if (Data[12] == "1")
+                                {
+                                    int i = 0;
+                                    while (!veh.Door((VehicleDoor)intDoor).isFullyOpen)
+                                    {
+                                        Wait(20);
+                                        veh.Door((VehicleDoor)intDoor).Angle = ovaT;
+                                        ovaT = ovaT + float.Parse(Data[11]);
+                                        if (veh.Door((VehicleDoor)intDoor).isFullyOpen)
+                                        {
+                                            veh.Door((VehicleDoor)intDoor).Open();
+                                            if (Data[14] == "1") { bOpen = true; }
+                                            break;
+                                        }
+                                        if (i >= 250)
+                                        {
+                                            veh.Door((VehicleDoor)intDoor).Open();
+                                            if (Data[14] == "1") { bOpen = true; }
+                                            break;
+                                        }
+                                        i++;
+                                    }
+                                }
+                                else
+                                {
+                                    veh.Door((VehicleDoor)intDoor).Open();
+                                    if (Data[14] == "1") { bOpen = true; }
+                                }
+                            }
+                            if (e.Key.ToString() == Data[5] | bOpen)
+                            {
+                                door = Convert.ToInt32(Data[1]);
+                                float rais = float.Parse(Data[2]);
+                                if (veh.Speed <= rais | Data[14] == "1")
+                                {
+                                    if (Data[14] == "1")
+                                    {
+                                        int ptime = int.Parse(Data[15]) * 1000;
+                                        Wait(ptime);
+                                    }
+                                    if (Data[12] == "1")
+                                    {
+                                        float ovaT = veh.Door((VehicleDoor)door).Angle;
+                                        int i = 0;
+                                        while (i <= 150)
+                                        {
+                                            Wait(20);
+                                            veh.Door((VehicleDoor)door).Angle = ovaT;
+                                            ovaT = ovaT - float.Parse(Data[11]);
+                                            if (veh.Door((VehicleDoor)door).Angle <= float.Parse(Data[11]))
+                                            {
+                                                veh.Door((VehicleDoor)door).Close();
+                                                if (Data[14] == "1")
+                                                {
+                                                    bOpen = false;
+                                                }
+                                                break;
+                                            }
+                                            i++;
+                                        }
+                                    }
+                                    else
+                                    {
+                                        veh.Door((VehicleDoor)door).Close();
+                                        if (Data[14] == "1")
+                                        {
+                                            bOpen = false;
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        void ChopShopExample_Tick(object sender, EventArgs e)
+        {
+            if (bOn == "Auto")
+            {
+                if (Player.Character.isInVehicle())
+                {
+
+                    Vehicle veh = Player.Character.CurrentVehicle;
+                    vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                    if (vehLine != "NADA")
+                    {
+                        string[] Data = vehLine.Split(',');
+                        int intDoor = Convert.ToInt32(Data[1]);
+                        float rais = float.Parse(Data[2]);
+                        float speedMax = float.Parse(Data[3]);
+
+                        if (Data[7] == "1")
+                        {
+                            if (veh.Speed >= rais)
+                            {
+                                if (float.Parse(Data[13]) <= 0.0001)
+                                {
+                                    oeffnWinkl = 200.ToString();
+                                }
+                                else
+                                {
+                                    oeffnWinkl = Data[13];
+                                }
+
+                                if (float.Parse(Data[21]) <= 0.0001)
+                                {
+                                    brakeSpeed = 200.ToString();
+                                }
+                                else
+                                {
+                                    brakeSpeed = Data[21];
+                                }
+                                float nnn = veh.Door((VehicleDoor)intDoor).Angle;
+                                if (Data[12] == "1")
+                                {
+                                    float ovaT = nnn;
+                                    int i = 0;
+                                    while (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(oeffnWinkl))
+                                    {
+                                        Wait(20);
+                                        keepRais = ovaT;
+                                        veh.Door((VehicleDoor)intDoor).Angle = ovaT;
+                                        ovaT = ovaT + float.Parse(Data[11]);
+                                        if (veh.Door((VehicleDoor)intDoor).Angle >= float.Parse(oeffnWinkl)) { break; }
+                                        if (i >= 250)
+                                        {
+                                            veh.Door((VehicleDoor)intDoor).Open();
+                                            break;
+                                        }
+                                        i++;
+                                    }
+                                    brkHelp = false;
+                                    if (itBreaks & (Data[8] =="1"| Data[8] == "2"))
+                                    {
+                                        float tsMi2 = veh.Door((VehicleDoor)intDoor).Angle;
+                                        int ii = 0;
+                                        while (veh.Door((VehicleDoor)intDoor).Angle <= 359)
+                                        {
+                                            Wait(20);
+                                            float ovaT2 = tsMi2;
+                                            veh.Door((VehicleDoor)intDoor).Angle = tsMi2;
+                                            tsMi2 = tsMi2 + float.Parse(brakeSpeed);
+                                            if (veh.Door((VehicleDoor)intDoor).isFullyOpen) { break; }
+                                            if (ii >= 250)
+                                            {
+                                                veh.Door((VehicleDoor)intDoor).Open();
+                                                break;
+                                            }
+                                            ii++;
+                                        }
+                                        float pushForce = float.Parse(Data[20]);
+                                        Vector3 theForce = new Vector3(0, pushForce, 0);
+                                        veh.ApplyForceRelative(theForce);
+                                        brkHelp = true;
+                                        nnn = 0;
+                                    }
+                                    else
+                                    {
+                                        if (brkHelp)
+                                        {
+                                            float ovaT3 = veh.Door((VehicleDoor)intDoor).Angle;
+                                            int iii = 0;
+                                            while (veh.Door((VehicleDoor)intDoor).Angle > 0)
+                                            {
+                                                Wait(20);
+                                                veh.Door((VehicleDoor)intDoor).Angle = ovaT3;
+                                                ovaT3 = ovaT3 - float.Parse(brakeSpeed);
+                                                if (!veh.Door((VehicleDoor)intDoor).isOpen)
+                                                {
+                                                    break;
+                                                }
+                                                if (iii >= 250)
+                                                {
+                                                    veh.Door((VehicleDoor)intDoor).Close();
+                                                    break;
+                                                }
+                                                iii++;
+                                            }
+                                            brkHelp = false;
+                                        }
+                                        veh.Door((VehicleDoor)intDoor).Angle = keepRais;
+                                    }
+                                }
+                                else
+                                {
+                                    veh.Door((VehicleDoor)intDoor).Open();
+                                }
+                            }
+                            else
+                            {
+                                if(Data[8] =="1"|  Data[8] == "2")
+                                {
+                                    float inAbs = veh.Door((VehicleDoor)intDoor).Angle;
+                                    int i = 0;
+                                    while (veh.Door((VehicleDoor)intDoor).Angle > 0)
+                                    {
+                                        Wait(20);
+                                        veh.Door((VehicleDoor)intDoor).Angle = inAbs;
+                                        inAbs = inAbs - float.Parse(brakeSpeed);
+                                        if (veh.Door((VehicleDoor)intDoor).Angle <= 0.001)
+                                        {
+                                            veh.Door((VehicleDoor)intDoor).Close();
+                                            break;
+                                        }
+                                        if (!veh.Door((VehicleDoor)intDoor).isOpen)
+                                        {
+                                            veh.Door((VehicleDoor)intDoor).Close();
+                                            break;
+                                        }
+                                        if (i >= 350)
+                                        {
+                                            veh.Door((VehicleDoor)intDoor).Close();
+                                            break;
+                                        }
+                                        i++;
+                                    }
+                                }
+                            }
+                            if (veh.Speed <= speedMax)
+                            {
+                                if ((Data[8] == "0"|Data[8] == "2") & Data[12] == "1")
+                                {
+                                    float ovaT2 = veh.Door((VehicleDoor)intDoor).Angle;
+                                    int i = 0;
+                                    while (i <= 350)
+                                    {
+                                        Wait(20);
+                                        veh.Door((VehicleDoor)intDoor).Angle = ovaT2;
+                                        ovaT2 = ovaT2 - float.Parse(Data[11]);
+                                        if (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(Data[11]))
+                                        {
+                                            veh.Door((VehicleDoor)intDoor).Close();
+                                            break;
+                                        }
+                                        i++;
+                                    }
+                                }
+                                else
+                                {
+                                    veh.Door((VehicleDoor)intDoor).Close();
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
+        {
+            lineValue = "no";
+            using (FileStream filestream = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
+            using (StreamReader streamreader = new StreamReader(filestream))
+            {
+                bool inifile = false;
+                while ((line = streamreader.ReadLine()) != null && !inifile)
+                {
+                    if (!line.StartsWith("#"))
+                    {
+                        string[] blach = line.Split(',');
+                        string colValue;
+                        if (keyT == 10)
+                        {
+                            colValue = blach[10];
+                            which1 = "1";
+                        }
+                        else
+                        {
+                            colValue = blach[keyT];
+                        }
+                        if (blach[0] == key && colValue.ToString() == which1)
+                        {
+                            keyValue = line;
+                            inifile = true;
+                            streamreader.Close();
+                            break;
+                        }
+                        else
+                        {
+                            keyValue = "NADA";
+                            inifile = false;
+                        }
+                    }
+                }
+                streamreader.Close();
+            }
+            return keyValue;
+        }
+        ///////////////////////////////////////////////////////////////////////////////////////////////
+        public string ReadConfig(int keyT, string iniFilePath)
+        {
+            string fg = "";
+            using (FileStream filestream = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
+            using (StreamReader streamreader = new StreamReader(filestream))
+            {
+                bool inifile = false;
+                while ((line = streamreader.ReadLine()) != null && !inifile)
+                {
+                    if (line.StartsWith(keyT + ":"))
+                    {
+                        string[] blach = line.Split(':');
+                        string blachu = blach[1];
+                        streamreader.Close();
+                        fg = blach[1];
+                        inifile = true;
+                        break;
+                    }
+                }
+                streamreader.Close();
+            }
+            return fg;
+        }
+    }
+}

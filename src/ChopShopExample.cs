@@ -24,7 +24,7 @@ namespace Test
         public float keepRais;
         #endregion
         public string oeffnWinkl;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
         #endregion
 
         public bool bOn = true; //Ligar/desligar script e Segurança;

@@ -15,7 +15,7 @@ namespace Test
         public string line;
         public float keepRais;
         public string oeffnWinkl;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
 
         private bool bOpen = false;
 

@@ -15,7 +15,7 @@ namespace EPM_v1_5
         public string line;
         public float keepRais;
         public string oeffnWinkl;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
 
 //___KEYS from moveDoors.conf
         public string keyHash;
@@ -359,7 +359,7 @@ namespace EPM_v1_5
             if (Player.Character.isGettingIntoAVehicle)
             {
                 Vehicle playerVeh = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(playerVeh.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(playerVeh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] paramSplit = vehLine.Split(',');
@@ -379,7 +379,7 @@ namespace EPM_v1_5
             if (Player.Character.isInVehicle())
             {
                 Vehicle playerVeh = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(playerVeh.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(playerVeh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] paramSplit = vehLine.Split(',');

@@ -17,7 +17,7 @@ namespace Test
         public string line;
         public float keepRais;
         public string oeffnWinkl;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
         bool bOpen = false;
         public string bOn = "Auto";
         public bool itBreaks = false;

@@ -20,7 +20,7 @@ namespace Test
         public int doorNumb = 4;
         public float keepRais;
         public string oeffnWinkl;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
 
         public EPM4()
         {
@@ -37,7 +37,7 @@ namespace Test
             if (Player.Character.isInVehicle())
             {
                 var vehicle = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", @".\scripts\moveDoors.ini");
+                vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] vehLines = vehLine.Split(',');
@@ -46,7 +46,7 @@ namespace Test
                     {
                         
 
-                        if (vehicle.get_LightsOn())
+                        if (vehicle.LightsOn)
                         {
                             if (vehLines[9] == "1") { Game.DisplayText("LICHT: AN "); }
                         int door = Convert.ToInt32(vehLines[1]);
@@ -82,7 +82,7 @@ namespace Test
                         }
                         
 
-                        if (!vehicle.get_LightsOn())
+                        if (!vehicle.LightsOn)
                         {
                             if (vehLines[9] == "1") { Game.DisplayText("LICHT: AUS "); }
                             int door = Convert.ToInt32(vehLines[1]);
@@ -124,7 +124,7 @@ namespace Test
             if (Player.Character.isInVehicle())
             {
                 var vehicle = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", @".\scripts\moveDoors.ini");
+                vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] vehLines = vehLine.Split(',');
@@ -150,7 +150,7 @@ namespace Test
             {
                 var vehicle = Player.Character.CurrentVehicle;
 
-                vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", @".\scripts\moveDoors.ini");
+                vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] vehLines = vehLine.Split(',');
@@ -179,7 +179,7 @@ namespace Test
                 if (Player.Character.isInVehicle())
                 {
                     var vehicle = Player.Character.CurrentVehicle;
-                    vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", @".\scripts\moveDoors.ini");
+                    vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                     data = vehLine;
                     if (vehLine != "NADA")
                     {
@@ -198,7 +198,7 @@ namespace Test
                     if (Player.Character.isInVehicle())
                     {
                         var vehicle = Player.Character.CurrentVehicle;
-                        vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", @".\scripts\moveDoors.ini");
+                        vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                         data = vehLine;
                    
                     if (vehLine != "NADA")
@@ -227,7 +227,7 @@ namespace Test
             if (Player.Character.isInVehicle())
             {
                 var vehicle = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 1, doorNumb.ToString(), @".\scripts\moveDoors.ini");
+                vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] vehLines = vehLine.Split(',');
@@ -326,7 +326,7 @@ namespace Test
                 if (Player.Character.isInVehicle())
                 {
                   var vehicle = Player.Character.CurrentVehicle;
-                    vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 1, doorNumb.ToString(), @".\scripts\moveDoors.ini");
+                    vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                     if (vehLine != "NADA")
                     {
                         string[] vehLines = vehLine.Split(',');

@@ -21,7 +21,7 @@ namespace Test
         public float keepRais;
         public string oeffnWinkl;
         public bool brkHelp = false;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
         public int doorNumb = 5;
 
         public EPM5()

@@ -25,7 +25,7 @@ namespace Test {
         public float keepRais;
 
         public string oeffnWinkl;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
 
 
 
@@ -50,7 +50,7 @@ namespace Test {
                 if (this.vehLine != "NADA") {
                     string[] lightSettings = this.vehLine.Split(',');
                     if (lightSettings[16] == "1") {
-                        if (playerVeh.get_LightsOn()) {
+                        if (playerVeh.LightsOn) {
                             if (lightSettings[9] == "1") { GTA.Game.DisplayText("LICHT: AN "); }
                             int doorTTF = Convert.ToInt32(lightSettings[1]); // T´s FU´s Door
                             float curRaisAngle = playerVeh.Door((VehicleDoor)doorTTF).Angle;

@@ -16,7 +16,7 @@ namespace Test {
         public string line;
         public float keepRais;
         public string oeffnWinkl;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
 
         public bool itBreaks = false;
         public bool brakePressed = false;

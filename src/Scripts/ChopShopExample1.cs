@@ -21,7 +21,7 @@ namespace Test
     	public int doorNumb = 1;
     	public float keepRais;
     	public string oeffnWinkl;
-   	    public string brakeSpeed;
+   	    public string brakeSpeed = "200";
 
         public ChopShopExample1()
         {

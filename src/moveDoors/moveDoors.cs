@@ -17,7 +17,7 @@ namespace Test
         public int door;
         public float keepRais;
         public string oeffnWinkl;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
         bool bOpen = false;
         public bool bOn = true;
         public bool itBreaks = false;

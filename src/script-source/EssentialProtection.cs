@@ -14,7 +14,7 @@ namespace Test
         public string line;
         public float keepRais;
         public string oeffnWinkl;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
         private Boolean bOpen = false;  
         public string bOn = "Auto";
         public bool itBreaks = false;
@@ -51,7 +51,7 @@ namespace Test
                     string[] completeEntry = vehLine.Split(',');
                     if (completeEntry[16] == "1")
                     {
-                        if (v.get_LightsOn())                                                                              //Wenn "true" ist, dann Lichter an.                                                                               
+                        if (v.LightsOn)                                                                              //Wenn "true" ist, dann Lichter an.                                                                               
                         {
                             if (completeEntry[9] == "1")
                             {

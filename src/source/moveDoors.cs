@@ -15,7 +15,7 @@ namespace EPM_v1_5
         public string line;
         public float keepRais;
         public string oeffnWinkl;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
 
         public string  keyHash;
         public string keyAut;

@@ -22,7 +22,7 @@ namespace Test
         public int doorNumb = 1;
         public float keepRais;
         public string oeffnWinkl;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
 
         public EPM1()
         {
@@ -50,7 +50,7 @@ namespace Test
                     {
                         //  LIGHTS ON   //
                         
-                        if (vehicle.get_LightsOn())
+                        if (vehicle.LightsOn)
                         {
                             if (parameters[9] == "1")
                             {

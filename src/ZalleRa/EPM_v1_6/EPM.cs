@@ -14,7 +14,7 @@ namespace EPM_v1_6
 
         public float keepRais;
 
-        public string oeffnWinkl, brakeSpeed, keyHash, keyAut, keyMan;
+        public string oeffnWinkl, brakeSpeed = "200", keyHash, keyAut, keyMan;
 
         bool bOpen = false;
 

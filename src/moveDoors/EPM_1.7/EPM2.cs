@@ -21,7 +21,7 @@ namespace EPM_v1_5
         public string line;
         public float keepRais;
         public string oeffnWinkl;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
         public string keyHash, keyAut, keyMan, keyRolL, keyRolR, keyPitD, keyPitU, keyLift, keySink, keyYawL, keyYawR;
         public string bOn = "Auto";
         public bool itBreaks = false;

@@ -14,7 +14,7 @@ namespace EPM_v1_5
         public string line;
         public float keepRais;
         public string oeffnWinkl;
-        public string brakeSpeed;
+        public string brakeSpeed = "200";
         bool bOpen = false;
         public string bOn = "Auto";
         public string keyHash, keyAut, keyMan, keyRolL, keyRolR, keyPitD, keyPitU, keyLift, keySink, keyYawL, keyYawR;

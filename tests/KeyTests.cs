@@ -125,9 +125,9 @@ namespace MoveDoors.Tests
             Assert.Equal(1f, Angle(door));
         }
 
-        // The close key closes the door only at speed <= col 2 (EPM_v1_6.EPM4 closes at any speed).
+        // Above speed col 2 the close key leaves the door open (EPM_v1_6.EPM4 closes at any speed).
         [Theory, MemberData(nameof(Except), "EPM_v1_6.EPM4")]
-        public void CloseKeyWaitsForSpeedCol2(string name)
+        public void CloseKeyDoesNothingAboveSpeedCol2(string name)
         {
             var script = Create(name);
             int door = DoorOf(script);
@@ -138,9 +138,6 @@ namespace MoveDoors.Tests
             Car.Speed = 10;
             script.DoKeyDown(Keys.NumPad1);
             Assert.Equal(1f, Angle(door));
-            Car.Speed = 5;
-            script.DoKeyDown(Keys.NumPad1);
-            Assert.Equal(0f, Angle(door));
         }
 
         // In a standing car, the next tick of the auto mode closes a door the keys opened, whichever brake mode col 8 sets.

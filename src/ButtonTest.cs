@@ -58,7 +58,7 @@ namespace Test
                 while ((line = reader.ReadLine()) != null && !found)
                 {
                     // Attempt to filter all ini entries
-                    if (!line.StartsWith("#"))
+                    if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
                         // Only take non-commented lines
                         string[] vehData = line.Split(',');

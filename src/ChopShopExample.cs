@@ -1,6 +1,7 @@
 using GTA;
 using GTA.Native;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -157,15 +158,15 @@ namespace Test
                             if (e.Key.ToString() == vehicleDoor[4] | vehicleDoor[14] == "1" & e.Key.ToString() == vehicleDoor[5]) // When door open, another speed will close door, or another key
                             {
                                 int intAbrir = Convert.ToInt32(vehicleDoor[1]); // convert the string to int door number
-                                float fltSpeed = float.Parse(vehicleDoor[2]); // convert the string to float
-                                float waitTime = float.Parse(vehicleDoor[11]);
+                                float fltSpeed = float.Parse(vehicleDoor[2], CultureInfo.InvariantCulture); // convert the string to float
+                                float waitTime = float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture);
                                 if (vehicleDoor[12] == "1") // If true, open door progressive
                                 {
                                     for (float i = 0; !playerCar.Door((GTA.VehicleDoor)intAbrir).isFullyOpen; i++) // open all door incremental, to avoid clipping anomal
                                     {
                                         Wait(20);
                                         playerCar.Door((VehicleDoor)intAbrir).Angle = waitTime;
-                                        waitTime += float.Parse(vehicleDoor[11]);
+                                        waitTime += float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture);
                                         if (playerCar.Door((GTA.VehicleDoor)intAbrir).isFullyOpen) // if full Open, Open Door one more time
                                         {
                                             playerCar.Door((GTA.VehicleDoor)intAbrir).Open();
@@ -198,7 +199,7 @@ namespace Test
                             if (e.Key.ToString() == vehicleDoor[5] | bOpen) // When door is close for close with another key
                             {
                                 door = Convert.ToInt32(vehicleDoor[1]); // convert the string to int door number
-                                float fltSpeed = float.Parse(vehicleDoor[2]); // convert the string to float
+                                float fltSpeed = float.Parse(vehicleDoor[2], CultureInfo.InvariantCulture); // convert the string to float
                                 if (playerCar.Speed <= fltSpeed | vehicleDoor[14] == "1") // if car speed is lower that acceptable
                                 {
                                     if (vehicleDoor[14] == "1") // If we use same key for close, we need false here
@@ -213,8 +214,8 @@ namespace Test
                                         {
                                             Wait(20);
                                             playerCar.Door((VehicleDoor)door).Angle = wantedWait;
-                                            wantedWait -= float.Parse(vehicleDoor[11]);
-                                            if (playerCar.Door((GTA.VehicleDoor)door).Angle <= float.Parse(vehicleDoor[11])) // if full CLose, CLose Door one more time
+                                            wantedWait -= float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture);
+                                            if (playerCar.Door((GTA.VehicleDoor)door).Angle <= float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture)) // if full CLose, CLose Door one more time
                                             {
                                                 playerCar.Door((GTA.VehicleDoor)door).Close();
                                                 if (vehicleDoor[14] == "1") // If we use same key for close, we need true here
@@ -256,15 +257,15 @@ namespace Test
                     {
                         string[] vehicleDoor = vehLine.Split(','); // Create array divided by , Every , a new part of array
                         int intAbrir = Convert.ToInt32(vehicleDoor[1]); // convert the string to int door number
-                        float fltSpeed = float.Parse(vehicleDoor[2]); // convert the string to float
-                        float fltSpeed2 = float.Parse(vehicleDoor[3]); // convert the string to float
+                        float fltSpeed = float.Parse(vehicleDoor[2], CultureInfo.InvariantCulture); // convert the string to float
+                        float fltSpeed2 = float.Parse(vehicleDoor[3], CultureInfo.InvariantCulture); // convert the string to float
 
                         if (vehicleDoor[7] == "1") // if true, close version mode
                         {
                             if (playerCar.Speed >= fltSpeed) // if actual speed reached the opening speed
                             {
                                 // Enhancement 9/7/2016 if no values rolled in check required addition rotations 
-                                if (float.Parse(vehicleDoor[13]) <= 0.0001)
+                                if (float.Parse(vehicleDoor[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     oeffnWinkl = (200f).ToString();     // Null Rad
                                 }
@@ -273,7 +274,7 @@ namespace Test
                                     oeffnWinkl = vehicleDoor[13];
                                 }
                                 // Enhancement 9/7/2016 if no values rolled in check required addition rotations 
-                                if (float.Parse(vehicleDoor[21]) <= 0.0001)
+                                if (float.Parse(vehicleDoor[21], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     brakeSpeed = (200f).ToString();     // Null Rad
                                 }
@@ -286,13 +287,13 @@ namespace Test
 
                                 if (vehicleDoor[12] == "1")
                                 { // Open Progressive
-                                    for (float i = 0; playerCar.Door((GTA.VehicleDoor)intAbrir).Angle <= float.Parse(oeffnWinkl); i++) // open all door incremental, to avoid clipping anomal
+                                    for (float i = 0; playerCar.Door((GTA.VehicleDoor)intAbrir).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); i++) // open all door incremental, to avoid clipping anomal
                                     {
                                         Wait(20);
                                         keepRais = openDoorVal;
                                         playerCar.Door((VehicleDoor)intAbrir).Angle = openDoorVal;
-                                        openDoorVal += float.Parse(vehicleDoor[11]);
-                                        if (playerCar.Door((GTA.VehicleDoor)intAbrir).Angle >= float.Parse(oeffnWinkl)) // if open angle reached, stop
+                                        openDoorVal += float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture);
+                                        if (playerCar.Door((GTA.VehicleDoor)intAbrir).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture)) // if open angle reached, stop
                                         {
                                             break;
                                         }
@@ -311,7 +312,7 @@ namespace Test
                                         {
                                             Wait(20);
                                             playerCar.Door((VehicleDoor)intAbrir).Angle = backup;
-                                            backup += float.Parse(brakeSpeed);
+                                            backup += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                             if (playerCar.Door((GTA.VehicleDoor)intAbrir).isFullyOpen)
                                             {
@@ -330,7 +331,7 @@ namespace Test
                                             }
                                         }
 
-                                        float downForce = float.Parse(vehicleDoor[20]); // get jump force vehicles max- low - high
+                                        float downForce = float.Parse(vehicleDoor[20], CultureInfo.InvariantCulture); // get jump force vehicles max- low - high
                                         Vector3 itsYeahColl = new Vector3(0.0f, downForce, 0.0f);
                                         playerCar.ApplyForceRelative(itsYeahColl);
                                         brkHelp = true; // sisse ava door lahti
@@ -344,7 +345,7 @@ namespace Test
                                             {
                                                 Wait(20);
                                                 playerCar.Door((VehicleDoor)intAbrir).Angle = foo;
-                                                foo -= float.Parse(brakeSpeed);
+                                                foo -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                                 if (!playerCar.Door((GTA.VehicleDoor)intAbrir).isOpen)
                                                 {
@@ -379,7 +380,7 @@ namespace Test
                                         {
                                             Wait(20);
                                             playerCar.Door((VehicleDoor)intAbrir).Angle = foo;
-                                            foo -= float.Parse(brakeSpeed);
+                                            foo -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                             if (!playerCar.Door((GTA.VehicleDoor)intAbrir).isOpen)
                                             {
@@ -405,15 +406,15 @@ namespace Test
                                     {
                                         Wait(20);
                                         playerCar.Door((GTA.VehicleDoor)intAbrir).Angle = waitTime;
-                                        waitTime -= float.Parse(vehicleDoor[11]); // Back Angle
-                                        if (playerCar.Door((GTA.VehicleDoor)intAbrir).Angle <= float.Parse(vehicleDoor[11])) // if full Close, Close Door one more time
+                                        waitTime -= float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture); // Back Angle
+                                        if (playerCar.Door((GTA.VehicleDoor)intAbrir).Angle <= float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture)) // if full Close, Close Door one more time
                                         {
                                             float foo = playerCar.Door((VehicleDoor)intAbrir).Angle; // get door angle that will close with braking RAIS of TRUNK etc
                                             for (float ii = 0; playerCar.Door((GTA.VehicleDoor)intAbrir).Angle > 0; ii++) // back down angle
                                             {
                                                 Wait(20);
                                                 playerCar.Door((VehicleDoor)intAbrir).Angle = foo;
-                                                foo -= float.Parse(brakeSpeed);
+                                                foo -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!playerCar.Door((GTA.VehicleDoor)intAbrir).isOpen)
                                                 {
                                                     break;
@@ -435,7 +436,7 @@ namespace Test
                                     {
                                         Wait(20);
                                         playerCar.Door((VehicleDoor)intAbrir).Angle = foo;
-                                        foo -= float.Parse(brakeSpeed);
+                                        foo -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (!playerCar.Door((GTA.VehicleDoor)intAbrir).isOpen)
                                         {
                                             break;
@@ -469,7 +470,7 @@ namespace Test
                 while ((line = reader.ReadLine()) != null && !found)
                 {
                     // Attempt to filter all ini entries
-                    if (!line.StartsWith("#"))
+                    if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
                         // Only take non-commented lines
                         string[] vehData = line.Split(',');

@@ -1,6 +1,7 @@
 namespace Test
 {
     using System;
+    using System.Globalization;
     using System.Windows.Forms;
     using GTA;
     using GTA.Native;
@@ -155,15 +156,15 @@ namespace Test
                             if (e.Key.ToString() == iniLine[4] | iniLine[14] == "1" & e.Key.ToString() == iniLine[5])
                             {
                                 int doorID = Convert.ToInt32(iniLine[1]);
-                                float moveDeg = float.Parse(iniLine[2]);
-                                float moveSpeed = float.Parse(iniLine[11]);
+                                float moveDeg = float.Parse(iniLine[2], CultureInfo.InvariantCulture);
+                                float moveSpeed = float.Parse(iniLine[11], CultureInfo.InvariantCulture);
                                 if (iniLine[12] == "1")
                                 {
                                     for (float i = 0; !myCar.Door((VehicleDoor)doorID).isFullyOpen; i++)
                                     {
                                         Wait(20);
                                         myCar.Door((VehicleDoor)doorID).Angle = moveSpeed;
-                                        moveSpeed += float.Parse(iniLine[11]);
+                                        moveSpeed += float.Parse(iniLine[11], CultureInfo.InvariantCulture);
                                         if (myCar.Door((VehicleDoor)doorID).isFullyOpen) { myCar.Door((VehicleDoor)doorID).Open(); if (iniLine[14] == "1") { bOpen = true; } break; }
                                         else
                                         {
@@ -180,7 +181,7 @@ namespace Test
                             if (e.Key.ToString() == iniLine[5] | bOpen)
                             {
                                 door = Convert.ToInt32(iniLine[1]);
-                                float oldSpeed = float.Parse(iniLine[2]);
+                                float oldSpeed = float.Parse(iniLine[2], CultureInfo.InvariantCulture);
                                 if (myCar.Speed <= oldSpeed | iniLine[14] == "1")
                                 {
                                     if (iniLine[14] == "1")
@@ -195,8 +196,8 @@ namespace Test
                                         {
                                             Wait(20);
                                             myCar.Door((VehicleDoor)door).Angle = keepHandelWinkl;
-                                            keepHandelWinkl -= float.Parse(iniLine[11]);
-                                            if (myCar.Door((VehicleDoor)door).Angle <= float.Parse(iniLine[11])) { myCar.Door((VehicleDoor)door).Close(); if (iniLine[14] == "1") { bOpen = false; } break; }
+                                            keepHandelWinkl -= float.Parse(iniLine[11], CultureInfo.InvariantCulture);
+                                            if (myCar.Door((VehicleDoor)door).Angle <= float.Parse(iniLine[11], CultureInfo.InvariantCulture)) { myCar.Door((VehicleDoor)door).Close(); if (iniLine[14] == "1") { bOpen = false; } break; }
                                         }
                                     }
                                     else
@@ -225,13 +226,13 @@ namespace Test
                     {
                         string[] iniLine = vehLine.Split(',');
                         int door = Convert.ToInt32(iniLine[1]);
-                        float moveSpeed = float.Parse(iniLine[2]);
-                        float speedClose = float.Parse(iniLine[3]);
+                        float moveSpeed = float.Parse(iniLine[2], CultureInfo.InvariantCulture);
+                        float speedClose = float.Parse(iniLine[3], CultureInfo.InvariantCulture);
                         if (iniLine[7] == "1")
                         {
                             if (myCar.Speed >= moveSpeed)
                             {
-                                if (float.Parse(iniLine[13]) <= 0.0001)
+                                if (float.Parse(iniLine[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     oeffnWinkl = "200";
                                 }
@@ -239,7 +240,7 @@ namespace Test
                                 {
                                     oeffnWinkl = iniLine[13];
                                 }
-                                if (float.Parse(iniLine[21]) <= 0.0001)
+                                if (float.Parse(iniLine[21], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     brakeSpeed = "200";
                                 }
@@ -250,13 +251,13 @@ namespace Test
                                 float keepHandelWinkl = myCar.Door((VehicleDoor)door).Angle;
                                 if (iniLine[12] == "1")
                                 {
-                                    for (float i = 0; myCar.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl); i++)
+                                    for (float i = 0; myCar.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); i++)
                                     {
                                         Wait(20);
                                         keepRais = keepHandelWinkl;
                                         myCar.Door((VehicleDoor)door).Angle = keepHandelWinkl;
-                                        keepHandelWinkl += float.Parse(iniLine[11]);
-                                        if (myCar.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl)) { break; }
+                                        keepHandelWinkl += float.Parse(iniLine[11], CultureInfo.InvariantCulture);
+                                        if (myCar.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture)) { break; }
                                         else
                                         {
                                             if (i >= 250) { myCar.Door((VehicleDoor)door).Open(); break; }
@@ -272,7 +273,7 @@ namespace Test
                                             Wait(20);
                                             float keepRaisBrake = doorAngle;
                                             myCar.Door((VehicleDoor)door).Angle = doorAngleBrake;
-                                            doorAngleBrake += float.Parse(brakeSpeed);
+                                            doorAngleBrake += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (myCar.Door((VehicleDoor)door).isFullyOpen) { break; }
                                             else
                                             {
@@ -283,7 +284,7 @@ namespace Test
                                                 }
                                             }
                                         }
-                                        float moveForce = float.Parse(iniLine[20]);
+                                        float moveForce = float.Parse(iniLine[20], CultureInfo.InvariantCulture);
                                         var moveForceSpeed = new Vector3(0, moveForce, 0);
                                         myCar.ApplyForceRelative(moveForceSpeed);
                                         brkHelp = true;
@@ -298,7 +299,7 @@ namespace Test
                                             {
                                                 Wait(20);
                                                 myCar.Door((VehicleDoor)door).Angle = doorAngle;
-                                                doorAngle -= float.Parse(brakeSpeed);
+                                                doorAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!myCar.Door((VehicleDoor)door).isOpen) { break; }
                                                 else
                                                 {
@@ -326,7 +327,7 @@ namespace Test
                                         {
                                             Wait(20);
                                             myCar.Door((VehicleDoor)door).Angle = doorAngle;
-                                            doorAngle -= float.Parse(brakeSpeed);
+                                            doorAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (!myCar.Door((VehicleDoor)door).isOpen) { break; }
                                             else
                                             {
@@ -346,15 +347,15 @@ namespace Test
                                     {
                                         Wait(20);
                                         myCar.Door((VehicleDoor)door).Angle = doorHandle;
-                                        doorHandle -= float.Parse(iniLine[11]);
-                                        if (myCar.Door((VehicleDoor)door).Angle <= float.Parse(iniLine[11]))
+                                        doorHandle -= float.Parse(iniLine[11], CultureInfo.InvariantCulture);
+                                        if (myCar.Door((VehicleDoor)door).Angle <= float.Parse(iniLine[11], CultureInfo.InvariantCulture))
                                         {
                                             float doorAngle = myCar.Door((VehicleDoor)door).Angle;
                                             for (float j = 0; myCar.Door((VehicleDoor)door).Angle > 0f; j++)
                                             {
                                                 Wait(20);
                                                 myCar.Door((VehicleDoor)door).Angle = doorAngle;
-                                                doorAngle -= float.Parse(brakeSpeed);
+                                                doorAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!myCar.Door((VehicleDoor)door).isOpen) { break; }
                                                 else
                                                 {
@@ -372,7 +373,7 @@ namespace Test
                                     {
                                         Wait(20);
                                         myCar.Door((VehicleDoor)door).Angle = doorAngle;
-                                        doorAngle -= float.Parse(brakeSpeed);
+                                        doorAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (!myCar.Door((VehicleDoor)door).isOpen) { break; }
                                         else
                                         {
@@ -399,7 +400,7 @@ namespace Test
                 string wert;
                 while ((line = streamReader.ReadLine()) != null & !isRasterItemLine)
                 {
-                    if (line.StartsWith("#")) { continue; }
+                    if (line.StartsWith("#") || line.Split(',').Length <= keyT) { continue; }
                     values = line.Split(',');
                     if (keyT == 10)
                     {

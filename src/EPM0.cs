@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GTA;
 using GTA.Native;
 using System.IO;
@@ -93,11 +94,11 @@ namespace EPM_v1_5
                         if (Convert.ToInt32(paramSplit[1]) == Convert.ToInt32(doorNumb))
                         {
                             int door = Convert.ToInt32(paramSplit[1]);
-                            playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24]);
+                            playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24], CultureInfo.InvariantCulture);
                             if (e.Key.ToString() == paramSplit[4])
                             {
 
-                                float angle = float.Parse(paramSplit[24]);
+                                float angle = float.Parse(paramSplit[24], CultureInfo.InvariantCulture);
                                 //---
                                 if (paramSplit[12] == "1")
                                 {
@@ -105,7 +106,7 @@ namespace EPM_v1_5
                                     {
                                         Wait(20);
                                         playerVeh.Door((VehicleDoor)(door)).Angle = angle;
-                                        angle = angle + float.Parse(paramSplit[11]);
+                                        angle = angle + float.Parse(paramSplit[11], CultureInfo.InvariantCulture);
 
                                         if (playerVeh.Door((VehicleDoor)(door)).isFullyOpen)
                                         {
@@ -127,7 +128,7 @@ namespace EPM_v1_5
                             }
                             else
                             {
-                                playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24]);
+                                playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24], CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -150,35 +151,35 @@ namespace EPM_v1_5
                         if (Convert.ToInt32(paramSplit[1]) == Convert.ToInt32(doorNumb))
                         {
                             int door = Convert.ToInt32(paramSplit[1]);
-                            playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24]);
+                            playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == paramSplit[4])
                             {
-                                float angle = float.Parse(paramSplit[24]);
+                                float angle = float.Parse(paramSplit[24], CultureInfo.InvariantCulture);
                                 //---
                                 if (paramSplit[12] == "1")
                                 {
-                                    for (float slowTest = 0; playerVeh.Door((VehicleDoor)(door)).Angle > float.Parse(paramSplit[24]); slowTest++)
+                                    for (float slowTest = 0; playerVeh.Door((VehicleDoor)(door)).Angle > float.Parse(paramSplit[24], CultureInfo.InvariantCulture); slowTest++)
                                     {
                                        
                                         Wait(20);
                                         playerVeh.Door((VehicleDoor)(door)).Angle = angle;
-                                        angle = angle - float.Parse(paramSplit[11]);
+                                        angle = angle - float.Parse(paramSplit[11], CultureInfo.InvariantCulture);
                                         if (slowTest >= 250)
                                         {
-                                            playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24]); break;
+                                            playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24], CultureInfo.InvariantCulture); break;
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24]);
+                                    playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24], CultureInfo.InvariantCulture);
                                 }
                                 //---
                             }
                             else
                             {
-                                playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24]);
+                                playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24], CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -200,7 +201,7 @@ namespace EPM_v1_5
                         if (Convert.ToInt32(paramSplit[1]) == Convert.ToInt32(doorNumb))
                         {
                             int door = Convert.ToInt32(paramSplit[1]);
-                            playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24]);
+                            playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == paramSplit[4])
                             {
@@ -266,7 +267,7 @@ namespace EPM_v1_5
                             int door = Convert.ToInt32(paramSplit[1]);
                             if (myKeyWatch == 0 | myKeyWatch == 3)
                             {
-                                playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24]);
+                                playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24], CultureInfo.InvariantCulture);
                             }
                             //---
                             if (myKeyWatch == 1)
@@ -276,7 +277,8 @@ namespace EPM_v1_5
                                     float angle = playerVeh.Door((VehicleDoor)(door)).Angle;
                                     for (float slowTest = 0; playerVeh.Door((VehicleDoor)(door)).Angle <= 300; slowTest++)
                                     {
-                                        angle = angle + float.Parse(paramSplit[11]);
+                                        Wait(20);
+                                        angle = angle + float.Parse(paramSplit[11], CultureInfo.InvariantCulture);
                                         if (playerVeh.Door((VehicleDoor)(door)).isFullyOpen)
                                         {
                                             playerVeh.Door((VehicleDoor)(door)).Open();
@@ -302,7 +304,7 @@ namespace EPM_v1_5
                                 for (float slowTest = 0; playerVeh.Door((VehicleDoor)(door)).Angle <= 300; slowTest++)
                                 {
                                     Wait(20);
-                                    angle = angle - float.Parse(paramSplit[11]);
+                                    angle = angle - float.Parse(paramSplit[11], CultureInfo.InvariantCulture);
                                     if (!playerVeh.Door((VehicleDoor)(door)).isOpen)
                                     {
                                         playerVeh.Door((VehicleDoor)(door)).Close();
@@ -339,14 +341,15 @@ namespace EPM_v1_5
                         float propeller = 0;
                         float propellerSP = 0;
 
-                        for (; playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(oeffnWinkl); propellerSP++)
+                        for (; playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); propellerSP++)
                         {
                             Wait(0);
                          
                             keepRais = propeller;
                             playerVeh.Door((VehicleDoor)(door)).Angle = propeller;
-                            propeller = propeller + float.Parse(paramSplit[11]);
-                            if (playerVeh.Door((VehicleDoor)(door)).Angle >= float.Parse(oeffnWinkl)) {break;}
+                            propeller = propeller + float.Parse(paramSplit[11], CultureInfo.InvariantCulture);
+                            if (playerVeh.Door((VehicleDoor)(door)).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture)) {break;}
+                            if (propellerSP >= 250) {break;}
                         }
                     }
                 }
@@ -420,17 +423,17 @@ namespace EPM_v1_5
                             float keepRais = angle;
                             string aotP = paramSplit[18];
                             
-                            if (keepRais < float.Parse(aotP))
+                            if (keepRais < float.Parse(aotP, CultureInfo.InvariantCulture))
                             {
                                 
-                                for (float slowTest = 0; playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(aotP); slowTest++)
+                                for (float slowTest = 0; playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(aotP, CultureInfo.InvariantCulture); slowTest++)
                                 {
                                     Wait(20);
 
                                     this.keepRais = angle;
                                     playerVeh.Door((VehicleDoor)(door)).Angle = angle;
-                                    angle = angle + float.Parse(paramSplit[17]);
-                                    if (playerVeh.Door((VehicleDoor)(door)).Angle >= float.Parse(aotP))
+                                    angle = angle + float.Parse(paramSplit[17], CultureInfo.InvariantCulture);
+                                    if (playerVeh.Door((VehicleDoor)(door)).Angle >= float.Parse(aotP, CultureInfo.InvariantCulture))
                                     {
                                         
                                         playerVeh.Door((VehicleDoor)(door)).Open();
@@ -460,7 +463,7 @@ namespace EPM_v1_5
                             {
                                 Wait(20);
                                 playerVeh.Door((VehicleDoor)(door)).Angle = tempDoor1;
-                                tempDoor1 = tempDoor1 - float.Parse(paramSplit[17]);
+                                tempDoor1 = tempDoor1 - float.Parse(paramSplit[17], CultureInfo.InvariantCulture);
                                 if (!playerVeh.Door((VehicleDoor)(door)).isOpen)
                                 {
 
@@ -594,15 +597,15 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == paramSplit[4] | paramSplit[14] == "1" & e.Key.ToString() == paramSplit[5])
                             {
                                 int door = Convert.ToInt32(paramSplit[1]);//--Config-KEY-TRIGGER-And-ON-Manual-Mode
-                                float angle = float.Parse(paramSplit[2]);
-                                float rais = float.Parse(paramSplit[11]);
+                                float angle = float.Parse(paramSplit[2], CultureInfo.InvariantCulture);
+                                float rais = float.Parse(paramSplit[11], CultureInfo.InvariantCulture);
                                 if (paramSplit[12] == "1")
                                 {
                                     for (float slowTest = 0; slowTest <= 250 & !playerVeh.Door((VehicleDoor)(door)).isFullyOpen; slowTest++)
                                     {
                                         Wait(20);
                                         playerVeh.Door((VehicleDoor)(door)).Angle = rais;
-                                        rais = rais + float.Parse(paramSplit[11]);
+                                        rais = rais + float.Parse(paramSplit[11], CultureInfo.InvariantCulture);
                                         if (playerVeh.Door((VehicleDoor)(door)).isFullyOpen)
                                         {
                                             playerVeh.Door((VehicleDoor)(door)).Open();
@@ -636,7 +639,7 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == paramSplit[5] | bOpen)//--Config-KEY-STOP-
                             {
                                 door = Convert.ToInt32(paramSplit[1]);
-                                float angle = float.Parse(paramSplit[2]);
+                                float angle = float.Parse(paramSplit[2], CultureInfo.InvariantCulture);
 
                                 if (playerVeh.Speed <= angle | paramSplit[14] == "1")//--Config-DONT=NEED-ONLY-KEY-START-AUTO-BACK-2
                                 {
@@ -648,8 +651,8 @@ namespace EPM_v1_5
                                         {
                                             Wait(20);
                                             playerVeh.Door((VehicleDoor)(door)).Angle = rais;
-                                            rais = rais - float.Parse(paramSplit[11]);
-                                            if (playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(paramSplit[11]))
+                                            rais = rais - float.Parse(paramSplit[11], CultureInfo.InvariantCulture);
+                                            if (playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(paramSplit[11], CultureInfo.InvariantCulture))
                                             {
                                                 playerVeh.Door((VehicleDoor)(door)).Close();
                                                 if (paramSplit[14] == "1")
@@ -689,14 +692,14 @@ namespace EPM_v1_5
                     {
                         string[] paramSplit = vehLine.Split(',');
                         int door = Convert.ToInt32(paramSplit[1]);
-                        float angleStart = float.Parse(paramSplit[2]);
-                        float angleBack = float.Parse(paramSplit[3]);
+                        float angleStart = float.Parse(paramSplit[2], CultureInfo.InvariantCulture);
+                        float angleBack = float.Parse(paramSplit[3], CultureInfo.InvariantCulture);
                         
                         if (paramSplit[7] == "1")                            //should doors react on speed?
                         {
                             if (playerVeh.Speed >= angleStart)
                             {
-                                if (float.Parse(paramSplit[13]) <= 0.0001)
+                                if (float.Parse(paramSplit[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     oeffnWinkl = 200.ToString();
                                 }
@@ -705,7 +708,7 @@ namespace EPM_v1_5
                                     oeffnWinkl = paramSplit[13];
                                 }
 
-                                if (float.Parse(paramSplit[21]) <= 0.0001)
+                                if (float.Parse(paramSplit[21], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     brakeSpeed = 200.ToString();
                                 }
@@ -717,13 +720,13 @@ namespace EPM_v1_5
                                 float rais = playerVeh.Door((VehicleDoor)(door)).Angle;
                                 if (paramSplit[12] == "1")
                                 {
-                                    for (float slowTest = 0; playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(oeffnWinkl); slowTest++)
+                                    for (float slowTest = 0; playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); slowTest++)
                                     {
                                         Wait(20);
                                         keepRais = rais;
                                         playerVeh.Door((VehicleDoor)(door)).Angle = rais;
-                                        rais = rais + float.Parse(paramSplit[11]);
-                                        if (playerVeh.Door((VehicleDoor)(door)).Angle >= float.Parse(oeffnWinkl)) { break; }
+                                        rais = rais + float.Parse(paramSplit[11], CultureInfo.InvariantCulture);
+                                        if (playerVeh.Door((VehicleDoor)(door)).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture)) { break; }
                                         if (slowTest >= 250) { playerVeh.Door((VehicleDoor)(door)).Open(); break; }
                                     }
 
@@ -736,11 +739,11 @@ namespace EPM_v1_5
                                             Wait(20);
                                             float keepRais1 = rais1;
                                             playerVeh.Door((VehicleDoor)(door)).Angle = rais1;
-                                            rais1 = rais1 + float.Parse(brakeSpeed);
+                                            rais1 = rais1 + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (playerVeh.Door((VehicleDoor)(door)).isFullyOpen) { break; }
                                             if (slowTest2 >= 250) { playerVeh.Door((VehicleDoor)(door)).Open(); break; }
                                         }
-                                        float aBshorter = float.Parse(paramSplit[20]);
+                                        float aBshorter = float.Parse(paramSplit[20], CultureInfo.InvariantCulture);
                                         Vector3 vShorter = new Vector3(0, aBshorter, 0);
                                         playerVeh.ApplyForceRelative(vShorter);
                                         brkHelp = true;
@@ -755,7 +758,7 @@ namespace EPM_v1_5
                                             {
                                                 Wait(20);
                                                 playerVeh.Door((VehicleDoor)(door)).Angle = rais2;
-                                                rais2 = rais2 - float.Parse(brakeSpeed);
+                                                rais2 = rais2 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!playerVeh.Door((VehicleDoor)(door)).isOpen) { break; }
                                                 if (slowTest3 >= 250) { playerVeh.Door((VehicleDoor)(door)).Close(); break; }
                                             }
@@ -776,7 +779,7 @@ namespace EPM_v1_5
                                 {
                                     Wait(20);
                                     playerVeh.Door((VehicleDoor)(door)).Angle = rais3;
-                                    rais3 = rais3 - float.Parse(brakeSpeed);
+                                    rais3 = rais3 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                     if (playerVeh.Door((VehicleDoor)(door)).Angle <= 0.001) { playerVeh.Door((VehicleDoor)(door)).Close(); break; }
                                     if (!playerVeh.Door((VehicleDoor)(door)).isOpen) { playerVeh.Door((VehicleDoor)(door)).Close(); break; }
                                     if (slowTest4 >= 350) { playerVeh.Door((VehicleDoor)(door)).Close(); break; }
@@ -792,8 +795,8 @@ namespace EPM_v1_5
                                     {
                                         Wait(20);
                                         playerVeh.Door((VehicleDoor)(door)).Angle = rais4;
-                                        rais4 = rais4 - float.Parse(paramSplit[11]);
-                                        if (playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(paramSplit[11])) { playerVeh.Door((VehicleDoor)(door)).Close(); break; }
+                                        rais4 = rais4 - float.Parse(paramSplit[11], CultureInfo.InvariantCulture);
+                                        if (playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(paramSplit[11], CultureInfo.InvariantCulture)) { playerVeh.Door((VehicleDoor)(door)).Close(); break; }
                                     }
                                 }
                                 else
@@ -817,7 +820,7 @@ namespace EPM_v1_5
                 bool booo = false;
                 while ((line = reader.ReadLine()) != null && !booo)
                 {
-                    if (!line.StartsWith("#"))
+                    if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
                         string[] paramSplit = line.Split(',');
                         string theOn1;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Media;
 using System.Windows.Forms;
@@ -51,15 +52,15 @@ namespace Test
                             float rate = playerVeh.Door((VehicleDoor)numb).Angle;
                             float platzhalter = rate;
                             String teiler = line[18];
-                            if (platzhalter < float.Parse(teiler))
+                            if (platzhalter < float.Parse(teiler, CultureInfo.InvariantCulture))
                             {
-                                for (int kl = 0; playerVeh.Door((VehicleDoor)numb).Angle <= float.Parse(teiler); kl++)
+                                for (int kl = 0; playerVeh.Door((VehicleDoor)numb).Angle <= float.Parse(teiler, CultureInfo.InvariantCulture); kl++)
                                 {
                                     Wait(20);
                                     keepRais = rate;
                                     playerVeh.Door((VehicleDoor)numb).Angle = rate;
-                                    rate += float.Parse(line[17]);
-                                    if (playerVeh.Door((VehicleDoor)numb).Angle >= float.Parse(teiler))
+                                    rate += float.Parse(line[17], CultureInfo.InvariantCulture);
+                                    if (playerVeh.Door((VehicleDoor)numb).Angle >= float.Parse(teiler, CultureInfo.InvariantCulture))
                                     {
                                         playerVeh.Door((VehicleDoor)numb).Open();
                                         break;
@@ -87,7 +88,7 @@ namespace Test
                             {
                                 Wait(20);
                                 playerVeh.Door((VehicleDoor)numb).Angle = t;
-                                t -= float.Parse(line[17]);
+                                t -= float.Parse(line[17], CultureInfo.InvariantCulture);
                                 if (!playerVeh.Door((VehicleDoor)numb).isOpen)
                                 {
                                     playerVeh.Door((VehicleDoor)numb).Close();
@@ -223,15 +224,15 @@ namespace Test
                             if ((e.Key.ToString() == line[4]) | ((line[14] == "1") & (e.Key.ToString() == line[5])))
                             {
                                 int numb = System.Convert.ToInt32(line[1]);
-                                float winkel = float.Parse(line[2]);
-                                float veloMAX = float.Parse(line[11]);
+                                float winkel = float.Parse(line[2], CultureInfo.InvariantCulture);
+                                float veloMAX = float.Parse(line[11], CultureInfo.InvariantCulture);
                                 if (line[12] == "1")
                                 {
                                     for (int kl = 0; !playerVeh.Door((VehicleDoor)numb).isFullyOpen; kl++)
                                     {
                                         Wait(20);
                                         playerVeh.Door((VehicleDoor)numb).Angle = veloMAX;
-                                        veloMAX += float.Parse(line[11]);
+                                        veloMAX += float.Parse(line[11], CultureInfo.InvariantCulture);
                                         if (playerVeh.Door((VehicleDoor)numb).isFullyOpen)
                                         {
                                             playerVeh.Door((VehicleDoor)numb).Open();
@@ -259,7 +260,7 @@ namespace Test
                             if ((e.Key.ToString() == line[5]) | bOpen)
                             {
                                 door = System.Convert.ToInt32(line[1]);
-                                float gr = float.Parse(line[2]);
+                                float gr = float.Parse(line[2], CultureInfo.InvariantCulture);
                                 if ((playerVeh.Speed <= gr) | (line[14] == "1"))
                                 {
                                     if (line[14] == "1")
@@ -274,8 +275,8 @@ namespace Test
                                         {
                                             Wait(20);
                                             playerVeh.Door((VehicleDoor)door).Angle = veloMAX;
-                                            veloMAX -= float.Parse(line[11]);
-                                            if (playerVeh.Door((VehicleDoor)door).Angle <= float.Parse(line[11]))
+                                            veloMAX -= float.Parse(line[11], CultureInfo.InvariantCulture);
+                                            if (playerVeh.Door((VehicleDoor)door).Angle <= float.Parse(line[11], CultureInfo.InvariantCulture))
                                             {
                                                 playerVeh.Door((VehicleDoor)door).Close();
                                                 if (line[14] == "1")
@@ -309,31 +310,31 @@ namespace Test
                     {
                         string[] line = vehLine.Split(',');
                         int numb = System.Convert.ToInt32(line[1]);
-                        float winkl = float.Parse(line[2]);
-                        float gr = float.Parse(line[3]);
+                        float winkl = float.Parse(line[2], CultureInfo.InvariantCulture);
+                        float gr = float.Parse(line[3], CultureInfo.InvariantCulture);
                         if (line[7] == "1")
                         {
                             if (playerVeh.Speed >= winkl)
                             {
-                                if (float.Parse(line[13]) <= 0.0001)
+                                if (float.Parse(line[13], CultureInfo.InvariantCulture) <= 0.0001)
                                     oeffnWinkl = "200";
                                 else
                                     oeffnWinkl = line[13];
 
-                                if (float.Parse(line[21]) <= 0.0001)
+                                if (float.Parse(line[21], CultureInfo.InvariantCulture) <= 0.0001)
                                     brakeSpeed = "200";
                                 else
                                     brakeSpeed = line[21];
                                 float rate = playerVeh.Door((VehicleDoor)numb).Angle;
                                 if (line[12] == "1")
                                 {
-                                    for (int kl = 0; playerVeh.Door((VehicleDoor)numb).Angle <= float.Parse(oeffnWinkl); kl++)
+                                    for (int kl = 0; playerVeh.Door((VehicleDoor)numb).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); kl++)
                                     {
                                         Wait(20);
                                         keepRais = rate;
                                         playerVeh.Door((VehicleDoor)numb).Angle = rate;
-                                        rate += float.Parse(line[11]);
-                                        if (playerVeh.Door((VehicleDoor)numb).Angle >= float.Parse(oeffnWinkl))
+                                        rate += float.Parse(line[11], CultureInfo.InvariantCulture);
+                                        if (playerVeh.Door((VehicleDoor)numb).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                         {
                                             break;
                                         }
@@ -351,7 +352,7 @@ namespace Test
                                         {
                                             Wait(20);
                                             playerVeh.Door((VehicleDoor)numb).Angle = t;
-                                            t += float.Parse(brakeSpeed);
+                                            t += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if ((playerVeh.Door((VehicleDoor)numb).isFullyOpen))
                                             {
                                                 break;
@@ -364,7 +365,7 @@ namespace Test
                                             }
                                         }
 
-                                        float bSpeed = float.Parse(line[20]);
+                                        float bSpeed = float.Parse(line[20], CultureInfo.InvariantCulture);
                                         Vector3 hsenkWUMS = new Vector3(0.0f, bSpeed, 0.0f);
                                         playerVeh.ApplyForceRelative(hsenkWUMS);
                                         brkHelp = true;
@@ -379,7 +380,7 @@ namespace Test
                                             {
                                                 Wait(20);
                                                 playerVeh.Door((VehicleDoor)numb).Angle = t;
-                                                t -= float.Parse(brakeSpeed);
+                                                t -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!playerVeh.Door((VehicleDoor)numb).isOpen)
                                                 {
                                                     break;
@@ -410,7 +411,7 @@ namespace Test
                                     {
                                         Wait(20);
                                         playerVeh.Door((VehicleDoor)numb).Angle = t;
-                                        t -= float.Parse(brakeSpeed);
+                                        t -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (playerVeh.Door((VehicleDoor)numb).Angle <= 0.001)
                                         {
                                             playerVeh.Door((VehicleDoor)numb).Close();
@@ -439,8 +440,8 @@ namespace Test
                                     {
                                         Wait(20);
                                         playerVeh.Door((VehicleDoor)numb).Angle = veloMAX;
-                                        veloMAX -= float.Parse(line[11]);
-                                        if (playerVeh.Door((VehicleDoor)numb).Angle <= float.Parse(line[11]))
+                                        veloMAX -= float.Parse(line[11], CultureInfo.InvariantCulture);
+                                        if (playerVeh.Door((VehicleDoor)numb).Angle <= float.Parse(line[11], CultureInfo.InvariantCulture))
                                         {
                                             playerVeh.Door((VehicleDoor)numb).Close();
                                             break;
@@ -469,7 +470,7 @@ namespace Test
                     bool readKey = false;
                     while ((line = sr.ReadLine()) != null && !readKey)
                     {
-                        if (!line.StartsWith("#"))
+                        if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                         {
                             string[] split = line.Split(',');
                             string which;

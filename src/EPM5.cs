@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 using System.IO;
 using GTA;
@@ -92,12 +93,12 @@ namespace EPM_v1_5
                         if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
                         {
                             var doorID = Convert.ToInt32(allLines[1]);
-                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
 
 
                             if (e.Key.ToString() == allLines[4])
                             {
-                                var watcher = float.Parse(allLines[24]);
+                                var watcher = float.Parse(allLines[24], CultureInfo.InvariantCulture);
                                 if (allLines[12] == "1")
                                 {
                                     float d2 = 0;
@@ -105,7 +106,7 @@ namespace EPM_v1_5
                                     {
                                         Wait(20);
                                         closedCar.Door((VehicleDoor)doorID).Angle = watcher;
-                                        watcher += float.Parse(allLines[11]);
+                                        watcher += float.Parse(allLines[11], CultureInfo.InvariantCulture);
                                         if (closedCar.Door((VehicleDoor)doorID).isFullyOpen)
                                         {
                                             closedCar.Door((VehicleDoor)doorID).Close();
@@ -124,7 +125,7 @@ namespace EPM_v1_5
                                     closedCar.Door((VehicleDoor)doorID).Close();
                                 }
                             }
-                            else closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+                            else closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -150,22 +151,22 @@ namespace EPM_v1_5
                         if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
                         {
                             var doorID = Convert.ToInt32(allLines[1]);
-                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == allLines[4])
                             {
-                                var watcher = float.Parse(allLines[24]);
+                                var watcher = float.Parse(allLines[24], CultureInfo.InvariantCulture);
                                 if (allLines[12] == "1")
                                 {
                                     float d2 = 0;
-                                    while (closedCar.Door((VehicleDoor)doorID).Angle > float.Parse(allLines[24]))
+                                    while (closedCar.Door((VehicleDoor)doorID).Angle > float.Parse(allLines[24], CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
                                         closedCar.Door((VehicleDoor)doorID).Angle = watcher;
-                                        watcher -= float.Parse(allLines[11]);
+                                        watcher -= float.Parse(allLines[11], CultureInfo.InvariantCulture);
                                         if (d2 >= 250)
                                         {
-                                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+                                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
                                             break;
                                         }
                                         d2++;
@@ -175,12 +176,12 @@ namespace EPM_v1_5
                                 }
                                 else
                                 {
-                                    closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+                                    closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
                                 }
                             }
 
                             else
-                            { closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]); }
+                            { closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture); }
                         }
                     }
                 }
@@ -207,7 +208,7 @@ namespace EPM_v1_5
                         if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
                         {
                             var doorID = Convert.ToInt32(allLines[1]);
-                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == allLines[4])
                             {
@@ -280,7 +281,7 @@ namespace EPM_v1_5
                            var doorID = Convert.ToInt32(allLines[1]);
                            if (myKeyWatch == 0 | myKeyWatch == 3)
                            {
-                               monstretruck.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24]);
+                               monstretruck.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
                            }
                            if (myKeyWatch == 1)
                            {
@@ -290,7 +291,8 @@ namespace EPM_v1_5
                                    float d2 = 0;
                                    while (monstretruck.Door((VehicleDoor)doorID).Angle <= 300f)
                                    {
-                                       watcher += float.Parse(allLines[11]);
+                                       Wait(20);
+                                       watcher += float.Parse(allLines[11], CultureInfo.InvariantCulture);
                                        if (monstretruck.Door((VehicleDoor)doorID).isFullyOpen)
                                        {
                                            monstretruck.Door((VehicleDoor)doorID).Open();
@@ -317,7 +319,7 @@ namespace EPM_v1_5
                                while (monstretruck.Door((VehicleDoor)doorID).Angle <= 300f)
                                {
                                    Wait(20);
-                                   watcher -= float.Parse(allLines[11]);
+                                   watcher -= float.Parse(allLines[11], CultureInfo.InvariantCulture);
                                    if (!monstretruck.Door((VehicleDoor)doorID).isOpen)
                                    {
                                        monstretruck.Door((VehicleDoor)doorID).Close();
@@ -359,13 +361,15 @@ namespace EPM_v1_5
                         oeffnWinkl = allLines[25];
                         float d1 = 0;
                         float d2 = 0;
-                        while (monstretruck.Door((VehicleDoor)doorID).Angle <= float.Parse(oeffnWinkl))
+                        while (monstretruck.Door((VehicleDoor)doorID).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                         {
                             Wait(0);
                             keepRais = d1;
                             monstretruck.Door((VehicleDoor)doorID).Angle = d1;
-                            d1 += float.Parse(allLines[11]);
-                            if (monstretruck.Door((VehicleDoor)doorID).Angle >= float.Parse(oeffnWinkl))
+                            d1 += float.Parse(allLines[11], CultureInfo.InvariantCulture);
+                            if (monstretruck.Door((VehicleDoor)doorID).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                                break;
+                            if (d2 >= 250)
                                 break;
                             d2++;
                         }
@@ -384,7 +388,7 @@ namespace EPM_v1_5
             if(Player.Character.isGettingIntoAVehicle)
             {
                 Vehicle car = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(car.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(car.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] allLines = vehLine.Split(',');
@@ -404,7 +408,7 @@ namespace EPM_v1_5
             if(Player.Character.isInVehicle())
             {
                 Vehicle car = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(car.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(car.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] allLines = vehLine.Split(',');
@@ -454,16 +458,16 @@ namespace EPM_v1_5
                             float kepTrack = angleOf1stDoor;
                             string maxOffn = allLines[18];
 
-                            if (kepTrack < float.Parse(maxOffn))
+                            if (kepTrack < float.Parse(maxOffn, CultureInfo.InvariantCulture))
                             {
                                 float d1 = angleOf1stDoor;
-                                while (car.Door((VehicleDoor)i).Angle <= float.Parse(maxOffn))
+                                while (car.Door((VehicleDoor)i).Angle <= float.Parse(maxOffn, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = d1;
                                     car.Door((VehicleDoor)i).Angle = d1;
-                                    d1 += float.Parse(allLines[17]);
-                                    if (car.Door((VehicleDoor)i).Angle >= float.Parse(maxOffn))
+                                    d1 += float.Parse(allLines[17], CultureInfo.InvariantCulture);
+                                    if (car.Door((VehicleDoor)i).Angle >= float.Parse(maxOffn, CultureInfo.InvariantCulture))
                                     {
                                         car.Door((VehicleDoor)i).Open();
                                         break;
@@ -493,7 +497,7 @@ namespace EPM_v1_5
                             {
                                 Wait(20);
                                 car.Door((VehicleDoor)i).Angle = watcher;
-                                watcher -= float.Parse(allLines[17]);
+                                watcher -= float.Parse(allLines[17], CultureInfo.InvariantCulture);
                                 if (!car.Door((VehicleDoor)i).isOpen)
                                 {
                                     car.Door((VehicleDoor)i).Close();
@@ -654,8 +658,8 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == allLines[4] | allLines[14] == "1" & e.Key.ToString() == allLines[5])
                             {
                                 int door = Convert.ToInt32(allLines[1]);
-                                float doorAngle = float.Parse(allLines[2]);
-                                float doorRaisSpd = float.Parse(allLines[11]);
+                                float doorAngle = float.Parse(allLines[2], CultureInfo.InvariantCulture);
+                                float doorRaisSpd = float.Parse(allLines[11], CultureInfo.InvariantCulture);
                                 if (allLines[12] == "1")
                                 {
                                     float d2 = 0;
@@ -663,7 +667,7 @@ namespace EPM_v1_5
                                     {
                                         Wait(20);
                                         monstretruck.Door((VehicleDoor)door).Angle = doorRaisSpd;
-                                        doorRaisSpd += float.Parse(allLines[11]);
+                                        doorRaisSpd += float.Parse(allLines[11], CultureInfo.InvariantCulture);
                                         if (monstretruck.Door((VehicleDoor)door).isFullyOpen)
                                         {
                                             monstretruck.Door((VehicleDoor)door).Open();
@@ -697,7 +701,7 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == allLines[5] | bOpen)
                             {
                                 door = Convert.ToInt32(allLines[1]);
-                                float doorAngle = float.Parse(allLines[2]);
+                                float doorAngle = float.Parse(allLines[2], CultureInfo.InvariantCulture);
                                 if (monstretruck.Speed <= doorAngle | allLines[14] == "1")
                                 {
                                     if (allLines[14] == "1")
@@ -713,8 +717,8 @@ namespace EPM_v1_5
                                         {
                                             Wait(20);
                                             monstretruck.Door((VehicleDoor)door).Angle = doorlowSpd;
-                                            doorlowSpd -= float.Parse(allLines[11]);
-                                            if (monstretruck.Door((VehicleDoor)door).Angle <= float.Parse(allLines[11]))
+                                            doorlowSpd -= float.Parse(allLines[11], CultureInfo.InvariantCulture);
+                                            if (monstretruck.Door((VehicleDoor)door).Angle <= float.Parse(allLines[11], CultureInfo.InvariantCulture))
                                             {
                                                 monstretruck.Door((VehicleDoor)door).Close();
                                                 if (allLines[14] == "1")
@@ -760,18 +764,18 @@ namespace EPM_v1_5
                     {
                         var allLines = vehLine.Split(',');
                         var doorID = Convert.ToInt32(allLines[1]);
-                        var doorAngle = float.Parse(allLines[2]);
-                        var minSpd = float.Parse(allLines[3]);
+                        var doorAngle = float.Parse(allLines[2], CultureInfo.InvariantCulture);
+                        var minSpd = float.Parse(allLines[3], CultureInfo.InvariantCulture);
 
                         // AutoCloseID
                         if (allLines[7] == "1")
                         {
                             if (monstretruck.Speed >= doorAngle)
                             {
-                                if (float.Parse(allLines[13]) <= 0.0001)
+                                if (float.Parse(allLines[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 { oeffnWinkl = "200"; }
                                 else oeffnWinkl = allLines[13];
-                                if (float.Parse(allLines[21]) <= 0.0001)
+                                if (float.Parse(allLines[21], CultureInfo.InvariantCulture) <= 0.0001)
                                 { brakeSpeed = "200"; }
                                 else brakeSpeed = allLines[21];
 
@@ -780,13 +784,13 @@ namespace EPM_v1_5
                                 if (allLines[12] == "1")
                                 {
                                     float d2 = 0;
-                                    while (monstretruck.Door((VehicleDoor)doorID).Angle <= float.Parse(oeffnWinkl))
+                                    while (monstretruck.Door((VehicleDoor)doorID).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
                                         keepRais = watcher;
                                         monstretruck.Door((VehicleDoor)doorID).Angle = watcher;
-                                        watcher += float.Parse(allLines[11]);
-                                        if (monstretruck.Door((VehicleDoor)doorID).Angle >= float.Parse(oeffnWinkl))
+                                        watcher += float.Parse(allLines[11], CultureInfo.InvariantCulture);
+                                        if (monstretruck.Door((VehicleDoor)doorID).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                             break;
                                         if (d2 >= 250)
                                         {
@@ -806,7 +810,7 @@ namespace EPM_v1_5
                                             Wait(20);
                                             float keepm1 = shawdow123;
                                             monstretruck.Door((VehicleDoor)doorID).Angle = shawdow123;
-                                            shawdow123 += float.Parse(brakeSpeed);
+                                            shawdow123 += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (monstretruck.Door((VehicleDoor)doorID).isFullyOpen)
                                                 break;
                                             if (addUp >= 250)
@@ -817,7 +821,7 @@ namespace EPM_v1_5
                                             addUp++;
                                         }
 
-                                        float forcex = float.Parse(allLines[20]);
+                                        float forcex = float.Parse(allLines[20], CultureInfo.InvariantCulture);
                                         GTA.Vector3 vec1 = new GTA.Vector3(0.0f, forcex, 0.0f);
                                         monstretruck.ApplyForceRelative(vec1);
 
@@ -834,7 +838,7 @@ namespace EPM_v1_5
                                             {
                                                 Wait(20);
                                                 monstretruck.Door((VehicleDoor)doorID).Angle = shawdow123;
-                                                shawdow123 -= float.Parse(brakeSpeed);
+                                                shawdow123 -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!monstretruck.Door((VehicleDoor)doorID).isOpen)
                                                     break;
                                                 if (addUp >= 250)
@@ -864,7 +868,7 @@ namespace EPM_v1_5
                                     {
                                         Wait(20);
                                         monstretruck.Door((VehicleDoor)doorID).Angle = watcher;
-                                        watcher -= float.Parse(brakeSpeed);
+                                        watcher -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (monstretruck.Door((VehicleDoor)doorID).Angle <= 0.001)
                                         {
                                             monstretruck.Door((VehicleDoor)doorID).Close();
@@ -895,8 +899,8 @@ namespace EPM_v1_5
                                     {
                                         Wait(20);
                                         monstretruck.Door((VehicleDoor)doorID).Angle = watcher;
-                                        watcher -= float.Parse(allLines[11]);
-                                        if (monstretruck.Door((VehicleDoor)doorID).Angle <= float.Parse(allLines[11]))
+                                        watcher -= float.Parse(allLines[11], CultureInfo.InvariantCulture);
+                                        if (monstretruck.Door((VehicleDoor)doorID).Angle <= float.Parse(allLines[11], CultureInfo.InvariantCulture))
                                         {
                                             monstretruck.Door((VehicleDoor)doorID).Close();
                                             break;
@@ -928,7 +932,7 @@ namespace EPM_v1_5
                 {
                     string allStrings;
 
-                    if (!line.StartsWith("#"))
+                    if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
                         string[] allLines = line.Split(',');
                         string which2;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 using GTA;
 using GTA.Native;
@@ -91,12 +92,12 @@ namespace EPM_v1_5
 						if (Convert.ToInt32(words[1]) == Convert.ToInt32(doorNumb))
 						{
 							int myDoor = Convert.ToInt32(words[1]);
-							veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24]);
+							veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24], CultureInfo.InvariantCulture);
 
 							
 							if (e.Key.ToString() == words[4])
 							{
-								float oAngle = float.Parse(words[24]);
+								float oAngle = float.Parse(words[24], CultureInfo.InvariantCulture);
 
 
 								if (words[12] == "1") 
@@ -107,7 +108,7 @@ namespace EPM_v1_5
 									{
 										Wait(20);
 										veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle;
-										oAngle += float.Parse(words[11]);
+										oAngle += float.Parse(words[11], CultureInfo.InvariantCulture);
 										
 										if (veh.Door((GTA.VehicleDoor)myDoor).isFullyOpen)
 										{
@@ -133,7 +134,7 @@ namespace EPM_v1_5
 							} 
 							
 							else {
-								veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24]);
+								veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24], CultureInfo.InvariantCulture);
 							} 
 						}
 					}
@@ -156,26 +157,26 @@ namespace EPM_v1_5
 						if (Convert.ToInt32(words[1]) == Convert.ToInt32(doorNumb))
 						{
 							int myDoor = Convert.ToInt32(words[1]);
-							veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24]);
+							veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24], CultureInfo.InvariantCulture);
 							
 							
 							if (e.Key.ToString() == words[4])
 							{
 								
-								float oAngle = float.Parse(words[24]);
+								float oAngle = float.Parse(words[24], CultureInfo.InvariantCulture);
 								
 								if (words[12] == "1") 
 								{
 									
 									float i = 0;
-									while(veh.Door((GTA.VehicleDoor)myDoor).Angle > float.Parse(words[24]))
+									while(veh.Door((GTA.VehicleDoor)myDoor).Angle > float.Parse(words[24], CultureInfo.InvariantCulture))
 									{
 										Wait(20);
 										veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle;
-										oAngle -= float.Parse(words[11]);
+										oAngle -= float.Parse(words[11], CultureInfo.InvariantCulture);
 										if (i >= 250)
 										{
-											veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24]);
+											veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24], CultureInfo.InvariantCulture);
 											
 											break;				
 										}
@@ -188,12 +189,12 @@ namespace EPM_v1_5
 								
 								else 
 								{
-									veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24]);
+									veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24], CultureInfo.InvariantCulture);
 								} 
 							} 
 							else 
 							{
-								veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24]);
+								veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24], CultureInfo.InvariantCulture);
 							}							
 						}
 					}
@@ -217,7 +218,7 @@ namespace EPM_v1_5
 						if (Convert.ToInt32(words[1]) == Convert.ToInt32(doorNumb))
 						{
 							int myDoor = Convert.ToInt32(words[1]);
-							veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24]);
+							veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24], CultureInfo.InvariantCulture);
 							
 							if (e.Key.ToString() == words[4])
 							{
@@ -293,7 +294,7 @@ namespace EPM_v1_5
 							
 							if (myKeyWatch == 0 || myKeyWatch == 3)
 							{
-								veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24]);
+								veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24], CultureInfo.InvariantCulture);
 							}
 							
 							if (myKeyWatch == 1)
@@ -307,7 +308,8 @@ namespace EPM_v1_5
 									
 									while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= 300)
 									{
-										oAngle += float.Parse(words[11]);
+										Wait(20);
+										oAngle += float.Parse(words[11], CultureInfo.InvariantCulture);
 										
 										if (veh.Door((GTA.VehicleDoor)myDoor).isFullyOpen)
 										{
@@ -345,7 +347,7 @@ namespace EPM_v1_5
 								{
 									Wait(20);									
 									
-									oAngle -= float.Parse(words[11]);
+									oAngle -= float.Parse(words[11], CultureInfo.InvariantCulture);
 									
 									
 									if (!veh.Door((GTA.VehicleDoor)myDoor).isOpen)
@@ -397,15 +399,20 @@ namespace EPM_v1_5
 						
 						float i = 0;
 						
-						while (veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(oeffnWinkl))
+						while (veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
 						{
 							
 							Wait(0);
 							keepRais = oAngle;
 							veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle;
-							oAngle += float.Parse(words[11]);							
+							oAngle += float.Parse(words[11], CultureInfo.InvariantCulture);							
 							
-							if (veh.Door((GTA.VehicleDoor)myDoor).Angle >= float.Parse(oeffnWinkl))
+							if (veh.Door((GTA.VehicleDoor)myDoor).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+							{
+								break;
+							}
+							
+							else if (i >= 250)
 							{
 								break;
 							}
@@ -433,7 +440,7 @@ namespace EPM_v1_5
 				var veh = GTA.Game.Player.Character.CurrentVehicle;
 				
 				
-				vehLine = ReadSettings(veh.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+				vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
 				if (vehLine != "NADA")
 				{
 					string[] words = vehLine.Split(','); 
@@ -457,7 +464,7 @@ namespace EPM_v1_5
 				
 				var veh = GTA.Game.Player.Character.CurrentVehicle;
 				
-				vehLine = ReadSettings(veh.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+				vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
 				if (vehLine != "NADA")
 				{
 					string[] words = vehLine.Split(','); 
@@ -506,19 +513,19 @@ namespace EPM_v1_5
 							
 							string SollStellung = words[18];
 							
-							if (Wert < float.Parse(SollStellung))
+							if (Wert < float.Parse(SollStellung, CultureInfo.InvariantCulture))
 							{						
 								float i = 0;
-								while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(SollStellung))
+								while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(SollStellung, CultureInfo.InvariantCulture))
 								{
 									Wait(20);
 									
 									keepRais = oAngle;
 									veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle;
 									
-									oAngle += float.Parse(words[17]);
+									oAngle += float.Parse(words[17], CultureInfo.InvariantCulture);
 									
-									if (veh.Door((GTA.VehicleDoor)myDoor).Angle >= float.Parse(SollStellung))
+									if (veh.Door((GTA.VehicleDoor)myDoor).Angle >= float.Parse(SollStellung, CultureInfo.InvariantCulture))
 									{
 										veh.Door((GTA.VehicleDoor)myDoor).Open();
 										break;
@@ -558,7 +565,7 @@ namespace EPM_v1_5
 								Wait(20);
 								
 								veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngleH;
-								oAngleH -= float.Parse(words[17]);
+								oAngleH -= float.Parse(words[17], CultureInfo.InvariantCulture);
 								
 								if (!veh.Door((GTA.VehicleDoor)myDoor).isOpen)
 								{
@@ -740,8 +747,8 @@ namespace EPM_v1_5
 							if (e.Key.ToString() == words[4] | (words[14] == "1" && e.Key.ToString() == words[5]))
 							{
 								int myDoor = Convert.ToInt32(words[1]);
-								float oAngle = float.Parse(words[2]);
-								float svAngle = float.Parse(words[11]);
+								float oAngle = float.Parse(words[2], CultureInfo.InvariantCulture);
+								float svAngle = float.Parse(words[11], CultureInfo.InvariantCulture);
 								
 								
 								if (words[12] == "1") 
@@ -752,7 +759,7 @@ namespace EPM_v1_5
 									{
 										Wait(20);
 										veh.Door((GTA.VehicleDoor)myDoor).Angle = svAngle;
-										svAngle += float.Parse(words[11]);
+										svAngle += float.Parse(words[11], CultureInfo.InvariantCulture);
 										
 										if (veh.Door((GTA.VehicleDoor)myDoor).isFullyOpen)
 										{
@@ -793,7 +800,7 @@ namespace EPM_v1_5
 							if (e.Key.ToString() == words[5] | bOpen)
 							{
 								door = Convert.ToInt32(words[1]);
-								float oAngle = float.Parse(words[2]);
+								float oAngle = float.Parse(words[2], CultureInfo.InvariantCulture);
 								if (veh.Speed <= oAngle | words[14] == "1")
 								{
 									
@@ -812,8 +819,8 @@ namespace EPM_v1_5
 										{
 											Wait(20);
 											veh.Door((GTA.VehicleDoor)door).Angle = oAngle2;
-											oAngle2 -= float.Parse(words[11]);
-											if (veh.Door((GTA.VehicleDoor)door).Angle <= float.Parse(words[11]))
+											oAngle2 -= float.Parse(words[11], CultureInfo.InvariantCulture);
+											if (veh.Door((GTA.VehicleDoor)door).Angle <= float.Parse(words[11], CultureInfo.InvariantCulture))
 											{
 												veh.Door((GTA.VehicleDoor)door).Close();
 												
@@ -856,14 +863,14 @@ namespace EPM_v1_5
 						
 						string[] words = vehLine.Split(','); 
 						int myDoor = Convert.ToInt32(words[1]);
-						float oAngle = float.Parse(words[2]);
-						float schwell = float.Parse(words[3]);
+						float oAngle = float.Parse(words[2], CultureInfo.InvariantCulture);
+						float schwell = float.Parse(words[3], CultureInfo.InvariantCulture);
 						
 						if (words[7] == "1")
 						{
 							if (veh.Speed >= oAngle)
 							{
-								if (float.Parse(words[13]) <= 0.0001)
+								if (float.Parse(words[13], CultureInfo.InvariantCulture) <= 0.0001)
 								{
 									oeffnWinkl = "200";
 								}
@@ -871,7 +878,7 @@ namespace EPM_v1_5
 								{
 									oeffnWinkl = words[13];
 								}
-								if (float.Parse(words[21]) <= 0.0001)
+								if (float.Parse(words[21], CultureInfo.InvariantCulture) <= 0.0001)
 								{
 									brakeSpeed = "200";
 								}
@@ -887,14 +894,14 @@ namespace EPM_v1_5
 								{
 									
 									float i = 0;
-									while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(oeffnWinkl))
+									while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
 									{
 										Wait(20);
 										keepRais = oAngle2;
 										veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle2;
-										oAngle2 += float.Parse(words[11]);
+										oAngle2 += float.Parse(words[11], CultureInfo.InvariantCulture);
 										
-										if (veh.Door((GTA.VehicleDoor)myDoor).Angle >= float.Parse(oeffnWinkl))
+										if (veh.Door((GTA.VehicleDoor)myDoor).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
 										{
 											break;
 										}
@@ -919,7 +926,7 @@ namespace EPM_v1_5
 											Wait(20);
 											float dBack = oAngle2C;
 											veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle2C;
-											oAngle2C += float.Parse(brakeSpeed);
+											oAngle2C += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 											if (veh.Door((GTA.VehicleDoor)myDoor).isFullyOpen)
 											{
 												break;
@@ -934,7 +941,7 @@ namespace EPM_v1_5
 												j++;
 											}
 										}
-										float vBrake = float.Parse(words[20]);
+										float vBrake = float.Parse(words[20], CultureInfo.InvariantCulture);
 										
 										
 										GTA.Vector3 forcevector = new GTA.Vector3(0, vBrake, 0);	
@@ -956,7 +963,7 @@ namespace EPM_v1_5
 											{
 												Wait(20);
 												veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle2C;
-												oAngle2C -= float.Parse(brakeSpeed);
+												oAngle2C -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 												
 												
 												if (!veh.Door((GTA.VehicleDoor)myDoor).isOpen)
@@ -998,7 +1005,7 @@ namespace EPM_v1_5
 									{
 										Wait(20);
 										veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle3;
-										oAngle3 -= float.Parse(brakeSpeed);
+										oAngle3 -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 										if (veh.Door((GTA.VehicleDoor)myDoor).Angle <= 0.001)
 										{
 											veh.Door((GTA.VehicleDoor)myDoor).Close();
@@ -1035,8 +1042,8 @@ namespace EPM_v1_5
 									{
 										Wait(20);
 										veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle5;
-										oAngle5 -= float.Parse(words[11]);
-										if (veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(words[11]))
+										oAngle5 -= float.Parse(words[11], CultureInfo.InvariantCulture);
+										if (veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(words[11], CultureInfo.InvariantCulture))
 										{
 											
 											veh.Door((GTA.VehicleDoor)myDoor).Close();
@@ -1073,7 +1080,7 @@ namespace EPM_v1_5
 				bool found = false;	
 				while ((line = sr.ReadLine()) != null & found == false)
 				{
-					if (!line.StartsWith("#"))
+					if (!line.StartsWith("#") && line.Split(',').Length > keyT)
 					{
 						string[] keyValues = line.Split(',');
 						

@@ -1,6 +1,7 @@
 namespace EPM_v1_6
 {
     using System;
+    using System.Globalization;
     using System.IO;
     using GTA;
     using GTA.Native;
@@ -110,7 +111,7 @@ namespace EPM_v1_6
     	                {
 	    	                if (myKeyWatch == 1)
 		                    {
-			                    float force = float.Parse(splitty[20]);
+			                    float force = float.Parse(splitty[20], CultureInfo.InvariantCulture);
 			                    float x = 0; //avoid lateral motion
 			                    float y = -force;
 			                    float z = 0; //avoid vertical motion
@@ -121,7 +122,7 @@ namespace EPM_v1_6
 		                    }
 		                    if (myKeyWatch == 2)
 		                    {
-			                    float force = float.Parse(splitty[20]);
+			                    float force = float.Parse(splitty[20], CultureInfo.InvariantCulture);
 			                    float x = 0; //avoid lateral motion
 			                    float y = force;
 			                    float z = 0; //avoid vertical motion
@@ -145,7 +146,7 @@ namespace EPM_v1_6
                 while (((line = sr.ReadLine()) != null) && !keyFound)
                 {
 	                string cabVehVinSuffix, compareMe;
-                	if (!line.StartsWith("#"))
+                	if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
 						string[] splitLine = line.Split(',');
 						if (keyT == 10)

@@ -166,7 +166,7 @@ namespace EPM_v1_6
                     bool found = false;
                     while ((line = iniRead.ReadLine()) != null && !found)
                     {
-                        if (!line.StartsWith("#"))
+                        if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                         {
                             string[] tempArr = line.Split(',');
 

@@ -1,5 +1,6 @@
 using GTA;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 
@@ -54,7 +55,7 @@ namespace Test
                         float oldWinkl = vehicle.Door((VehicleDoor)door).Angle;
                         var currWinkl = oldWinkl;
                         var wink = vehLines[18];
-                            if (currWinkl < float.Parse(wink))
+                            if (currWinkl < float.Parse(wink, CultureInfo.InvariantCulture))
                             {
                                 for (float i = 0; i <= 360; i++)
                                 {
@@ -63,10 +64,10 @@ namespace Test
 
                                     vehicle.Door((VehicleDoor)door).Angle = oldWinkl;
 
-                                    oldWinkl = oldWinkl + float.Parse(vehLines[17]);
+                                    oldWinkl = oldWinkl + float.Parse(vehLines[17], CultureInfo.InvariantCulture);
                                     
 
-                                    if (vehicle.Door((VehicleDoor)door).Angle >= float.Parse(wink))
+                                    if (vehicle.Door((VehicleDoor)door).Angle >= float.Parse(wink, CultureInfo.InvariantCulture))
                                     {
                                         vehicle.Door((VehicleDoor)door).Open();
                                         break;
@@ -98,7 +99,7 @@ namespace Test
 
                                     vehicle.Door((VehicleDoor)door).Angle = doorAngle;
 
-                                    doorAngle = doorAngle - float.Parse(vehLines[17]);
+                                    doorAngle = doorAngle - float.Parse(vehLines[17], CultureInfo.InvariantCulture);
 
 
                                     if (!vehicle.Door((VehicleDoor)door).isOpen)
@@ -240,8 +241,8 @@ namespace Test
                             if (e.Key.ToString() == vehLines[4] | (vehLines[14] == "1" & e.Key.ToString() == vehLines[5]))
                             {
                                 int door = Convert.ToInt32(vehLines[1]);
-                                float oeffnWinkl = float.Parse(vehLines[2]);
-                                float winkleins = float.Parse(vehLines[11]);
+                                float oeffnWinkl = float.Parse(vehLines[2], CultureInfo.InvariantCulture);
+                                float winkleins = float.Parse(vehLines[11], CultureInfo.InvariantCulture);
                                 if (vehLines[12] == "1")
                                 {
 
@@ -250,7 +251,7 @@ namespace Test
                                     Wait(20);
 
                                     vehicle.Door((VehicleDoor)door).Angle = winkleins;
-                                    winkleins = winkleins + float.Parse(vehLines[11]);
+                                    winkleins = winkleins + float.Parse(vehLines[11], CultureInfo.InvariantCulture);
                                         if (vehicle.Door((VehicleDoor)door).isFullyOpen)
                                     {
                                         vehicle.Door((VehicleDoor)door).Open();
@@ -275,7 +276,7 @@ namespace Test
                             if (e.Key.ToString() == vehLines[5] | bOpen == true)
                             {
                                 door = Convert.ToInt32(vehLines[1]);
-                                float oeffnWinkl = float.Parse(vehLines[2]);
+                                float oeffnWinkl = float.Parse(vehLines[2], CultureInfo.InvariantCulture);
 
                                 if (vehicle.Speed <= oeffnWinkl | vehLines[14]=="1")
                                 {
@@ -295,8 +296,8 @@ namespace Test
                                             Wait(20);
 
                                             vehicle.Door((VehicleDoor)door).Angle = oldWinkl;
-                                            oldWinkl = oldWinkl - float.Parse(vehLines[11]);
-                                            if (vehicle.Door((VehicleDoor)door).Angle <= float.Parse(vehLines[11]))
+                                            oldWinkl = oldWinkl - float.Parse(vehLines[11], CultureInfo.InvariantCulture);
+                                            if (vehicle.Door((VehicleDoor)door).Angle <= float.Parse(vehLines[11], CultureInfo.InvariantCulture))
                                             {
                                                 vehicle.Door((VehicleDoor)door).Close();
                                                 if (vehLines[14] == "1") { bOpen = false; }
@@ -331,25 +332,25 @@ namespace Test
                     {
                         string[] vehLines = vehLine.Split(',');
                         int door = Convert.ToInt32(vehLines[1]);
-                        float oeffnSpeed = float.Parse(vehLines[2]);
-                        float winkelZu = float.Parse(vehLines[3]);
+                        float oeffnSpeed = float.Parse(vehLines[2], CultureInfo.InvariantCulture);
+                        float winkelZu = float.Parse(vehLines[3], CultureInfo.InvariantCulture);
                         if (vehLines[7] == "1")
                         {
                             if (vehicle.Speed >= oeffnSpeed)
                             {
-                                if (float.Parse(vehLines[13]) <= .0001) { oeffnWinkl = 200.ToString(); } else { oeffnWinkl = vehLines[13]; }
-                                if (float.Parse(vehLines[21]) <= .0001) { brakeSpeed = 200.ToString(); } else { brakeSpeed = vehLines[21]; }
+                                if (float.Parse(vehLines[13], CultureInfo.InvariantCulture) <= .0001) { oeffnWinkl = 200.ToString(); } else { oeffnWinkl = vehLines[13]; }
+                                if (float.Parse(vehLines[21], CultureInfo.InvariantCulture) <= .0001) { brakeSpeed = 200.ToString(); } else { brakeSpeed = vehLines[21]; }
                                 float winkleins = vehicle.Door((VehicleDoor)door).Angle;
                                 if (vehLines[12] == "1")
                                 {
                                    
-                                    for (float i = 0; vehicle.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl); i++)
+                                    for (float i = 0; vehicle.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); i++)
                                 {
                                     Wait(20);
                                     keepRais = winkleins;
                                     vehicle.Door((VehicleDoor)door).Angle = winkleins;
-                                    winkleins = winkleins + float.Parse(vehLines[11]);
-                                        if (vehicle.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl))
+                                    winkleins = winkleins + float.Parse(vehLines[11], CultureInfo.InvariantCulture);
+                                        if (vehicle.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                         {
                                             break;
                                     }else if (i >= 250)
@@ -371,7 +372,7 @@ namespace Test
                                             Wait(20);
                                             float oldWinkl =mehrWinkl;
                                             vehicle.Door((VehicleDoor)door).Angle = mehrWinkl;
-                                            mehrWinkl = mehrWinkl + float.Parse(brakeSpeed);
+                                            mehrWinkl = mehrWinkl + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (vehicle.Door((VehicleDoor)door).isFullyOpen)
                                             {
                                                break;
@@ -382,7 +383,7 @@ namespace Test
                                             }
                                         }
 
-                                        float upSpeed = float.Parse(vehLines[20]);
+                                        float upSpeed = float.Parse(vehLines[20], CultureInfo.InvariantCulture);
                                         Vector3 upSp = new Vector3(0f, upSpeed, 0f);
                                         vehicle.ApplyForceRelative(upSp);
                                         brkHelp = true;
@@ -400,7 +401,7 @@ namespace Test
                                                 Wait(20);
 
                                                 vehicle.Door((VehicleDoor)door).Angle = oldWinkl;
-                                                oldWinkl = oldWinkl - float.Parse(brakeSpeed);
+                                                oldWinkl = oldWinkl - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!vehicle.Door((VehicleDoor)door).isOpen)
                                                 {
                                                     break;
@@ -433,7 +434,7 @@ namespace Test
                                         Wait(20);
                                         
                                         vehicle.Door((VehicleDoor)door).Angle = maxWinkl;
-                                        maxWinkl = maxWinkl - float.Parse(brakeSpeed);
+                                        maxWinkl = maxWinkl - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (vehicle.Door((VehicleDoor)door).Angle <= .001) {
                                             vehicle.Door((VehicleDoor)door).Close();
                                             break;
@@ -464,9 +465,9 @@ namespace Test
                                     
 
                                     vehicle.Door((VehicleDoor)door).Angle = oldWinkl;
-                                    oldWinkl = oldWinkl - float.Parse(vehLines[11]);
+                                    oldWinkl = oldWinkl - float.Parse(vehLines[11], CultureInfo.InvariantCulture);
                                     
-                                        if (vehicle.Door((VehicleDoor)door).Angle <= float.Parse(vehLines[11]))
+                                        if (vehicle.Door((VehicleDoor)door).Angle <= float.Parse(vehLines[11], CultureInfo.InvariantCulture))
                                         {
                                             vehicle.Door((VehicleDoor)door).Close();
                                             break;
@@ -495,7 +496,7 @@ namespace Test
                 bool result = false;
                 while (((line = read.ReadLine()) != null) & !result)
                 {
-                    if (!line.StartsWith("#"))
+                    if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
                         string[] vehSettings = line.Split(',');
                         string carStates, which;

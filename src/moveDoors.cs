@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 
 using GTA;
@@ -60,17 +61,17 @@ namespace Test
                             float winkRais1 = winkRais0;
                             string speedRes = Split0[18];
 
-                            if (winkRais1 < float.Parse(speedRes))
+                            if (winkRais1 < float.Parse(speedRes, CultureInfo.InvariantCulture))
                             {
-                                for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle <= float.Parse(speedRes); i++)
+                                for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle <= float.Parse(speedRes, CultureInfo.InvariantCulture); i++)
                                 {
 
                                     Wait(20);
                                     keepRais = winkRais0;
                                     currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais0;
-                                    winkRais0 += float.Parse(Split0[17]);
+                                    winkRais0 += float.Parse(Split0[17], CultureInfo.InvariantCulture);
 
-                                    if (currVeh.Door((GTA.VehicleDoor)doorn).Angle >= float.Parse(speedRes))
+                                    if (currVeh.Door((GTA.VehicleDoor)doorn).Angle >= float.Parse(speedRes, CultureInfo.InvariantCulture))
                                     {
                                         currVeh.Door((GTA.VehicleDoor)doorn).Open();
                                         break;
@@ -101,7 +102,7 @@ namespace Test
                             {
                                 Wait(20);
                                 currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais;
-                                winkRais -= float.Parse(Split0[17]);
+                                winkRais -= float.Parse(Split0[17], CultureInfo.InvariantCulture);
                                 if (!currVeh.Door((GTA.VehicleDoor)doorn).isOpen)
                                 {
                                     currVeh.Door((GTA.VehicleDoor)doorn).Close();
@@ -274,8 +275,8 @@ namespace Test
                             if ((e.Key.ToString() == Split0[4]) | (Split0[14] == "1" & e.Key.ToString() == Split0[5]))
                             {
                                 int s = Convert.ToInt32(Split0[1]);
-                                float g = float.Parse(Split0[2]);
-                                float winkRais = float.Parse(Split0[11]);
+                                float g = float.Parse(Split0[2], CultureInfo.InvariantCulture);
+                                float winkRais = float.Parse(Split0[11], CultureInfo.InvariantCulture);
 
                                 if (Split0[12] == "1")
                                 {
@@ -284,7 +285,7 @@ namespace Test
 
                                         Wait(20);
                                         currVeh.Door((GTA.VehicleDoor)s).Angle = winkRais;
-                                        winkRais += float.Parse(Split0[11]);
+                                        winkRais += float.Parse(Split0[11], CultureInfo.InvariantCulture);
 
                                         if (currVeh.Door((GTA.VehicleDoor)s).isFullyOpen)
                                         {
@@ -321,7 +322,7 @@ namespace Test
                             if ((e.Key.ToString() == Split0[5] | bOpen) == true)
                             {
                                 door = Convert.ToInt32(Split0[1]);
-                                float v = float.Parse(Split0[2]);
+                                float v = float.Parse(Split0[2], CultureInfo.InvariantCulture);
 
                                 if (currVeh.Speed <= v | Split0[14] == "1")
                                 {
@@ -344,8 +345,8 @@ namespace Test
                                             Wait(20);
 
                                             currVeh.Door((GTA.VehicleDoor)door).Angle = winkRais;
-                                            winkRais -= float.Parse(Split0[11]);
-                                            if (currVeh.Door((GTA.VehicleDoor)door).Angle <= float.Parse(Split0[11]))
+                                            winkRais -= float.Parse(Split0[11], CultureInfo.InvariantCulture);
+                                            if (currVeh.Door((GTA.VehicleDoor)door).Angle <= float.Parse(Split0[11], CultureInfo.InvariantCulture))
                                             {
                                                 currVeh.Door((GTA.VehicleDoor)door).Close();
                                                 if (Split0[14] == "1")
@@ -389,15 +390,15 @@ namespace Test
                     {
                         string[] Split0 = vehLine.Split(',');
                         int doorn = Convert.ToInt32(Split0[1]);
-                        float speedHigh = float.Parse(Split0[2]);
-                        float speedLow = float.Parse(Split0[3]);
+                        float speedHigh = float.Parse(Split0[2], CultureInfo.InvariantCulture);
+                        float speedLow = float.Parse(Split0[3], CultureInfo.InvariantCulture);
                         if (Split0[7] == "1")
                         {
                             if (currVeh.Speed >= speedHigh)
                             {
 
 
-                                if (float.Parse(Split0[13]) <= 0.0001)
+                                if (float.Parse(Split0[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     oeffnWinkl = 200.ToString();
                                 }
@@ -406,7 +407,7 @@ namespace Test
                                     oeffnWinkl = Split0[13];
                                 }
 
-                                if (float.Parse(Split0[21]) <= 0.0001)
+                                if (float.Parse(Split0[21], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     brakeSpeed = 200.ToString();
                                 }
@@ -421,13 +422,13 @@ namespace Test
 
                                 if (Split0[12] == "1")
                                 {
-                                    for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle <= float.Parse(oeffnWinkl); i++)
+                                    for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); i++)
                                     {
                                         Wait(20);
                                         keepRais = winkRais0;
                                         currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais0;
-                                        winkRais0 += float.Parse(Split0[11]);
-                                        if (currVeh.Door((GTA.VehicleDoor)doorn).Angle >= float.Parse(oeffnWinkl))
+                                        winkRais0 += float.Parse(Split0[11], CultureInfo.InvariantCulture);
+                                        if (currVeh.Door((GTA.VehicleDoor)doorn).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                         {
                                             break;
                                         }
@@ -448,7 +449,7 @@ namespace Test
                                             Wait(20);
                                             float luft = brRa;
                                             currVeh.Door((GTA.VehicleDoor)doorn).Angle = brRa;
-                                            brRa += float.Parse(brakeSpeed);
+                                            brRa += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (currVeh.Door((GTA.VehicleDoor)doorn).isFullyOpen)
                                             {
                                                 break;
@@ -461,7 +462,7 @@ namespace Test
                                             }
                                         }
 
-                                        float specBreakSpeed = float.Parse(Split0[20]);
+                                        float specBreakSpeed = float.Parse(Split0[20], CultureInfo.InvariantCulture);
                                         Vector3 up = new Vector3(0f, specBreakSpeed, 0f);
                                         currVeh.ApplyForceRelative(up);
                                         brkHelp = true;
@@ -476,7 +477,7 @@ namespace Test
                                             {
                                                 Wait(20);
                                                 currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais21;
-                                                winkRais21 -= float.Parse(brakeSpeed);
+                                                winkRais21 -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!currVeh.Door((GTA.VehicleDoor)doorn).isOpen)
                                                 {
                                                     break;
@@ -512,7 +513,7 @@ namespace Test
                                         Wait(20);
 
                                         currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais1;
-                                        winkRais1 -= float.Parse(brakeSpeed);
+                                        winkRais1 -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (currVeh.Door((GTA.VehicleDoor)doorn).Angle <= 0.001)
                                         {
                                             currVeh.Door((GTA.VehicleDoor)doorn).Close();
@@ -550,8 +551,8 @@ namespace Test
 
 
                                         currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais1;
-                                        winkRais1 -= float.Parse(Split0[11]);
-                                        if (currVeh.Door((GTA.VehicleDoor)doorn).Angle <= float.Parse(Split0[11]))
+                                        winkRais1 -= float.Parse(Split0[11], CultureInfo.InvariantCulture);
+                                        if (currVeh.Door((GTA.VehicleDoor)doorn).Angle <= float.Parse(Split0[11], CultureInfo.InvariantCulture))
                                         {
                                             currVeh.Door((GTA.VehicleDoor)doorn).Close();
                                             break;
@@ -583,7 +584,7 @@ namespace Test
                 bool lineFound = false;
                 while (((line = file.ReadLine()) != null) && (!lineFound))
                 {
-                    if (!line.StartsWith("#"))
+                    if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
                         string[] Split0 = line.Split(',');
                         

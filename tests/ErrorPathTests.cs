@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using GTA;
@@ -41,6 +42,18 @@ namespace MoveDoors.Tests
             var text = Screen();
             Assert.Contains("text: 815", text);
             Assert.DoesNotContain("force", text);
+        }
+
+        // A blank line and a line too short for the column looked up, before the car's lines: every script passes over them.
+        [Fact]
+        public void BlankAndShortLinesArePassedOver()
+        {
+            var scripts = CreateAll();
+            Ini(Lines());
+            File.WriteAllText("scripts/moveDoors.ini", "\n" + Hash + "\n" + File.ReadAllText("scripts/moveDoors.ini"));
+            Enter().Speed = 20;
+            Play(scripts, true, keys);
+            Assert.All(Enumerable.Range(1, 6), door => Assert.Equal(1f, Angle(door)));
         }
 
         [Fact]

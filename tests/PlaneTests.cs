@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using GTA;
 using Xunit;
@@ -59,18 +60,21 @@ namespace MoveDoors.Tests
             Enter();
             script.DoTick();
             Assert.InRange(Angle(door), 0.8f, 0.91f);
+            // A col 25 past the fully open door (1) is never reached: the tick still ends.
+            Ini(door + " 2:100 23:3 25:1.5");
+            Assert.True(Task.Run(script.DoTick).Wait(10000));
         }
 
-        // J10: with col 22 = 1, door col 2 takes door col 1's angle, in the car and while getting in; each version
-        // finds the line by its own column (EPM_v1_5.EPM0 and EPM1 by col 1, the others by col doorNumb).
+        // J10: with col 22 = 1, door col 2 takes door col 1's angle, in the car and while getting in; each script
+        // finds the line of its own door (col 1).
         [Theory]
         [InlineData("EPM_v1_5.EPM0", "0 2:3 22:1", 0, 3)]
         [InlineData("EPM_v1_5.EPM1", "1 2:3 22:1", 1, 3)]
-        [InlineData("EPM_v1_5.EPM2", "0 2:2 22:1", 0, 2)]
-        [InlineData("EPM_v1_5.EPM3", "0 2:1 3:3 22:1", 0, 1)]
-        [InlineData("EPM_v1_5.EPM4", "0 2:1 4:4 22:1", 0, 1)]
-        [InlineData("EPM_v1_5.EPM5", "0 2:1 5:5 22:1", 0, 1)]
-        [InlineData("EPM_v1_6.EPM4", "0 2:1 4:4 22:1", 0, 1)]
+        [InlineData("EPM_v1_5.EPM2", "2 2:0 22:1", 2, 0)]
+        [InlineData("EPM_v1_5.EPM3", "3 2:1 22:1", 3, 1)]
+        [InlineData("EPM_v1_5.EPM4", "4 2:1 22:1", 4, 1)]
+        [InlineData("EPM_v1_5.EPM5", "5 2:1 22:1", 5, 1)]
+        [InlineData("EPM_v1_6.EPM4", "4 2:1 22:1", 4, 1)]
         public void SpecialDoorFollowsItsDoor(string name, string line, int door, int follower)
         {
             var script = Create(name);

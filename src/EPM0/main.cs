@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 
@@ -56,14 +57,14 @@ namespace Test {
                             float curRaisAngle = playerVeh.Door((VehicleDoor)doorTTF).Angle;
                             float doorAngle = curRaisAngle;
                             string doorAngZu = lightSettings[18];
-                            if (doorAngle < float.Parse(doorAngZu)) {
+                            if (doorAngle < float.Parse(doorAngZu, CultureInfo.InvariantCulture)) {
 
-                                for (float i = 0; playerVeh.Door((VehicleDoor)doorTTF).Angle <= float.Parse(doorAngZu); i += 1) {
+                                for (float i = 0; playerVeh.Door((VehicleDoor)doorTTF).Angle <= float.Parse(doorAngZu, CultureInfo.InvariantCulture); i += 1) {
                                 Wait(20);
                                 keepRais = curRaisAngle;
              					playerVeh.Door((VehicleDoor)doorTTF).Angle = curRaisAngle;
-             					curRaisAngle = curRaisAngle+(float.Parse(lightSettings[17]));
-                                if (playerVeh.Door((VehicleDoor)doorTTF).Angle >= float.Parse(doorAngZu))
+             					curRaisAngle = curRaisAngle+(float.Parse(lightSettings[17], CultureInfo.InvariantCulture));
+                                if (playerVeh.Door((VehicleDoor)doorTTF).Angle >= float.Parse(doorAngZu, CultureInfo.InvariantCulture))
              					{
              						playerVeh.Door((VehicleDoor)doorTTF).Open();
              						break;
@@ -84,7 +85,7 @@ namespace Test {
                             for (float i = 0; playerVeh.Door((VehicleDoor)doorTTF).Angle > 0f; i += 1) {
                             Wait(20);
              				playerVeh.Door((VehicleDoor)doorTTF).Angle = actAngle;
-             				actAngle = actAngle-(float.Parse(lightSettings[17]));
+             				actAngle = actAngle-(float.Parse(lightSettings[17], CultureInfo.InvariantCulture));
                                 if (playerVeh.Door((VehicleDoor)doorTTF).isOpen == false)
              					{
              						playerVeh.Door((VehicleDoor)doorTTF).Close();
@@ -210,15 +211,15 @@ namespace Test {
                                 // WINDOW UP MANUAL
                                 if (e.Key.ToString() == handling[4] | twoSides) {
                                     int doorT = Convert.ToInt32(handling[1]); // T´s Door
-                                    float openWinkl=float.Parse(handling[2]); // Öffnungswinkel
-                                    float handDura=float.Parse(handling[11]); // Handling: Dauer
+                                    float openWinkl=float.Parse(handling[2], CultureInfo.InvariantCulture); // Öffnungswinkel
+                                    float handDura=float.Parse(handling[11], CultureInfo.InvariantCulture); // Handling: Dauer
 
                                     bool multiStep=(handling[12] == "1"); // Mehitstufen an/aus
                                     if (multiStep) { 
         		                        for (float i = 0; !playerVeh.Door((VehicleDoor)doorT).isFullyOpen; i += 1) {
         		                        Wait(20);
                      					playerVeh.Door((VehicleDoor)doorT).Angle = handDura;
-                     					handDura = handDura+(float.Parse(handling[11]));
+                     					handDura = handDura+(float.Parse(handling[11], CultureInfo.InvariantCulture));
                                         if (playerVeh.Door((VehicleDoor)doorT).isFullyOpen)
                      					{
                      						playerVeh.Door((VehicleDoor)doorT).Open();
@@ -239,7 +240,7 @@ namespace Test {
                                     
                                     // WINDOW DOWN MANUAL
                                     this.door = Convert.ToInt32(handling[1]); // T´s Door
-                                    float openWinkl=float.Parse(handling[2]); // Öffnungswinkel
+                                    float openWinkl=float.Parse(handling[2], CultureInfo.InvariantCulture); // Öffnungswinkel
                                     
                                     if (playerVeh.Speed <= openWinkl | handling[14] == "1") {
                                         
@@ -255,8 +256,8 @@ namespace Test {
         		                            for (float i = 0; i <= 150; i += 1) {
         		                            Wait(20);
                      					    playerVeh.Door((VehicleDoor)this.door).Angle = doorAngle;
-                     					    doorAngle = doorAngle-(float.Parse(handling[11]));
-                                            if (playerVeh.Door((VehicleDoor)this.door).Angle <= float.Parse(handling[11]))
+                     					    doorAngle = doorAngle-(float.Parse(handling[11], CultureInfo.InvariantCulture));
+                                            if (playerVeh.Door((VehicleDoor)this.door).Angle <= float.Parse(handling[11], CultureInfo.InvariantCulture))
                      					    {
                      						    playerVeh.Door((VehicleDoor)this.door).Close();
                                                 if (handling[14] == "1") { bOpen = false; }
@@ -299,8 +300,8 @@ namespace Test {
                     // check if the INI key equals the currently controlled vehicle
 
                     int door = Convert.ToInt32(handling[1]); // T´s Door
-                    float openWinkl=float.Parse(handling[2]); // Öffnungswinkel
-                    float openSpeed=float.Parse(handling[3]); // Öffnungsgeschwindigkeit
+                    float openWinkl=float.Parse(handling[2], CultureInfo.InvariantCulture); // Öffnungswinkel
+                    float openSpeed=float.Parse(handling[3], CultureInfo.InvariantCulture); // Öffnungsgeschwindigkeit
 
                     // check if retracers is threaded for multiple motors
                     if (handling[7] == "1") {
@@ -309,14 +310,14 @@ namespace Test {
                             
                             
                             // BRAKE IS 0.0, SET TO MAXIMUM
-                            if (float.Parse(handling[13]) <= 0.0001) {
+                            if (float.Parse(handling[13], CultureInfo.InvariantCulture) <= 0.0001) {
                                 oeffnWinkl = 200.ToString();
                             } else {
                                 oeffnWinkl = handling[13];
                             }
                             
                             // BRAKE IS 0.0, SET TO MAXIMUM
-                            if (float.Parse(handling[21]) <= 0.0001) {
+                            if (float.Parse(handling[21], CultureInfo.InvariantCulture) <= 0.0001) {
                                 brakeSpeed = 200.ToString();
                             } else {
                                 brakeSpeed = handling[21];
@@ -330,12 +331,12 @@ namespace Test {
                             if (multiStep) {
                                 
                                 // NEW LOOP USA PUSH
-                        	    for (float i = 0; playerVeh.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl); i += 1) {
+                        	    for (float i = 0; playerVeh.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); i += 1) {
                         	    Wait(20);
                                 keepRais = doorAngle; // keep current raised angle
        							playerVeh.Door((VehicleDoor)door).Angle = doorAngle;
-       							doorAngle = doorAngle+(float.Parse(handling[11]));
-                                if (playerVeh.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl))
+       							doorAngle = doorAngle+(float.Parse(handling[11], CultureInfo.InvariantCulture));
+                                if (playerVeh.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
        							{
        								// opening OK
        								break;
@@ -354,7 +355,7 @@ namespace Test {
                         	        Wait(20);
                                     float keepActAngle = doorAngle1; // keep current raised angle
        							    playerVeh.Door((VehicleDoor)door).Angle = doorAngle1;
-       							    doorAngle1 = doorAngle1+(float.Parse(brakeSpeed));
+       							    doorAngle1 = doorAngle1+(float.Parse(brakeSpeed, CultureInfo.InvariantCulture));
                                     if (playerVeh.Door((VehicleDoor)door).isFullyOpen)
        							    {
        								    // opening OK
@@ -366,7 +367,7 @@ namespace Test {
                         	        }
 
                                     // PUSH THE CAR TO PUSH INTERIA
-                    				float downPush = float.Parse(handling[20]);
+                    				float downPush = float.Parse(handling[20], CultureInfo.InvariantCulture);
                     				Vector3 pushityBack = new Vector3(0, downPush, 0);
                     				playerVeh.ApplyForceRelative(pushityBack);
 
@@ -384,7 +385,7 @@ namespace Test {
                         	        for (float i = 0; playerVeh.Door((VehicleDoor)door).Angle > 0f; i += 1) {
                         	        Wait(20);
        							    playerVeh.Door((VehicleDoor)door).Angle = doorAngle1;
-       							    doorAngle1 = doorAngle1-(float.Parse(brakeSpeed));
+       							    doorAngle1 = doorAngle1-(float.Parse(brakeSpeed, CultureInfo.InvariantCulture));
                                     if (playerVeh.Door((VehicleDoor)door).isOpen == false)
        							    {
        								    // closeing was ok
@@ -414,7 +415,7 @@ namespace Test {
                         	    for (float i = 0; playerVeh.Door((VehicleDoor)door).Angle > 0f; i += 1) {
                         	    Wait(20);
        							playerVeh.Door((VehicleDoor)door).Angle = doorAngle2;
-       							doorAngle2 = doorAngle2-(float.Parse(brakeSpeed));
+       							doorAngle2 = doorAngle2-(float.Parse(brakeSpeed, CultureInfo.InvariantCulture));
                                 if (playerVeh.Door((VehicleDoor)door).Angle <= 0.001)
        							{
        								// closeing was ok
@@ -442,8 +443,8 @@ namespace Test {
                                 for (float i = 0; i <= 350; i += 1) {
                                 Wait(20);
                      		    playerVeh.Door((VehicleDoor)door).Angle = doorAngle3;
-                     		    doorAngle3 = doorAngle3-(float.Parse(handling[11]));
-                                if (playerVeh.Door((VehicleDoor)door).Angle <= float.Parse(handling[11]))
+                     		    doorAngle3 = doorAngle3-(float.Parse(handling[11], CultureInfo.InvariantCulture));
+                                if (playerVeh.Door((VehicleDoor)door).Angle <= float.Parse(handling[11], CultureInfo.InvariantCulture))
                      			{
                      				// closed
                      				playerVeh.Door((VehicleDoor)door).Close();
@@ -475,7 +476,7 @@ namespace Test {
                 bool found = false;
         	    // While not at the end of the file and haven't found the string, continue reading.
         	    while (((this.line = sr.ReadLine()) != null) && !found) {
-                    if (!this.line.StartsWith("#")) {
+                    if (!this.line.StartsWith("#") && this.line.Split(',').Length > keyT) {
         		    // splits the given Line in segments
         		    string[] lineSps = this.line.Split(',');
                         string checkAll;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 
@@ -134,8 +135,8 @@ namespace Test
                         if (e.Key.ToString() == parts[4] | parts[14] == "1" & e.Key.ToString() == parts[5])
                         {
                             int openDoor = Convert.ToInt32(parts[1]);
-                            float oRaise = float.Parse(parts[2]);
-                            float rAdd = float.Parse(parts[11]);
+                            float oRaise = float.Parse(parts[2], CultureInfo.InvariantCulture);
+                            float rAdd = float.Parse(parts[11], CultureInfo.InvariantCulture);
                             if (parts[12] == "1")
                             {
                                 float failure = 0;
@@ -143,7 +144,7 @@ namespace Test
                                 {
                                     Wait(20);
                                     veh.Door((VehicleDoor)openDoor).Angle = rAdd;
-                                    rAdd += float.Parse(parts[11]);
+                                    rAdd += float.Parse(parts[11], CultureInfo.InvariantCulture);
                                     if (veh.Door((VehicleDoor)openDoor).isFullyOpen)
                                     {
                                         veh.Door((VehicleDoor)openDoor).Open();
@@ -168,7 +169,7 @@ namespace Test
                         if (e.Key.ToString() == parts[5] | bOpen)
                         {
                             door = Convert.ToInt32(parts[1]);
-                            float cDownSpd = float.Parse(parts[2]);
+                            float cDownSpd = float.Parse(parts[2], CultureInfo.InvariantCulture);
                             if (veh.Speed <= cDownSpd | parts[14] == "1")
                             {
                                 if (parts[14] == "1")
@@ -183,8 +184,8 @@ namespace Test
                                     {
                                         Wait(20);
                                         veh.Door((VehicleDoor)door).Angle = tRaise;
-                                        tRaise -= float.Parse(parts[11]);
-                                        if (veh.Door((VehicleDoor)door).Angle <= float.Parse(parts[11]))
+                                        tRaise -= float.Parse(parts[11], CultureInfo.InvariantCulture);
+                                        if (veh.Door((VehicleDoor)door).Angle <= float.Parse(parts[11], CultureInfo.InvariantCulture))
                                         {
                                             veh.Door((VehicleDoor)door).Close();
                                             if (parts[14] == "1") { bOpen = false; }
@@ -214,13 +215,13 @@ namespace Test
                 {
                     var parts = vehLine.Split(',');
                     door = Convert.ToInt32(parts[1]);
-                    float openSpd = float.Parse(parts[2]);
-                    float closeSpd = float.Parse(parts[3]);
+                    float openSpd = float.Parse(parts[2], CultureInfo.InvariantCulture);
+                    float closeSpd = float.Parse(parts[3], CultureInfo.InvariantCulture);
                     if (parts[7] == "1")
                     {
                         if (veh.Speed >= openSpd)
                         {
-                            if (float.Parse(parts[13]) <= 0.0001){
+                            if (float.Parse(parts[13], CultureInfo.InvariantCulture) <= 0.0001){
                                 oeffnWinkl = 200.ToString();
                             }
                             else{
@@ -230,13 +231,13 @@ namespace Test
                             if (parts[12] == "1")
                             {
                                 float failsave = 0;
-                                while (veh.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl))
+                                while (veh.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = angle;
                                     veh.Door((VehicleDoor)door).Angle = angle;
-                                    angle += float.Parse(parts[11]);
-                                    if (veh.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl))
+                                    angle += float.Parse(parts[11], CultureInfo.InvariantCulture);
+                                    if (veh.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                     {
                                         break;
                                     }
@@ -278,8 +279,8 @@ namespace Test
                                 {
                                     Wait(20);
                                     veh.Door((VehicleDoor)door).Angle = tRaise;
-                                    tRaise -= float.Parse(parts[11]);
-                                    if (veh.Door((VehicleDoor)door).Angle <= float.Parse(parts[11]))
+                                    tRaise -= float.Parse(parts[11], CultureInfo.InvariantCulture);
+                                    if (veh.Door((VehicleDoor)door).Angle <= float.Parse(parts[11], CultureInfo.InvariantCulture))
                                     {
                                         veh.Door((VehicleDoor)door).Close();
                                         break;
@@ -304,7 +305,7 @@ namespace Test
                 bool foundKey = false;
                 while ((line = sr.ReadLine()) != null && !foundKey)
                 {
-                    if (!line.StartsWith("#"))
+                    if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
                         string[] parts;
                         string which2;

@@ -2,6 +2,7 @@ namespace Test {
 
     using GTA;
     using System;
+    using System.Globalization;
     using System.Windows.Forms;
     using System.IO;
 
@@ -107,13 +108,13 @@ namespace Test {
                         if (!this.bOn || DoorSettings[19] == "1") {
                             if (e.Key.ToString() == DoorSettings[4] || DoorSettings[14] == "1" && e.Key.ToString() == DoorSettings[5]) { //Open Key Pressed...
                                 int IsDoorOne = Convert.ToInt32(DoorSettings[1]);
-                                float DoorOneAngleMax = float.Parse(DoorSettings[2]);
-                                float DoorOneAngle = float.Parse(DoorSettings[11]);
+                                float DoorOneAngleMax = float.Parse(DoorSettings[2], CultureInfo.InvariantCulture);
+                                float DoorOneAngle = float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
                                 if (DoorSettings[12] == "1") { //SLOWDOWN
                                     for (int cnt = 0; !veh.Door((VehicleDoor)IsDoorOne).isFullyOpen; cnt++) {
                                         Wait(20);
                                         veh.Door((VehicleDoor)IsDoorOne).Angle = DoorOneAngle;
-                                        DoorOneAngle = DoorOneAngle + float.Parse(DoorSettings[11]);
+                                        DoorOneAngle = DoorOneAngle + float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
                                         if (veh.Door((VehicleDoor)IsDoorOne).isFullyOpen) {
                                             veh.Door((VehicleDoor)IsDoorOne).Open();
                                             if (DoorSettings[14] == "1") {
@@ -139,7 +140,7 @@ namespace Test {
                             }
                             if (e.Key.ToString() == DoorSettings[5] || this.bOpen) { // Close Key pressed...
                                 door = Convert.ToInt32(DoorSettings[1]);
-                                float DoorOneAngleMin = float.Parse(DoorSettings[2]);
+                                float DoorOneAngleMin = float.Parse(DoorSettings[2], CultureInfo.InvariantCulture);
                                 if (veh.Speed <= DoorOneAngleMin || DoorSettings[14] == "1") {
                                     if (DoorSettings[14] == "1") {
                                         int kip = int.Parse(DoorSettings[15]) * 1000;
@@ -150,8 +151,8 @@ namespace Test {
                                         for (int cnt = 0; cnt <= 150; cnt++) {
                                             Wait(20);
                                             veh.Door((VehicleDoor)door).Angle = DoorOneAngle;
-                                            DoorOneAngle = DoorOneAngle - float.Parse(DoorSettings[11]);
-                                            if (veh.Door((VehicleDoor)door).Angle <= float.Parse(DoorSettings[11])) {
+                                            DoorOneAngle = DoorOneAngle - float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
+                                            if (veh.Door((VehicleDoor)door).Angle <= float.Parse(DoorSettings[11], CultureInfo.InvariantCulture)) {
                                                 veh.Door((VehicleDoor)door).Close();
                                                 if (DoorSettings[14] == "1") {
                                                     bOpen = false;
@@ -182,17 +183,17 @@ namespace Test {
                     if (vehLine != "NADA") { //exits if the spcific vehicle isn't supported
                         var DoorSettings = vehLine.Split(',');
                         int IsDoorOne = Convert.ToInt32(DoorSettings[1]);
-                        float DoorOneAngleMax = float.Parse(DoorSettings[2]);
-                        float DoorOneAngleMin = float.Parse(DoorSettings[3]);                        
+                        float DoorOneAngleMax = float.Parse(DoorSettings[2], CultureInfo.InvariantCulture);
+                        float DoorOneAngleMin = float.Parse(DoorSettings[3], CultureInfo.InvariantCulture);                        
                         if (DoorSettings[7] == "1") { //If script "on" open and close door...
                             if (veh.Speed >= DoorOneAngleMax) {                        
-                                if (float.Parse(DoorSettings[13]) <= 0.0001) {
+                                if (float.Parse(DoorSettings[13], CultureInfo.InvariantCulture) <= 0.0001) {
                                     oeffnWinkl = Convert.ToString((float)200);
                                 }
                                 else {
                                     oeffnWinkl = DoorSettings[13];
                                 }
-                                if (float.Parse(DoorSettings[21]) <= 0.0001) {
+                                if (float.Parse(DoorSettings[21], CultureInfo.InvariantCulture) <= 0.0001) {
                                     brakeSpeed = Convert.ToString((float)200);
                                 }
                                 else {
@@ -200,12 +201,12 @@ namespace Test {
                                 }
                                 float DoorOneAngle = veh.Door((VehicleDoor)IsDoorOne).Angle;
                                 if (DoorSettings[12] == "1") { //SLOWDOWN
-                                    for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle <= float.Parse(oeffnWinkl); cnt++) {                                
+                                    for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); cnt++) {                                
                                         Wait(20);
                                         keepRais = DoorOneAngle;
                                         veh.Door((VehicleDoor)IsDoorOne).Angle = DoorOneAngle;                            
-                                        DoorOneAngle = DoorOneAngle + float.Parse(DoorSettings[11]);
-                                        if (veh.Door((VehicleDoor)IsDoorOne).Angle >= float.Parse(oeffnWinkl)) {
+                                        DoorOneAngle = DoorOneAngle + float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
+                                        if (veh.Door((VehicleDoor)IsDoorOne).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture)) {
                                             break;
                                         }
                                         if (cnt >= 250) {
@@ -221,7 +222,7 @@ namespace Test {
                                         for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle <= 250; cnt++) {
                                             Wait(20);
                                             veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
-                                            bwinkl = bwinkl + float.Parse(brakeSpeed); //Right, this is how fast the door shall open (value above 1 = faster. Below = slower)
+                                            bwinkl = bwinkl + float.Parse(brakeSpeed, CultureInfo.InvariantCulture); //Right, this is how fast the door shall open (value above 1 = faster. Below = slower)
                                             if (veh.Door((VehicleDoor)IsDoorOne).isFullyOpen) {
                                                 break;
                                             }
@@ -233,7 +234,7 @@ namespace Test {
                                                 break;
                                             }
                                         }
-                                        float psax = float.Parse(DoorSettings[20]);
+                                        float psax = float.Parse(DoorSettings[20], CultureInfo.InvariantCulture);
                                         Vector3 ri = new Vector3(0.0f, psax, 0.0f);
                                         veh.ApplyForceRelative(ri);
                                         brkHelp = true; //Brake was applied So we need to Do something
@@ -244,7 +245,7 @@ namespace Test {
                                             for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle > 0; cnt++) {
                                                 Wait(20);
                                                 veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
-                                                bwinkl = bwinkl - float.Parse(brakeSpeed);
+                                                bwinkl = bwinkl - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!veh.Door((VehicleDoor)IsDoorOne).isOpen) {
                                                     break;
                                                 }
@@ -269,7 +270,7 @@ namespace Test {
                                         for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle > 0; cnt++) {
                                             Wait(20);
                                             veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
-                                            bwinkl = bwinkl - float.Parse(brakeSpeed);
+                                            bwinkl = bwinkl - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (!veh.Door((VehicleDoor)IsDoorOne).isOpen) {
                                                 break;
                                             }
@@ -288,13 +289,13 @@ namespace Test {
                                     for (int cnt = 0; cnt <= 150; cnt++) {
                                         Wait(20);
                                         veh.Door((VehicleDoor)IsDoorOne).Angle = DoorOneAngle;
-                                        DoorOneAngle = DoorOneAngle - float.Parse(DoorSettings[11]);
-                                        if (veh.Door((VehicleDoor)IsDoorOne).Angle <= float.Parse(DoorSettings[11])) {
+                                        DoorOneAngle = DoorOneAngle - float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
+                                        if (veh.Door((VehicleDoor)IsDoorOne).Angle <= float.Parse(DoorSettings[11], CultureInfo.InvariantCulture)) {
                                             float bwinkl = veh.Door((VehicleDoor)IsDoorOne).Angle;
                                             for (int cntr = 0; veh.Door((VehicleDoor)IsDoorOne).Angle > 0; cntr++) {
                                                 Wait(20);
                                                 veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
-                                                bwinkl = bwinkl - float.Parse(brakeSpeed);
+                                                bwinkl = bwinkl - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!veh.Door((VehicleDoor)IsDoorOne).isOpen) {
                                                     break;
                                                 }
@@ -312,7 +313,7 @@ namespace Test {
                                     for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle > 0; cnt++) {
                                         Wait(20);
                                         veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
-                                        bwinkl = bwinkl - float.Parse(brakeSpeed);
+                                        bwinkl = bwinkl - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (!veh.Door((VehicleDoor)IsDoorOne).isOpen) {
                                             break;
                                         }
@@ -336,7 +337,7 @@ namespace Test {
                     bool found = false;
                     while (((this.line = input.ReadLine()) != null) && !found) {
                         string str2;
-                        if (!this.line.StartsWith("#")) {
+                        if (!this.line.StartsWith("#") && this.line.Split(',').Length > keyT) {
                             var DoorSettings = this.line.Split(',');
                             string myKeyT;
                             if (keyT == 10) {

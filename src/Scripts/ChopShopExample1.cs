@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using GTA;
 using GTA.Native;
@@ -148,7 +149,7 @@ namespace Test
 							if(e.Key.ToString() == splitsVeh[4] || splitsVeh[14] == "1" && e.Key.ToString() == splitsVeh[5])
 							{
 								int door = Convert.ToInt32(splitsVeh[1]);
-								float tVar = float.Parse(splitsVeh[11]);
+								float tVar = float.Parse(splitsVeh[11], CultureInfo.InvariantCulture);
 								var I = 0;
 								if(splitsVeh[12] == "1")
 								{
@@ -156,7 +157,7 @@ namespace Test
 									{
 										Wait(20);
 										vehicle.Door((VehicleDoor) door).Angle = tVar;
-										tVar += float.Parse(splitsVeh[11]);
+										tVar += float.Parse(splitsVeh[11], CultureInfo.InvariantCulture);
 										if(vehicle.Door((VehicleDoor) door).isFullyOpen)
 										{
 											vehicle.Door((VehicleDoor) door).Open();
@@ -190,7 +191,7 @@ namespace Test
 							if(e.Key.ToString() == splitsVeh[5] || bOpen)
 							{
 								door = Convert.ToInt32(splitsVeh[1]);
-								float wkl = float.Parse(splitsVeh[2]);
+								float wkl = float.Parse(splitsVeh[2], CultureInfo.InvariantCulture);
 								if(vehicle.Speed <= wkl || splitsVeh[14] == "1")
 								{
 									if(splitsVeh[14] == "1")
@@ -206,8 +207,8 @@ namespace Test
 										{
 											Wait(20);
 											vehicle.Door((VehicleDoor) door).Angle = tVar;
-											tVar -= float.Parse(splitsVeh[11]);
-											if(vehicle.Door((VehicleDoor) door).Angle <= float.Parse(splitsVeh[11]))
+											tVar -= float.Parse(splitsVeh[11], CultureInfo.InvariantCulture);
+											if(vehicle.Door((VehicleDoor) door).Angle <= float.Parse(splitsVeh[11], CultureInfo.InvariantCulture))
 											{
 												vehicle.Door((VehicleDoor) door).Close();
 												if(splitsVeh[14] == "1")
@@ -247,13 +248,13 @@ namespace Test
 					{
 						string[] splitVeh = vehLine.Split(',');
 						int door = Convert.ToInt32(splitVeh[1]);
-						float rSpeed = float.Parse(splitVeh[2]);
-						float lSpeed = float.Parse(splitVeh[3]);
+						float rSpeed = float.Parse(splitVeh[2], CultureInfo.InvariantCulture);
+						float lSpeed = float.Parse(splitVeh[3], CultureInfo.InvariantCulture);
 						if(splitVeh[7] == "1")
 						{
 							if(vehicle.Speed >= rSpeed)
 							{
-								if(float.Parse(splitVeh[13]) <= 0.0001)
+								if(float.Parse(splitVeh[13], CultureInfo.InvariantCulture) <= 0.0001)
 								{
 									oeffnWinkl = 200.ToString();
 								}
@@ -261,7 +262,7 @@ namespace Test
 								{
 									oeffnWinkl = splitVeh[13];
 								}
-								if(float.Parse(splitVeh[21]) <= 0.0001)
+								if(float.Parse(splitVeh[21], CultureInfo.InvariantCulture) <= 0.0001)
 								{
 									brakeSpeed = 200.ToString();
 								}
@@ -273,13 +274,13 @@ namespace Test
 								if(splitVeh[12] == "1")
 								{
 									var I = 0;
-									while(vehicle.Door((VehicleDoor) door).Angle <= float.Parse(oeffnWinkl))
+									while(vehicle.Door((VehicleDoor) door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
 									{
 										Wait(20);
 										keepRais = tVar;
 										vehicle.Door((VehicleDoor) door).Angle = tVar;
-										tVar += float.Parse(splitVeh[11]);
-										if(vehicle.Door((VehicleDoor) door).Angle >= float.Parse(oeffnWinkl))
+										tVar += float.Parse(splitVeh[11], CultureInfo.InvariantCulture);
+										if(vehicle.Door((VehicleDoor) door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
 										{
 											break;
 										}
@@ -300,7 +301,7 @@ namespace Test
 										{
 											Wait(20);
 											vehicle.Door((VehicleDoor) door).Angle = brkRaiseTmp;
-											brkRaiseTmp += float.Parse(brakeSpeed);
+											brkRaiseTmp += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 											if(vehicle.Door((VehicleDoor) door).isFullyOpen)
 											{
 												break;
@@ -316,7 +317,7 @@ namespace Test
 											}
 											brkI += 1;
 										}
-										float brkVar = float.Parse(splitVeh[20]);
+										float brkVar = float.Parse(splitVeh[20], CultureInfo.InvariantCulture);
 										Vector3 forceRA = new Vector3(0, brkVar, 0);
 										vehicle.ApplyForceRelative(forceRA);
 										brkHelp = true;
@@ -332,7 +333,7 @@ namespace Test
 											{
 												Wait(20);
 												vehicle.Door((VehicleDoor) door).Angle = brkRaise;
-												brkRaise -= float.Parse(brakeSpeed);
+												brkRaise -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 												if(!vehicle.Door((VehicleDoor) door).isOpen)
 												{
 													break;
@@ -366,7 +367,7 @@ namespace Test
 										{
 											Wait(20);
 											vehicle.Door((VehicleDoor) door).Angle = brkRaise;
-											brkRaise -= float.Parse(brakeSpeed);
+											brkRaise -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 											if(!vehicle.Door((VehicleDoor) door).isOpen)
 											{
 												break;
@@ -392,8 +393,8 @@ namespace Test
 									{
 										Wait(20);
 										vehicle.Door((VehicleDoor) door).Angle = tVar;
-										tVar -= float.Parse(splitVeh[11]);
-										if(vehicle.Door((VehicleDoor) door).Angle <= float.Parse(splitVeh[11]))
+										tVar -= float.Parse(splitVeh[11], CultureInfo.InvariantCulture);
+										if(vehicle.Door((VehicleDoor) door).Angle <= float.Parse(splitVeh[11], CultureInfo.InvariantCulture))
 										{
 											float brkRaise = vehicle.Door((VehicleDoor) door).Angle;
 											var brkI = 0;
@@ -401,7 +402,7 @@ namespace Test
 											{
 												Wait(20);
 												vehicle.Door((VehicleDoor) door).Angle = brkRaise;
-												brkRaise -= float.Parse(brakeSpeed);
+												brkRaise -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 												if(!vehicle.Door((VehicleDoor) door).isOpen)
 												{
 													break;
@@ -426,7 +427,7 @@ namespace Test
 										{
 											Wait(20);
 											vehicle.Door((VehicleDoor) door).Angle = brkRaise;
-											brkRaise -= float.Parse(brakeSpeed);
+											brkRaise -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 											if(!vehicle.Door((VehicleDoor) door).isOpen)
 											{
 												break;
@@ -455,7 +456,7 @@ namespace Test
                 bool recordFound = false;
                 while ((line = sr.ReadLine()) != null && !recordFound)
                 {
-                	if(!line.StartsWith("#")){
+                	if(!line.StartsWith("#") && line.Split(',').Length > keyT){
 	                    string[] splits = line.Split(',');
 	                    if(keyT == 10){
 	                    	activS = splits[10];

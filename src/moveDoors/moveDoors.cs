@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GTA;
 using GTA.Native;
 using System.IO;
@@ -159,15 +160,15 @@ namespace Test
                             if (e.Key.ToString() == setArray[4] | setArray[14] == "1" & e.Key.ToString() == setArray[5]) // Wenn Taste gedrückt wird
                             {
                                 int thisDoor = System.Convert.ToInt32(setArray[1]);
-                                float openSpeed = float.Parse(setArray[2]);
-                                float openTo = float.Parse(setArray[11]);
+                                float openSpeed = float.Parse(setArray[2], CultureInfo.InvariantCulture);
+                                float openTo = float.Parse(setArray[11], CultureInfo.InvariantCulture);
                                 if (setArray[12] == "1")
                                 {
                                     for (var i = 0f; !thisveh.Door((VehicleDoor)thisDoor).isFullyOpen; i++)
                                     {
                                         Wait(20);
                                         thisveh.Door((VehicleDoor)thisDoor).Angle = openTo;
-                                        openTo += float.Parse(setArray[11]);
+                                        openTo += float.Parse(setArray[11], CultureInfo.InvariantCulture);
                                         if (thisveh.Door((VehicleDoor)thisDoor).isFullyOpen)
                                         {
                                             thisveh.Door((VehicleDoor)thisDoor).Open();
@@ -201,7 +202,7 @@ namespace Test
                             if (e.Key.ToString() == setArray[5] | bOpen)
                             {
                                 door = Convert.ToInt32(setArray[1]);
-                                float closeSpeed = float.Parse(setArray[2]);
+                                float closeSpeed = float.Parse(setArray[2], CultureInfo.InvariantCulture);
                                 if (thisveh.Speed <= closeSpeed | setArray[14] == "1")
                                 {
                                     if (setArray[14] == "1")
@@ -218,8 +219,8 @@ namespace Test
                                         {
                                             Wait(20);
                                             thisveh.Door((VehicleDoor)door).Angle = initAngl;
-                                            initAngl -= float.Parse(setArray[11]);
-                                            if (thisveh.Door((VehicleDoor)door).Angle <= float.Parse(setArray[11]))
+                                            initAngl -= float.Parse(setArray[11], CultureInfo.InvariantCulture);
+                                            if (thisveh.Door((VehicleDoor)door).Angle <= float.Parse(setArray[11], CultureInfo.InvariantCulture))
                                             {
                                                 thisveh.Door((VehicleDoor)door).Close();
                                                 if (setArray[14] == "1")
@@ -262,14 +263,14 @@ namespace Test
                         {
                             var setArray = vehLine.Split(',');
                         int thisDoor = System.Convert.ToInt32(setArray[1]);
-                        float openSpeed = float.Parse(setArray[2]);
-                        float closeSpeed = float.Parse(setArray[3]);
+                        float openSpeed = float.Parse(setArray[2], CultureInfo.InvariantCulture);
+                        float closeSpeed = float.Parse(setArray[3], CultureInfo.InvariantCulture);
 
                         if (setArray[7] == "1")
                         {
                             if (thisveh.Speed >= openSpeed)
                             {
-                                if (float.Parse(setArray[13]) <= 0.0001)
+                                if (float.Parse(setArray[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     oeffnWinkl = 200.ToString();
                                 }
@@ -277,7 +278,7 @@ namespace Test
                                 {
                                     oeffnWinkl = setArray[13];
                                 }
-                                if (float.Parse(setArray[21]) <= 0.0001)
+                                if (float.Parse(setArray[21], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     brakeSpeed = 200.ToString();
                                 }
@@ -290,13 +291,13 @@ namespace Test
 
                                 if (setArray[12] == "1")
                                 {
-                                    for (var i = 0; thisveh.Door((VehicleDoor)thisDoor).Angle <= float.Parse(oeffnWinkl); i++)
+                                    for (var i = 0; thisveh.Door((VehicleDoor)thisDoor).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); i++)
                                     {
                                         Wait(20);
                                         keepRais = initAngl;
                                         thisveh.Door((VehicleDoor)thisDoor).Angle = initAngl;
-                                        initAngl += float.Parse(setArray[11]);
-                                        if (thisveh.Door((VehicleDoor)thisDoor).Angle >= float.Parse(oeffnWinkl))
+                                        initAngl += float.Parse(setArray[11], CultureInfo.InvariantCulture);
+                                        if (thisveh.Door((VehicleDoor)thisDoor).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                         {
                                             break;
                                         }
@@ -317,7 +318,7 @@ namespace Test
                                         {
                                             Wait(20);
                                             thisveh.Door((VehicleDoor)thisDoor).Angle = halfAngl;
-                                            halfAngl += float.Parse(brakeSpeed);
+                                            halfAngl += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (thisveh.Door((VehicleDoor)thisDoor).isFullyOpen)
                                             {
                                                 break;
@@ -333,7 +334,7 @@ namespace Test
                                             }
                                         }
 
-                                        float brForc = float.Parse(setArray[20]);
+                                        float brForc = float.Parse(setArray[20], CultureInfo.InvariantCulture);
                                         var force = new Vector3(0, brForc, 0);
                                         thisveh.ApplyForceRelative(force);
                                         brkHelp = true;
@@ -347,7 +348,7 @@ namespace Test
                                             {
                                                 Wait(20);
                                                 thisveh.Door((VehicleDoor)thisDoor).Angle = initAnglmod;
-                                                initAnglmod -= float.Parse(brakeSpeed);
+                                                initAnglmod -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!thisveh.Door((VehicleDoor)thisDoor).isOpen)
                                                 {
                                                     break;
@@ -379,7 +380,7 @@ namespace Test
                                         {
                                             Wait(20);
                                             thisveh.Door((VehicleDoor)thisDoor).Angle = initAnglmod;
-                                            initAnglmod -= float.Parse(brakeSpeed);
+                                            initAnglmod -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (!thisveh.Door((VehicleDoor)thisDoor).isOpen)
                                             {
                                                 break;
@@ -406,15 +407,15 @@ namespace Test
                                     {
                                         Wait(20);
                                         thisveh.Door((VehicleDoor)thisDoor).Angle = initAngl;
-                                        initAngl -= float.Parse(setArray[11]);
-                                        if (thisveh.Door((VehicleDoor)thisDoor).Angle <= float.Parse(setArray[11]))
+                                        initAngl -= float.Parse(setArray[11], CultureInfo.InvariantCulture);
+                                        if (thisveh.Door((VehicleDoor)thisDoor).Angle <= float.Parse(setArray[11], CultureInfo.InvariantCulture))
                                         {
                                             float initAnglmod = thisveh.Door((VehicleDoor)thisDoor).Angle;
                                             for (var k = 0f; thisveh.Door((VehicleDoor)thisDoor).Angle > 0; k++)
                                             {
                                                 Wait(20);
                                                 thisveh.Door((VehicleDoor)thisDoor).Angle = initAnglmod;
-                                                initAnglmod -= float.Parse(brakeSpeed);
+                                                initAnglmod -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!thisveh.Door((VehicleDoor)thisDoor).isOpen)
                                                 {
                                                     break;
@@ -436,7 +437,7 @@ namespace Test
                                     {
                                         Wait(20);
                                         thisveh.Door((VehicleDoor)thisDoor).Angle = initAnglmod;
-                                        initAnglmod -= float.Parse(brakeSpeed);
+                                        initAnglmod -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (!thisveh.Door((VehicleDoor)thisDoor).isOpen)
                                         {
                                             break;
@@ -467,7 +468,7 @@ namespace Test
                     bool found = false;
                     while ((line = myConfig.ReadLine()) != null)
                     {
-                        if (!line.StartsWith("#"))
+                        if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                         {
                             string[] setArray = line.Split(',');
                             string curSetVal;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GTA;
 using GTA.Native;
 using System.IO;
@@ -61,17 +62,17 @@ namespace Test
                             float doorAngle = v.Door((VehicleDoor)door).Angle;                       //"doorAngle" speichert den aktuellen Öffnungswinkel der Tür x 
                             float currAngleX = doorAngle;
                             string openThis = completeEntry[18];
-                            if (currAngleX < float.Parse(openThis))                                  //"currAngleX" ist der Öffnungswinkel zu beginn des Skriptes.             
+                            if (currAngleX < float.Parse(openThis, CultureInfo.InvariantCulture))                                  //"currAngleX" ist der Öffnungswinkel zu beginn des Skriptes.             
                             {                                                                       //Dies ist der Fall, wenn das ermittelte Flag gesetzt ist.
                                 float debugCounterMax = 0;
-                                while (v.Door((VehicleDoor)door).Angle <= float.Parse(openThis))
+                                while (v.Door((VehicleDoor)door).Angle <= float.Parse(openThis, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = doorAngle;
                                     v.Door((VehicleDoor)door).Angle = doorAngle;
-                                    doorAngle += float.Parse(completeEntry[17]);    //öffne die Türe.
+                                    doorAngle += float.Parse(completeEntry[17], CultureInfo.InvariantCulture);    //öffne die Türe.
 
-                                    if (v.Door((VehicleDoor)door).Angle >= float.Parse(openThis)) //aktueller Öffnungswinkel  > als der Wert, in der *.ini
+                                    if (v.Door((VehicleDoor)door).Angle >= float.Parse(openThis, CultureInfo.InvariantCulture)) //aktueller Öffnungswinkel  > als der Wert, in der *.ini
                                     {
                                         v.Door((VehicleDoor)door).Open();
                                         break;
@@ -101,7 +102,7 @@ namespace Test
                             {
                                 Wait(20);
                                 v.Door((VehicleDoor)door).Angle = tempXStep;
-                                tempXStep -= float.Parse(completeEntry[17]);
+                                tempXStep -= float.Parse(completeEntry[17], CultureInfo.InvariantCulture);
                                 if (!v.Door((VehicleDoor)door).isOpen)
                                 {
                                     v.Door((VehicleDoor)door).Close();
@@ -296,8 +297,8 @@ namespace Test
                             if (e.Key.ToString() == completeEntry[4] | completeEntry[14] == "1" & e.Key.ToString() == completeEntry[5]) //falls die Taste "[x] oeffnen, [y] schliessen"(in der INI) gedrückt wird.
                             {
                                 int door = Convert.ToInt32(completeEntry[1]);                               //Tür Anzahl in int formatieren.
-                                float doorAngle = float.Parse(completeEntry[2]);
-                                float currAngleX = float.Parse(completeEntry[11]);                          //currentAngle entspricht der Öffnungsgeschwindigkeit            
+                                float doorAngle = float.Parse(completeEntry[2], CultureInfo.InvariantCulture);
+                                float currAngleX = float.Parse(completeEntry[11], CultureInfo.InvariantCulture);                          //currentAngle entspricht der Öffnungsgeschwindigkeit            
 
                                 if (completeEntry[12] == "1")
                                 {
@@ -306,7 +307,7 @@ namespace Test
                                     {
                                         Wait(20);
                                         v.Door((VehicleDoor)door).Angle = currAngleX;
-                                        currAngleX += float.Parse(completeEntry[11]);
+                                        currAngleX += float.Parse(completeEntry[11], CultureInfo.InvariantCulture);
                                         if (v.Door((VehicleDoor)door).isFullyOpen)
                                         {
                                             v.Door((VehicleDoor)door).Open();                   //für Ladeflächen in Pickups
@@ -342,7 +343,7 @@ namespace Test
                                 door = Convert.ToInt32(completeEntry[1]);                               //Tür Anzahl in int formatieren.
 
                                 {
-                                    float stopAtSpeed = float.Parse(completeEntry[2]);
+                                    float stopAtSpeed = float.Parse(completeEntry[2], CultureInfo.InvariantCulture);
                                     if (v.Speed <= stopAtSpeed | completeEntry[14] == "1")
                                     {
                                         if (completeEntry[14] == "1")
@@ -359,8 +360,8 @@ namespace Test
                                             {
                                                 Wait(20);
                                                 v.Door((VehicleDoor)door).Angle = currAngleX;
-                                                currAngleX -= float.Parse(completeEntry[11]);
-                                                if (v.Door((VehicleDoor)door).Angle <= float.Parse(completeEntry[11]))
+                                                currAngleX -= float.Parse(completeEntry[11], CultureInfo.InvariantCulture);
+                                                if (v.Door((VehicleDoor)door).Angle <= float.Parse(completeEntry[11], CultureInfo.InvariantCulture))
                                                 {
                                                     v.Door((VehicleDoor)door).Close();                   //für Ladeflächen in Pickups
                                                     if (completeEntry[14] == "1")
@@ -412,8 +413,8 @@ namespace Test
                     {
                         string[] completeEntry = vehLine.Split(',');                            //eingelesene Zeile (String) in Variablen zerspalten.
                         int door = Convert.ToInt32(completeEntry[1]);                           //2. Spalte(INT);Tür Anzahl (LÖSEN!!) 
-                        float doorOpenAngle = float.Parse(completeEntry[2]);                    //3. Spalte(STRING -> ZU FLOAT!!);Geschwindigkeit
-                        float stopAtSpeed = float.Parse(completeEntry[3]);
+                        float doorOpenAngle = float.Parse(completeEntry[2], CultureInfo.InvariantCulture);                    //3. Spalte(STRING -> ZU FLOAT!!);Geschwindigkeit
+                        float stopAtSpeed = float.Parse(completeEntry[3], CultureInfo.InvariantCulture);
 
 
                         #endregion
@@ -424,7 +425,7 @@ namespace Test
                             if (v.Speed >= doorOpenAngle)                                       // falls die Geschwindigkeit höher als die in der ini angegebene Geschwindigkeit ist
                             {
                                 #region Bedingte 0.0001 Zuweisung
-                                if (float.Parse(completeEntry[13]) <= 0.0001)                 //neuer Einstiegswinkel (float (Spalte 13 in neuem file))
+                                if (float.Parse(completeEntry[13], CultureInfo.InvariantCulture) <= 0.0001)                 //neuer Einstiegswinkel (float (Spalte 13 in neuem file))
                                 {
                                     oeffnWinkl = 200.ToString();                              
                                 }                                                            
@@ -433,7 +434,7 @@ namespace Test
                                     oeffnWinkl = completeEntry[13];                                                                    
                                 }
 
-                                if (float.Parse(completeEntry[21]) <= 0.0001)                   //neuer Einstiegswinkel (float (Spalte 13 in neuem file))
+                                if (float.Parse(completeEntry[21], CultureInfo.InvariantCulture) <= 0.0001)                   //neuer Einstiegswinkel (float (Spalte 13 in neuem file))
                                 {
                                     brakeSpeed = 200.ToString();
                                 }
@@ -446,14 +447,14 @@ namespace Test
                                 if (completeEntry[12] == "1")
                                 {
                                     float debugCounterMax = 0;
-                                    while (v.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl))  //NEU: Hier entscheidet sich, bis zu welchem Punkt die Türe geöffnet wird.
+                                    while (v.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))  //NEU: Hier entscheidet sich, bis zu welchem Punkt die Türe geöffnet wird.
                                     {
                                         Wait(20);
                                         keepRais = currAngleX;
                                         v.Door((VehicleDoor)door).Angle = currAngleX;
-                                        currAngleX += float.Parse(completeEntry[11]);                                    //Öffnungswerte lesen können
+                                        currAngleX += float.Parse(completeEntry[11], CultureInfo.InvariantCulture);                                    //Öffnungswerte lesen können
 
-                                        if (v.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl)) //aktueller Öffnungswinkel  > als der Wert, in der *.ini
+                                        if (v.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture)) //aktueller Öffnungswinkel  > als der Wert, in der *.ini
                                         {
                                             break;
                                         }
@@ -474,7 +475,7 @@ namespace Test
                                             Wait(20);
                                             float oldValue = tempLeaveSpeed;
                                             v.Door((VehicleDoor)door).Angle = tempLeaveSpeed;                                 //bremsen (in 1. Modus) = Alte Geschwindigkeit - die angegebene in der ini.
-                                            tempLeaveSpeed += float.Parse(brakeSpeed);                                      // funktionierender Brakestep...
+                                            tempLeaveSpeed += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);                                      // funktionierender Brakestep...
                                             if (v.Door((VehicleDoor)door).isFullyOpen)
                                             {
                                                 break;
@@ -486,7 +487,7 @@ namespace Test
                                             }
                                             debugCounterMax2++;
                                         }
-                                        float brakeForce = float.Parse(completeEntry[20]);                  //hier wird die *.ini "angeschaut".
+                                        float brakeForce = float.Parse(completeEntry[20], CultureInfo.InvariantCulture);                  //hier wird die *.ini "angeschaut".
                                         Vector3 force = new Vector3(0, brakeForce, 0);                      //hier
                                         v.ApplyForceRelative(force);                                        //wird die in der *.ini angegebene Bremskraft auf den Vector "force" angerechnet.
                                         brkHelp = true;                                          
@@ -503,7 +504,7 @@ namespace Test
                                                 Wait(20);
                                                 float oldValue = tempLeaveSpeed;
                                                 v.Door((VehicleDoor)door).Angle = tempLeaveSpeed;                                 //bremsen (in 1. Modus) = Alte Geschwindigkeit - die angegebene in der ini.
-                                                tempLeaveSpeed -= float.Parse(brakeSpeed);                                      // funktionierender Brakestep...
+                                                tempLeaveSpeed -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);                                      // funktionierender Brakestep...
                                                 if (!v.Door((VehicleDoor)door).isOpen)
                                                 {
                                                     break;
@@ -537,7 +538,7 @@ namespace Test
                                     {
                                         Wait(20);
                                         v.Door((VehicleDoor)door).Angle = tempSlowDown;
-                                        tempSlowDown -= float.Parse(brakeSpeed);
+                                        tempSlowDown -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (v.Door((VehicleDoor)door).Angle <= 0.001)
                                         {
                                             v.Door((VehicleDoor)door).Close();
@@ -569,8 +570,8 @@ namespace Test
                                     {
                                         Wait(20);
                                         v.Door((VehicleDoor)door).Angle = currAngleX;
-                                        currAngleX -= float.Parse(completeEntry[11]);
-                                        if (v.Door((VehicleDoor)door).Angle <= float.Parse(completeEntry[11]))
+                                        currAngleX -= float.Parse(completeEntry[11], CultureInfo.InvariantCulture);
+                                        if (v.Door((VehicleDoor)door).Angle <= float.Parse(completeEntry[11], CultureInfo.InvariantCulture))
                                         {
                                             v.Door((VehicleDoor)door).Close();                                    //Tür schliessen
                                             break;
@@ -605,7 +606,7 @@ namespace Test
                     #region Einzelspalten einlesen und Ergebnis entscheiden
                     while ((line = reader.ReadLine()) != null && found == false)
                     {
-                        if (!line.StartsWith("#"))
+                        if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                         {
                             string[] lineSplitted = line.Split(',');
                             string wtf;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using GTA;
 using GTA.Native;
@@ -85,10 +86,10 @@ namespace EPM_v1_5
                         if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
                         {
                             int intDoor = Convert.ToInt32(Data[1]);
-                            veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                            veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24], CultureInfo.InvariantCulture);
                             if (e.Key.ToString() == Data[4])
                             {
-                                float ovaT = float.Parse(Data[24]);
+                                float ovaT = float.Parse(Data[24], CultureInfo.InvariantCulture);
                                 if (Data[12] == "1")
                                 {
                                     int i = 0;
@@ -96,7 +97,7 @@ namespace EPM_v1_5
                                     {
                                         Wait(20);
                                         veh.Door((VehicleDoor)intDoor).Angle = ovaT;
-                                        ovaT = ovaT + float.Parse(Data[11]);
+                                        ovaT = ovaT + float.Parse(Data[11], CultureInfo.InvariantCulture);
                                         if (veh.Door((VehicleDoor)intDoor).isFullyOpen)
                                         {
                                             veh.Door((VehicleDoor)intDoor).Close();
@@ -117,7 +118,7 @@ namespace EPM_v1_5
                             }
                             else
                             {
-                                veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                                veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24], CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -138,22 +139,22 @@ namespace EPM_v1_5
                         if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
                         {
                             int intDoor = Convert.ToInt32(Data[1]);
-                            veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                            veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == Data[4])
                             {
-                                float ovaT = float.Parse(Data[24]);
+                                float ovaT = float.Parse(Data[24], CultureInfo.InvariantCulture);
                                 if (Data[12] == "1")
                                 {
                                     int i = 0;
-                                    while (veh.Door((VehicleDoor)intDoor).Angle > float.Parse(Data[24]))
+                                    while (veh.Door((VehicleDoor)intDoor).Angle > float.Parse(Data[24], CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
                                         veh.Door((VehicleDoor)intDoor).Angle = ovaT;
-                                        ovaT = ovaT - float.Parse(Data[11]);
+                                        ovaT = ovaT - float.Parse(Data[11], CultureInfo.InvariantCulture);
                                         if (i >= 250)
                                         {
-                                            veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                                            veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24], CultureInfo.InvariantCulture);
                                             break;
                                         }
                                         i++;
@@ -161,12 +162,12 @@ namespace EPM_v1_5
                                 }
                                 else
                                 {
-                                    veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                                    veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24], CultureInfo.InvariantCulture);
                                 }
                             }
                             else
                             {
-                                veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                                veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24], CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -187,7 +188,7 @@ namespace EPM_v1_5
                         if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
                         {
                             int intDoor = Convert.ToInt32(Data[1]);
-                            veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                            veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24], CultureInfo.InvariantCulture);
                             if (e.Key.ToString() == Data[4])
                             {
                                 myKeyWatch = 1;
@@ -248,7 +249,7 @@ namespace EPM_v1_5
                             int intDoor = Convert.ToInt32(Data[1]);
                             if (myKeyWatch == 0 | myKeyWatch == 3)
                             {
-                                veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24]);
+                                veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24], CultureInfo.InvariantCulture);
                             }
                             if (myKeyWatch == 1)
                             {
@@ -258,7 +259,8 @@ namespace EPM_v1_5
                                     int i = 0;
                                     while (veh.Door((VehicleDoor)intDoor).Angle <= 300)
                                     {
-                                        ovaT = ovaT + float.Parse(Data[11]);
+                                        Wait(20);
+                                        ovaT = ovaT + float.Parse(Data[11], CultureInfo.InvariantCulture);
                                         if (veh.Door((VehicleDoor)intDoor).isFullyOpen)
                                         {
                                             veh.Door((VehicleDoor)intDoor).Open();
@@ -285,7 +287,7 @@ namespace EPM_v1_5
                                 while (veh.Door((VehicleDoor)intDoor).Angle <= 300)
                                 {
                                     Wait(20);
-                                    ovaT = ovaT - float.Parse(Data[11]);
+                                    ovaT = ovaT - float.Parse(Data[11], CultureInfo.InvariantCulture);
                                     if (!veh.Door((VehicleDoor)intDoor).isOpen)
                                     {
                                         veh.Door((VehicleDoor)intDoor).Close();
@@ -322,13 +324,14 @@ namespace EPM_v1_5
                         oeffnWinkl = Data[25];
                         float i = 0;
                         int n = 0;
-                        while (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(oeffnWinkl))
+                        while (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                         {
                             Wait(0);
                             keepRais = i;
                             veh.Door((VehicleDoor)intDoor).Angle = i;
-                            i = i + float.Parse(Data[11]);
-                            if (veh.Door((VehicleDoor)intDoor).Angle >= float.Parse(oeffnWinkl)) { break; }
+                            i = i + float.Parse(Data[11], CultureInfo.InvariantCulture);
+                            if (veh.Door((VehicleDoor)intDoor).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture)) { break; }
+                            if (n >= 250) { break; }
                             n++;
                         }
                     }
@@ -340,7 +343,7 @@ namespace EPM_v1_5
             if (Player.Character.isGettingIntoAVehicle)
             {
                 Vehicle veh = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(veh.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if(vehLine!="NADA")
                 {
                     string[] Data = vehLine.Split(',');
@@ -358,7 +361,7 @@ namespace EPM_v1_5
             if (Player.Character.isInVehicle())
             {
                 Vehicle veh = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(veh.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if(vehLine!="NADA")
                 {
                     string[] Data = vehLine.Split(',');
@@ -396,16 +399,16 @@ namespace EPM_v1_5
                             float ovaT = rais;
                             string sObentOen = Data[18];
 
-                            if (ovaT < float.Parse(sObentOen))
+                            if (ovaT < float.Parse(sObentOen, CultureInfo.InvariantCulture))
                             {
                                 int i = 0;
-                                while (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(sObentOen))
+                                while (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(sObentOen, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = rais;
                                     veh.Door((VehicleDoor)intDoor).Angle = rais;
-                                    rais = rais + float.Parse(Data[17]);
-                                    if (veh.Door((VehicleDoor)intDoor).Angle >= float.Parse(sObentOen))
+                                    rais = rais + float.Parse(Data[17], CultureInfo.InvariantCulture);
+                                    if (veh.Door((VehicleDoor)intDoor).Angle >= float.Parse(sObentOen, CultureInfo.InvariantCulture))
                                     {
                                         veh.Door((VehicleDoor)intDoor).Open();
                                         break;
@@ -436,7 +439,7 @@ namespace EPM_v1_5
                             {
                                 Wait(20);
                                 veh.Door((VehicleDoor)intDoor).Angle = inAbs;
-                                inAbs = inAbs - float.Parse(Data[17]);
+                                inAbs = inAbs - float.Parse(Data[17], CultureInfo.InvariantCulture);
                                 if (!veh.Door((VehicleDoor)intDoor).isOpen)
                                 {
                                     veh.Door((VehicleDoor)intDoor).Close();
@@ -579,8 +582,8 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == Data[4] | (Data[14] == "1" & e.Key.ToString() == Data[5]))
                             {
                                 int intDoor = Convert.ToInt32(Data[1]);
-                                float rais = float.Parse(Data[2]);
-                                float ovaT = float.Parse(Data[11]);
+                                float rais = float.Parse(Data[2], CultureInfo.InvariantCulture);
+                                float ovaT = float.Parse(Data[11], CultureInfo.InvariantCulture);
                                 if (Data[12] == "1")
                                 {
                                     int i = 0;
@@ -588,7 +591,7 @@ namespace EPM_v1_5
                                     {
                                         Wait(20);
                                         veh.Door((VehicleDoor)intDoor).Angle = ovaT;
-                                        ovaT = ovaT + float.Parse(Data[11]);
+                                        ovaT = ovaT + float.Parse(Data[11], CultureInfo.InvariantCulture);
                                         if (veh.Door((VehicleDoor)intDoor).isFullyOpen)
                                         {
                                             veh.Door((VehicleDoor)intDoor).Open();
@@ -613,7 +616,7 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == Data[5] | bOpen)
                             {
                                 door = Convert.ToInt32(Data[1]);
-                                float rais = float.Parse(Data[2]);
+                                float rais = float.Parse(Data[2], CultureInfo.InvariantCulture);
                                 if (veh.Speed <= rais | Data[14] == "1")
                                 {
                                     if (Data[14] == "1")
@@ -629,8 +632,8 @@ namespace EPM_v1_5
                                         {
                                             Wait(20);
                                             veh.Door((VehicleDoor)door).Angle = ovaT;
-                                            ovaT = ovaT - float.Parse(Data[11]);
-                                            if (veh.Door((VehicleDoor)door).Angle <= float.Parse(Data[11]))
+                                            ovaT = ovaT - float.Parse(Data[11], CultureInfo.InvariantCulture);
+                                            if (veh.Door((VehicleDoor)door).Angle <= float.Parse(Data[11], CultureInfo.InvariantCulture))
                                             {
                                                 veh.Door((VehicleDoor)door).Close();
                                                 if (Data[14] == "1")
@@ -670,14 +673,14 @@ namespace EPM_v1_5
                     {
                         string[] Data = vehLine.Split(',');
                         int intDoor = Convert.ToInt32(Data[1]);
-                        float rais = float.Parse(Data[2]);
-                        float speedMax = float.Parse(Data[3]);
+                        float rais = float.Parse(Data[2], CultureInfo.InvariantCulture);
+                        float speedMax = float.Parse(Data[3], CultureInfo.InvariantCulture);
 
                         if (Data[7] == "1")
                         {
                             if (veh.Speed >= rais)
                             {
-                                if (float.Parse(Data[13]) <= 0.0001)
+                                if (float.Parse(Data[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     oeffnWinkl = 200.ToString();
                                 }
@@ -686,7 +689,7 @@ namespace EPM_v1_5
                                     oeffnWinkl = Data[13];
                                 }
 
-                                if (float.Parse(Data[21]) <= 0.0001)
+                                if (float.Parse(Data[21], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     brakeSpeed = 200.ToString();
                                 }
@@ -699,13 +702,13 @@ namespace EPM_v1_5
                                 {
                                     float ovaT = nnn;
                                     int i = 0;
-                                    while (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(oeffnWinkl))
+                                    while (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
                                         keepRais = ovaT;
                                         veh.Door((VehicleDoor)intDoor).Angle = ovaT;
-                                        ovaT = ovaT + float.Parse(Data[11]);
-                                        if (veh.Door((VehicleDoor)intDoor).Angle >= float.Parse(oeffnWinkl)) { break; }
+                                        ovaT = ovaT + float.Parse(Data[11], CultureInfo.InvariantCulture);
+                                        if (veh.Door((VehicleDoor)intDoor).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture)) { break; }
                                         if (i >= 250)
                                         {
                                             veh.Door((VehicleDoor)intDoor).Open();
@@ -723,7 +726,7 @@ namespace EPM_v1_5
                                             Wait(20);
                                             float ovaT2 = tsMi2;
                                             veh.Door((VehicleDoor)intDoor).Angle = tsMi2;
-                                            tsMi2 = tsMi2 + float.Parse(brakeSpeed);
+                                            tsMi2 = tsMi2 + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (veh.Door((VehicleDoor)intDoor).isFullyOpen) { break; }
                                             if (ii >= 250)
                                             {
@@ -732,7 +735,7 @@ namespace EPM_v1_5
                                             }
                                             ii++;
                                         }
-                                        float pushForce = float.Parse(Data[20]);
+                                        float pushForce = float.Parse(Data[20], CultureInfo.InvariantCulture);
                                         Vector3 theForce = new Vector3(0, pushForce, 0);
                                         veh.ApplyForceRelative(theForce);
                                         brkHelp = true;
@@ -748,7 +751,7 @@ namespace EPM_v1_5
                                             {
                                                 Wait(20);
                                                 veh.Door((VehicleDoor)intDoor).Angle = ovaT3;
-                                                ovaT3 = ovaT3 - float.Parse(brakeSpeed);
+                                                ovaT3 = ovaT3 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!veh.Door((VehicleDoor)intDoor).isOpen)
                                                 {
                                                     break;
@@ -780,7 +783,7 @@ namespace EPM_v1_5
                                     {
                                         Wait(20);
                                         veh.Door((VehicleDoor)intDoor).Angle = inAbs;
-                                        inAbs = inAbs - float.Parse(brakeSpeed);
+                                        inAbs = inAbs - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (veh.Door((VehicleDoor)intDoor).Angle <= 0.001)
                                         {
                                             veh.Door((VehicleDoor)intDoor).Close();
@@ -810,8 +813,8 @@ namespace EPM_v1_5
                                     {
                                         Wait(20);
                                         veh.Door((VehicleDoor)intDoor).Angle = ovaT2;
-                                        ovaT2 = ovaT2 - float.Parse(Data[11]);
-                                        if (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(Data[11]))
+                                        ovaT2 = ovaT2 - float.Parse(Data[11], CultureInfo.InvariantCulture);
+                                        if (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(Data[11], CultureInfo.InvariantCulture))
                                         {
                                             veh.Door((VehicleDoor)intDoor).Close();
                                             break;
@@ -838,7 +841,7 @@ namespace EPM_v1_5
                 bool inifile = false;
                 while ((line = streamreader.ReadLine()) != null && !inifile)
                 {
-                    if (!line.StartsWith("#"))
+                    if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
                         string[] blach = line.Split(',');
                         string colValue;

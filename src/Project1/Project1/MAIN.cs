@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 using GTA;
 using GTA.Native;
@@ -166,8 +167,8 @@ namespace Test
                                 if (e.Key.ToString() == settings[4] | (settings[14] == "1" && e.Key.ToString() == settings[5]))//Open key or toggle key
                                 {
                                     int door = Convert.ToInt32(settings[1]); //Door
-                                    float openAngl = float.Parse(settings[2]);//Opening angle
-                                    float rotation = float.Parse(settings[11]);//Opening speed
+                                    float openAngl = float.Parse(settings[2], CultureInfo.InvariantCulture);//Opening angle
+                                    float rotation = float.Parse(settings[11], CultureInfo.InvariantCulture);//Opening speed
                                         if (settings[12] == "1") // Opening SLOW
                                         {
                                             float i = 0f;
@@ -176,7 +177,7 @@ namespace Test
                                                 //every iteration = 20ms
                                                 Wait(20);
                                                 playersVeh.Door((VehicleDoor)door).Angle = rotation;
-                                                rotation = rotation + float.Parse(settings[11]);
+                                                rotation = rotation + float.Parse(settings[11], CultureInfo.InvariantCulture);
                                                 if (playersVeh.Door((VehicleDoor)door).isFullyOpen)
                                                 {
                                                     playersVeh.Door((VehicleDoor)door).Open(); //Opening fully instantly when slowly opening reach max angle
@@ -211,7 +212,7 @@ namespace Test
                                 if (e.Key.ToString() == settings[5] | bOpen  ) //Open key or toggle key
                                 {
                                     door = Convert.ToInt32(settings[1]); //Door
-                                    float closeAngl = float.Parse(settings[2]);//Closing angle
+                                    float closeAngl = float.Parse(settings[2], CultureInfo.InvariantCulture);//Closing angle
                                     if ((playersVeh.Speed <= closeAngl || (settings[14] == "1"))) // Driving below limit or Toggle on
                                     {
                                         if (settings[14] == "1") // if toggle ON
@@ -229,8 +230,8 @@ namespace Test
     
                                                     Wait(20);
                                                     playersVeh.Door((VehicleDoor)door).Angle = rotation;
-                                                    rotation = rotation - float.Parse(settings[11]);
-                                                    if (playersVeh.Door((VehicleDoor)door).Angle <= float.Parse(settings[11]))
+                                                    rotation = rotation - float.Parse(settings[11], CultureInfo.InvariantCulture);
+                                                    if (playersVeh.Door((VehicleDoor)door).Angle <= float.Parse(settings[11], CultureInfo.InvariantCulture))
                                                     {
                                                         playersVeh.Door((VehicleDoor)door).Close(); //Closing fully instantly when slowly closing reach min angle
                                                         if (settings[14] == "1") //if toggle ENABLED
@@ -274,14 +275,14 @@ namespace Test
                     {
                         string[] settings = vehLine.Split(',');
                         int door = Convert.ToInt32(settings[1]); //Door
-                        float closeSpeed = float.Parse(settings[2]);//Opening speed (when open)
-                        float closeAngl = float.Parse(settings[3]);//Closing speed
+                        float closeSpeed = float.Parse(settings[2], CultureInfo.InvariantCulture);//Opening speed (when open)
+                        float closeAngl = float.Parse(settings[3], CultureInfo.InvariantCulture);//Closing speed
 
                         if (settings[7] == "1") // Open at speed or on-foot-speed
                         {
                             if (playersVeh.Speed >= closeSpeed) //Approaching high speed
                             {
-                                if (float.Parse(settings[13]) <= 0.0001) // If settings open speed is 0 use script speed
+                                if (float.Parse(settings[13], CultureInfo.InvariantCulture) <= 0.0001) // If settings open speed is 0 use script speed
                                 {
                                     oeffnWinkl = 200f.ToString();
                                 }
@@ -289,7 +290,7 @@ namespace Test
                                 {
                                     oeffnWinkl = settings[13];
                                 }
-                                if (float.Parse(settings[21]) <= 0.0001) // If settings brake speed is 0 use script speed
+                                if (float.Parse(settings[21], CultureInfo.InvariantCulture) <= 0.0001) // If settings brake speed is 0 use script speed
                                 {
                                     brakeSpeed = 200f.ToString();
                                 }
@@ -301,15 +302,15 @@ namespace Test
                                 if (settings[12] == "1") // Opening SLOW
                                 {
                                     float i = 0f;
-                                    for (; playersVeh.Door((VehicleDoor)door).Angle <= (float.Parse(oeffnWinkl));)
+                                    for (; playersVeh.Door((VehicleDoor)door).Angle <= (float.Parse(oeffnWinkl, CultureInfo.InvariantCulture));)
                                     {
                                         //every iteration = 20ms
 
                                         Wait(20);
                                         keepRais = rotation;
                                         playersVeh.Door((VehicleDoor)door).Angle = rotation;
-                                        rotation = rotation + float.Parse(settings[11]);
-                                        if (playersVeh.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl))
+                                        rotation = rotation + float.Parse(settings[11], CultureInfo.InvariantCulture);
+                                        if (playersVeh.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                         {
                                             break;
                                         }
@@ -334,7 +335,7 @@ namespace Test
                                             Wait(20);
                                             float keepBrake = rotation2;
                                             playersVeh.Door((VehicleDoor)door).Angle = rotation3;
-                                            rotation3 = rotation3 + float.Parse(brakeSpeed);
+                                            rotation3 = rotation3 + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (playersVeh.Door((VehicleDoor)door).isFullyOpen)
                                             {
                                                 break;
@@ -351,7 +352,7 @@ namespace Test
                                             }
                                             i2++;
                                         }
-                                        float pushForce = float.Parse(settings[20]);
+                                        float pushForce = float.Parse(settings[20], CultureInfo.InvariantCulture);
                                         Vector3 vectorWordPos = new Vector3(0f, pushForce, 0f);
                                         playersVeh.ApplyForceRelative(vectorWordPos);
                                         brkHelp = true;
@@ -370,7 +371,7 @@ namespace Test
                                                 //every iteration = 20ms
                                                 Wait(20);
                                                 playersVeh.Door((VehicleDoor)door).Angle = rotation2;
-                                                rotation2 = rotation2 - float.Parse(brakeSpeed);
+                                                rotation2 = rotation2 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!playersVeh.Door((VehicleDoor)door).isOpen)
                                                 {
                                                     break;
@@ -406,7 +407,7 @@ namespace Test
                                             //every iteration = 20ms
                                             Wait(20);
                                             playersVeh.Door((VehicleDoor)door).Angle = rotation2;
-                                            rotation2 = rotation2 - float.Parse(brakeSpeed);
+                                            rotation2 = rotation2 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (!playersVeh.Door((VehicleDoor)door).isOpen)
                                             {
                                                 break;
@@ -436,8 +437,8 @@ namespace Test
                                         //every iteration = 20ms
                                         Wait(20);
                                         playersVeh.Door((VehicleDoor)door).Angle = rotation;
-                                        rotation = rotation - float.Parse(settings[11]);
-                                        if (playersVeh.Door((VehicleDoor)door).Angle <= float.Parse(settings[11]))
+                                        rotation = rotation - float.Parse(settings[11], CultureInfo.InvariantCulture);
+                                        if (playersVeh.Door((VehicleDoor)door).Angle <= float.Parse(settings[11], CultureInfo.InvariantCulture))
                                         {
                                             float rotation2 = playersVeh.Door((VehicleDoor)door).Angle;
 
@@ -448,7 +449,7 @@ namespace Test
                                                 //every iteration = 20ms
                                                 Wait(20);
                                                 playersVeh.Door((VehicleDoor)door).Angle = rotation2;
-                                                rotation2 = rotation2 - float.Parse(brakeSpeed);
+                                                rotation2 = rotation2 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!playersVeh.Door((VehicleDoor)door).isOpen)
                                                 {
                                                     break;
@@ -475,7 +476,7 @@ namespace Test
                                         //every iteration = 20ms
                                         Wait(20);
                                         playersVeh.Door((VehicleDoor)door).Angle = rotation2;
-                                        rotation2 = rotation2 - float.Parse(brakeSpeed);
+                                        rotation2 = rotation2 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (!playersVeh.Door((VehicleDoor)door).isOpen)
                                         {
                                             break;
@@ -513,7 +514,7 @@ namespace Test
                 // the file is reached.
                 while ((line = sr.ReadLine()) != null && !found)
                 {
-                    if (!line.StartsWith("#"))
+                    if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
                         String[] node = line.Split(',');
                         string value2;

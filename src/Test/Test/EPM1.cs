@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using GTA;
@@ -60,15 +61,15 @@ namespace Test
                             float currentAngle = vehicle.Door((VehicleDoor)doorNumber).Angle;
                             float keepSettingAngle = currentAngle;
 
-                            if (keepSettingAngle < float.Parse(parameters[18]))
+                            if (keepSettingAngle < float.Parse(parameters[18], CultureInfo.InvariantCulture))
                             {
-                                for (float i = 0; vehicle.Door((VehicleDoor)doorNumber).Angle <= float.Parse(parameters[18]); i++)
+                                for (float i = 0; vehicle.Door((VehicleDoor)doorNumber).Angle <= float.Parse(parameters[18], CultureInfo.InvariantCulture); i++)
                                 {
                                     Wait(20);
                                     keepRais = currentAngle;
                                     vehicle.Door((VehicleDoor)doorNumber).Angle = currentAngle;
-                                    currentAngle += float.Parse(parameters[17]);
-                                    if (vehicle.Door((VehicleDoor)doorNumber).Angle >= float.Parse(parameters[18]))
+                                    currentAngle += float.Parse(parameters[17], CultureInfo.InvariantCulture);
+                                    if (vehicle.Door((VehicleDoor)doorNumber).Angle >= float.Parse(parameters[18], CultureInfo.InvariantCulture))
                                     {
                                         vehicle.Door((VehicleDoor)doorNumber).Open();
                                         break;
@@ -100,7 +101,7 @@ namespace Test
                             {
                                 Wait(20);
                                 vehicle.Door((VehicleDoor)doorNumber).Angle = angle;
-                                angle -= float.Parse(parameters[17]);
+                                angle -= float.Parse(parameters[17], CultureInfo.InvariantCulture);
                                 if (!vehicle.Door((VehicleDoor)doorNumber).isOpen)
                                 {
                                     vehicle.Door((VehicleDoor)doorNumber).Close();
@@ -262,8 +263,8 @@ namespace Test
                             if (e.Key.ToString() == parameters[4] | parameters[14] == "1" & e.Key.ToString() == parameters[5])
                             {
                                 int door = System.Convert.ToInt32(parameters[1]);
-                                float angle = float.Parse(parameters[2]);
-                                float anglePlus = float.Parse(parameters[11]);
+                                float angle = float.Parse(parameters[2], CultureInfo.InvariantCulture);
+                                float anglePlus = float.Parse(parameters[11], CultureInfo.InvariantCulture);
 
                                 if (parameters[12] == "1")
                                 {
@@ -271,7 +272,7 @@ namespace Test
                                     {
                                         Wait(20);
                                         Fahrzeug.Door((VehicleDoor)door).Angle = anglePlus;
-                                        anglePlus += float.Parse(parameters[11]);
+                                        anglePlus += float.Parse(parameters[11], CultureInfo.InvariantCulture);
                                         if (Fahrzeug.Door((VehicleDoor)door).isFullyOpen)
                                         {
                                             Fahrzeug.Door((VehicleDoor)door).Open();
@@ -306,7 +307,7 @@ namespace Test
                             if (e.Key.ToString() == parameters[5] | bOpen)
                             {
                                 door = System.Convert.ToInt32(parameters[1]);
-                                float braekSpeed = float.Parse(parameters[2]);
+                                float braekSpeed = float.Parse(parameters[2], CultureInfo.InvariantCulture);
                                 if (Fahrzeug.Speed <= braekSpeed | parameters[14] == "1")
                                 {
                                     if (parameters[14] == "1")
@@ -322,8 +323,8 @@ namespace Test
                                         {
                                             Wait(20);
                                             Fahrzeug.Door((VehicleDoor)door).Angle = doorAngle;
-                                            doorAngle -= float.Parse(parameters[11]);
-                                            if (Fahrzeug.Door((VehicleDoor)door).Angle <= float.Parse(parameters[11]))
+                                            doorAngle -= float.Parse(parameters[11], CultureInfo.InvariantCulture);
+                                            if (Fahrzeug.Door((VehicleDoor)door).Angle <= float.Parse(parameters[11], CultureInfo.InvariantCulture))
                                             {
                                                 Fahrzeug.Door((VehicleDoor)door).Close();
 
@@ -367,15 +368,15 @@ namespace Test
                         string[] parameters = vehLine.Split(',');
 
                         int door = System.Convert.ToInt32(parameters[1]);
-                        float brakeSpeed1 = float.Parse(parameters[2]);
-                        float brakeSpeed2 = float.Parse(parameters[3]);
+                        float brakeSpeed1 = float.Parse(parameters[2], CultureInfo.InvariantCulture);
+                        float brakeSpeed2 = float.Parse(parameters[3], CultureInfo.InvariantCulture);
 
                         if (parameters[7] == "1")
                         {
                             //OPENING DOOR
                             if (Fahrzeug.Speed >= brakeSpeed1)
                             {
-                                if (float.Parse(parameters[13]) <= 0.0001)
+                                if (float.Parse(parameters[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     oeffnWinkl = "200";
                                 }
@@ -383,7 +384,7 @@ namespace Test
                                 {
                                     oeffnWinkl = parameters[13];
                                 }
-                                if (float.Parse(parameters[21]) <= 0.0001)
+                                if (float.Parse(parameters[21], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     brakeSpeed = "200";
                                 }
@@ -395,13 +396,13 @@ namespace Test
 
                                 if (parameters[12] == "1")
                                 {
-                                    for (float i = 0; Fahrzeug.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl); i++)
+                                    for (float i = 0; Fahrzeug.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); i++)
                                     {
                                         Wait(20);
                                         keepRais = currentAngle;
                                         Fahrzeug.Door((VehicleDoor)door).Angle = currentAngle;
-                                        currentAngle += float.Parse(parameters[11]);
-                                        if (Fahrzeug.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl))
+                                        currentAngle += float.Parse(parameters[11], CultureInfo.InvariantCulture);
+                                        if (Fahrzeug.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                         {
                                             break;
                                         }
@@ -421,7 +422,7 @@ namespace Test
                                             Wait(20);
                                             float doorAngleKeep = doorAngle;
                                             Fahrzeug.Door((VehicleDoor)door).Angle = doorAngle;
-                                            doorAngle += float.Parse(brakeSpeed);
+                                            doorAngle += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (Fahrzeug.Door((VehicleDoor)door).isFullyOpen)
                                             {
                                                 break;
@@ -433,7 +434,7 @@ namespace Test
                                             }
                                         }
 
-                                        var power = float.Parse(parameters[20]);
+                                        var power = float.Parse(parameters[20], CultureInfo.InvariantCulture);
                                         var force = new Vector3(0, power, 0);
                                         Fahrzeug.ApplyForceRelative(force);
                                         brkHelp = true;
@@ -448,7 +449,7 @@ namespace Test
                                             {
                                                 Wait(20);
                                                 Fahrzeug.Door((VehicleDoor)door).Angle = doorAngle;
-                                                doorAngle -= float.Parse(brakeSpeed);
+                                                doorAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (Fahrzeug.Door((VehicleDoor)door).isOpen == false)
                                                 {
                                                     break;
@@ -479,7 +480,7 @@ namespace Test
                                     {
                                         Wait(20);
                                         Fahrzeug.Door((VehicleDoor)door).Angle = doorAngle;
-                                        doorAngle -= float.Parse(brakeSpeed);
+                                        doorAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (Fahrzeug.Door((VehicleDoor)door).Angle <= 0.001)
                                         {
                                             Fahrzeug.Door((VehicleDoor)door).Close();
@@ -510,8 +511,8 @@ namespace Test
                                     {
                                         Wait(20);
                                         Fahrzeug.Door((VehicleDoor)door).Angle = angle;
-                                        angle -= float.Parse(parameters[11]);
-                                        if (Fahrzeug.Door((VehicleDoor)door).Angle <= float.Parse(parameters[11]))
+                                        angle -= float.Parse(parameters[11], CultureInfo.InvariantCulture);
+                                        if (Fahrzeug.Door((VehicleDoor)door).Angle <= float.Parse(parameters[11], CultureInfo.InvariantCulture))
                                         {
                                             Fahrzeug.Door((VehicleDoor)door).Close();
                                             break;
@@ -541,7 +542,7 @@ namespace Test
                 bool zut = false;
                 while ((line = reader.ReadLine()) != null && !zut)
                 {
-                    if (!line.StartsWith("#"))
+                    if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
                         String[] param = line.Split(',');
                         string whichRead;

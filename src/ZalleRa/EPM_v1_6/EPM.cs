@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using GTA;
 
@@ -77,17 +78,17 @@ namespace EPM_v1_6
 
                         var doorWert = 0.1f;
                         var rund = 0.1f;
-                        while (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(oeffnWinkl))
+                        while (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                         {
                             Wait(1);
                             keepRais = doorWert;
-                            doorWert += Single.Parse(vehCodes[11]);
+                            doorWert += Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
                             b.Door((VehicleDoor) doorN).Angle = doorWert;
 
-                            if (b.Door((VehicleDoor) doorN).Angle >= Single.Parse(oeffnWinkl))
+                            if (b.Door((VehicleDoor) doorN).Angle >= Single.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                 break;
 
-                            if (rund >= Single.Parse(vehCodes[2]))
+                            if (rund >= Single.Parse(vehCodes[2], CultureInfo.InvariantCulture))
                             {
                                 b.Door((VehicleDoor) doorN).Angle = 0.01f;
                                 break;
@@ -121,7 +122,7 @@ namespace EPM_v1_6
 
                             if (b.Speed >= 2)
                             {
-                                var downPush = float.Parse(vehCodes[24]);
+                                var downPush = float.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                                 GTA.Vector3 shiftG = new GTA.Vector3(0, 0, downPush);
                                 b.ApplyForceRelative(shiftG);
                             }
@@ -150,11 +151,11 @@ namespace EPM_v1_6
                         if (Convert.ToInt32(vehCodes[1]) == Convert.ToInt32(doorNumb.ToString()))
                         {
                             int doorId = Convert.ToInt32(vehCodes[1]);
-                            b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24]);
+                            b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == vehCodes[4])
                             {
-                                var doorWert = Single.Parse(vehCodes[24]);
+                                var doorWert = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                                 if (vehCodes[12] == @"1")
                                 {
                                     var rund = 0f;
@@ -162,7 +163,7 @@ namespace EPM_v1_6
                                     {
                                         Wait(20);
                                         b.Door((VehicleDoor) doorId).Angle = doorWert;
-                                        doorWert += Single.Parse(vehCodes[11]);
+                                        doorWert += Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
                                         if (b.Door((VehicleDoor) doorId).isFullyOpen)
                                         {
                                             b.Door((VehicleDoor) doorId).Close();
@@ -180,7 +181,7 @@ namespace EPM_v1_6
                             }
                             else
                             {
-                                b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24]);
+                                b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -203,33 +204,33 @@ namespace EPM_v1_6
                         if (Convert.ToInt32(vehCodes[1]) == Convert.ToInt32(doorNumb.ToString()))
                         {
                             int doorId = Convert.ToInt32(vehCodes[1]);
-                            b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24]);
+                            b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
 
                             //schalter Verfahrt Tuer: 
                             if (e.Key.ToString() == vehCodes[4])
                             {
-                                var doorWert = Single.Parse(vehCodes[24]);
+                                var doorWert = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                                 if (vehCodes[12] == @"1")
                                 {
                                     var rund = 0f;
-                                    while (b.Door((VehicleDoor) doorId).Angle > Single.Parse(vehCodes[24]))
+                                    while (b.Door((VehicleDoor) doorId).Angle > Single.Parse(vehCodes[24], CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
                                         b.Door((VehicleDoor) doorId).Angle = doorWert;
-                                        doorWert -= Single.Parse(vehCodes[11]);
+                                        doorWert -= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
                                         if (rund >= 250f)
                                         {
-                                            b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24]);
+                                            b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                                             break;
                                         }
                                         rund++;
                                     }
                                 } else
-                                    b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24]);
+                                    b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                             }
                             else
                             {
-                                b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24]);
+                                b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -252,7 +253,7 @@ namespace EPM_v1_6
                         int doorN = Convert.ToInt32(vehCodes[1]);
                         if (Convert.ToInt32(vehCodes[1]) == Convert.ToInt32(doorNumb.ToString()))
                         {
-                            b.Door((VehicleDoor) doorN).Angle = Single.Parse(vehCodes[24]);
+                            b.Door((VehicleDoor) doorN).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                             if (e.Key.ToString() == vehCodes[4])
                             {
                                 myKeyWatch = 1;
@@ -317,7 +318,7 @@ namespace EPM_v1_6
                             int doorN = Convert.ToInt32(vehCodes[1]);
                             if (myKeyWatch == 0 | myKeyWatch == 3)
                             {
-                                b.Door((VehicleDoor) doorN).Angle = Single.Parse(vehCodes[24]);
+                                b.Door((VehicleDoor) doorN).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                             }
                             if (myKeyWatch == 1)
                             {
@@ -327,7 +328,8 @@ namespace EPM_v1_6
                                     var rund = 0f;
                                     while (b.Door((VehicleDoor) doorN).Angle <= 300f)
                                     {
-                                        oeffnWert += Single.Parse(vehCodes[11]);
+                                        Wait(20);
+                                        oeffnWert += Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
                                         if (b.Door((VehicleDoor) doorN).isFullyOpen)
                                         {
                                             b.Door((VehicleDoor) doorN).Open();
@@ -353,7 +355,7 @@ namespace EPM_v1_6
                                 while (b.Door((VehicleDoor) doorN).Angle <= 300)
                                 {
                                     Wait(20);
-                                    n -= Single.Parse(vehCodes[11]);
+                                    n -= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
                                     if (!b.Door((VehicleDoor) doorN).isOpen)
                                     {
                                         b.Door((VehicleDoor) doorN).Close();
@@ -382,7 +384,7 @@ namespace EPM_v1_6
             if (Player.Character.isGettingIntoAVehicle)
             {
                 var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -400,7 +402,7 @@ namespace EPM_v1_6
             if (Player.Character.isInVehicle())
             {
                 var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -439,16 +441,16 @@ namespace EPM_v1_6
                             float doorWert = Wert;
                             string Winkl = vehCodes[18];
 
-                            if (doorWert < Single.Parse(Winkl))
+                            if (doorWert < Single.Parse(Winkl, CultureInfo.InvariantCulture))
                             {
                                 var rund = 0f;
-                                while (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(Winkl))
+                                while (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(Winkl, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = Wert;
                                     b.Door((VehicleDoor) doorN).Angle = Wert;
-                                    Wert += Single.Parse(vehCodes[17]);
-                                    if (b.Door((VehicleDoor) doorN).Angle >= Single.Parse(Winkl))
+                                    Wert += Single.Parse(vehCodes[17], CultureInfo.InvariantCulture);
+                                    if (b.Door((VehicleDoor) doorN).Angle >= Single.Parse(Winkl, CultureInfo.InvariantCulture))
                                     {
                                         b.Door((VehicleDoor) doorN).Open();
                                         break;
@@ -480,7 +482,7 @@ namespace EPM_v1_6
                             {
                                 Wait(Convert.ToInt32(20));
                                 b.Door((VehicleDoor) doorN).Angle = doorN2;
-                                doorN2 -= Single.Parse(vehCodes[17]);
+                                doorN2 -= Single.Parse(vehCodes[17], CultureInfo.InvariantCulture);
                                 if (!b.Door((VehicleDoor) doorN).isOpen)
                                 {
                                     b.Door((VehicleDoor) doorN).Close();
@@ -633,8 +635,8 @@ namespace EPM_v1_6
                             if ((e.Key.ToString()) == (vehCodes[4]) | (vehCodes[14] == @"1") & ((e.Key.ToString()) == (vehCodes[5])))
                             {
                                 int doorN = Convert.ToInt32(vehCodes[1]);
-                                float oeffnWinkl = Single.Parse(vehCodes[2]);
-                                var doorWert = Single.Parse(vehCodes[11]);
+                                float oeffnWinkl = Single.Parse(vehCodes[2], CultureInfo.InvariantCulture);
+                                var doorWert = Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
                                 if (vehCodes[12] == @"1")
                                 {
                                     var rund = 0f;
@@ -642,7 +644,7 @@ namespace EPM_v1_6
                                     {
                                         Wait(20);
                                         b.Door((VehicleDoor) doorN).Angle = doorWert;
-                                        doorWert += Single.Parse(vehCodes[11]);
+                                        doorWert += Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
                                         if (b.Door((VehicleDoor) doorN).isFullyOpen)
                                         {
                                             b.Door((VehicleDoor) doorN).Open();
@@ -676,7 +678,7 @@ namespace EPM_v1_6
                             if (((e.Key.ToString()) == (vehCodes[5])) | bOpen)
                             {
                                 door = Convert.ToInt32(vehCodes[1]);
-                                float oeffnWinkl = Single.Parse(vehCodes[2]);
+                                float oeffnWinkl = Single.Parse(vehCodes[2], CultureInfo.InvariantCulture);
 
                                 //Close All is on:
                                 if (vehCodes[14] == @"1")
@@ -694,8 +696,8 @@ namespace EPM_v1_6
                                     {
                                         Wait(20);
                                         b.Door((VehicleDoor) door).Angle = Wert;
-                                        Wert -= (Single.Parse(vehCodes[11]));
-                                        if (b.Door((VehicleDoor) door).Angle <= Single.Parse(vehCodes[11]))
+                                        Wert -= (Single.Parse(vehCodes[11], CultureInfo.InvariantCulture));
+                                        if (b.Door((VehicleDoor) door).Angle <= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture))
                                         {
                                             b.Door((VehicleDoor) door).Close();
                                             if (vehCodes[14] == @"1")
@@ -736,13 +738,13 @@ namespace EPM_v1_6
                     {
                         string[] vehCodes = vehLine.Split(',');
                         int doorN = Convert.ToInt32(vehCodes[1]);
-                        float oeffnSpeed = Single.Parse(vehCodes[2]);
-                        float tuerSpeed = Single.Parse(vehCodes[3]);
+                        float oeffnSpeed = Single.Parse(vehCodes[2], CultureInfo.InvariantCulture);
+                        float tuerSpeed = Single.Parse(vehCodes[3], CultureInfo.InvariantCulture);
                         if (vehCodes[7] == "1")
                         {
                             if (b.Speed >= oeffnSpeed)
                             {
-                                if (Single.Parse(vehCodes[13]) <= 0.0001)
+                                if (Single.Parse(vehCodes[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     oeffnWinkl = (200f).ToString();
                                 } else
@@ -750,7 +752,7 @@ namespace EPM_v1_6
                                     oeffnWinkl = vehCodes[13];
                                 }
 
-                                if (Single.Parse(vehCodes[21]) <= 0.0001)
+                                if (Single.Parse(vehCodes[21], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     brakeSpeed = (200).ToString();
                                 } else
@@ -764,13 +766,13 @@ namespace EPM_v1_6
                                 if (vehCodes[12] == @"1")
                                 {
                                     var rund = 0f;
-                                    while (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(oeffnWinkl))
+                                    while (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
                                         keepRais = oeffnWert;
                                         b.Door((VehicleDoor) doorN).Angle = oeffnWert;
-                                        oeffnWert += Single.Parse(vehCodes[11]);
-                                        if (b.Door((VehicleDoor) doorN).Angle >= Single.Parse(oeffnWinkl))
+                                        oeffnWert += Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
+                                        if (b.Door((VehicleDoor) doorN).Angle >= Single.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                             break;
 
                                         if (rund >= 250f)
@@ -793,7 +795,7 @@ namespace EPM_v1_6
                                             Wait(20);
                                             float keep = wert2;
                                             b.Door((VehicleDoor) doorN).Angle = wert2;
-                                            wert2 += Single.Parse(brakeSpeed);
+                                            wert2 += Single.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                             if (b.Door((VehicleDoor) doorN).isFullyOpen)
                                                 break;
@@ -806,7 +808,7 @@ namespace EPM_v1_6
 
                                             rund2++;
                                         }
-                                        var downPush = Single.Parse(vehCodes[20]);
+                                        var downPush = Single.Parse(vehCodes[20], CultureInfo.InvariantCulture);
                                         GTA.Vector3 rel = new GTA.Vector3(0f, downPush, 0f);
                                         b.ApplyForceRelative(rel);
                                         brkHelp = true;
@@ -823,7 +825,7 @@ namespace EPM_v1_6
                                             {
                                                 Wait(20);
                                                 b.Door((VehicleDoor) doorN).Angle = wert2;
-                                                wert2 -= Single.Parse(brakeSpeed);
+                                                wert2 -= Single.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!b.Door((VehicleDoor) doorN).isOpen)
                                                 {
                                                     break;
@@ -857,7 +859,7 @@ namespace EPM_v1_6
                                     {
                                         Wait(20);
                                         b.Door((VehicleDoor) doorN).Angle = wert2;
-                                        wert2 -= Single.Parse(brakeSpeed);
+                                        wert2 -= Single.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (b.Door((VehicleDoor) doorN).Angle <= 0.001)
                                         {
                                             b.Door((VehicleDoor) doorN).Close();
@@ -891,9 +893,9 @@ namespace EPM_v1_6
                                     {
                                         Wait(20);
                                         b.Door((VehicleDoor) doorN).Angle = wert2;
-                                        wert2 -= Single.Parse(vehCodes[11]);
+                                        wert2 -= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
 
-                                        if (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(vehCodes[11]))
+                                        if (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture))
                                         {
                                             b.Door((VehicleDoor) doorN).Close();
                                             break;
@@ -921,7 +923,7 @@ namespace EPM_v1_6
                     bool found = false;
                     while ((line = reader.ReadLine()) != null && !found)
                     {
-                        if (!line.StartsWith("#"))
+                        if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                         {
                             string[] data = line.Split(',');
                             string which2;

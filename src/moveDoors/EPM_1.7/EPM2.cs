@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Media;
 using System.IO;
@@ -82,11 +83,11 @@ namespace EPM_v1_5
                         {
                             int door = Convert.ToInt32(values[1]);
 
-                            v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24]);
+                            v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == values[4])
                             {
-                                float openAngle = (float)float.Parse(values[24]); // kann auch wegfallen... z.B. gerolltes Tor
+                                float openAngle = (float)float.Parse(values[24], CultureInfo.InvariantCulture); // kann auch wegfallen... z.B. gerolltes Tor
 
                                 if (values[12] == "1")
                                 {
@@ -95,7 +96,7 @@ namespace EPM_v1_5
                                     {
                                         Wait(20);
                                         v.Door((VehicleDoor)door).Angle = (float)openAngle;
-                                        openAngle += float.Parse(values[11]);
+                                        openAngle += float.Parse(values[11], CultureInfo.InvariantCulture);
 
                                         if (v.Door((VehicleDoor)door).isFullyOpen)
                                         {
@@ -118,7 +119,7 @@ namespace EPM_v1_5
                             }
                             else
                             {
-                                v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24]);
+                                v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -141,23 +142,23 @@ namespace EPM_v1_5
                         {
                             int door = Convert.ToInt32(values[1]);
 
-                            v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24]);
+                            v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == values[4])
                             {
-                                float openAngle = (float)float.Parse(values[24]);
+                                float openAngle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
 
                                 if (values[12] == "1")
                                 {
                                     float timer = (float)(0);
-                                    while (v.Door((VehicleDoor)door).Angle > float.Parse(values[24]))
+                                    while (v.Door((VehicleDoor)door).Angle > float.Parse(values[24], CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
                                         v.Door((VehicleDoor)door).Angle = (float)openAngle;
-                                        openAngle -= float.Parse(values[11]);
+                                        openAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
                                         if (timer >= 250)
                                         {
-                                            v.Door((VehicleDoor)door).Angle = float.Parse(values[24]);
+                                            v.Door((VehicleDoor)door).Angle = float.Parse(values[24], CultureInfo.InvariantCulture);
                                             break;
                                         }
                                         timer++;
@@ -165,12 +166,12 @@ namespace EPM_v1_5
                                 }
                                 else
                                 {
-                                    v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24]);
+                                    v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
                                 }
                             }
                             else
                             {
-                                v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24]);
+                                v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -192,7 +193,7 @@ namespace EPM_v1_5
                         {
                             int door = Convert.ToInt32(values[1]);
 
-                            v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24]);
+                            v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == values[4])
                             {
@@ -257,7 +258,7 @@ namespace EPM_v1_5
 
                             if (myKeyWatch == 0 | myKeyWatch == 3)
                             {
-                                v.Door((VehicleDoor)door).Angle = (float)(float.Parse(values[24]));
+                                v.Door((VehicleDoor)door).Angle = (float)(float.Parse(values[24], CultureInfo.InvariantCulture));
                             }
                             if (myKeyWatch == 1)
                             {
@@ -267,7 +268,8 @@ namespace EPM_v1_5
                                     float timer = (float)(0);
                                     while (v.Door((VehicleDoor)door).Angle <= 300)
                                     {
-                                        openAngle += float.Parse(values[11]);
+                                        Wait(20);
+                                        openAngle += float.Parse(values[11], CultureInfo.InvariantCulture);
                                         if (v.Door((VehicleDoor)door).isFullyOpen)
                                         {
                                             v.Door((VehicleDoor)door).Open();
@@ -294,7 +296,7 @@ namespace EPM_v1_5
                                 while (v.Door((VehicleDoor)door).Angle <= 300)
                                 {
                                     Wait(20);
-                                    openAngle -= float.Parse(values[11]);
+                                    openAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
                                     if (!v.Door((VehicleDoor)door).isOpen)
                                     {
                                         v.Door((VehicleDoor)door).Close();
@@ -333,13 +335,17 @@ namespace EPM_v1_5
                         float openAngle = (float)(0);
                         float timer = (float)(0);
 
-                        while (v.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl))
+                        while (v.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                         {
                             Wait(0);
                             keepRais = openAngle;
                             v.Door((VehicleDoor)door).Angle = (float)openAngle;
-                            openAngle += float.Parse(values[11]);
-                            if (v.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl))
+                            openAngle += float.Parse(values[11], CultureInfo.InvariantCulture);
+                            if (v.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                            {
+                                break;
+                            }
+                            if (timer >= 250)
                             {
                                 break;
                             }
@@ -356,7 +362,7 @@ namespace EPM_v1_5
             if ((Player.Character.isGettingIntoAVehicle))
             {
                 GTA.Vehicle v = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(v.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), @"./scripts/moveDoors.ini");
+                vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] values = (string.Join("	", this.vehLine)).Split(',');
@@ -376,7 +382,7 @@ namespace EPM_v1_5
             if (Player.Character.isInVehicle())
             {
                 GTA.Vehicle v = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(v.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), @"./scripts/moveDoors.ini");
+                vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] values = (string.Join("	", this.vehLine)).Split(',');
@@ -416,16 +422,16 @@ namespace EPM_v1_5
                             float openAngle = (float)(v.Door((VehicleDoor)door).Angle);
                             float degree = openAngle;
                             string oeffnWinkl = (string)values[18];
-                            if (degree < float.Parse(oeffnWinkl))
+                            if (degree < float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                             {
                                 float timer = (float)(0);
-                                while (v.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl))
+                                while (v.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = openAngle;
                                     v.Door((VehicleDoor)door).Angle = (float)openAngle;
-                                    openAngle += float.Parse(values[17]);
-                                    if (v.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl))
+                                    openAngle += float.Parse(values[17], CultureInfo.InvariantCulture);
+                                    if (v.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                     {
                                         v.Door((VehicleDoor)door).Open();
                                         break;
@@ -456,7 +462,7 @@ namespace EPM_v1_5
                             {
                                 Wait(20);
                                 v.Door((VehicleDoor)door).Angle = (float)(myLastAngle);
-                                myLastAngle -= float.Parse(values[17]);
+                                myLastAngle -= float.Parse(values[17], CultureInfo.InvariantCulture);
                                 if (!v.Door((VehicleDoor)door).isOpen)
                                 {
                                     v.Door((VehicleDoor)door).Close();
@@ -619,8 +625,8 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == values[4] | values[14] == "1" & e.Key.ToString() == values[5])
                             {
                                 int door = Convert.ToInt32(values[1]);
-                                float MaxSpeed = (float)float.Parse(values[2]);
-                                float openAngle = (float)float.Parse(values[11]);
+                                float MaxSpeed = (float)float.Parse(values[2], CultureInfo.InvariantCulture);
+                                float openAngle = (float)float.Parse(values[11], CultureInfo.InvariantCulture);
 
                                 if (values[12] == "1")
                                 {
@@ -629,7 +635,7 @@ namespace EPM_v1_5
                                     {
                                         Wait(20);
                                         v.Door((VehicleDoor)door).Angle = (float)openAngle;
-                                        openAngle += float.Parse(values[11]);
+                                        openAngle += float.Parse(values[11], CultureInfo.InvariantCulture);
 
                                         if (v.Door((VehicleDoor)door).isFullyOpen)
                                         {
@@ -670,7 +676,7 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == values[5] | bOpen == true)
                             {
                                 door = Convert.ToInt32(values[1]);
-                                float MaxSpeed = (float)float.Parse(values[2]);
+                                float MaxSpeed = (float)float.Parse(values[2], CultureInfo.InvariantCulture);
 
                                 if (v.Speed <= MaxSpeed | values[14] == "1")
                                 {
@@ -689,8 +695,8 @@ namespace EPM_v1_5
                                             Wait(20);
                                             v.Door((VehicleDoor)door).Angle = (float)openAngle;
 
-                                            openAngle -= float.Parse(values[11]);
-                                            if (v.Door((VehicleDoor)door).Angle <= float.Parse(values[11]))
+                                            openAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
+                                            if (v.Door((VehicleDoor)door).Angle <= float.Parse(values[11], CultureInfo.InvariantCulture))
                                             {
                                                 v.Door((VehicleDoor)door).Close();
 
@@ -734,15 +740,15 @@ namespace EPM_v1_5
                         string[] values = (string.Join("	", this.vehLine)).Split(',');
 
                         int door = Convert.ToInt32(values[1]);
-                        float MaxSpeed = (float)float.Parse(values[2]);
-                        float MinSpeed = (float)float.Parse(values[3]);
+                        float MaxSpeed = (float)float.Parse(values[2], CultureInfo.InvariantCulture);
+                        float MinSpeed = (float)float.Parse(values[3], CultureInfo.InvariantCulture);
                         string myRot = (string)values[7];
 
                         if (myRot == "1")
                         {
                             if (v.Speed >= MaxSpeed)
                             {
-                                if (float.Parse(values[13]) <= 0.0001)
+                                if (float.Parse(values[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     oeffnWinkl = (string)(200.0f).ToString();
                                 }
@@ -751,7 +757,7 @@ namespace EPM_v1_5
                                     oeffnWinkl = (string)values[13];
                                 }
 
-                                if (float.Parse(values[21]) <= 0.0001)
+                                if (float.Parse(values[21], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     brakeSpeed = (string)(200.0f).ToString();
                                 }
@@ -765,7 +771,7 @@ namespace EPM_v1_5
                                 if (values[12] == "1")
                                 {
                                     float timer = (float)(0);
-                                    while (v.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl))
+                                    while (v.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
                                         // Workaround for blended doors (e.g. blackhawk). 
@@ -773,9 +779,9 @@ namespace EPM_v1_5
                                         // so the angle is not up to date for blending.
                                         keepRais = openAngle;
                                         v.Door((VehicleDoor)door).Angle = (float)openAngle;
-                                        openAngle += float.Parse(values[11]);
+                                        openAngle += float.Parse(values[11], CultureInfo.InvariantCulture);
 
-                                        if (v.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl))
+                                        if (v.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                         {
                                             break;
                                         }
@@ -793,13 +799,13 @@ namespace EPM_v1_5
                                     {
                                         float brakeAngle = (float)(v.Door((VehicleDoor)door).Angle);
                                         float timer2 = (float)(0);
-                                        while (v.Door((VehicleDoor)door).Angle <= float.Parse("359"))
+                                        while (v.Door((VehicleDoor)door).Angle <= float.Parse("359", CultureInfo.InvariantCulture))
                                         {
 
                                             Wait(20);
                                             float keppAngle = brakeAngle;   // Workaround trying to fix missing blending
                                             v.Door((VehicleDoor)door).Angle = (float)brakeAngle;
-                                            brakeAngle += float.Parse(brakeSpeed);
+                                            brakeAngle += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                             if (v.Door((VehicleDoor)door).isFullyOpen)
                                             {
@@ -814,7 +820,7 @@ namespace EPM_v1_5
                                             timer2++;
                                         }
 
-                                        float ImpulseR = (float)float.Parse(values[20]);
+                                        float ImpulseR = (float)float.Parse(values[20], CultureInfo.InvariantCulture);
                                         Vector3 yourV = new Vector3(0, ImpulseR, 0);
                                         v.ApplyForceRelative(yourV);
 
@@ -831,7 +837,7 @@ namespace EPM_v1_5
                                             {
                                                 Wait(20);
                                                 v.Door((VehicleDoor)door).Angle = (float)closAngle;
-                                                closAngle -= float.Parse(brakeSpeed);
+                                                closAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                                 if (!v.Door((VehicleDoor)door).isOpen)
                                                 {
@@ -868,7 +874,7 @@ namespace EPM_v1_5
                                     {
                                         Wait(20);
                                         v.Door((VehicleDoor)door).Angle = (float)closAngle;
-                                        closAngle -= float.Parse(brakeSpeed);
+                                        closAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (v.Door((VehicleDoor)door).Angle <= 0.001)
                                         {
                                             v.Door((VehicleDoor)door).Close();
@@ -900,8 +906,8 @@ namespace EPM_v1_5
                                         Wait(20);
                                         v.Door((VehicleDoor)door).Angle = (float)openAngle;
 
-                                        openAngle -= float.Parse(values[11]);
-                                        if (v.Door((VehicleDoor)door).Angle <= float.Parse(values[11]))
+                                        openAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
+                                        if (v.Door((VehicleDoor)door).Angle <= float.Parse(values[11], CultureInfo.InvariantCulture))
                                         {
                                             v.Door((VehicleDoor)door).Close();
 
@@ -934,7 +940,7 @@ namespace EPM_v1_5
                     String keys;
                     String which;
                     Boolean istKey = false;
-                    if (!line.StartsWith("#"))
+                    if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
 
                         string[] values = ((string.Join("	", line)).Split(','));

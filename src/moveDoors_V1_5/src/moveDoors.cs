@@ -1,6 +1,7 @@
 using GTA;
 using GTA.Native;
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace EPM_v1_5
@@ -94,7 +95,7 @@ namespace EPM_v1_5
                            {
                             if (myKeyWatch == 1)
                             {
-                               float forceMag = float.Parse(items[20]);
+                               float forceMag = float.Parse(items[20], CultureInfo.InvariantCulture);
                                float oX = 0, oY = -forceMag, oZ = 0;
                                Vector3 doorForceEdit = new Vector3(oX, oY, oZ);
                                veh.ApplyForceRelative(new Vector3(1, 0, 0), doorForceEdit);
@@ -102,7 +103,7 @@ namespace EPM_v1_5
                             }
                             if (myKeyWatch == 2)
                             {
-                               float forceMag = float.Parse(items[20]);
+                               float forceMag = float.Parse(items[20], CultureInfo.InvariantCulture);
                                float oX = 0, oY = forceMag, oZ = 0;
                                Vector3 doorForceEdit = new Vector3(oX, oY, oZ);
                                veh.ApplyForceRelative(new Vector3(1, 0, 0), doorForceEdit);
@@ -124,7 +125,7 @@ namespace EPM_v1_5
                 bool x = false;
                 while ((line = reader.ReadLine()) != null && x == false)
                 {
-                    if (!line.StartsWith("#"))
+                    if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
                         string[] splitString = line.Split(',');
                         string checkValue, testValue;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GTA;
 using System.IO;
 using GTA.Native;
@@ -74,11 +75,11 @@ namespace EPM_v1_5
                             {
                                 //get for the number =doornumb
                                 int doors = Convert.ToInt32(keySplit[1]);
-                                v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24]);
+                                v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
 
                                 if (e.Key.ToString() == keySplit[4])
                                 {
-                                    float x = float.Parse(keySplit[24]);
+                                    float x = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
 
                                     if (keySplit[12] == "1")
                                     {
@@ -87,7 +88,7 @@ namespace EPM_v1_5
                                             {
                                                 Wait(20);
                                                 v.Door((VehicleDoor)doors).Angle = x;
-                                                x = x + float.Parse(keySplit[11]);
+                                                x = x + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
                                                 if (v.Door((VehicleDoor)doors).isFullyOpen)
                                                 {
                                                     v.Door((VehicleDoor)doors).Close();
@@ -111,7 +112,7 @@ namespace EPM_v1_5
 
                                 else
                                 {
-                                    v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24]);
+                                    v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
                                 }
                             }                    
 
@@ -138,24 +139,24 @@ namespace EPM_v1_5
                         {
                             //get for the number =doornumb
                             int doors = Convert.ToInt32(keySplit[1]);
-                            v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24]);
+                            v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == keySplit[4])
                             {
-                                float x = float.Parse(keySplit[24]);
+                                float x = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
 
                                 if (keySplit[12] == "1")
                                 {
-                                    for (float dj = 0; v.Door((VehicleDoor)doors).Angle > float.Parse(keySplit[24]); dj++)
+                                    for (float dj = 0; v.Door((VehicleDoor)doors).Angle > float.Parse(keySplit[24], CultureInfo.InvariantCulture); dj++)
                                     {
                                         {
                                             Wait(20);
                                             v.Door((VehicleDoor)doors).Angle = x;
-                                            x = x - float.Parse(keySplit[11]);
+                                            x = x - float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
                                             if (dj >= 250)
                                             {
-                                                v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24]);
+                                                v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
                                                 break;
                                             }
 
@@ -165,13 +166,13 @@ namespace EPM_v1_5
                                 }
                                 else
                                 {
-                                    v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24]);
+                                    v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
                                 }
                             }
 
                             else
                             {
-                                v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24]);
+                                v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
                             }
                         }                   
                     }
@@ -197,7 +198,7 @@ namespace EPM_v1_5
                             {
                                 //get for the number =doornumb
                                 int doors = Convert.ToInt32(keySplit[1]);
-                                v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24]);
+                                v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
 
                                 if (e.Key.ToString() == keySplit[4])
                                 {
@@ -276,7 +277,7 @@ namespace EPM_v1_5
                                 int doors = Convert.ToInt32(keySplit[1]);
                                 if (myKeyWatch == 0 | myKeyWatch == 3 )
                                 {
-                                   v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24]);
+                                   v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
                                 }
 
                                 if (myKeyWatch == 1) //Open
@@ -288,7 +289,8 @@ namespace EPM_v1_5
                                         for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= 300; dj++)
                                         {
                                             {
-                                                x = x + float.Parse(keySplit[11]);
+                                                Wait(20);
+                                                x = x + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
                                                 if (v.Door((VehicleDoor)doors).isFullyOpen)
                                                 {
@@ -322,7 +324,7 @@ namespace EPM_v1_5
                                     {
                                         {
                                             Wait(20);
-                                            x = x - float.Parse(keySplit[11]);
+                                            x = x - float.Parse(keySplit[11], CultureInfo.InvariantCulture);
                                             if (!v.Door((VehicleDoor)doors).isOpen)
                                             {
                                                 v.Door((VehicleDoor)doors).Close();
@@ -371,19 +373,19 @@ namespace EPM_v1_5
                     {
                         oeffnWinkl = keySplit[25];
                         float x = 0;
-                        for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(oeffnWinkl); dj++)
+                        for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); dj++)
                         {
                             {
                                 Wait(1);
                                 keepRais = x;
                                 v.Door((VehicleDoor)doors).Angle = x;
-                                x = x + float.Parse(keySplit[11]);
+                                x = x + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
-                                if (v.Door((VehicleDoor)doors).Angle >= float.Parse(oeffnWinkl))
+                                if (v.Door((VehicleDoor)doors).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                 {
                                     break;
                                 }
-                                if (dj >= float.Parse(keySplit[2]))
+                                if (dj >= float.Parse(keySplit[2], CultureInfo.InvariantCulture))
                                 {
                                     v.Door((VehicleDoor)doors).Close();
                                     break;
@@ -476,17 +478,17 @@ namespace EPM_v1_5
                                     float y = v.Door((VehicleDoor)doors).Angle;
                                     float x = y;
                                     string opWl = keySplit[18];
-                                    if (x < float.Parse(opWl))
+                                    if (x < float.Parse(opWl, CultureInfo.InvariantCulture))
                                     {
-                                        for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(opWl); dj++)
+                                        for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(opWl, CultureInfo.InvariantCulture); dj++)
                                         {
                                             {
                                                 Wait(20);
                                                 keepRais = y;
                                                 v.Door((VehicleDoor)doors).Angle = y;
-                                                y = y + float.Parse(keySplit[17]);
+                                                y = y + float.Parse(keySplit[17], CultureInfo.InvariantCulture);
 
-                                                if (v.Door((VehicleDoor)doors).Angle >= float.Parse(opWl))
+                                                if (v.Door((VehicleDoor)doors).Angle >= float.Parse(opWl, CultureInfo.InvariantCulture))
                                                 {
                                                     v.Door((VehicleDoor)doors).Open();
                                                     break;
@@ -520,7 +522,7 @@ namespace EPM_v1_5
                                         {
                                             Wait(20);
                                             v.Door((VehicleDoor)doors).Angle = keepFalr;
-                                            keepFalr = keepFalr - float.Parse(keySplit[17]);
+                                            keepFalr = keepFalr - float.Parse(keySplit[17], CultureInfo.InvariantCulture);
 
                                             if (!v.Door((VehicleDoor)doors).isOpen)
                                             {
@@ -715,8 +717,8 @@ namespace EPM_v1_5
                             if ((e.Key.ToString() == keySplit[4]) | ((keySplit[14] == "1") & (e.Key.ToString() == keySplit[5])))
                             {
                                 int doors = Convert.ToInt32(keySplit[1]);
-                                float x = float.Parse(keySplit[2]);
-                                float y = float.Parse(keySplit[11]);
+                                float x = float.Parse(keySplit[2], CultureInfo.InvariantCulture);
+                                float y = float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
                                 if (keySplit[12] == "1")
                                 //Opening normal and elevating door( different action got when opening)
@@ -726,7 +728,7 @@ namespace EPM_v1_5
                                         {
                                             Wait(20);
                                             v.Door((VehicleDoor)doors).Angle = y;
-                                            y = y + float.Parse(keySplit[11]);
+                                            y = y + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
                                             if (v.Door((VehicleDoor)doors).isFullyOpen)
                                             {
@@ -762,7 +764,7 @@ namespace EPM_v1_5
                             if ((e.Key.ToString() == keySplit[5]) | (bOpen))
                             {
                                 door = Convert.ToInt32(keySplit[1]);
-                                float x = float.Parse(keySplit[2]);
+                                float x = float.Parse(keySplit[2], CultureInfo.InvariantCulture);
 
 
                                 if ((v.Speed <= x) | (keySplit[14] == "1"))
@@ -782,9 +784,9 @@ namespace EPM_v1_5
                                             {
                                                 Wait(20);
                                                 v.Door((VehicleDoor)door).Angle = z;
-                                                z = z - float.Parse(keySplit[11]);
+                                                z = z - float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
-                                                if (v.Door((VehicleDoor)door).Angle <= float.Parse(keySplit[11]))
+                                                if (v.Door((VehicleDoor)door).Angle <= float.Parse(keySplit[11], CultureInfo.InvariantCulture))
                                                 {
                                                     v.Door((VehicleDoor)door).Close();
                                                     if (keySplit[14] == "1")
@@ -833,16 +835,16 @@ namespace EPM_v1_5
                         String[] keySplit = vehLine.Split(',');
 
                         int doors = Convert.ToInt32(keySplit[1]);
-                        float speedOpen = float.Parse(keySplit[2]);
-                        float speedClose = float.Parse(keySplit[3]);
+                        float speedOpen = float.Parse(keySplit[2], CultureInfo.InvariantCulture);
+                        float speedClose = float.Parse(keySplit[3], CultureInfo.InvariantCulture);
 
                         if (keySplit[7] == "1")
                         {
 
-                            if (v.Speed >= float.Parse(keySplit[2]))
+                            if (v.Speed >= float.Parse(keySplit[2], CultureInfo.InvariantCulture))
                             {
 
-                                if (float.Parse(keySplit[13]) <= 0.0001)
+                                if (float.Parse(keySplit[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     oeffnWinkl = 200.ToString(); 
                                 }
@@ -851,7 +853,7 @@ namespace EPM_v1_5
                                     oeffnWinkl = keySplit[13];
                                 }
 
-                                if (float.Parse(keySplit[21]) <= 0.0001)
+                                if (float.Parse(keySplit[21], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
                                     brakeSpeed = 200.ToString();
                                 }
@@ -864,15 +866,15 @@ namespace EPM_v1_5
                                 if (keySplit[12] == "1")
                                 {
                                     //normal opon doors and special elevating
-                                    for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(oeffnWinkl); dj++)
+                                    for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); dj++)
                                     {
                                         {
                                             Wait(20);
                                             keepRais = keepMarker;
                                             v.Door((VehicleDoor)doors).Angle = keepMarker;
-                                            keepMarker = keepMarker + float.Parse(keySplit[11]);
+                                            keepMarker = keepMarker + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
-                                            if (v.Door((VehicleDoor)doors).Angle >= float.Parse(oeffnWinkl))
+                                            if (v.Door((VehicleDoor)doors).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                             {
                                                 break;
                                             }
@@ -899,7 +901,7 @@ namespace EPM_v1_5
                                                 Wait(20);
                                                 float bbgl = bangle;
                                                 v.Door((VehicleDoor)doors).Angle = bangle;
-                                                bangle = bangle + float.Parse(brakeSpeed);
+                                                bangle = bangle + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                                 if (v.Door((VehicleDoor)doors).isFullyOpen)
                                                 {
@@ -916,7 +918,7 @@ namespace EPM_v1_5
 
                                             }
                                         }
-                                        float myFloat = float.Parse(keySplit[20]);
+                                        float myFloat = float.Parse(keySplit[20], CultureInfo.InvariantCulture);
                                         Vector3 down = new Vector3(0, myFloat, 0);
                                         v.ApplyForceRelative(down);
                                         brkHelp = true;
@@ -932,7 +934,7 @@ namespace EPM_v1_5
                                                 {
                                                     Wait(20);
                                                     v.Door((VehicleDoor)doors).Angle = bangle2;
-                                                    bangle2 = bangle2 - float.Parse(brakeSpeed);
+                                                    bangle2 = bangle2 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                                     if (!v.Door((VehicleDoor)doors).isOpen)
                                                     {
@@ -977,7 +979,7 @@ namespace EPM_v1_5
                                         {
                                             Wait(20);
                                             v.Door((VehicleDoor)doors).Angle = bangle2;
-                                            bangle2 = bangle2 - float.Parse(brakeSpeed);
+                                            bangle2 = bangle2 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                             if (v.Door((VehicleDoor)doors).Angle <= 0.001)
                                             {
@@ -1021,9 +1023,9 @@ namespace EPM_v1_5
                                         {
                                             Wait(20);
                                             v.Door((VehicleDoor)doors).Angle = z;
-                                            z = z - float.Parse(keySplit[11]);
+                                            z = z - float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
-                                            if (v.Door((VehicleDoor)doors).Angle <= float.Parse(keySplit[11]))
+                                            if (v.Door((VehicleDoor)doors).Angle <= float.Parse(keySplit[11], CultureInfo.InvariantCulture))
                                             {
                                                 v.Door((VehicleDoor)doors).Close();
                                                 break;
@@ -1056,7 +1058,7 @@ namespace EPM_v1_5
                 bool found = false;
                 while ((line = iniStreamReader.ReadLine()) != null && !found)
                 {
-                    if (!line.StartsWith("#"))
+                    if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
                         String[] keySplit = line.Split(',');
                         if (keyT == 10)

@@ -83,19 +83,19 @@ namespace EPM_v1_5
                         {
                             int door = Convert.ToInt32(values[1]);
 
-                            v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
+                            v.Door((VehicleDoor)door).Angle = float.Parse(values[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == values[4])
                             {
-                                float openAngle = (float)float.Parse(values[24], CultureInfo.InvariantCulture); // kann auch wegfallen... z.B. gerolltes Tor
+                                float openAngle = float.Parse(values[24], CultureInfo.InvariantCulture); // kann auch wegfallen... z.B. gerolltes Tor
 
                                 if (values[12] == "1")
                                 {
-                                    float timer = (float)(0);
+                                    float timer = 0;
                                     while (!v.Door((VehicleDoor)door).isFullyOpen)
                                     {
                                         Wait(20);
-                                        v.Door((VehicleDoor)door).Angle = (float)openAngle;
+                                        v.Door((VehicleDoor)door).Angle = openAngle;
                                         openAngle += float.Parse(values[11], CultureInfo.InvariantCulture);
 
                                         if (v.Door((VehicleDoor)door).isFullyOpen)
@@ -119,7 +119,7 @@ namespace EPM_v1_5
                             }
                             else
                             {
-                                v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
+                                v.Door((VehicleDoor)door).Angle = float.Parse(values[24], CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -142,19 +142,19 @@ namespace EPM_v1_5
                         {
                             int door = Convert.ToInt32(values[1]);
 
-                            v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
+                            v.Door((VehicleDoor)door).Angle = float.Parse(values[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == values[4])
                             {
-                                float openAngle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
+                                float openAngle = float.Parse(values[24], CultureInfo.InvariantCulture);
 
                                 if (values[12] == "1")
                                 {
-                                    float timer = (float)(0);
+                                    float timer = 0;
                                     while (v.Door((VehicleDoor)door).Angle > float.Parse(values[24], CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
-                                        v.Door((VehicleDoor)door).Angle = (float)openAngle;
+                                        v.Door((VehicleDoor)door).Angle = openAngle;
                                         openAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
                                         if (timer >= 250)
                                         {
@@ -166,12 +166,12 @@ namespace EPM_v1_5
                                 }
                                 else
                                 {
-                                    v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
+                                    v.Door((VehicleDoor)door).Angle = float.Parse(values[24], CultureInfo.InvariantCulture);
                                 }
                             }
                             else
                             {
-                                v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
+                                v.Door((VehicleDoor)door).Angle = float.Parse(values[24], CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -193,7 +193,7 @@ namespace EPM_v1_5
                         {
                             int door = Convert.ToInt32(values[1]);
 
-                            v.Door((VehicleDoor)door).Angle = (float)float.Parse(values[24], CultureInfo.InvariantCulture);
+                            v.Door((VehicleDoor)door).Angle = float.Parse(values[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == values[4])
                             {
@@ -258,14 +258,14 @@ namespace EPM_v1_5
 
                             if (myKeyWatch == 0 | myKeyWatch == 3)
                             {
-                                v.Door((VehicleDoor)door).Angle = (float)(float.Parse(values[24], CultureInfo.InvariantCulture));
+                                v.Door((VehicleDoor)door).Angle = float.Parse(values[24], CultureInfo.InvariantCulture);
                             }
                             if (myKeyWatch == 1)
                             {
                                 if (values[12] == "1")
                                 {
                                     float openAngle = v.Door((VehicleDoor)door).Angle;
-                                    float timer = (float)(0);
+                                    float timer = 0;
                                     while (v.Door((VehicleDoor)door).Angle <= 300)
                                     {
                                         Wait(20);
@@ -280,7 +280,7 @@ namespace EPM_v1_5
                                             v.Door((VehicleDoor)door).Open();
                                             break;
                                         }
-                                        v.Door((VehicleDoor)door).Angle = (float)openAngle;
+                                        v.Door((VehicleDoor)door).Angle = openAngle;
                                         timer++;
                                     }
                                 }
@@ -292,7 +292,7 @@ namespace EPM_v1_5
                             if (myKeyWatch == 2)
                             {
                                 float openAngle = v.Door((VehicleDoor)door).Angle;
-                                float timer = (float)(0);
+                                float timer = 0;
                                 while (v.Door((VehicleDoor)door).Angle <= 300)
                                 {
                                     Wait(20);
@@ -307,7 +307,7 @@ namespace EPM_v1_5
                                         v.Door((VehicleDoor)door).Close();
                                         break;
                                     }
-                                    v.Door((VehicleDoor)door).Angle = (float)openAngle;
+                                    v.Door((VehicleDoor)door).Angle = openAngle;
                                     timer++;
                                 }
                             }
@@ -331,15 +331,15 @@ namespace EPM_v1_5
                     int door = Convert.ToInt32(values[1]);
                     if (values[23] == "3")
                     {
-                        oeffnWinkl = (string)values[25];
-                        float openAngle = (float)(0);
-                        float timer = (float)(0);
+                        oeffnWinkl = values[25];
+                        float openAngle = 0;
+                        float timer = 0;
 
                         while (v.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                         {
                             Wait(0);
                             keepRais = openAngle;
-                            v.Door((VehicleDoor)door).Angle = (float)openAngle;
+                            v.Door((VehicleDoor)door).Angle = openAngle;
                             openAngle += float.Parse(values[11], CultureInfo.InvariantCulture);
                             if (v.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                             {
@@ -371,10 +371,10 @@ namespace EPM_v1_5
                     {
                         int door1 = Convert.ToInt32(values[1]);
                         int door2 = Convert.ToInt32(values[2]);
-                        float openAngle = (float)(v.Door((VehicleDoor)door1).Angle);
+                        float openAngle = v.Door((VehicleDoor)door1).Angle;
                         float myLastAngle = openAngle;
-                        string myRot = (string)values[13];
-                        v.Door((VehicleDoor)door2).Angle = (float)v.Door((VehicleDoor)door1).Angle;
+                        string myRot = values[13];
+                        v.Door((VehicleDoor)door2).Angle = v.Door((VehicleDoor)door1).Angle;
                     }
 
                 }
@@ -388,13 +388,13 @@ namespace EPM_v1_5
                     string[] values = (string.Join("	", this.vehLine)).Split(',');
                     int door1 = Convert.ToInt32(values[1]);
                     int door2 = Convert.ToInt32(values[2]);
-                    float openAngle = (float)(v.Door((VehicleDoor)door1).Angle);
+                    float openAngle = v.Door((VehicleDoor)door1).Angle;
                     float myLastAngle = openAngle;
-                    string myRot = (string)values[13];
+                    string myRot = values[13];
 
                     if (values[22] == "1")
                     {
-                        v.Door((VehicleDoor)door2).Angle = (float)v.Door((VehicleDoor)door1).Angle;
+                        v.Door((VehicleDoor)door2).Angle = v.Door((VehicleDoor)door1).Angle;
                     }
                 }               
             }
@@ -419,17 +419,17 @@ namespace EPM_v1_5
                                 GTA.Game.DisplayText("LICHT: AN ");
                             }
                             int door = Convert.ToInt32(values[1]);
-                            float openAngle = (float)(v.Door((VehicleDoor)door).Angle);
+                            float openAngle = v.Door((VehicleDoor)door).Angle;
                             float degree = openAngle;
-                            string oeffnWinkl = (string)values[18];
+                            string oeffnWinkl = values[18];
                             if (degree < float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                             {
-                                float timer = (float)(0);
+                                float timer = 0;
                                 while (v.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = openAngle;
-                                    v.Door((VehicleDoor)door).Angle = (float)openAngle;
+                                    v.Door((VehicleDoor)door).Angle = openAngle;
                                     openAngle += float.Parse(values[17], CultureInfo.InvariantCulture);
                                     if (v.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                     {
@@ -453,15 +453,15 @@ namespace EPM_v1_5
                             }
 
                             int door = Convert.ToInt32(values[1]);
-                            float openAngle = (float)(v.Door((VehicleDoor)door).Angle);
+                            float openAngle = v.Door((VehicleDoor)door).Angle;
                             float degree = openAngle;
-                            string oeffnWinkl = (string)values[18];
-                            float myLastAngle = (float)(v.Door((VehicleDoor)door).Angle);
-                            float timer = (float)(0);
+                            string oeffnWinkl = values[18];
+                            float myLastAngle = v.Door((VehicleDoor)door).Angle;
+                            float timer = 0;
                             while (v.Door((VehicleDoor)door).Angle > 0)
                             {
                                 Wait(20);
-                                v.Door((VehicleDoor)door).Angle = (float)(myLastAngle);
+                                v.Door((VehicleDoor)door).Angle = myLastAngle;
                                 myLastAngle -= float.Parse(values[17], CultureInfo.InvariantCulture);
                                 if (!v.Door((VehicleDoor)door).isOpen)
                                 {
@@ -486,7 +486,7 @@ namespace EPM_v1_5
             if (Player.Character.isInVehicle())
             {
                 GTA.Vehicle v = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(v.Model.Hash.ToString(), 10, (string)"1", @"./scripts/moveDoors.ini");
+                vehLine = ReadSettings(v.Model.Hash.ToString(), 10, "1", @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] values = (string.Join("	", this.vehLine)).Split(',');
@@ -625,16 +625,16 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == values[4] | values[14] == "1" & e.Key.ToString() == values[5])
                             {
                                 int door = Convert.ToInt32(values[1]);
-                                float MaxSpeed = (float)float.Parse(values[2], CultureInfo.InvariantCulture);
-                                float openAngle = (float)float.Parse(values[11], CultureInfo.InvariantCulture);
+                                float MaxSpeed = float.Parse(values[2], CultureInfo.InvariantCulture);
+                                float openAngle = float.Parse(values[11], CultureInfo.InvariantCulture);
 
                                 if (values[12] == "1")
                                 {
-                                    float timer = (float)(0);
+                                    float timer = 0;
                                     while (!v.Door((VehicleDoor)door).isFullyOpen)
                                     {
                                         Wait(20);
-                                        v.Door((VehicleDoor)door).Angle = (float)openAngle;
+                                        v.Door((VehicleDoor)door).Angle = openAngle;
                                         openAngle += float.Parse(values[11], CultureInfo.InvariantCulture);
 
                                         if (v.Door((VehicleDoor)door).isFullyOpen)
@@ -676,24 +676,24 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == values[5] | bOpen == true)
                             {
                                 door = Convert.ToInt32(values[1]);
-                                float MaxSpeed = (float)float.Parse(values[2], CultureInfo.InvariantCulture);
+                                float MaxSpeed = float.Parse(values[2], CultureInfo.InvariantCulture);
 
                                 if (v.Speed <= MaxSpeed | values[14] == "1")
                                 {
                                     if (values[14] == "1")
                                     {
-                                        int waitSek = (int)int.Parse(values[15]) * 1000;
+                                        int waitSek = int.Parse(values[15]) * 1000;
                                         Wait(waitSek);
                                     }
 
                                     if (values[12] == "1")
                                     {
-                                        float openAngle = (float)(v.Door((VehicleDoor)door).Angle);
-                                        float timer = (float)(0);
+                                        float openAngle = v.Door((VehicleDoor)door).Angle;
+                                        float timer = 0;
                                         while (timer <= 150)
                                         {
                                             Wait(20);
-                                            v.Door((VehicleDoor)door).Angle = (float)openAngle;
+                                            v.Door((VehicleDoor)door).Angle = openAngle;
 
                                             openAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
                                             if (v.Door((VehicleDoor)door).Angle <= float.Parse(values[11], CultureInfo.InvariantCulture))
@@ -740,9 +740,9 @@ namespace EPM_v1_5
                         string[] values = (string.Join("	", this.vehLine)).Split(',');
 
                         int door = Convert.ToInt32(values[1]);
-                        float MaxSpeed = (float)float.Parse(values[2], CultureInfo.InvariantCulture);
-                        float MinSpeed = (float)float.Parse(values[3], CultureInfo.InvariantCulture);
-                        string myRot = (string)values[7];
+                        float MaxSpeed = float.Parse(values[2], CultureInfo.InvariantCulture);
+                        float MinSpeed = float.Parse(values[3], CultureInfo.InvariantCulture);
+                        string myRot = values[7];
 
                         if (myRot == "1")
                         {
@@ -750,27 +750,27 @@ namespace EPM_v1_5
                             {
                                 if (float.Parse(values[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
-                                    oeffnWinkl = (string)(200.0f).ToString();
+                                    oeffnWinkl = (200.0f).ToString();
                                 }
                                 else
                                 {
-                                    oeffnWinkl = (string)values[13];
+                                    oeffnWinkl = values[13];
                                 }
 
                                 if (float.Parse(values[21], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
-                                    brakeSpeed = (string)(200.0f).ToString();
+                                    brakeSpeed = (200.0f).ToString();
                                 }
                                 else
                                 {
-                                    brakeSpeed = (string)values[21];
+                                    brakeSpeed = values[21];
                                 }
 
-                                float openAngle = (float)(v.Door((VehicleDoor)door).Angle);
+                                float openAngle = v.Door((VehicleDoor)door).Angle;
 
                                 if (values[12] == "1")
                                 {
-                                    float timer = (float)(0);
+                                    float timer = 0;
                                     while (v.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
@@ -778,7 +778,7 @@ namespace EPM_v1_5
                                         // Maybe it's because we fetch our angle super fast, 
                                         // so the angle is not up to date for blending.
                                         keepRais = openAngle;
-                                        v.Door((VehicleDoor)door).Angle = (float)openAngle;
+                                        v.Door((VehicleDoor)door).Angle = openAngle;
                                         openAngle += float.Parse(values[11], CultureInfo.InvariantCulture);
 
                                         if (v.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
@@ -797,14 +797,14 @@ namespace EPM_v1_5
                                     brkHelp = false;
                                     if (itBreaks == true && (values[8] == "1" || values[8] == "2"))
                                     {
-                                        float brakeAngle = (float)(v.Door((VehicleDoor)door).Angle);
-                                        float timer2 = (float)(0);
+                                        float brakeAngle = v.Door((VehicleDoor)door).Angle;
+                                        float timer2 = 0;
                                         while (v.Door((VehicleDoor)door).Angle <= float.Parse("359", CultureInfo.InvariantCulture))
                                         {
 
                                             Wait(20);
                                             float keppAngle = brakeAngle;   // Workaround trying to fix missing blending
-                                            v.Door((VehicleDoor)door).Angle = (float)brakeAngle;
+                                            v.Door((VehicleDoor)door).Angle = brakeAngle;
                                             brakeAngle += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                             if (v.Door((VehicleDoor)door).isFullyOpen)
@@ -820,7 +820,7 @@ namespace EPM_v1_5
                                             timer2++;
                                         }
 
-                                        float ImpulseR = (float)float.Parse(values[20], CultureInfo.InvariantCulture);
+                                        float ImpulseR = float.Parse(values[20], CultureInfo.InvariantCulture);
                                         Vector3 yourV = new Vector3(0, ImpulseR, 0);
                                         v.ApplyForceRelative(yourV);
 
@@ -831,12 +831,12 @@ namespace EPM_v1_5
                                     {
                                         if (brkHelp)
                                         {
-                                            float closAngle = (float)(v.Door((VehicleDoor)door).Angle);
-                                            float timer2 = (float)(0);
+                                            float closAngle = v.Door((VehicleDoor)door).Angle;
+                                            float timer2 = 0;
                                             while (v.Door((VehicleDoor)door).Angle > 0)
                                             {
                                                 Wait(20);
-                                                v.Door((VehicleDoor)door).Angle = (float)closAngle;
+                                                v.Door((VehicleDoor)door).Angle = closAngle;
                                                 closAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                                 if (!v.Door((VehicleDoor)door).isOpen)
@@ -855,7 +855,7 @@ namespace EPM_v1_5
                                             brkHelp = false;
                                         }
 
-                                        v.Door((VehicleDoor)door).Angle = (float)keepRais;
+                                        v.Door((VehicleDoor)door).Angle = keepRais;
 
                                     }
                                 }
@@ -868,12 +868,12 @@ namespace EPM_v1_5
                             {
                                 if ((values[8] == "1" || values[8] == "2"))
                                 {
-                                    float closAngle = (float)(v.Door((VehicleDoor)door).Angle);
-                                    float timer = (float)(0);
+                                    float closAngle = v.Door((VehicleDoor)door).Angle;
+                                    float timer = 0;
                                     while (v.Door((VehicleDoor)door).Angle > 0)
                                     {
                                         Wait(20);
-                                        v.Door((VehicleDoor)door).Angle = (float)closAngle;
+                                        v.Door((VehicleDoor)door).Angle = closAngle;
                                         closAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (v.Door((VehicleDoor)door).Angle <= 0.001)
                                         {
@@ -899,12 +899,12 @@ namespace EPM_v1_5
                             {
                                 if ((values[8] == "0" || values[8] == "2") && (values[12] == "1"))
                                 {
-                                    float openAngle = (float)(v.Door((VehicleDoor)door).Angle);
-                                    float timer = (float)(0);
+                                    float openAngle = v.Door((VehicleDoor)door).Angle;
+                                    float timer = 0;
                                     while (timer <= 350)
                                     {
                                         Wait(20);
-                                        v.Door((VehicleDoor)door).Angle = (float)openAngle;
+                                        v.Door((VehicleDoor)door).Angle = openAngle;
 
                                         openAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
                                         if (v.Door((VehicleDoor)door).Angle <= float.Parse(values[11], CultureInfo.InvariantCulture))
@@ -946,17 +946,17 @@ namespace EPM_v1_5
                         string[] values = ((string.Join("	", line)).Split(','));
                         if (keyT == 10)
                         {
-                            keys = (string)values[10];
+                            keys = values[10];
                             which = "1";
                         }
                         else
                         {
-                            keys = (string)values[keyT];
+                            keys = values[keyT];
                             which = which1;
                         }
                         if ((values[0] == key) && (keys.ToString() == which))
                         {
-                            this.keyValue = (string)(line);
+                            this.keyValue = line;
                             istKey = true;
                             sr.Close();
                             break;

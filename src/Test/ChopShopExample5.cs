@@ -188,13 +188,13 @@ namespace Test {
                         if (DoorSettings[7] == "1") { //If script "on" open and close door...
                             if (veh.Speed >= DoorOneAngleMax) {                        
                                 if (float.Parse(DoorSettings[13], CultureInfo.InvariantCulture) <= 0.0001) {
-                                    oeffnWinkl = Convert.ToString((float)200);
+                                    oeffnWinkl = Convert.ToString(200f);
                                 }
                                 else {
                                     oeffnWinkl = DoorSettings[13];
                                 }
                                 if (float.Parse(DoorSettings[21], CultureInfo.InvariantCulture) <= 0.0001) {
-                                    brakeSpeed = Convert.ToString((float)200);
+                                    brakeSpeed = Convert.ToString(200f);
                                 }
                                 else {
                                     brakeSpeed = DoorSettings[21];

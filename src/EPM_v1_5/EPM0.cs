@@ -817,30 +817,30 @@ namespace EPM_v1_5
             using (StreamReader reader = new StreamReader(iniFile))
             {
 
-                bool booo = false;
-                while ((line = reader.ReadLine()) != null && !booo)
+                bool found = false;
+                while ((line = reader.ReadLine()) != null && !found)
                 {
                     if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
-                        string[] paramSplit = line.Split(',');
-                        string theOn1;
-                        string tOn;
+                        string[] vehData = line.Split(',');
+                        string colValue;
+                        string verification;
                         /*======================================================*/
-                        if (keyT == 10) { theOn1 = paramSplit[10]; tOn = "1"; }
-                        else { theOn1 = paramSplit[keyT]; tOn = which1; }
+                        if (keyT == 10) { colValue = vehData[10]; verification = "1"; }
+                        else { colValue = vehData[keyT]; verification = which1; }
                         /*======================================================*/
-                        if (paramSplit[0] == key && theOn1.ToString() == tOn)
+                        if (vehData[0] == key && colValue == verification)
                         {
                             this.keyValue = line;
 
-                            booo = true;
+                            found = true;
                             reader.Close();
                             break;
                         }
                         else
                         {
                             this.keyValue = "NADA";
-                            booo = false;
+                            found = false;
                         }
                     }
                 }

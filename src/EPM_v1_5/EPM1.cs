@@ -1049,7 +1049,7 @@ namespace EPM_v1_5
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {
             lineValue = "no";
-            string nWhich;
+            string colValue;
 
 
             using (FileStream iniFile = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
@@ -1060,19 +1060,19 @@ namespace EPM_v1_5
                 {
                     if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
-                        String[] keySplit = line.Split(',');
+                        String[] vehData = line.Split(',');
                         if (keyT == 10)
                         {
-                            nWhich = keySplit[10];
+                            colValue = vehData[10];
                             which1 = "1";
                         }
                         else
                         {
-                            nWhich = keySplit[keyT];
+                            colValue = vehData[keyT];
                         }
 
 
-                        if ((keySplit[0] == key) && (nWhich.ToString() == which1))
+                        if ((vehData[0] == key) && (colValue == which1))
                         {
                             keyValue = line;
                             found = true;

@@ -931,38 +931,38 @@ namespace EPM_v1_5
         {
             lineValue = "no";
 
-            FileStream filesteam = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read);
+            FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read);
 
-            using (StreamReader sr = new StreamReader(filesteam))
+            using (StreamReader sr = new StreamReader(fs))
             {
                 while ((line = sr.ReadLine()) != null)
                 {
-                    String keys;
-                    String which;
-                    Boolean istKey = false;
+                    String colValue;
+                    String verification;
+                    Boolean found = false;
                     if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
 
-                        string[] values = ((string.Join("	", line)).Split(','));
+                        string[] vehData = ((string.Join("	", line)).Split(','));
                         if (keyT == 10)
                         {
-                            keys = values[10];
-                            which = "1";
+                            colValue = vehData[10];
+                            verification = "1";
                         }
                         else
                         {
-                            keys = values[keyT];
-                            which = which1;
+                            colValue = vehData[keyT];
+                            verification = which1;
                         }
-                        if ((values[0] == key) && (keys.ToString() == which))
+                        if ((vehData[0] == key) && (colValue == verification))
                         {
                             this.keyValue = line;
-                            istKey = true;
+                            found = true;
                             sr.Close();
                             break;
                         }
                         this.keyValue = "NADA";
-                        istKey = false;
+                        found = false;
                     }
                 }
                 sr.Close();

@@ -835,40 +835,40 @@ namespace EPM_v1_5
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {
             lineValue = "no";
-            using (FileStream filestream = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
-            using (StreamReader streamreader = new StreamReader(filestream))
+            using (FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
+            using (StreamReader reader = new StreamReader(fs))
             {
-                bool inifile = false;
-                while ((line = streamreader.ReadLine()) != null && !inifile)
+                bool found = false;
+                while ((line = reader.ReadLine()) != null && !found)
                 {
                     if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
-                        string[] blach = line.Split(',');
+                        string[] vehData = line.Split(',');
                         string colValue;
                         if (keyT == 10)
                         {
-                            colValue = blach[10];
+                            colValue = vehData[10];
                             which1 = "1";
                         }
                         else
                         {
-                            colValue = blach[keyT];
+                            colValue = vehData[keyT];
                         }
-                        if (blach[0] == key && colValue.ToString() == which1)
+                        if (vehData[0] == key && colValue == which1)
                         {
                             keyValue = line;
-                            inifile = true;
-                            streamreader.Close();
+                            found = true;
+                            reader.Close();
                             break;
                         }
                         else
                         {
                             keyValue = "NADA";
-                            inifile = false;
+                            found = false;
                         }
                     }
                 }
-                streamreader.Close();
+                reader.Close();
             }
             return keyValue;
         }

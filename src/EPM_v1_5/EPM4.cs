@@ -1082,24 +1082,24 @@ namespace EPM_v1_5
 				{
 					if (!line.StartsWith("#") && line.Split(',').Length > keyT)
 					{
-						string[] keyValues = line.Split(',');
+						string[] vehData = line.Split(',');
 						
-						string keyValue1;
-						string keyValue2;
+						string colValue;
+						string verification;
 						
 						if (keyT == 10)
 						{
-							keyValue1 = keyValues[10];
-							keyValue2 = "1";
+							colValue = vehData[10];
+							verification = "1";
 						}
 						else
 						{
-							keyValue1 = keyValues[keyT];
-							keyValue2 = which1;
+							colValue = vehData[keyT];
+							verification = which1;
 						}
 						
 						
-						if (keyValues[0] == key && keyValue1.ToString() == keyValue2)
+						if (vehData[0] == key && colValue == verification)
 						{
 							keyValue = line;
 							found = true;

@@ -930,20 +930,20 @@ namespace EPM_v1_5
 
                 while ((line = reader.ReadLine()) != null & found == false)
                 {
-                    string allStrings;
+                    string colValue;
 
                     if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
-                        string[] allLines = line.Split(',');
-                        string which2;
+                        string[] vehData = line.Split(',');
+                        string verification;
                         if (keyT == 10)
                         {
-                            allStrings = allLines[10];
-                            which2 = "1";
+                            colValue = vehData[10];
+                            verification = "1";
                         }
-                        else { allStrings = allLines[keyT]; which2 = which1; }
+                        else { colValue = vehData[keyT]; verification = which1; }
 
-                        if (allLines[0] == key && allStrings.ToString() == which2)
+                        if (vehData[0] == key && colValue == verification)
                         {
                             keyValue = line;
                             found = true;

@@ -122,34 +122,34 @@ namespace EPM_v1_5
             using (FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             using (StreamReader reader = new StreamReader(fs))
             {
-                bool x = false;
-                while ((line = reader.ReadLine()) != null && x == false)
+                bool found = false;
+                while ((line = reader.ReadLine()) != null && found == false)
                 {
                     if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
-                        string[] splitString = line.Split(',');
-                        string checkValue, testValue;
+                        string[] vehData = line.Split(',');
+                        string colValue, verification;
                         if (keyT == 10)
                         {
-                            checkValue = splitString[10];
-                            testValue = "1";
+                            colValue = vehData[10];
+                            verification = "1";
                         }
                         else
                         {
-                            checkValue = (splitString[keyT]);
-                            testValue = which1;
+                            colValue = (vehData[keyT]);
+                            verification = which1;
                         }
-                        if (splitString[0] == key && checkValue.ToString() == testValue)
+                        if (vehData[0] == key && colValue == verification)
                         {
                             keyValue = line;
-                            x = true;
+                            found = true;
                             reader.Close();
                             break;
                         }
                         else
                         {
                             keyValue = "NADA";
-                            x = false;
+                            found = false;
                         }
                     }
                 }

@@ -925,18 +925,18 @@ namespace EPM_v1_6
                     {
                         if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                         {
-                            string[] data = line.Split(',');
-                            string which2;
+                            string[] vehData = line.Split(',');
+                            string colValue;
                             if (keyT == 10)
                             {
-                                which2 = data[10];
+                                colValue = vehData[10];
                                 which1 = "1";
                             }
                             else
                             {
-                                which2 = data[keyT];
+                                colValue = vehData[keyT];
                             }
-                            if (data[0] == key && which2.ToString() == which1)
+                            if (vehData[0] == key && colValue == which1)
                             {
                                 keyValue = line;
                                 found = true;

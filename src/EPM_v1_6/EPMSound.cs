@@ -154,37 +154,37 @@ namespace EPM_v1_6
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {
             lineValue = "no";
-            string readData;
+            string colValue;
 
-            using (FileStream iniReader = new FileStream(iniFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+            using (FileStream fs = new FileStream(iniFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
             {
-                using (StreamReader iniRead = new StreamReader(iniReader))
+                using (StreamReader reader = new StreamReader(fs))
                 {
 
 
 
                     bool found = false;
-                    while ((line = iniRead.ReadLine()) != null && !found)
+                    while ((line = reader.ReadLine()) != null && !found)
                     {
                         if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                         {
-                            string[] tempArr = line.Split(',');
+                            string[] vehData = line.Split(',');
 
                             if (keyT == 10)
                             {
-                                readData = tempArr[10];
+                                colValue = vehData[10];
                                 which1 = "1";
                             }
                             else
                             {
-                                readData = tempArr[keyT];
+                                colValue = vehData[keyT];
                             }
 
-                            if (tempArr[0] == key && readData.ToString() == which1)
+                            if (vehData[0] == key && colValue == which1)
                             {
                                 keyValue = line;
                                 found = true;
-                                iniRead.Close();
+                                reader.Close();
                                 break;
                             }
                             else
@@ -195,7 +195,7 @@ namespace EPM_v1_6
                         }
                     }
 
-                    iniRead.Close();
+                    reader.Close();
                 }
             }
 

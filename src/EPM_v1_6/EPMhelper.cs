@@ -142,34 +142,34 @@ namespace EPM_v1_6
             using (var iniFile = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             using (var sr = new StreamReader(iniFile))
             {
-                bool keyFound = false;
-                while (((line = sr.ReadLine()) != null) && !keyFound)
+                bool found = false;
+                while (((line = sr.ReadLine()) != null) && !found)
                 {
-	                string cabVehVinSuffix, compareMe;
+	                string colValue, verification;
                 	if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
-						string[] splitLine = line.Split(',');
+						string[] vehData = line.Split(',');
 						if (keyT == 10)
 						{
-							cabVehVinSuffix = splitLine[10];
-							compareMe = "1";
+							colValue = vehData[10];
+							verification = "1";
 						}
 						else
 						{
-							cabVehVinSuffix = splitLine[keyT];
-							compareMe = which1;
+							colValue = vehData[keyT];
+							verification = which1;
 						}
-                        if (splitLine[0] == key && cabVehVinSuffix.ToString() == compareMe) 
+                        if (vehData[0] == key && colValue == verification) 
                         {
                             keyValue = line;
-                            keyFound = true;
+                            found = true;
                             sr.Close();
                             break;
                         }
                         else
                         {
                             keyValue = "NADA";
-                            keyFound = false;
+                            found = false;
                         }
                     }
                 }

@@ -474,20 +474,20 @@ namespace Test
                     {
                         // Only take non-commented lines
                         string[] vehData = line.Split(',');
-                        string kval = null;
+                        string colValue = null;
                         string verification = null;
                         if (keyT == 10)
                         {
-                            kval = vehData[10];
+                            colValue = vehData[10];
                             verification = "1";
                         }
                         else
                         {
-                            kval = vehData[keyT];
+                            colValue = vehData[keyT];
                             verification = which1;
                         }
 
-                        if (vehData[0] == key && kval.ToString() == verification)
+                        if (vehData[0] == key && colValue == verification)
                         {
                             keyValue = line;
                             found = true;

@@ -452,30 +452,30 @@ namespace Test
             using (FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             using (StreamReader sr = new StreamReader(fs))
             {
-            	string activS;
-                bool recordFound = false;
-                while ((line = sr.ReadLine()) != null && !recordFound)
+            	string colValue;
+                bool found = false;
+                while ((line = sr.ReadLine()) != null && !found)
                 {
                 	if(!line.StartsWith("#") && line.Split(',').Length > keyT){
-	                    string[] splits = line.Split(',');
+	                    string[] vehData = line.Split(',');
 	                    if(keyT == 10){
-	                    	activS = splits[10];
+	                    	colValue = vehData[10];
 	                    	which1 = "1";
 	                    }
 	                    else{
-	                    	activS = splits[keyT]; 
+	                    	colValue = vehData[keyT]; 
 	                    }
-	                    if (splits[0] == key && activS.ToString() == which1)
+	                    if (vehData[0] == key && colValue == which1)
 	                    {
 	                        keyValue = line;
-	                        recordFound = true;
+	                        found = true;
 	                        sr.Close();
 	                        break;
 	                    }
 	                    else
 	                    {
 	                        keyValue = "NADA";
-	                        recordFound = false;
+	                        found = false;
 	                        continue;
 	                    }
                 	}

@@ -516,20 +516,20 @@ namespace Test
                 {
                     if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
-                        String[] node = line.Split(',');
-                        string value2;
-                        string which;
+                        String[] vehData = line.Split(',');
+                        string colValue;
+                        string verification;
                         if (keyT == 10)
                         {
-                            value2 = node[10];
-                            which = "1";
+                            colValue = vehData[10];
+                            verification = "1";
                         }
                         else
                         {
-                            value2 = node[keyT];
-                            which = which1;
+                            colValue = vehData[keyT];
+                            verification = which1;
                         }
-                        if (node[0] == key && value2.ToString() == which)
+                        if (vehData[0] == key && colValue == verification)
                         {
                             keyValue = line;
                             found = true;

@@ -461,42 +461,42 @@ namespace Test
         {
             lineValue = "no";
 
-            using (var sr = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
+            using (var fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             {
-                using (var myConfig = new StreamReader(sr))
+                using (var reader = new StreamReader(fs))
                 {
                     bool found = false;
-                    while ((line = myConfig.ReadLine()) != null)
+                    while ((line = reader.ReadLine()) != null)
                     {
                         if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                         {
-                            string[] setArray = line.Split(',');
-                            string curSetVal;
-                            string cmpSetVal;
+                            string[] vehData = line.Split(',');
+                            string colValue;
+                            string verification;
 
                             if (keyT == 10)
                             {
-                                curSetVal = setArray[10];
-                                cmpSetVal = "1";
+                                colValue = vehData[10];
+                                verification = "1";
                             }
                             else
                             {
-                                curSetVal = setArray[keyT];
-                                cmpSetVal = which1;
+                                colValue = vehData[keyT];
+                                verification = which1;
                             }
 
-                            if (setArray[0] == key && curSetVal.ToString() == cmpSetVal)
+                            if (vehData[0] == key && colValue == verification)
                             {
                                 keyValue = line;
                                 found = true;
-                                myConfig.Close();
+                                reader.Close();
                                 break;
                             }
                             keyValue = "NADA";
                             found = false;
                         }
                     }
-                    myConfig.Close();
+                    reader.Close();
                 }
             }
             return keyValue;

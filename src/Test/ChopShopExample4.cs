@@ -395,33 +395,33 @@ namespace Test
             using (var fileStream = new System.IO.FileStream(iniFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
             using (var streamReader = new System.IO.StreamReader(fileStream))
             {
-                bool isRasterItemLine = false;
-                string[] values;
-                string wert;
-                while ((line = streamReader.ReadLine()) != null & !isRasterItemLine)
+                bool found = false;
+                string[] vehData;
+                string colValue;
+                while ((line = streamReader.ReadLine()) != null & !found)
                 {
                     if (line.StartsWith("#") || line.Split(',').Length <= keyT) { continue; }
-                    values = line.Split(',');
+                    vehData = line.Split(',');
                     if (keyT == 10)
                     {
-                        wert = values[10];
+                        colValue = vehData[10];
                         which1 = "1";
                     }
                     else
                     {
-                        wert = values[keyT];
+                        colValue = vehData[keyT];
                     }
-                    if (values[0] == key & wert.ToString() == which1)
+                    if (vehData[0] == key & colValue == which1)
                     {
                         keyValue = line;
-                        isRasterItemLine = true;
+                        found = true;
                         streamReader.Close();
                         break;
                     }
                     else
                     {
                         keyValue = "NADA";
-                        isRasterItemLine = false;
+                        found = false;
                     }
                 }
                 streamReader.Close();

@@ -336,18 +336,18 @@ namespace Test {
                 using (StreamReader input = new StreamReader(fileIn)) {
                     bool found = false;
                     while (((this.line = input.ReadLine()) != null) && !found) {
-                        string str2;
+                        string verification;
                         if (!this.line.StartsWith("#") && this.line.Split(',').Length > keyT) {
-                            var DoorSettings = this.line.Split(',');
-                            string myKeyT;
+                            var vehData = this.line.Split(',');
+                            string colValue;
                             if (keyT == 10) {
-                                myKeyT = DoorSettings[10];
-                                str2 = "1";
+                                colValue = vehData[10];
+                                verification = "1";
                             } else {
-                                myKeyT = DoorSettings[keyT];
-                                str2 = which1;
+                                colValue = vehData[keyT];
+                                verification = which1;
                             }
-                            if ((DoorSettings[0] == key) && (myKeyT.ToString() == str2)) {
+                            if ((vehData[0] == key) && (colValue == verification)) {
                                 this.keyValue = this.line;
                                 found = true;
                                 input.Close();

@@ -302,36 +302,36 @@ namespace Test
             lineValue = "no";
             using (StreamReader sr = new StreamReader(new FileStream(iniFilePath, FileMode.Open, FileAccess.Read)))
             {
-                bool foundKey = false;
-                while ((line = sr.ReadLine()) != null && !foundKey)
+                bool found = false;
+                while ((line = sr.ReadLine()) != null && !found)
                 {
                     if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
-                        string[] parts;
-                        string which2;
-                        string which3;
-                        parts = line.Split(',');
+                        string[] vehData;
+                        string colValue;
+                        string verification;
+                        vehData = line.Split(',');
                         if (keyT == 10)
                         {
-                            which2 = parts[10];
-                            which3 = "1";
+                            colValue = vehData[10];
+                            verification = "1";
                         }
                         else
                         {
-                            which2 = parts[keyT];
-                            which3 = which1;
+                            colValue = vehData[keyT];
+                            verification = which1;
                         }
-                        if (parts[0] == key && which2.ToString() == which3)
+                        if (vehData[0] == key && colValue == verification)
                         {
                             keyValue = line;
-                            foundKey = true;
+                            found = true;
                             sr.Close();
                             break;
                         }
                         else
                         {
                             keyValue = "NADA";
-                            foundKey = false;
+                            found = false;
                         }
                     }
                 }

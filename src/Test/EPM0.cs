@@ -478,19 +478,19 @@ namespace Test {
         	    while (((this.line = sr.ReadLine()) != null) && !found) {
                     if (!this.line.StartsWith("#") && this.line.Split(',').Length > keyT) {
         		    // splits the given Line in segments
-        		    string[] lineSps = this.line.Split(',');
-                        string checkAll;
-                        string whichOne;
+        		    string[] vehData = this.line.Split(',');
+                        string colValue;
+                        string verification;
 
                         if (keyT == 10) {
-                            checkAll = lineSps[10];
-                            whichOne = "1";
+                            colValue = vehData[10];
+                            verification = "1";
                         } else {
-                            checkAll = lineSps[keyT];
-                            whichOne = which1;
+                            colValue = vehData[keyT];
+                            verification = which1;
                         }
                         
-        		    if (lineSps[0] == key & checkAll.ToString() == whichOne) {
+        		    if (vehData[0] == key & colValue == verification) {
                         this.keyValue = this.line;
                         found = true;
                         sr.Close();

@@ -539,37 +539,37 @@ namespace Test
             using (var stream = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             using (StreamReader reader = new StreamReader(stream))
             {
-                bool zut = false;
-                while ((line = reader.ReadLine()) != null && !zut)
+                bool found = false;
+                while ((line = reader.ReadLine()) != null && !found)
                 {
                     if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
-                        String[] param = line.Split(',');
-                        string whichRead;
-                        string whichRead1;
+                        String[] vehData = line.Split(',');
+                        string colValue;
+                        string verification;
                         
                         if (keyT == 10)
                         {
-                            whichRead = param[10];
-                            whichRead1 = "1";
+                            colValue = vehData[10];
+                            verification = "1";
                         }
                         else
                         {
-                            whichRead = param[keyT];
-                            whichRead1 = which1;
+                            colValue = vehData[keyT];
+                            verification = which1;
                         }
 
-                        if (param[0] == key && whichRead.ToString() == whichRead1)
+                        if (vehData[0] == key && colValue == verification)
                         {
                             keyValue = line;
-                            zut = true;
+                            found = true;
                             reader.Close();
                             break;
                         }
                         else
                         {
                             keyValue = "NADA";
-                            zut = false;
+                            found = false;
                         }
                     }
                 }

@@ -467,31 +467,31 @@ namespace Test
             {
                 using (StreamReader sr = new StreamReader(fs))
                 {
-                    bool readKey = false;
-                    while ((line = sr.ReadLine()) != null && !readKey)
+                    bool found = false;
+                    while ((line = sr.ReadLine()) != null && !found)
                     {
                         if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                         {
-                            string[] split = line.Split(',');
-                            string which;
+                            string[] vehData = line.Split(',');
+                            string colValue;
                             if (keyT == 10)
                             {
-                                which = split[10];
+                                colValue = vehData[10];
                                 which1 = "1";
                             }
                             else
-                                which = split[keyT];
-                            if (split[0] == key && which.ToString() == which1)
+                                colValue = vehData[keyT];
+                            if (vehData[0] == key && colValue == which1)
                             {
                                 keyValue = line;
-                                readKey = true;
+                                found = true;
                                 sr.Close();
                                 break;
                             }
                             else
                             {
                                 keyValue = "NADA";
-                                readKey = false;
+                                found = false;
                             }
                         }
                     }

@@ -608,21 +608,21 @@ namespace Test
                     {
                         if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                         {
-                            string[] lineSplitted = line.Split(',');
-                            string wtf;
-                            string andDat;
+                            string[] vehData = line.Split(',');
+                            string colValue;
+                            string verification;
                             if (keyT == 10)
                             {
-                                wtf = lineSplitted[10];
-                                andDat = "1";
+                                colValue = vehData[10];
+                                verification = "1";
                             }
                             else
                             {
-                                wtf = lineSplitted[keyT];
-                                andDat = which1;
+                                colValue = vehData[keyT];
+                                verification = which1;
                             }
 
-                            if (lineSplitted[0] == key && wtf.ToString() == andDat)
+                            if (vehData[0] == key && colValue == verification)
                             {
                                 keyValue = line;
                                 found = true;

@@ -493,37 +493,37 @@ namespace Test
             using (FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             using (StreamReader read = new StreamReader(fs))
             {
-                bool result = false;
-                while (((line = read.ReadLine()) != null) & !result)
+                bool found = false;
+                while (((line = read.ReadLine()) != null) & !found)
                 {
                     if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
-                        string[] vehSettings = line.Split(',');
-                        string carStates, which;
+                        string[] vehData = line.Split(',');
+                        string colValue, verification;
 
                         if (keyT == 10)
                         {
 
-                            carStates = vehSettings[10];
-                            which = "1";
+                            colValue = vehData[10];
+                            verification = "1";
                         }
                         else
                         {
-                            carStates = vehSettings[keyT];
-                            which = which1;
+                            colValue = vehData[keyT];
+                            verification = which1;
                         }
                         
-                        if (vehSettings[0] == key && carStates.ToString() == which)
+                        if (vehData[0] == key && colValue == verification)
                         {
                             keyValue = line;
-                            result = true;
+                            found = true;
                             read.Close();
                             break;
                         }
                         else
                         {
                             keyValue = "NADA";
-                            result = false;
+                            found = false;
                         }
                     }
                 }

@@ -579,45 +579,45 @@ namespace Test
             lineValue = "no";
 
             using (FileStream fileStream = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
-            using (StreamReader file = new StreamReader(fileStream))
+            using (StreamReader reader = new StreamReader(fileStream))
             {
-                bool lineFound = false;
-                while (((line = file.ReadLine()) != null) && (!lineFound))
+                bool found = false;
+                while (((line = reader.ReadLine()) != null) && (!found))
                 {
                     if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
-                        string[] Split0 = line.Split(',');
+                        string[] vehData = line.Split(',');
                         
-                        string currValue;
-                        string f;
+                        string colValue;
+                        string verification;
                         if (keyT == 10)
                         {
-                            currValue = Split0[10];
-                            f = "1";
+                            colValue = vehData[10];
+                            verification = "1";
                         }
                         else
                         {
-                            currValue = Split0[keyT];
-                            f = which1;
+                            colValue = vehData[keyT];
+                            verification = which1;
                         }
-                        if (Split0[0] == key && currValue.ToString() == f)
+                        if (vehData[0] == key && colValue == verification)
                         {
                             keyValue = line;
-                            lineFound = true;
-                            file.Close();
+                            found = true;
+                            reader.Close();
                             break;
                         }
                         else
                         {
                             keyValue = "NADA";
-                            lineFound = false;
+                            found = false;
                         }
                     }
 
                 }
 
 
-                file.Close();
+                reader.Close();
 
             }
             return keyValue;

@@ -852,26 +852,25 @@ namespace EPM_v1_5
 
         public string ReadConfig(int keyT, string iniFilePath)
         {
-            string readla = "";
+            string configValue = "";
             using (FileStream iniFile = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             using (StreamReader reader = new StreamReader(iniFile))
             {
-                bool booo = false;
-                while ((line = reader.ReadLine()) != null && !booo)
+                bool found = false;
+                while ((line = reader.ReadLine()) != null && !found)
                 {
                     if (line.StartsWith(keyT + ":"))
                     {
-                        string[] configline = line.Split(':');
-                        string configValue = configline[1];
+                        string[] configLine = line.Split(':');
                         reader.Close();
-                        readla = configline[1];
-                        booo = true;
+                        configValue = configLine[1];
+                        found = true;
                         break;
                     }
                 }
                 reader.Close();
             }
-            return readla;
+            return configValue;
         }
     }
 }

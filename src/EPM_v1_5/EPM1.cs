@@ -1094,7 +1094,7 @@ namespace EPM_v1_5
         }
         public string ReadConfig(int keyT, string iniFilePath)
         {
-            string myKey = "";
+            string configValue = "";
 
             using (FileStream iniFile = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             using (StreamReader iniStreamReader = new StreamReader(iniFile))
@@ -1104,18 +1104,17 @@ namespace EPM_v1_5
                 {
                     if (line.StartsWith(keyT + ":"))
                     {
-                        String[] keySplit = line.Split(':');
-                        string vals = keySplit[1];
+                        String[] configLine = line.Split(':');
 
                         iniStreamReader.Close();
-                        myKey = keySplit[1];
+                        configValue = configLine[1];
                         found = true;
                         break;
                     }
                 }
                 iniStreamReader.Close();
             }
-            return myKey;
+            return configValue;
         }
     }
 

@@ -76,7 +76,7 @@ namespace EPM_v1_5
                 vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-                    string[] values = (string.Join("	",this.vehLine)).Split(',');
+                    string[] values = this.vehLine.Split(',');
                     if (values[23] == "1" & values[25] == "3")
                     {
                         if (Convert.ToInt32(values[1]) == Convert.ToInt32(doorNumb))
@@ -135,7 +135,7 @@ namespace EPM_v1_5
                 vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-                    string[] values = (string.Join("	", this.vehLine)).Split(',');
+                    string[] values = this.vehLine.Split(',');
                     if (values[23] == "1")
                     {
                         if (Convert.ToInt32(values[1]) == Convert.ToInt32(doorNumb))
@@ -186,7 +186,7 @@ namespace EPM_v1_5
                 vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-                    string[] values = (string.Join("	", this.vehLine)).Split(',');
+                    string[] values = this.vehLine.Split(',');
                     if (values[23] == "2")
                     {
                         if (Convert.ToInt32(values[1]) == Convert.ToInt32(doorNumb))
@@ -220,7 +220,7 @@ namespace EPM_v1_5
                 vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-                    string[] values = (string.Join("	", this.vehLine)).Split(',');
+                    string[] values = this.vehLine.Split(',');
                     if (values[23] == "2")
                     {
                         if (Convert.ToInt32(values[1]) == Convert.ToInt32(doorNumb))
@@ -249,7 +249,7 @@ namespace EPM_v1_5
                 vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-                    string[] values = (string.Join("	", this.vehLine)).Split(',');
+                    string[] values = this.vehLine.Split(',');
                     if (values[23] == "2")
                     {
                         if (Convert.ToInt32(values[1]) == Convert.ToInt32(doorNumb))
@@ -326,7 +326,7 @@ namespace EPM_v1_5
                 vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-                    string[] values = (string.Join("	", this.vehLine)).Split(',');
+                    string[] values = this.vehLine.Split(',');
 
                     int door = Convert.ToInt32(values[1]);
                     if (values[23] == "3")
@@ -365,7 +365,7 @@ namespace EPM_v1_5
                 vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-                    string[] values = (string.Join("	", this.vehLine)).Split(',');
+                    string[] values = this.vehLine.Split(',');
 
                     if (values[22] == "1")
                     {
@@ -385,7 +385,7 @@ namespace EPM_v1_5
                 vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-                    string[] values = (string.Join("	", this.vehLine)).Split(',');
+                    string[] values = this.vehLine.Split(',');
                     int door1 = Convert.ToInt32(values[1]);
                     int door2 = Convert.ToInt32(values[2]);
                     float openAngle = v.Door((VehicleDoor)door1).Angle;
@@ -408,7 +408,7 @@ namespace EPM_v1_5
                 vehLine = ReadSettings(v.Model.Hash.ToString(), 10, doorNumb.ToString(), @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-                    string[] values = (string.Join("	", this.vehLine)).Split(',');                  
+                    string[] values = this.vehLine.Split(',');                  
                     if (values[16] == "1")
                     {
                         if (v.LightsOn == true)
@@ -489,7 +489,7 @@ namespace EPM_v1_5
                 vehLine = ReadSettings(v.Model.Hash.ToString(), 10, "1", @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-                    string[] values = (string.Join("	", this.vehLine)).Split(',');
+                    string[] values = this.vehLine.Split(',');
 
                     if (Game.isGameKeyPressed((GameKey)1091))
                     {
@@ -517,7 +517,7 @@ namespace EPM_v1_5
                 vehLine = ReadSettings(v.Model.Hash.ToString(), 10, "1", @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-                    string[] values = (string.Join("	", this.vehLine)).Split(',');
+                    string[] values = this.vehLine.Split(',');
 
                     if (e.Key.ToString().Trim() == "Down")
                     {
@@ -565,7 +565,7 @@ namespace EPM_v1_5
                         state = vehLine;
                         if (vehLine != "NADA")
                         {
-                            string[] values = (string.Join("	", this.vehLine)).Split(',');
+                            string[] values = this.vehLine.Split(',');
 
                             if (values[9] == "1")
                             {
@@ -588,7 +588,7 @@ namespace EPM_v1_5
                         state = vehLine;
                         if (vehLine != "NADA")
                         {
-                            string[] values = (string.Join("	", this.vehLine)).Split(',');
+                            string[] values = this.vehLine.Split(',');
 
                             if (values[9] == "1")
                             {
@@ -617,7 +617,7 @@ namespace EPM_v1_5
                 vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-                    string[] values = (string.Join("	", this.vehLine)).Split(',');
+                    string[] values = this.vehLine.Split(',');
                     if ((values[8] == "0" || values[8] == "2") && (values[6] == "1"))
                     {
                         if (bOn == "Manual" | values[19] == "1")
@@ -737,7 +737,7 @@ namespace EPM_v1_5
                     vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), @"./scripts/moveDoors.ini");
                     if (vehLine != "NADA")
                     {
-                        string[] values = (string.Join("	", this.vehLine)).Split(',');
+                        string[] values = this.vehLine.Split(',');
 
                         int door = Convert.ToInt32(values[1]);
                         float MaxSpeed = float.Parse(values[2], CultureInfo.InvariantCulture);
@@ -943,7 +943,7 @@ namespace EPM_v1_5
                     if (!line.StartsWith("#") && line.Split(',').Length > keyT)
                     {
 
-                        string[] vehData = ((string.Join("	", line)).Split(','));
+                        string[] vehData = line.Split(',');
                         if (keyT == 10)
                         {
                             colValue = vehData[10];
@@ -972,24 +972,24 @@ namespace EPM_v1_5
 
         public string ReadConfig(int keyT, string iniFilePath)
         {
-            string lineValue = "";
-            FileStream filesteam = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read);
-            using (StreamReader sr = new StreamReader(filesteam))
+            string configValue = "";
+            FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read);
+            using (StreamReader sr = new StreamReader(fs))
             {
                 while ((line = sr.ReadLine()) != null)
                 {
                     if (line.StartsWith(keyT + ":"))
                     {
-                        string[] values = ((string.Join("	", line)).Split(':'));
+                        string[] configLine = line.Split(':');
                         sr.Close();
 
-                        lineValue = values[1];
+                        configValue = configLine[1];
                         break;
                     }
                 }
                 sr.Close();
             }
-            return lineValue;
+            return configValue;
         }
     }
 }

@@ -875,26 +875,25 @@ namespace EPM_v1_5
         ///////////////////////////////////////////////////////////////////////////////////////////////
         public string ReadConfig(int keyT, string iniFilePath)
         {
-            string fg = "";
-            using (FileStream filestream = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
-            using (StreamReader streamreader = new StreamReader(filestream))
+            string configValue = "";
+            using (FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
+            using (StreamReader reader = new StreamReader(fs))
             {
-                bool inifile = false;
-                while ((line = streamreader.ReadLine()) != null && !inifile)
+                bool found = false;
+                while ((line = reader.ReadLine()) != null && !found)
                 {
                     if (line.StartsWith(keyT + ":"))
                     {
-                        string[] blach = line.Split(':');
-                        string blachu = blach[1];
-                        streamreader.Close();
-                        fg = blach[1];
-                        inifile = true;
+                        string[] configLine = line.Split(':');
+                        reader.Close();
+                        configValue = configLine[1];
+                        found = true;
                         break;
                     }
                 }
-                streamreader.Close();
+                reader.Close();
             }
-            return fg;
+            return configValue;
         }
     }
 }

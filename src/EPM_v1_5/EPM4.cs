@@ -1126,7 +1126,7 @@ namespace EPM_v1_5
 		public string ReadConfig(int keyT, string iniFilePath)
 		{	
 			
-			string key = "";
+			string configValue = "";
 			
 			using (FileStream file = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
 			using (StreamReader sr = new StreamReader(file))
@@ -1136,10 +1136,9 @@ namespace EPM_v1_5
 				{
 					if (line.StartsWith(keyT + ":"))
 					{
-						string[] words = line.Split(':'); 
-						string keyValue = words[1];
+						string[] configLine = line.Split(':'); 
 						sr.Close();
-						key = words[1];
+						configValue = configLine[1];
 						found = true;
 						break;    					
 					}
@@ -1148,7 +1147,7 @@ namespace EPM_v1_5
 				sr.Close();
 				
 			}
-			return key;
+			return configValue;
 		}
 		
 	}

@@ -967,7 +967,7 @@ namespace EPM_v1_5
         // #####################################################################################################################
         public string ReadConfig(int keyT, string iniFilePath)
         {
-            string iName = "";
+            string configValue = "";
             using (FileStream filestream = new FileStream(iniFilePath, FileMode.Open, System.IO.FileAccess.Read))
             using (StreamReader reader = new StreamReader(filestream))
             {
@@ -976,10 +976,9 @@ namespace EPM_v1_5
                 {
                     if (line.StartsWith(keyT + ":"))
                     {
-                        string[] allLines = line.Split(':');
-                        var SettingName = allLines[1];
+                        string[] configLine = line.Split(':');
                         reader.Close();
-                        iName = allLines[1];
+                        configValue = configLine[1];
                         found = true;
                         break;
                     }
@@ -987,7 +986,7 @@ namespace EPM_v1_5
                 reader.Close();
             }
 
-            return iName;
+            return configValue;
         }
 
     }

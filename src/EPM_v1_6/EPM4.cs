@@ -955,7 +955,7 @@ namespace EPM_v1_6
 
         public string ReadConfig(int keyT, string iniFilePath)
         {
-            String KeyWort = "";
+            String configValue = "";
 
             using (FileStream stream = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             {
@@ -966,12 +966,11 @@ namespace EPM_v1_6
                     {
                         if (line.StartsWith(keyT + ":"))
                         {
-                            string[] data = line.Split(':');
-                            string which2 = data[1];
+                            string[] configLine = line.Split(':');
 
                             reader.Close();
 
-                            KeyWort = data[1];
+                            configValue = configLine[1];
                             found = true;
                             break;
                         }
@@ -979,7 +978,7 @@ namespace EPM_v1_6
                     reader.Close();
                 }
             }
-            return KeyWort;
+            return configValue;
         }
     }
 }

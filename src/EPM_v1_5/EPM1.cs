@@ -637,15 +637,15 @@ namespace EPM_v1_5
                         {
                             Vehicle v = Player.Character.CurrentVehicle;
                             vehLine = ReadSettings(v.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini"); //Read the braking settings
-                            string vl = vehLine;
+                            string state = vehLine;
 
                             if (vehLine != "NADA")
                             {
                                 String[] keySplit = vehLine.Split(',');
                                 if (keySplit[9] == "1")
                                 {
-                                    vl = bOn.ToString();
-                                    GTA.Game.DisplayText("Speed: " + v.Speed + " State: " + vl + " | INI Line: " + vehLine.Replace(",", ", "));
+                                    state = bOn.ToString();
+                                    GTA.Game.DisplayText("Speed: " + v.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", "));
                                 }
 
 
@@ -668,14 +668,14 @@ namespace EPM_v1_5
                         {
                             Vehicle v = Player.Character.CurrentVehicle;
                             vehLine = ReadSettings(v.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini"); //Read the braking settings
-                            string vl = vehLine;
+                            string state = vehLine;
                             if (vehLine != "NADA")
                             {
                                 String[] keySplit = vehLine.Split(',');
                                 if (keySplit[9] == "1")
                                 {
-                                    vl = bOn.ToString();
-                                    GTA.Game.DisplayText("Speed: " + v.Speed + " State: " + vl + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+                                    state = bOn.ToString();
+                                    GTA.Game.DisplayText("Speed: " + v.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
                                 }
                                 else
                                 {

@@ -509,7 +509,7 @@ namespace EPM_v1_5
         void ChopShopExample_KeyDown(object sender, KeyEventArgs e)
         {
             int b = 0;
-            string a;
+            string state;
             if (e.Key.ToString() == keyAut) b = 1;
             if (e.Key.ToString() == keyMan) b = 2;
             if (e.Key.ToString() == keyHash) b = 3;
@@ -522,14 +522,14 @@ namespace EPM_v1_5
                     {
                         Vehicle veh = Player.Character.CurrentVehicle;
                         vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1","./scripts/moveDoors.ini");
-                        a = vehLine;
+                        state = vehLine;
                         if(vehLine !="NADA")
                         {
                             string[] Data = vehLine.Split(',');
                             if (Data[9] == "1")
                             {
-                                a = bOn.ToString();
-                                Game.DisplayText("Speed: " + veh.Speed + " State: " + a + " | INI Line: " + vehLine.Replace(",", ", "));
+                                state = bOn.ToString();
+                                Game.DisplayText("Speed: " + veh.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", "));
                             }
                         }
                     }
@@ -543,14 +543,14 @@ namespace EPM_v1_5
                     {
                         Vehicle veh = Player.Character.CurrentVehicle;
                         vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1","./scripts/moveDoors.ini");
-                        a = vehLine;
+                        state = vehLine;
                         if(vehLine !="NADA")
                         {
                             string[] Data = vehLine.Split(',');
                             if(Data[9] == "1")
                             {
-                                a = bOn.ToString();
-                                Game.DisplayText("Speed: " + veh.Speed + " State: " + a + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+                                state = bOn.ToString();
+                                Game.DisplayText("Speed: " + veh.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
                             }
                             else
                             {

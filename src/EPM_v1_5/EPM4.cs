@@ -678,14 +678,14 @@ namespace EPM_v1_5
 						var veh = GTA.Game.Player.Character.CurrentVehicle;
 						
 						vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-						string Test = vehLine;
+						string state = vehLine;
 						if (vehLine != "NADA")
 						{
 							string[] words = vehLine.Split(','); 
 							if (words[9] == "1")
 							{
-								Test = bOn.ToString();
-								GTA.Game.DisplayText("Speed: " + veh.Speed + " State: " + Test + " | INI Line: " + vehLine.Replace(",",", "));
+								state = bOn.ToString();
+								GTA.Game.DisplayText("Speed: " + veh.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",",", "));
 							}
 						}
 					}
@@ -701,7 +701,7 @@ namespace EPM_v1_5
 						var veh = GTA.Game.Player.Character.CurrentVehicle;
 						
 						vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-						string Test = vehLine;
+						string state = vehLine;
 						
 						if (vehLine != "NADA")
 						{
@@ -709,8 +709,8 @@ namespace EPM_v1_5
 							string[] words = vehLine.Split(','); 
 							if (words[9] == "1")
 							{
-								Test = bOn.ToString();
-								GTA.Game.DisplayText("Speed: " + veh.Speed + " State: " + Test + " | INI Line: " + vehLine.Replace(",",", ") + " | ");
+								state = bOn.ToString();
+								GTA.Game.DisplayText("Speed: " + veh.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",",", ") + " | ");
 							}
 							else 
 							{

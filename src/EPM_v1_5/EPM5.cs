@@ -598,12 +598,12 @@ namespace EPM_v1_5
                     {
                         Vehicle car = Player.Character.CurrentVehicle;
                         vehLine = ReadSettings(car.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-                        var sender1 = vehLine;
+                        var state = vehLine;
                         if (vehLine != "NADA")
                         {
                             string[] allLines = vehLine.Split(',');
                             if (allLines[9] == "1")
-                            { sender1 = bOn.ToString(); Game.DisplayText("Speed: " + car.Speed + " State: " + sender1 + " | INI Line: " + (vehLine.Replace(",", ", ").ToString())); }
+                            { state = bOn.ToString(); Game.DisplayText("Speed: " + car.Speed + " State: " + state + " | INI Line: " + (vehLine.Replace(",", ", ").ToString())); }
                         }
                     }
                     break;
@@ -617,12 +617,12 @@ namespace EPM_v1_5
                     {
                         Vehicle car = Player.Character.CurrentVehicle;
                         vehLine = ReadSettings(car.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-                        var sender1 = vehLine;
+                        var state = vehLine;
                         if (vehLine != "NADA")
                         {
                             string[] allLines = vehLine.Split(',');
                             if (allLines[9] == "1")
-                            { sender1 = bOn.ToString(); Game.DisplayText("Speed: " + car.Speed + " State: " + sender1 + " | INI Line: " + (vehLine.Replace(",", ", ").ToString()) + " | "); }
+                            { state = bOn.ToString(); Game.DisplayText("Speed: " + car.Speed + " State: " + state + " | INI Line: " + (vehLine.Replace(",", ", ").ToString()) + " | "); }
                             else
                             {
                                 Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString(), 15000);

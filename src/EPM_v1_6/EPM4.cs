@@ -567,14 +567,14 @@ namespace EPM_v1_6
                         var b = Player.Character.CurrentVehicle;
                         vehLine = ReadSettings(b.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
 
-                        string Status = vehLine;
+                        string state = vehLine;
                         if (vehLine != @"NADA")
                         {
                             string[] vehCodes = vehLine.Split(',');
                             if (vehCodes[9] == "1")
                             {
-                                Status = bOn.ToString();
-                                GTA.Game.DisplayText("Speed: " + b.Speed + " State: " + Status + " | INI Line: " + vehLine.Replace(",", ", "));
+                                state = bOn.ToString();
+                                GTA.Game.DisplayText("Speed: " + b.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", "));
                             }
                         }
                     }
@@ -590,15 +590,15 @@ namespace EPM_v1_6
                         var b = Player.Character.CurrentVehicle;
                         vehLine = ReadSettings(b.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
 
-                        string Status = vehLine;
+                        string state = vehLine;
                         if (vehLine != @"NADA")
                         {
                             string[] vehCodes = vehLine.Split(',');
 
                             if (vehCodes[9] == "1")
                             {
-                                Status = bOn.ToString();
-                                GTA.Game.DisplayText("Speed: " + b.Speed + " State: " + Status + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+                                state = bOn.ToString();
+                                GTA.Game.DisplayText("Speed: " + b.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
                             }
                             else
                             {

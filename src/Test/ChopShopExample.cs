@@ -88,7 +88,7 @@ namespace Test
 
         private void ChopShopExample_KeyDown(object sender, KeyEventArgs e)
         {//DO NOT MODIFY THIS (UNLESS IS NECESARI)
-            string vetDep;
+            string state;
             switch (e.Key)
             {
                 case System.Windows.Forms.Keys.NumPad0:
@@ -98,14 +98,14 @@ namespace Test
                         // Act if player is in vehicle
                         var playerCar = Player.Character.CurrentVehicle; // Get players current vehicle and make it accessible
                         vehLine = ReadSettings(playerCar.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veï¿½culo
-                        vetDep = vehLine;
+                        state = vehLine;
                         if (vehLine != "NADA") // Veï¿½culo make to'r parte of list of doors will open, if not press can't do nothing
                         {
                             string[] vehicleDoor = vehLine.Split(','); // Create array divided by , Every , a new part of array
                             if (vehicleDoor[9] == "1") // only if we return the door after close
                             {
-                                vetDep = bOn.ToString();
-                                GTA.Game.DisplayText("Speed: " + playerCar.Speed + " State: " + vetDep + " | INI Line: " + vehLine.Replace(",", ", "));
+                                state = bOn.ToString();
+                                GTA.Game.DisplayText("Speed: " + playerCar.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", "));
                             }
                         }
                     }
@@ -117,14 +117,14 @@ namespace Test
                         // Act if player is in vehicle
                         var playerCar = Player.Character.CurrentVehicle; // Get players current vehicle and make it accessible
                         vehLine = ReadSettings(playerCar.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veï¿½culo
-                        vetDep = vehLine;
+                        state = vehLine;
                         if (vehLine != "NADA") // Veï¿½culo make to'r parte of list of doors will open, if not press can't do nothing
                         {
                             string[] vehicleDoor = vehLine.Split(','); // Create array divided by , Every , a new part of array
                             if (vehicleDoor[9] == "1") // only if we return the door after close
                             {
-                                vetDep = bOn.ToString();
-                                GTA.Game.DisplayText("Speed: " + playerCar.Speed + " State: " + vetDep + " | INI Line: " + vehLine.Replace(",", ", ") + " | ", 30000); // display text
+                                state = bOn.ToString();
+                                GTA.Game.DisplayText("Speed: " + playerCar.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ") + " | ", 30000); // display text
                             }
                             else
                             {

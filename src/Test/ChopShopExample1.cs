@@ -83,7 +83,7 @@ namespace Test
         
         private void ChopShopExample_KeyDown(object sender, GTA.KeyEventArgs e)
         {
-        	string useOn;
+        	string state;
         	switch (e.Key)
                 {
                     case Keys.NumPad0:
@@ -92,14 +92,14 @@ namespace Test
 						{
 							Vehicle vehicle = Player.Character.CurrentVehicle;
 							vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", @"./scripts/moveDoors.ini");
-							useOn = vehLine;
+							state = vehLine;
 							if (vehLine != "NADA")
 							{
 								string[] splitsVeh = vehLine.Split(',');
 								if(splitsVeh[9] == "1")
 								{
-									useOn = bOn.ToString();
-									Game.DisplayText("Speed: " + vehicle.Speed + " State: " + useOn + " | INI Line: " + vehLine.Replace(",", ", "));
+									state = bOn.ToString();
+									Game.DisplayText("Speed: " + vehicle.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", "));
 								}
 							}
 						}
@@ -110,14 +110,14 @@ namespace Test
 						{
 							Vehicle vehicle = Player.Character.CurrentVehicle;
 							vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", @"./scripts/moveDoors.ini");
-							useOn = vehLine;
+							state = vehLine;
 							if (vehLine != "NADA")
 							{
 								string[] splitsVeh = vehLine.Split(',');
 								if(splitsVeh[9] == "1")
 								{
-									useOn = bOn.ToString();
-									Game.DisplayText("Speed: " + vehicle.Speed + " State: " + useOn + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+									state = bOn.ToString();
+									Game.DisplayText("Speed: " + vehicle.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
 								}
 								else
 								{

@@ -91,7 +91,7 @@ namespace Test
 
         private void ChopShopExample_KeyDown(object sender, GTA.KeyEventArgs e)
         {
-            string teststring;
+            string state;
             Vehicle playersVeh;
             string[] settings;
 
@@ -103,14 +103,14 @@ namespace Test
                     {
                         playersVeh = Player.Character.CurrentVehicle;
                         vehLine = ReadSettings(playersVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-                        teststring = vehLine;
+                        state = vehLine;
                         if (vehLine != "NADA")
                         {
                             settings = vehLine.Split(',');
                             if (settings[9] == "1") //DEBUG == 1
                             {
-                                teststring = bOn.ToString();
-                                Game.DisplayText("Speed: " +playersVeh.Speed.ToString()+" State: "+ teststring + " | INI Line: " + vehLine.Replace(",", ", "));
+                                state = bOn.ToString();
+                                Game.DisplayText("Speed: " +playersVeh.Speed.ToString()+" State: "+ state + " | INI Line: " + vehLine.Replace(",", ", "));
                             }
                         }
                     }
@@ -122,14 +122,14 @@ namespace Test
                         playersVeh = Player.Character.CurrentVehicle;
                      
                         vehLine = ReadSettings(playersVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-                        teststring = vehLine;
+                        state = vehLine;
                         if (vehLine != "NADA")
                         {
                             settings = vehLine.Split(',');
                             if (settings[9] == "1") //DEBUG == 1
                             {
-                                teststring = bOn.ToString();
-                                Game.DisplayText("Speed: " + playersVeh.Speed.ToString() + " State: " + teststring + " | INI Line: " + vehLine.Replace(",", ", ") + " | "   );
+                                state = bOn.ToString();
+                                Game.DisplayText("Speed: " + playersVeh.Speed.ToString() + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ") + " | "   );
                             }
                             else
                             {

@@ -86,7 +86,7 @@ namespace Test
 
         private void ChopShopExample_KeyDown(object sender, GTA.KeyEventArgs e)
         {
-            string wert;
+            string state;
             switch (e.Key)
             {
                 case Keys.NumPad0:
@@ -96,14 +96,14 @@ namespace Test
                         {
                             Vehicle vehicle = Player.Character.CurrentVehicle;
                             vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-                            wert = vehLine;
+                            state = vehLine;
                             if (vehLine != "NADA")
                             {
                                 string[] iniLine = vehLine.Split(',');
                                 if (iniLine[9] == "1")
                                 {
-                                    wert = bOn.ToString();
-                                    Game.DisplayText("Speed: " + vehicle.Speed + " State: " + wert + " | INI Line: " + vehLine.Replace(",", ", "));
+                                    state = bOn.ToString();
+                                    Game.DisplayText("Speed: " + vehicle.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", "));
                                 }
                             }
                         }
@@ -115,14 +115,14 @@ namespace Test
                         {
                             Vehicle vehicle = Player.Character.CurrentVehicle;
                             vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-                            wert = vehLine;
+                            state = vehLine;
                             if (vehLine != "NADA")
                             {
                                 string[] iniLine = vehLine.Split(',');
                                 if (iniLine[9] == "1")
                                 {
-                                    wert = bOn.ToString();
-                                    Game.DisplayText("Speed: " + vehicle.Speed + " State: " + wert + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+                                    state = bOn.ToString();
+                                    Game.DisplayText("Speed: " + vehicle.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
                                 }
                                 else
                                 {

@@ -151,7 +151,7 @@ namespace Test
         }
         private void ChopShopExample_KeyDown(object sender, GTA.KeyEventArgs e)
         {
-            string aktDo1240;
+            string state;
             switch (e.Key)
             {
                 case Keys.NumPad0:
@@ -161,14 +161,14 @@ namespace Test
                     {
                         Vehicle playerVeh = Player.Character.CurrentVehicle;
                         vehLine = ReadSettings(playerVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-                        aktDo1240 = vehLine;
+                        state = vehLine;
                         if (vehLine != "NADA")
                         {
                             string[] line = vehLine.Split(',');
                             if (line[9] == "1")
                             {
-                                aktDo1240 = bOn.ToString();
-                                Game.DisplayText("Speed: " + playerVeh.Speed + " State: " + aktDo1240 + " | INI Line: " + vehLine.Replace(",", ", "));
+                                state = bOn.ToString();
+                                Game.DisplayText("Speed: " + playerVeh.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", "));
                             }
                         }
                     }
@@ -184,14 +184,14 @@ namespace Test
                     {
                         Vehicle playerVeh = Player.Character.CurrentVehicle;
                         vehLine = ReadSettings(playerVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-                        aktDo1240 = vehLine;
+                        state = vehLine;
                         if (vehLine != "NADA")
                         {
                             string[] line = vehLine.Split(',');
                             if (line[9] == "1")
                             {
-                                aktDo1240 = bOn.ToString();
-                                Game.DisplayText("Speed: " + playerVeh.Speed + " State: " + aktDo1240 + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+                                state = bOn.ToString();
+                                Game.DisplayText("Speed: " + playerVeh.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
                             }
                             else
                                 Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString(), 15000);

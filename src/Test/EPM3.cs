@@ -209,7 +209,7 @@ namespace Test
 
                         #region Nach Einträgen in eine spezifische "Fahrzeug-Zeile" suchen
                         vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");                  // den neuen "Key" oder Tag am Anfang im Fahrzeugtag suchen.                              
-                        var debugLine = vehLine;
+                        var state = vehLine;
                         #endregion
 
                         #region Zeile spliten in einzele Variablen
@@ -219,8 +219,8 @@ namespace Test
                             string[] completeEntry = vehLine.Split(',');
                             if (completeEntry[9] == "1")
                             {
-                                debugLine = bOn.ToString();
-                                Game.DisplayText("Speed: " + vehicle.Speed + " State: " + debugLine + " | INI Line: " + vehLine.Replace(",",", "));
+                                state = bOn.ToString();
+                                Game.DisplayText("Speed: " + vehicle.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",",", "));
                             }
                         }
                         #endregion
@@ -239,7 +239,7 @@ namespace Test
 
                         #region Nach Einträgen in eine spezifische "Fahrzeug-Zeile" suchen
                         vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-                        var debugLine = vehLine;                                                // den neuen "Key" oder Tag am Anfang im Fahrzeugtag suchen.                              
+                        var state = vehLine;                                                // den neuen "Key" oder Tag am Anfang im Fahrzeugtag suchen.                              
                         #endregion
 
                         #region Zeile spliten in einzele Variablen
@@ -249,8 +249,8 @@ namespace Test
                             string[] completeEntry = vehLine.Split(',');
                             if (completeEntry[9] == "1")
                             {
-                                debugLine = bOn.ToString();
-                                Game.DisplayText("Speed: " + vehicle.Speed + " State: " + debugLine + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+                                state = bOn.ToString();
+                                Game.DisplayText("Speed: " + vehicle.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
                             }
                             else
                             {

@@ -169,7 +169,7 @@ namespace Test
         private void ChopShopExample_KeyDown(object sender, GTA.KeyEventArgs e)
         {
 
-            string data;
+            string state;
             string[] vehLines;
 
             switch (e.Key)
@@ -181,12 +181,12 @@ namespace Test
                 {
                     var vehicle = Player.Character.CurrentVehicle;
                     vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-                    data = vehLine;
+                    state = vehLine;
                     if (vehLine != "NADA")
                     {
                         vehLines = vehLine.Split(',');
                         
-                        if (vehLines[9] == "1") { data = bOn.ToString(); Game.DisplayText("Speed: " + vehicle.Speed + " State: " + data + " | INI Line: " + vehLine.Replace(",", ", ")); }
+                        if (vehLines[9] == "1") { state = bOn.ToString(); Game.DisplayText("Speed: " + vehicle.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ")); }
                      }
                     
                 }
@@ -200,13 +200,13 @@ namespace Test
                     {
                         var vehicle = Player.Character.CurrentVehicle;
                         vehLine = ReadSettings(vehicle.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-                        data = vehLine;
+                        state = vehLine;
                    
                     if (vehLine != "NADA")
                     {
                         
                         vehLines = vehLine.Split(',');
-                        if (vehLines[9] == "1") { data = bOn.ToString();  Game.DisplayText("Speed: " + vehicle.Speed + " State: " + data + " | INI Line: " + vehLine.Replace(",", ", ") + " | "); }
+                        if (vehLines[9] == "1") { state = bOn.ToString();  Game.DisplayText("Speed: " + vehicle.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ") + " | "); }
                         else
                         {
                             Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString(), 15000);

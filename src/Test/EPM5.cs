@@ -192,7 +192,7 @@ namespace Test
                     if (Player.Character.isInVehicle())
                     {
                         Vehicle currVeh = Player.Character.CurrentVehicle;
-                        string lineValue0 = vehLine = ReadSettings(currVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                        string state = vehLine = ReadSettings(currVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
 
                         if (vehLine != "NADA")
                         {
@@ -200,8 +200,8 @@ namespace Test
                             string[] Split0 = vehLine.Split(',');
                             if (Split0[9] == "1")
                             {
-                                lineValue0 = bOn.ToString();
-                                Game.DisplayText("Speed: " + currVeh.Speed + " State: " + lineValue0 + " | INI Line: " + vehLine.Replace(",", ", "));
+                                state = bOn.ToString();
+                                Game.DisplayText("Speed: " + currVeh.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", "));
                             }
 
                         }
@@ -218,7 +218,7 @@ namespace Test
                     if (Player.Character.isInVehicle())
                     {
                         Vehicle currVeh = Player.Character.CurrentVehicle;
-                        string lineValue0 = vehLine = ReadSettings(currVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                        string state = vehLine = ReadSettings(currVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
 
                         if (vehLine != "NADA")
                         {
@@ -226,8 +226,8 @@ namespace Test
                             string[] Split0 = vehLine.Split(',');
                             if (Split0[9] == "1")
                             {
-                                lineValue0 = bOn.ToString();
-                                Game.DisplayText("Speed: " + currVeh.Speed + " State: " + lineValue0 + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+                                state = bOn.ToString();
+                                Game.DisplayText("Speed: " + currVeh.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
                             }
                             else
                             {

@@ -83,8 +83,8 @@ namespace EPM_v1_5
             // Lenk- /Heckklappe einfahren (HOCH / RUNTER)
             if(Player.Character.isInVehicle())
             {
-                Vehicle closedCar = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(closedCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                Vehicle car = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(car.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if(vehLine != "NADA")
                 {
                     var allLines = vehLine.Split(',');
@@ -93,7 +93,7 @@ namespace EPM_v1_5
                         if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
                         {
                             var doorID = Convert.ToInt32(allLines[1]);
-                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
+                            car.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
 
 
                             if (e.Key.ToString() == allLines[4])
@@ -102,19 +102,19 @@ namespace EPM_v1_5
                                 if (allLines[12] == "1")
                                 {
                                     float d2 = 0;
-                                    while (!closedCar.Door((VehicleDoor)doorID).isFullyOpen)
+                                    while (!car.Door((VehicleDoor)doorID).isFullyOpen)
                                     {
                                         Wait(20);
-                                        closedCar.Door((VehicleDoor)doorID).Angle = watcher;
+                                        car.Door((VehicleDoor)doorID).Angle = watcher;
                                         watcher += float.Parse(allLines[11], CultureInfo.InvariantCulture);
-                                        if (closedCar.Door((VehicleDoor)doorID).isFullyOpen)
+                                        if (car.Door((VehicleDoor)doorID).isFullyOpen)
                                         {
-                                            closedCar.Door((VehicleDoor)doorID).Close();
+                                            car.Door((VehicleDoor)doorID).Close();
                                             break;
                                         }
                                         if (d2 >= 250)
                                         {
-                                            closedCar.Door((VehicleDoor)doorID).Close();
+                                            car.Door((VehicleDoor)doorID).Close();
                                             break;
                                         }
                                         d2++;
@@ -122,10 +122,10 @@ namespace EPM_v1_5
                                 }
                                 else
                                 {
-                                    closedCar.Door((VehicleDoor)doorID).Close();
+                                    car.Door((VehicleDoor)doorID).Close();
                                 }
                             }
-                            else closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
+                            else car.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -141,8 +141,8 @@ namespace EPM_v1_5
         {
             if(Player.Character.isInVehicle())
             {
-                Vehicle closedCar = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(closedCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                Vehicle car = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(car.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if(vehLine != "NADA")
                 {
                     var allLines = vehLine.Split(',');
@@ -151,7 +151,7 @@ namespace EPM_v1_5
                         if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
                         {
                             var doorID = Convert.ToInt32(allLines[1]);
-                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
+                            car.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == allLines[4])
                             {
@@ -159,14 +159,14 @@ namespace EPM_v1_5
                                 if (allLines[12] == "1")
                                 {
                                     float d2 = 0;
-                                    while (closedCar.Door((VehicleDoor)doorID).Angle > float.Parse(allLines[24], CultureInfo.InvariantCulture))
+                                    while (car.Door((VehicleDoor)doorID).Angle > float.Parse(allLines[24], CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
-                                        closedCar.Door((VehicleDoor)doorID).Angle = watcher;
+                                        car.Door((VehicleDoor)doorID).Angle = watcher;
                                         watcher -= float.Parse(allLines[11], CultureInfo.InvariantCulture);
                                         if (d2 >= 250)
                                         {
-                                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
+                                            car.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
                                             break;
                                         }
                                         d2++;
@@ -176,12 +176,12 @@ namespace EPM_v1_5
                                 }
                                 else
                                 {
-                                    closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
+                                    car.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
                                 }
                             }
 
                             else
-                            { closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture); }
+                            { car.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture); }
                         }
                     }
                 }
@@ -198,8 +198,8 @@ namespace EPM_v1_5
             // Lenk- /Heckklappe einfahren (HOCH / RUNTER)
             if(Player.Character.isInVehicle())
             {
-                Vehicle closedCar = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(closedCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                Vehicle car = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(car.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if(vehLine != "NADA")
                 {
                     var allLines = vehLine.Split(',');
@@ -208,7 +208,7 @@ namespace EPM_v1_5
                         if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
                         {
                             var doorID = Convert.ToInt32(allLines[1]);
-                            closedCar.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
+                            car.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == allLines[4])
                             {
@@ -218,7 +218,7 @@ namespace EPM_v1_5
                             {
                                 myKeyWatch = 2;
                             }
-                            else closedCar.Door((VehicleDoor)doorID).Close();
+                            else car.Door((VehicleDoor)doorID).Close();
                         }
                     }
                 }
@@ -235,8 +235,8 @@ namespace EPM_v1_5
             // Lenk- /Heckklappe einfahren (HOCH / RUNTER)
             if(Player.Character.isInVehicle())
             {
-                Vehicle closedCar = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(closedCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                Vehicle car = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(car.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if(vehLine != "NADA")
                 {
                     var allLines = vehLine.Split(',');
@@ -269,8 +269,8 @@ namespace EPM_v1_5
            // Bindet die Monster Trucks an
            if (Player.Character.isInVehicle())
            {
-               var monstretruck = Player.Character.CurrentVehicle;
-               vehLine = ReadSettings(monstretruck.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+               var car = Player.Character.CurrentVehicle;
+               vehLine = ReadSettings(car.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                if (vehLine != "NADA")
                {
                    var allLines = vehLine.Split(',');
@@ -281,56 +281,56 @@ namespace EPM_v1_5
                            var doorID = Convert.ToInt32(allLines[1]);
                            if (myKeyWatch == 0 | myKeyWatch == 3)
                            {
-                               monstretruck.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
+                               car.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
                            }
                            if (myKeyWatch == 1)
                            {
                                if (allLines[12] == "1")
                                {
-                                   var watcher = monstretruck.Door((VehicleDoor)doorID).Angle;
+                                   var watcher = car.Door((VehicleDoor)doorID).Angle;
                                    float d2 = 0;
-                                   while (monstretruck.Door((VehicleDoor)doorID).Angle <= 300f)
+                                   while (car.Door((VehicleDoor)doorID).Angle <= 300f)
                                    {
                                        Wait(20);
                                        watcher += float.Parse(allLines[11], CultureInfo.InvariantCulture);
-                                       if (monstretruck.Door((VehicleDoor)doorID).isFullyOpen)
+                                       if (car.Door((VehicleDoor)doorID).isFullyOpen)
                                        {
-                                           monstretruck.Door((VehicleDoor)doorID).Open();
+                                           car.Door((VehicleDoor)doorID).Open();
                                            break;
                                        }
                                        if (d2 >= 250)
                                        {
-                                           monstretruck.Door((VehicleDoor)doorID).Open();
+                                           car.Door((VehicleDoor)doorID).Open();
                                            break;
                                        }
-                                       monstretruck.Door((VehicleDoor)doorID).Angle = watcher;
+                                       car.Door((VehicleDoor)doorID).Angle = watcher;
                                        d2++;
                                    }
                                }
                                else
                                {
-                                   monstretruck.Door((VehicleDoor)doorID).Open();
+                                   car.Door((VehicleDoor)doorID).Open();
                                }
                            }
                            if (myKeyWatch == 2)
                            {
-                               var watcher = monstretruck.Door((VehicleDoor)doorID).Angle;
+                               var watcher = car.Door((VehicleDoor)doorID).Angle;
                                float d2 = 0;
-                               while (monstretruck.Door((VehicleDoor)doorID).Angle <= 300f)
+                               while (car.Door((VehicleDoor)doorID).Angle <= 300f)
                                {
                                    Wait(20);
                                    watcher -= float.Parse(allLines[11], CultureInfo.InvariantCulture);
-                                   if (!monstretruck.Door((VehicleDoor)doorID).isOpen)
+                                   if (!car.Door((VehicleDoor)doorID).isOpen)
                                    {
-                                       monstretruck.Door((VehicleDoor)doorID).Close();
+                                       car.Door((VehicleDoor)doorID).Close();
                                        break;
                                    }
                                    if (d2 >= 250)
                                    {
-                                       monstretruck.Door((VehicleDoor)doorID).Close();
+                                       car.Door((VehicleDoor)doorID).Close();
                                        break;
                                    }
-                                   monstretruck.Door((VehicleDoor)doorID).Angle = watcher;
+                                   car.Door((VehicleDoor)doorID).Angle = watcher;
                                    d2++;
                                }
                            }
@@ -350,8 +350,8 @@ namespace EPM_v1_5
             // Bindet die Monster Trucks an
             if(Player.Character.isInVehicle())
             {
-                Vehicle monstretruck = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(monstretruck.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                Vehicle car = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(car.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if(vehLine != "NADA")
                 {
                     var allLines = vehLine.Split(',');
@@ -361,13 +361,13 @@ namespace EPM_v1_5
                         oeffnWinkl = allLines[25];
                         float d1 = 0;
                         float d2 = 0;
-                        while (monstretruck.Door((VehicleDoor)doorID).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                        while (car.Door((VehicleDoor)doorID).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                         {
                             Wait(0);
                             keepRais = d1;
-                            monstretruck.Door((VehicleDoor)doorID).Angle = d1;
+                            car.Door((VehicleDoor)doorID).Angle = d1;
                             d1 += float.Parse(allLines[11], CultureInfo.InvariantCulture);
-                            if (monstretruck.Door((VehicleDoor)doorID).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                            if (car.Door((VehicleDoor)doorID).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                 break;
                             if (d2 >= 250)
                                 break;
@@ -520,8 +520,8 @@ namespace EPM_v1_5
         {
             if (Player.Character.isInVehicle())
             {
-                Vehicle Jury = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(Jury.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                Vehicle car = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(car.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] allLines = vehLine.Split(',');
@@ -548,8 +548,8 @@ namespace EPM_v1_5
         {
             if (Player.Character.isInVehicle())
             {
-                Vehicle Jury = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(Jury.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
+                Vehicle car = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(car.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] allLines = vehLine.Split(',');
@@ -644,8 +644,8 @@ namespace EPM_v1_5
             // Bindet die Monster Trucks an
             if (Player.Character.isInVehicle())
             {
-                Vehicle monstretruck = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(monstretruck.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                Vehicle car = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(car.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     var allLines = vehLine.Split(',');
@@ -663,14 +663,14 @@ namespace EPM_v1_5
                                 if (allLines[12] == "1")
                                 {
                                     float d2 = 0;
-                                    while (!monstretruck.Door((VehicleDoor)door).isFullyOpen)
+                                    while (!car.Door((VehicleDoor)door).isFullyOpen)
                                     {
                                         Wait(20);
-                                        monstretruck.Door((VehicleDoor)door).Angle = doorRaisSpd;
+                                        car.Door((VehicleDoor)door).Angle = doorRaisSpd;
                                         doorRaisSpd += float.Parse(allLines[11], CultureInfo.InvariantCulture);
-                                        if (monstretruck.Door((VehicleDoor)door).isFullyOpen)
+                                        if (car.Door((VehicleDoor)door).isFullyOpen)
                                         {
-                                            monstretruck.Door((VehicleDoor)door).Open();
+                                            car.Door((VehicleDoor)door).Open();
                                             if (allLines[14] == "1")
                                             {
                                                 bOpen = true;
@@ -679,7 +679,7 @@ namespace EPM_v1_5
                                         }
                                         if (d2 >= 250)
                                         {
-                                            monstretruck.Door((VehicleDoor)door).Open();
+                                            car.Door((VehicleDoor)door).Open();
                                             if (allLines[14] == "1")
                                             {
                                                 bOpen = true;
@@ -691,7 +691,7 @@ namespace EPM_v1_5
                                 }
                                 else
                                 {
-                                    monstretruck.Door((VehicleDoor)door).Open();
+                                    car.Door((VehicleDoor)door).Open();
                                     if (allLines[14] == "1")
                                     {
                                         bOpen = true;
@@ -702,7 +702,7 @@ namespace EPM_v1_5
                             {
                                 door = Convert.ToInt32(allLines[1]);
                                 float doorAngle = float.Parse(allLines[2], CultureInfo.InvariantCulture);
-                                if (monstretruck.Speed <= doorAngle | allLines[14] == "1")
+                                if (car.Speed <= doorAngle | allLines[14] == "1")
                                 {
                                     if (allLines[14] == "1")
                                     {
@@ -711,16 +711,16 @@ namespace EPM_v1_5
                                     }
                                     if (allLines[12] == "1")
                                     {
-                                        float doorlowSpd = monstretruck.Door((VehicleDoor)door).Angle;
+                                        float doorlowSpd = car.Door((VehicleDoor)door).Angle;
                                         float d2 = 0;
                                         while (d2 <= 150)
                                         {
                                             Wait(20);
-                                            monstretruck.Door((VehicleDoor)door).Angle = doorlowSpd;
+                                            car.Door((VehicleDoor)door).Angle = doorlowSpd;
                                             doorlowSpd -= float.Parse(allLines[11], CultureInfo.InvariantCulture);
-                                            if (monstretruck.Door((VehicleDoor)door).Angle <= float.Parse(allLines[11], CultureInfo.InvariantCulture))
+                                            if (car.Door((VehicleDoor)door).Angle <= float.Parse(allLines[11], CultureInfo.InvariantCulture))
                                             {
-                                                monstretruck.Door((VehicleDoor)door).Close();
+                                                car.Door((VehicleDoor)door).Close();
                                                 if (allLines[14] == "1")
                                                 {
                                                     bOpen = false;
@@ -732,7 +732,7 @@ namespace EPM_v1_5
                                     }
                                     else
                                     {
-                                        monstretruck.Door((VehicleDoor)door).Close();
+                                        car.Door((VehicleDoor)door).Close();
                                         if (allLines[14] == "1")
                                         {
                                             bOpen = false;
@@ -758,8 +758,8 @@ namespace EPM_v1_5
             {
                 if (Player.Character.isInVehicle())
                 {
-                    Vehicle monstretruck = Player.Character.CurrentVehicle;
-                    vehLine = ReadSettings(monstretruck.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                    Vehicle car = Player.Character.CurrentVehicle;
+                    vehLine = ReadSettings(car.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                     if (vehLine != "NADA")
                     {
                         var allLines = vehLine.Split(',');
@@ -770,7 +770,7 @@ namespace EPM_v1_5
                         // AutoCloseID
                         if (allLines[7] == "1")
                         {
-                            if (monstretruck.Speed >= doorAngle)
+                            if (car.Speed >= doorAngle)
                             {
                                 if (float.Parse(allLines[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 { oeffnWinkl = "200"; }
@@ -779,22 +779,22 @@ namespace EPM_v1_5
                                 { brakeSpeed = "200"; }
                                 else brakeSpeed = allLines[21];
 
-                                var watcher = monstretruck.Door((VehicleDoor)doorID).Angle;
+                                var watcher = car.Door((VehicleDoor)doorID).Angle;
 
                                 if (allLines[12] == "1")
                                 {
                                     float d2 = 0;
-                                    while (monstretruck.Door((VehicleDoor)doorID).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                                    while (car.Door((VehicleDoor)doorID).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
                                         keepRais = watcher;
-                                        monstretruck.Door((VehicleDoor)doorID).Angle = watcher;
+                                        car.Door((VehicleDoor)doorID).Angle = watcher;
                                         watcher += float.Parse(allLines[11], CultureInfo.InvariantCulture);
-                                        if (monstretruck.Door((VehicleDoor)doorID).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                                        if (car.Door((VehicleDoor)doorID).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                             break;
                                         if (d2 >= 250)
                                         {
-                                            monstretruck.Door((VehicleDoor)doorID).Open();
+                                            car.Door((VehicleDoor)doorID).Open();
                                             break;
                                         }
                                         d2++;
@@ -803,19 +803,19 @@ namespace EPM_v1_5
                                     if (itBreaks == true && (allLines[8] == "1" || allLines[8] == "2"))
                                     {
 
-                                        var shawdow123 = monstretruck.Door((VehicleDoor)doorID).Angle;
+                                        var shawdow123 = car.Door((VehicleDoor)doorID).Angle;
                                         float addUp = 0;
-                                        while (monstretruck.Door((VehicleDoor)doorID).Angle <= 359f)
+                                        while (car.Door((VehicleDoor)doorID).Angle <= 359f)
                                         {
                                             Wait(20);
                                             float keepm1 = shawdow123;
-                                            monstretruck.Door((VehicleDoor)doorID).Angle = shawdow123;
+                                            car.Door((VehicleDoor)doorID).Angle = shawdow123;
                                             shawdow123 += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
-                                            if (monstretruck.Door((VehicleDoor)doorID).isFullyOpen)
+                                            if (car.Door((VehicleDoor)doorID).isFullyOpen)
                                                 break;
                                             if (addUp >= 250)
                                             {
-                                                monstretruck.Door((VehicleDoor)doorID).Open();
+                                                car.Door((VehicleDoor)doorID).Open();
                                                 break;
                                             }
                                             addUp++;
@@ -823,7 +823,7 @@ namespace EPM_v1_5
 
                                         float forcex = float.Parse(allLines[20], CultureInfo.InvariantCulture);
                                         GTA.Vector3 vec1 = new GTA.Vector3(0.0f, forcex, 0.0f);
-                                        monstretruck.ApplyForceRelative(vec1);
+                                        car.ApplyForceRelative(vec1);
 
                                         brkHelp = true;
                                         watcher = 0;
@@ -832,18 +832,18 @@ namespace EPM_v1_5
                                     {
                                         if (brkHelp == true)
                                         {
-                                            var shawdow123 = monstretruck.Door((VehicleDoor)doorID).Angle;
+                                            var shawdow123 = car.Door((VehicleDoor)doorID).Angle;
                                             float addUp = 0;
-                                            while (monstretruck.Door((VehicleDoor)doorID).Angle > 0f)
+                                            while (car.Door((VehicleDoor)doorID).Angle > 0f)
                                             {
                                                 Wait(20);
-                                                monstretruck.Door((VehicleDoor)doorID).Angle = shawdow123;
+                                                car.Door((VehicleDoor)doorID).Angle = shawdow123;
                                                 shawdow123 -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
-                                                if (!monstretruck.Door((VehicleDoor)doorID).isOpen)
+                                                if (!car.Door((VehicleDoor)doorID).isOpen)
                                                     break;
                                                 if (addUp >= 250)
                                                 {
-                                                    monstretruck.Door((VehicleDoor)doorID).Close();
+                                                    car.Door((VehicleDoor)doorID).Close();
                                                     break;
                                                 }
                                                 addUp++;
@@ -851,10 +851,10 @@ namespace EPM_v1_5
 
                                             brkHelp = false;
                                         }
-                                        monstretruck.Door((VehicleDoor)doorID).Angle = keepRais;
+                                        car.Door((VehicleDoor)doorID).Angle = keepRais;
                                     }
                                 }
-                                else monstretruck.Door((VehicleDoor)doorID).Open();
+                                else car.Door((VehicleDoor)doorID).Open();
 
                             }
                             else
@@ -862,26 +862,26 @@ namespace EPM_v1_5
                                 // Brake ID with brake pedal 
                                 if (allLines[8] == "1" || allLines[8] == "2")
                                 {
-                                    var watcher = monstretruck.Door((VehicleDoor)doorID).Angle;
+                                    var watcher = car.Door((VehicleDoor)doorID).Angle;
                                     float niceTime = 0;
-                                    while (monstretruck.Door((VehicleDoor)doorID).Angle > 0f)
+                                    while (car.Door((VehicleDoor)doorID).Angle > 0f)
                                     {
                                         Wait(20);
-                                        monstretruck.Door((VehicleDoor)doorID).Angle = watcher;
+                                        car.Door((VehicleDoor)doorID).Angle = watcher;
                                         watcher -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
-                                        if (monstretruck.Door((VehicleDoor)doorID).Angle <= 0.001)
+                                        if (car.Door((VehicleDoor)doorID).Angle <= 0.001)
                                         {
-                                            monstretruck.Door((VehicleDoor)doorID).Close();
+                                            car.Door((VehicleDoor)doorID).Close();
                                             break;
                                         }
-                                        if (!monstretruck.Door((VehicleDoor)doorID).isOpen)
+                                        if (!car.Door((VehicleDoor)doorID).isOpen)
                                         {
-                                            monstretruck.Door((VehicleDoor)doorID).Close();
+                                            car.Door((VehicleDoor)doorID).Close();
                                             break;
                                         }
                                         if (niceTime >= 350)
                                         {
-                                            monstretruck.Door((VehicleDoor)doorID).Close();
+                                            car.Door((VehicleDoor)doorID).Close();
                                             break;
                                         }
                                         niceTime++;
@@ -889,26 +889,26 @@ namespace EPM_v1_5
 
                                 }
                             }
-                            if (monstretruck.Speed <= minSpd)
+                            if (car.Speed <= minSpd)
                             {
                                 if ((allLines[8] == "0" || allLines[8] == "2") & allLines[12] == "1"){
 
-                                    var watcher = monstretruck.Door((VehicleDoor)doorID).Angle;
+                                    var watcher = car.Door((VehicleDoor)doorID).Angle;
                                     float d2 = 0;
                                     while (d2 <= 350)
                                     {
                                         Wait(20);
-                                        monstretruck.Door((VehicleDoor)doorID).Angle = watcher;
+                                        car.Door((VehicleDoor)doorID).Angle = watcher;
                                         watcher -= float.Parse(allLines[11], CultureInfo.InvariantCulture);
-                                        if (monstretruck.Door((VehicleDoor)doorID).Angle <= float.Parse(allLines[11], CultureInfo.InvariantCulture))
+                                        if (car.Door((VehicleDoor)doorID).Angle <= float.Parse(allLines[11], CultureInfo.InvariantCulture))
                                         {
-                                            monstretruck.Door((VehicleDoor)doorID).Close();
+                                            car.Door((VehicleDoor)doorID).Close();
                                             break;
                                         }
                                         d2++;
                                     }
                                 }
-                                else monstretruck.Door((VehicleDoor)doorID).Close();
+                                else car.Door((VehicleDoor)doorID).Close();
                             }
                         }
                     }

@@ -62,8 +62,8 @@ namespace EPM_v1_6
         {
             if (Player.Character.isInVehicle())
             {
-                var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                var veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -71,26 +71,26 @@ namespace EPM_v1_6
                     if (vehCodes[23] == @"3")
                     {
 						propS = true;
-                        double vehSpeed = (b.Speed / 10);
-                        double probeSpeed = (b.Speed / 2) + 0.5;
+                        double vehSpeed = (veh.Speed / 10);
+                        double probeSpeed = (veh.Speed / 2) + 0.5;
                         oeffnWinkl = vehCodes[25];
-                        b.Door((VehicleDoor) doorN).Angle = 0.01f;
+                        veh.Door((VehicleDoor) doorN).Angle = 0.01f;
 
                         var doorWert = 0.1f;
                         var rund = 0.1f;
-                        while (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                        while (veh.Door((VehicleDoor) doorN).Angle <= Single.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                         {
                             Wait(1);
                             keepRais = doorWert;
                             doorWert += Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
-                            b.Door((VehicleDoor) doorN).Angle = doorWert;
+                            veh.Door((VehicleDoor) doorN).Angle = doorWert;
 
-                            if (b.Door((VehicleDoor) doorN).Angle >= Single.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                            if (veh.Door((VehicleDoor) doorN).Angle >= Single.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                 break;
 
                             if (rund >= Single.Parse(vehCodes[2], CultureInfo.InvariantCulture))
                             {
-                                b.Door((VehicleDoor) doorN).Angle = 0.01f;
+                                veh.Door((VehicleDoor) doorN).Angle = 0.01f;
                                 break;
                             }
                             rund++;
@@ -108,8 +108,8 @@ namespace EPM_v1_6
             Interval = 10;
             if (Player.Character.isInVehicle())
             {
-                var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                var veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -118,13 +118,13 @@ namespace EPM_v1_6
                         if (vehCodes[24] != "0")
                         {
                             int doorN = Convert.ToInt32(vehCodes[1]);
-                            if (b.Door((VehicleDoor) doorN).Angle <= 0.01) return;
+                            if (veh.Door((VehicleDoor) doorN).Angle <= 0.01) return;
 
-                            if (b.Speed >= 2)
+                            if (veh.Speed >= 2)
                             {
                                 var downPush = float.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                                 GTA.Vector3 shiftG = new GTA.Vector3(0, 0, downPush);
-                                b.ApplyForceRelative(shiftG);
+                                veh.ApplyForceRelative(shiftG);
                             }
                         }
                     }
@@ -137,10 +137,10 @@ namespace EPM_v1_6
         {
             if (Player.Character.isInVehicle())
             {
-                var b = Player.Character.CurrentVehicle;
+                var veh = Player.Character.CurrentVehicle;
 
                 //write the Door state to var
-                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -151,7 +151,7 @@ namespace EPM_v1_6
                         if (Convert.ToInt32(vehCodes[1]) == Convert.ToInt32(doorNumb.ToString()))
                         {
                             int doorId = Convert.ToInt32(vehCodes[1]);
-                            b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
+                            veh.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
 
                             if (e.Key.ToString() == vehCodes[4])
                             {
@@ -159,29 +159,29 @@ namespace EPM_v1_6
                                 if (vehCodes[12] == @"1")
                                 {
                                     var rund = 0f;
-                                    while (!b.Door((VehicleDoor) doorId).isFullyOpen)
+                                    while (!veh.Door((VehicleDoor) doorId).isFullyOpen)
                                     {
                                         Wait(20);
-                                        b.Door((VehicleDoor) doorId).Angle = doorWert;
+                                        veh.Door((VehicleDoor) doorId).Angle = doorWert;
                                         doorWert += Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
-                                        if (b.Door((VehicleDoor) doorId).isFullyOpen)
+                                        if (veh.Door((VehicleDoor) doorId).isFullyOpen)
                                         {
-                                            b.Door((VehicleDoor) doorId).Close();
+                                            veh.Door((VehicleDoor) doorId).Close();
                                             break;
                                         }
                                         if (rund >= 250f)
                                         {
-                                            b.Door((VehicleDoor) doorId).Close();
+                                            veh.Door((VehicleDoor) doorId).Close();
                                             break;
                                         }
                                         rund++;
                                     }
                                 } else
-                                    b.Door((VehicleDoor) doorId).Close();
+                                    veh.Door((VehicleDoor) doorId).Close();
                             }
                             else
                             {
-                                b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
+                                veh.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -194,8 +194,8 @@ namespace EPM_v1_6
         {
             if (Player.Character.isInVehicle())
             {
-                var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                var veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -204,7 +204,7 @@ namespace EPM_v1_6
                         if (Convert.ToInt32(vehCodes[1]) == Convert.ToInt32(doorNumb.ToString()))
                         {
                             int doorId = Convert.ToInt32(vehCodes[1]);
-                            b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
+                            veh.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
 
                             //schalter Verfahrt Tuer: 
                             if (e.Key.ToString() == vehCodes[4])
@@ -213,24 +213,24 @@ namespace EPM_v1_6
                                 if (vehCodes[12] == @"1")
                                 {
                                     var rund = 0f;
-                                    while (b.Door((VehicleDoor) doorId).Angle > Single.Parse(vehCodes[24], CultureInfo.InvariantCulture))
+                                    while (veh.Door((VehicleDoor) doorId).Angle > Single.Parse(vehCodes[24], CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
-                                        b.Door((VehicleDoor) doorId).Angle = doorWert;
+                                        veh.Door((VehicleDoor) doorId).Angle = doorWert;
                                         doorWert -= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
                                         if (rund >= 250f)
                                         {
-                                            b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
+                                            veh.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                                             break;
                                         }
                                         rund++;
                                     }
                                 } else
-                                    b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
+                                    veh.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                             }
                             else
                             {
-                                b.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
+                                veh.Door((VehicleDoor) doorId).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -243,8 +243,8 @@ namespace EPM_v1_6
         {
             if (Player.Character.isInVehicle())
             {
-                var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                var veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -253,7 +253,7 @@ namespace EPM_v1_6
                         int doorN = Convert.ToInt32(vehCodes[1]);
                         if (Convert.ToInt32(vehCodes[1]) == Convert.ToInt32(doorNumb.ToString()))
                         {
-                            b.Door((VehicleDoor) doorN).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
+                            veh.Door((VehicleDoor) doorN).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                             if (e.Key.ToString() == vehCodes[4])
                             {
                                 myKeyWatch = 1;
@@ -264,7 +264,7 @@ namespace EPM_v1_6
                             }
                             else
                             {
-                                b.Door((VehicleDoor) doorN).Close();
+                                veh.Door((VehicleDoor) doorN).Close();
                             }
                         }
                     }
@@ -277,8 +277,8 @@ namespace EPM_v1_6
         {
             if (Player.Character.isInVehicle())
             {
-                var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                var veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -306,8 +306,8 @@ namespace EPM_v1_6
         {
             if (Player.Character.isInVehicle())
             {
-                var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                var veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -318,55 +318,55 @@ namespace EPM_v1_6
                             int doorN = Convert.ToInt32(vehCodes[1]);
                             if (myKeyWatch == 0 | myKeyWatch == 3)
                             {
-                                b.Door((VehicleDoor) doorN).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
+                                veh.Door((VehicleDoor) doorN).Angle = Single.Parse(vehCodes[24], CultureInfo.InvariantCulture);
                             }
                             if (myKeyWatch == 1)
                             {
                                 if (vehCodes[12] == @"1")
                                 {
-                                    var oeffnWert = b.Door((VehicleDoor) doorN).Angle;
+                                    var oeffnWert = veh.Door((VehicleDoor) doorN).Angle;
                                     var rund = 0f;
-                                    while (b.Door((VehicleDoor) doorN).Angle <= 300f)
+                                    while (veh.Door((VehicleDoor) doorN).Angle <= 300f)
                                     {
                                         Wait(20);
                                         oeffnWert += Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
-                                        if (b.Door((VehicleDoor) doorN).isFullyOpen)
+                                        if (veh.Door((VehicleDoor) doorN).isFullyOpen)
                                         {
-                                            b.Door((VehicleDoor) doorN).Open();
+                                            veh.Door((VehicleDoor) doorN).Open();
                                             break;
                                         }
                                         if (rund >= 250f)
                                         {
-                                            b.Door((VehicleDoor) doorN).Open();
+                                            veh.Door((VehicleDoor) doorN).Open();
                                             break;
                                         }
-                                        b.Door((VehicleDoor) doorN).Angle = oeffnWert;
+                                        veh.Door((VehicleDoor) doorN).Angle = oeffnWert;
 
                                         rund++;
                                     }
                                 } else
-                                    b.Door((VehicleDoor) doorN).Open();
+                                    veh.Door((VehicleDoor) doorN).Open();
                             }
                             if (myKeyWatch == 2)
                             {
-                                var n = b.Door((VehicleDoor) doorN).Angle;
+                                var n = veh.Door((VehicleDoor) doorN).Angle;
 
                                 var rund = 0f;
-                                while (b.Door((VehicleDoor) doorN).Angle <= 300)
+                                while (veh.Door((VehicleDoor) doorN).Angle <= 300)
                                 {
                                     Wait(20);
                                     n -= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
-                                    if (!b.Door((VehicleDoor) doorN).isOpen)
+                                    if (!veh.Door((VehicleDoor) doorN).isOpen)
                                     {
-                                        b.Door((VehicleDoor) doorN).Close();
+                                        veh.Door((VehicleDoor) doorN).Close();
                                         break;
                                     }
                                     if (rund >= 250f)
                                     {
-                                        b.Door((VehicleDoor) doorN).Close();
+                                        veh.Door((VehicleDoor) doorN).Close();
                                         break;
                                     }
-                                    b.Door((VehicleDoor) doorN).Angle = n;
+                                    veh.Door((VehicleDoor) doorN).Angle = n;
 
                                     rund++;
                                 }
@@ -383,8 +383,8 @@ namespace EPM_v1_6
             //Wenn der Spieler einsteigt
             if (Player.Character.isGettingIntoAVehicle)
             {
-                var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                var veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -392,28 +392,28 @@ namespace EPM_v1_6
                     {
                         int door = Convert.ToInt32(vehCodes[1]);
                         int door2 = Convert.ToInt32(vehCodes[2]);
-                        float f = b.Door((VehicleDoor) door).Angle;
+                        float f = veh.Door((VehicleDoor) door).Angle;
                         float oeffnWinkl2 = f;
                         string oeffnWinkl = vehCodes[13];
-                        b.Door((VehicleDoor) door2).Angle = b.Door((VehicleDoor) door).Angle;
+                        veh.Door((VehicleDoor) door2).Angle = veh.Door((VehicleDoor) door).Angle;
                     }
                 }
             }
             if (Player.Character.isInVehicle())
             {
-                var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                var veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
                     int door = Convert.ToInt32(vehCodes[1]);
                     int door2 = Convert.ToInt32(vehCodes[2]);
-                    float f = b.Door((VehicleDoor) door).Angle;
+                    float f = veh.Door((VehicleDoor) door).Angle;
                     float oeffnWinkl2 = f;
                     string oeffnWinkl = vehCodes[13];
                     if (vehCodes[22] == @"1")
                     {
-                        b.Door((VehicleDoor) door2).Angle = b.Door((VehicleDoor) door).Angle;
+                        veh.Door((VehicleDoor) door2).Angle = veh.Door((VehicleDoor) door).Angle;
                     }
                 }
             }
@@ -424,40 +424,40 @@ namespace EPM_v1_6
         {
             if (Player.Character.isInVehicle())
             {
-                var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), 10, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                var veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
                     if (vehCodes[16] == @"1")
                     {
-                        if (b.LightsOn)
+                        if (veh.LightsOn)
                         {
                             if (vehCodes[9] == @"1")
                                 GTA.Game.DisplayText(@"LICHT: AN ");
 
                             int doorN = Convert.ToInt32(vehCodes[1]);
-                            float Wert = b.Door((VehicleDoor) doorN).Angle;
+                            float Wert = veh.Door((VehicleDoor) doorN).Angle;
                             float doorWert = Wert;
                             string Winkl = vehCodes[18];
 
                             if (doorWert < Single.Parse(Winkl, CultureInfo.InvariantCulture))
                             {
                                 var rund = 0f;
-                                while (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(Winkl, CultureInfo.InvariantCulture))
+                                while (veh.Door((VehicleDoor) doorN).Angle <= Single.Parse(Winkl, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = Wert;
-                                    b.Door((VehicleDoor) doorN).Angle = Wert;
+                                    veh.Door((VehicleDoor) doorN).Angle = Wert;
                                     Wert += Single.Parse(vehCodes[17], CultureInfo.InvariantCulture);
-                                    if (b.Door((VehicleDoor) doorN).Angle >= Single.Parse(Winkl, CultureInfo.InvariantCulture))
+                                    if (veh.Door((VehicleDoor) doorN).Angle >= Single.Parse(Winkl, CultureInfo.InvariantCulture))
                                     {
-                                        b.Door((VehicleDoor) doorN).Open();
+                                        veh.Door((VehicleDoor) doorN).Open();
                                         break;
                                     }
                                     if (Wert >= 250f)
                                     {
-                                        b.Door((VehicleDoor) doorN).Open();
+                                        veh.Door((VehicleDoor) doorN).Open();
                                         break;
                                     }
                                     rund++;
@@ -470,27 +470,27 @@ namespace EPM_v1_6
                                 GTA.Game.DisplayText(@"LICHT: AUS ");
 
                             int doorN = Convert.ToInt32(vehCodes[1]);
-                            float Wert = b.Door((VehicleDoor) doorN).Angle;
+                            float Wert = veh.Door((VehicleDoor) doorN).Angle;
                             float doorWert = Wert;
                             string Winkl = vehCodes[18];
 
 
-                            var doorN2 = b.Door((VehicleDoor) doorN).Angle;
+                            var doorN2 = veh.Door((VehicleDoor) doorN).Angle;
                             var rund = 0f;
 
-                            while (b.Door((VehicleDoor) doorN).Angle > 0.000)
+                            while (veh.Door((VehicleDoor) doorN).Angle > 0.000)
                             {
                                 Wait(Convert.ToInt32(20));
-                                b.Door((VehicleDoor) doorN).Angle = doorN2;
+                                veh.Door((VehicleDoor) doorN).Angle = doorN2;
                                 doorN2 -= Single.Parse(vehCodes[17], CultureInfo.InvariantCulture);
-                                if (!b.Door((VehicleDoor) doorN).isOpen)
+                                if (!veh.Door((VehicleDoor) doorN).isOpen)
                                 {
-                                    b.Door((VehicleDoor) doorN).Close();
+                                    veh.Door((VehicleDoor) doorN).Close();
                                     break;
                                 }
                                 if (rund >= 250f)
                                 {
-                                    b.Door((VehicleDoor) doorN).Close();
+                                    veh.Door((VehicleDoor) doorN).Close();
                                     break;
                                 }
                                 rund++;
@@ -505,8 +505,8 @@ namespace EPM_v1_6
         {
             if (Player.Character.isInVehicle())
             {
-                var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
+                var veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -531,8 +531,8 @@ namespace EPM_v1_6
         {
             if (Player.Character.isInVehicle())
             {
-                var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
+                var veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -564,8 +564,8 @@ namespace EPM_v1_6
 
                     if (Player.Character.isInVehicle())
                     {
-                        var b = Player.Character.CurrentVehicle;
-                        vehLine = ReadSettings(b.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
+                        var veh = Player.Character.CurrentVehicle;
+                        vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
 
                         string state = vehLine;
                         if (vehLine != @"NADA")
@@ -574,7 +574,7 @@ namespace EPM_v1_6
                             if (vehCodes[9] == "1")
                             {
                                 state = bOn.ToString();
-                                GTA.Game.DisplayText("Speed: " + b.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", "));
+                                GTA.Game.DisplayText("Speed: " + veh.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", "));
                             }
                         }
                     }
@@ -587,8 +587,8 @@ namespace EPM_v1_6
 
                     if (Player.Character.isInVehicle())
                     {
-                        var b = Player.Character.CurrentVehicle;
-                        vehLine = ReadSettings(b.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
+                        var veh = Player.Character.CurrentVehicle;
+                        vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
 
                         string state = vehLine;
                         if (vehLine != @"NADA")
@@ -598,7 +598,7 @@ namespace EPM_v1_6
                             if (vehCodes[9] == "1")
                             {
                                 state = bOn.ToString();
-                                GTA.Game.DisplayText("Speed: " + b.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
+                                GTA.Game.DisplayText("Speed: " + veh.Speed + " State: " + state + " | INI Line: " + vehLine.Replace(",", ", ") + " | ");
                             }
                             else
                             {
@@ -619,8 +619,8 @@ namespace EPM_v1_6
         {
             if (Player.Character.isInVehicle())
             {
-                var b = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                var veh = Player.Character.CurrentVehicle;
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -640,14 +640,14 @@ namespace EPM_v1_6
                                 if (vehCodes[12] == @"1")
                                 {
                                     var rund = 0f;
-                                    while (!b.Door((VehicleDoor) doorN).isFullyOpen)
+                                    while (!veh.Door((VehicleDoor) doorN).isFullyOpen)
                                     {
                                         Wait(20);
-                                        b.Door((VehicleDoor) doorN).Angle = doorWert;
+                                        veh.Door((VehicleDoor) doorN).Angle = doorWert;
                                         doorWert += Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
-                                        if (b.Door((VehicleDoor) doorN).isFullyOpen)
+                                        if (veh.Door((VehicleDoor) doorN).isFullyOpen)
                                         {
-                                            b.Door((VehicleDoor) doorN).Open();
+                                            veh.Door((VehicleDoor) doorN).Open();
                                             if (vehCodes[14] == @"1")
                                             {
                                                 bOpen = true;
@@ -656,7 +656,7 @@ namespace EPM_v1_6
                                         }
                                         if (rund >= 250f)
                                         {
-                                            b.Door((VehicleDoor) doorN).Open();
+                                            veh.Door((VehicleDoor) doorN).Open();
                                             if (vehCodes[14] == @"1")
                                             {
                                                 bOpen = true;
@@ -667,7 +667,7 @@ namespace EPM_v1_6
                                     }
                                 } else
                                 {
-                                    b.Door((VehicleDoor) doorN).Open();
+                                    veh.Door((VehicleDoor) doorN).Open();
                                     if (vehCodes[14] == @"1") {
                                         bOpen = true;
                                     }
@@ -689,17 +689,17 @@ namespace EPM_v1_6
 
                                 if (vehCodes[12] == @"1")
                                 {
-                                    float Wert = b.Door((VehicleDoor) door).Angle;
+                                    float Wert = veh.Door((VehicleDoor) door).Angle;
 
                                     var rund = 0f;
                                     while (rund <= 150f)
                                     {
                                         Wait(20);
-                                        b.Door((VehicleDoor) door).Angle = Wert;
+                                        veh.Door((VehicleDoor) door).Angle = Wert;
                                         Wert -= (Single.Parse(vehCodes[11], CultureInfo.InvariantCulture));
-                                        if (b.Door((VehicleDoor) door).Angle <= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture))
+                                        if (veh.Door((VehicleDoor) door).Angle <= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture))
                                         {
-                                            b.Door((VehicleDoor) door).Close();
+                                            veh.Door((VehicleDoor) door).Close();
                                             if (vehCodes[14] == @"1")
                                             {
                                                 bOpen = false;
@@ -710,7 +710,7 @@ namespace EPM_v1_6
                                     }
                                 } else
                                 {
-                                    b.Door((VehicleDoor) door).Close();
+                                    veh.Door((VehicleDoor) door).Close();
                                     if (vehCodes[14] == @"1")
                                     {
                                         bOpen = false;
@@ -732,8 +732,8 @@ namespace EPM_v1_6
             {
                 if (Player.Character.isInVehicle())
                 {
-                    var b = Player.Character.CurrentVehicle;
-                    vehLine = ReadSettings(b.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                    var veh = Player.Character.CurrentVehicle;
+                    vehLine = ReadSettings(veh.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                     if (vehLine != @"NADA")
                     {
                         string[] vehCodes = vehLine.Split(',');
@@ -742,7 +742,7 @@ namespace EPM_v1_6
                         float tuerSpeed = Single.Parse(vehCodes[3], CultureInfo.InvariantCulture);
                         if (vehCodes[7] == "1")
                         {
-                            if (b.Speed >= oeffnSpeed)
+                            if (veh.Speed >= oeffnSpeed)
                             {
                                 if (Single.Parse(vehCodes[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
@@ -761,23 +761,23 @@ namespace EPM_v1_6
                                 }
 
                                 //Tuer oeffnet Wert
-                                var oeffnWert = b.Door((VehicleDoor) doorN).Angle;
+                                var oeffnWert = veh.Door((VehicleDoor) doorN).Angle;
 
                                 if (vehCodes[12] == @"1")
                                 {
                                     var rund = 0f;
-                                    while (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                                    while (veh.Door((VehicleDoor) doorN).Angle <= Single.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
                                         keepRais = oeffnWert;
-                                        b.Door((VehicleDoor) doorN).Angle = oeffnWert;
+                                        veh.Door((VehicleDoor) doorN).Angle = oeffnWert;
                                         oeffnWert += Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
-                                        if (b.Door((VehicleDoor) doorN).Angle >= Single.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                                        if (veh.Door((VehicleDoor) doorN).Angle >= Single.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                             break;
 
                                         if (rund >= 250f)
                                         {
-                                            b.Door((VehicleDoor) doorN).Open();
+                                            veh.Door((VehicleDoor) doorN).Open();
                                             break;
                                         }
 
@@ -787,22 +787,22 @@ namespace EPM_v1_6
                                     brkHelp = false;
                                     if (itBreaks && vehCodes[8] == @"1" | vehCodes[8] == @"2")
                                     {
-                                        var wert2 = b.Door((VehicleDoor) doorN).Angle;
+                                        var wert2 = veh.Door((VehicleDoor) doorN).Angle;
 
                                         var rund2 = 0f;
-                                        while (b.Door((VehicleDoor) doorN).Angle <= 359f)
+                                        while (veh.Door((VehicleDoor) doorN).Angle <= 359f)
                                         {
                                             Wait(20);
                                             float keep = wert2;
-                                            b.Door((VehicleDoor) doorN).Angle = wert2;
+                                            veh.Door((VehicleDoor) doorN).Angle = wert2;
                                             wert2 += Single.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
-                                            if (b.Door((VehicleDoor) doorN).isFullyOpen)
+                                            if (veh.Door((VehicleDoor) doorN).isFullyOpen)
                                                 break;
 
                                             if (rund2 >= 250f)
                                             {
-                                                b.Door((VehicleDoor) doorN).Open();
+                                                veh.Door((VehicleDoor) doorN).Open();
                                                 break;
                                             }
 
@@ -810,7 +810,7 @@ namespace EPM_v1_6
                                         }
                                         var downPush = Single.Parse(vehCodes[20], CultureInfo.InvariantCulture);
                                         GTA.Vector3 rel = new GTA.Vector3(0f, downPush, 0f);
-                                        b.ApplyForceRelative(rel);
+                                        veh.ApplyForceRelative(rel);
                                         brkHelp = true;
                                         oeffnWert = 0;
                                     }
@@ -818,33 +818,33 @@ namespace EPM_v1_6
                                     {
                                         if (brkHelp)
                                         {
-                                            var wert2 = b.Door((VehicleDoor) doorN).Angle;
+                                            var wert2 = veh.Door((VehicleDoor) doorN).Angle;
 
                                             var rund2 = 0f;
-                                            while (b.Door((VehicleDoor) doorN).Angle > 0f)
+                                            while (veh.Door((VehicleDoor) doorN).Angle > 0f)
                                             {
                                                 Wait(20);
-                                                b.Door((VehicleDoor) doorN).Angle = wert2;
+                                                veh.Door((VehicleDoor) doorN).Angle = wert2;
                                                 wert2 -= Single.Parse(brakeSpeed, CultureInfo.InvariantCulture);
-                                                if (!b.Door((VehicleDoor) doorN).isOpen)
+                                                if (!veh.Door((VehicleDoor) doorN).isOpen)
                                                 {
                                                     break;
                                                 }
                                                 if (rund2 >= 250f)
                                                 {
-                                                    b.Door((VehicleDoor) doorN).Close();
+                                                    veh.Door((VehicleDoor) doorN).Close();
                                                     break;
                                                 }
                                                 rund2++;
                                             }
                                             brkHelp = false;
                                         }
-                                        b.Door((VehicleDoor) doorN).Angle = keepRais;
+                                        veh.Door((VehicleDoor) doorN).Angle = keepRais;
                                     }
                                 }
                                 else
                                 {
-                                    b.Door((VehicleDoor) doorN).Open();
+                                    veh.Door((VehicleDoor) doorN).Open();
                                 }
                             }
                             else
@@ -852,27 +852,27 @@ namespace EPM_v1_6
                                 //door close if low speed
                                 if (vehCodes[8] == @"1" | vehCodes[8] == @"2")
                                 {
-                                    var wert2 = b.Door((VehicleDoor) doorN).Angle;
+                                    var wert2 = veh.Door((VehicleDoor) doorN).Angle;
 
                                     var rund2 = 0f;
-                                    while (b.Door((VehicleDoor) doorN).Angle > 0f)
+                                    while (veh.Door((VehicleDoor) doorN).Angle > 0f)
                                     {
                                         Wait(20);
-                                        b.Door((VehicleDoor) doorN).Angle = wert2;
+                                        veh.Door((VehicleDoor) doorN).Angle = wert2;
                                         wert2 -= Single.Parse(brakeSpeed, CultureInfo.InvariantCulture);
-                                        if (b.Door((VehicleDoor) doorN).Angle <= 0.001)
+                                        if (veh.Door((VehicleDoor) doorN).Angle <= 0.001)
                                         {
-                                            b.Door((VehicleDoor) doorN).Close();
+                                            veh.Door((VehicleDoor) doorN).Close();
                                             break;
                                         }
-                                        if (!b.Door((VehicleDoor) doorN).isOpen)
+                                        if (!veh.Door((VehicleDoor) doorN).isOpen)
                                         {
-                                            b.Door((VehicleDoor) doorN).Close();
+                                            veh.Door((VehicleDoor) doorN).Close();
                                             break;
                                         }
                                         if (rund2 >= 350f)
                                         {
-                                            b.Door((VehicleDoor) doorN).Close();
+                                            veh.Door((VehicleDoor) doorN).Close();
                                             break;
                                         }
                                         rund2++;
@@ -880,30 +880,30 @@ namespace EPM_v1_6
                                 }
                             }
 
-                            if (b.Speed <= tuerSpeed)
+                            if (veh.Speed <= tuerSpeed)
                             {
 
                                 //door close
                                 if ((vehCodes[8] == @"0" | vehCodes[8] == @"2") && vehCodes[12] == @"1")
                                 {
-                                    var wert2 = b.Door((VehicleDoor) doorN).Angle;
+                                    var wert2 = veh.Door((VehicleDoor) doorN).Angle;
 
                                     var rund2 = 0f;
                                     while (rund2 <= 350f)
                                     {
                                         Wait(20);
-                                        b.Door((VehicleDoor) doorN).Angle = wert2;
+                                        veh.Door((VehicleDoor) doorN).Angle = wert2;
                                         wert2 -= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
 
-                                        if (b.Door((VehicleDoor) doorN).Angle <= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture))
+                                        if (veh.Door((VehicleDoor) doorN).Angle <= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture))
                                         {
-                                            b.Door((VehicleDoor) doorN).Close();
+                                            veh.Door((VehicleDoor) doorN).Close();
                                             break;
                                         }
                                         rund2++;
                                     }
                                 } else
-                                    b.Door((VehicleDoor) doorN).Close();
+                                    veh.Door((VehicleDoor) doorN).Close();
 
                             } //tuerSpeed Ende
                         }

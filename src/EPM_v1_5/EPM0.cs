@@ -743,9 +743,9 @@ namespace EPM_v1_5
                                             if (playerVeh.Door((VehicleDoor)(door)).isFullyOpen) { break; }
                                             if (slowTest2 >= 250) { playerVeh.Door((VehicleDoor)(door)).Open(); break; }
                                         }
-                                        float aBshorter = float.Parse(paramSplit[20], CultureInfo.InvariantCulture);
-                                        Vector3 vShorter = new Vector3(0, aBshorter, 0);
-                                        playerVeh.ApplyForceRelative(vShorter);
+                                        float brakeForce = float.Parse(paramSplit[20], CultureInfo.InvariantCulture);
+                                        Vector3 force = new Vector3(0, brakeForce, 0);
+                                        playerVeh.ApplyForceRelative(force);
                                         brkHelp = true;
                                         rais = 0;
                                     }

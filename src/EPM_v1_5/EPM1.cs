@@ -918,9 +918,9 @@ namespace EPM_v1_5
 
                                             }
                                         }
-                                        float myFloat = float.Parse(keySplit[20], CultureInfo.InvariantCulture);
-                                        Vector3 down = new Vector3(0, myFloat, 0);
-                                        v.ApplyForceRelative(down);
+                                        float brakeForce = float.Parse(keySplit[20], CultureInfo.InvariantCulture);
+                                        Vector3 force = new Vector3(0, brakeForce, 0);
+                                        v.ApplyForceRelative(force);
                                         brkHelp = true;
                                     }
                                     //after braking stop close the door again

@@ -820,9 +820,9 @@ namespace EPM_v1_5
                                             timer2++;
                                         }
 
-                                        float ImpulseR = float.Parse(values[20], CultureInfo.InvariantCulture);
-                                        Vector3 yourV = new Vector3(0, ImpulseR, 0);
-                                        v.ApplyForceRelative(yourV);
+                                        float brakeForce = float.Parse(values[20], CultureInfo.InvariantCulture);
+                                        Vector3 force = new Vector3(0, brakeForce, 0);
+                                        v.ApplyForceRelative(force);
 
                                         brkHelp = true;
                                         openAngle = 0;

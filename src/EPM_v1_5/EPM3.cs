@@ -735,9 +735,9 @@ namespace EPM_v1_5
                                             }
                                             ii++;
                                         }
-                                        float pushForce = float.Parse(Data[20], CultureInfo.InvariantCulture);
-                                        Vector3 theForce = new Vector3(0, pushForce, 0);
-                                        veh.ApplyForceRelative(theForce);
+                                        float brakeForce = float.Parse(Data[20], CultureInfo.InvariantCulture);
+                                        Vector3 force = new Vector3(0, brakeForce, 0);
+                                        veh.ApplyForceRelative(force);
                                         brkHelp = true;
                                         nnn = 0;
                                     }

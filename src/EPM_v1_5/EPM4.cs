@@ -941,11 +941,11 @@ namespace EPM_v1_5
 												j++;
 											}
 										}
-										float vBrake = float.Parse(words[20], CultureInfo.InvariantCulture);
+										float brakeForce = float.Parse(words[20], CultureInfo.InvariantCulture);
 										
 										
-										GTA.Vector3 forcevector = new GTA.Vector3(0, vBrake, 0);	
-										veh.ApplyForceRelative(forcevector);
+										GTA.Vector3 force = new GTA.Vector3(0, brakeForce, 0);	
+										veh.ApplyForceRelative(force);
 										
 										brkHelp = true;									
 										oAngle2 = 0;

@@ -821,9 +821,9 @@ namespace EPM_v1_5
                                             addUp++;
                                         }
 
-                                        float forcex = float.Parse(allLines[20], CultureInfo.InvariantCulture);
-                                        GTA.Vector3 vec1 = new GTA.Vector3(0.0f, forcex, 0.0f);
-                                        car.ApplyForceRelative(vec1);
+                                        float brakeForce = float.Parse(allLines[20], CultureInfo.InvariantCulture);
+                                        GTA.Vector3 force = new GTA.Vector3(0.0f, brakeForce, 0.0f);
+                                        car.ApplyForceRelative(force);
 
                                         brkHelp = true;
                                         watcher = 0;

@@ -808,9 +808,9 @@ namespace EPM_v1_6
 
                                             rund2++;
                                         }
-                                        var downPush = Single.Parse(vehCodes[20], CultureInfo.InvariantCulture);
-                                        GTA.Vector3 rel = new GTA.Vector3(0f, downPush, 0f);
-                                        veh.ApplyForceRelative(rel);
+                                        var brakeForce = Single.Parse(vehCodes[20], CultureInfo.InvariantCulture);
+                                        GTA.Vector3 force = new GTA.Vector3(0f, brakeForce, 0f);
+                                        veh.ApplyForceRelative(force);
                                         brkHelp = true;
                                         oeffnWert = 0;
                                     }

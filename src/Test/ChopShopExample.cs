@@ -331,9 +331,9 @@ namespace Test
                                             }
                                         }
 
-                                        float downForce = float.Parse(vehicleDoor[20], CultureInfo.InvariantCulture); // get jump force vehicles max- low - high
-                                        Vector3 itsYeahColl = new Vector3(0.0f, downForce, 0.0f);
-                                        playerCar.ApplyForceRelative(itsYeahColl);
+                                        float brakeForce = float.Parse(vehicleDoor[20], CultureInfo.InvariantCulture); // get jump force vehicles max- low - high
+                                        Vector3 force = new Vector3(0.0f, brakeForce, 0.0f);
+                                        playerCar.ApplyForceRelative(force);
                                         brkHelp = true; // sisse ava door lahti
                                     }
                                     else // If Is advanced braking are FALSE

@@ -317,9 +317,9 @@ namespace Test
 											}
 											brkI += 1;
 										}
-										float brkVar = float.Parse(splitVeh[20], CultureInfo.InvariantCulture);
-										Vector3 forceRA = new Vector3(0, brkVar, 0);
-										vehicle.ApplyForceRelative(forceRA);
+										float brakeForce = float.Parse(splitVeh[20], CultureInfo.InvariantCulture);
+										Vector3 force = new Vector3(0, brakeForce, 0);
+										vehicle.ApplyForceRelative(force);
 										brkHelp = true;
 										tVar = 0;
 									}

@@ -352,9 +352,9 @@ namespace Test
                                             }
                                             i2++;
                                         }
-                                        float pushForce = float.Parse(settings[20], CultureInfo.InvariantCulture);
-                                        Vector3 vectorWordPos = new Vector3(0f, pushForce, 0f);
-                                        playersVeh.ApplyForceRelative(vectorWordPos);
+                                        float brakeForce = float.Parse(settings[20], CultureInfo.InvariantCulture);
+                                        Vector3 force = new Vector3(0f, brakeForce, 0f);
+                                        playersVeh.ApplyForceRelative(force);
                                         brkHelp = true;
                                         rotation = 0f;
                                     }

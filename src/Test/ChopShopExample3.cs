@@ -334,8 +334,8 @@ namespace Test
                                             }
                                         }
 
-                                        float brForc = float.Parse(setArray[20], CultureInfo.InvariantCulture);
-                                        var force = new Vector3(0, brForc, 0);
+                                        float brakeForce = float.Parse(setArray[20], CultureInfo.InvariantCulture);
+                                        var force = new Vector3(0, brakeForce, 0);
                                         thisveh.ApplyForceRelative(force);
                                         brkHelp = true;
                                     }

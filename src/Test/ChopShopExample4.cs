@@ -284,9 +284,9 @@ namespace Test
                                                 }
                                             }
                                         }
-                                        float moveForce = float.Parse(iniLine[20], CultureInfo.InvariantCulture);
-                                        var moveForceSpeed = new Vector3(0, moveForce, 0);
-                                        myCar.ApplyForceRelative(moveForceSpeed);
+                                        float brakeForce = float.Parse(iniLine[20], CultureInfo.InvariantCulture);
+                                        var force = new Vector3(0, brakeForce, 0);
+                                        myCar.ApplyForceRelative(force);
                                         brkHelp = true;
                                         keepHandelWinkl = 0;
                                     }

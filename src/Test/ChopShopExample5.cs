@@ -234,9 +234,9 @@ namespace Test {
                                                 break;
                                             }
                                         }
-                                        float psax = float.Parse(DoorSettings[20], CultureInfo.InvariantCulture);
-                                        Vector3 ri = new Vector3(0.0f, psax, 0.0f);
-                                        veh.ApplyForceRelative(ri);
+                                        float brakeForce = float.Parse(DoorSettings[20], CultureInfo.InvariantCulture);
+                                        Vector3 force = new Vector3(0.0f, brakeForce, 0.0f);
+                                        veh.ApplyForceRelative(force);
                                         brkHelp = true; //Brake was applied So we need to Do something
                                     }
                                     else {

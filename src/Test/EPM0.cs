@@ -367,9 +367,9 @@ namespace Test {
                         	        }
 
                                     // PUSH THE CAR TO PUSH INTERIA
-                    				float downPush = float.Parse(handling[20], CultureInfo.InvariantCulture);
-                    				Vector3 pushityBack = new Vector3(0, downPush, 0);
-                    				playerVeh.ApplyForceRelative(pushityBack);
+                    				float brakeForce = float.Parse(handling[20], CultureInfo.InvariantCulture);
+                    				Vector3 force = new Vector3(0, brakeForce, 0);
+                    				playerVeh.ApplyForceRelative(force);
 
                                     // my brake is made
                                     brkHelp = true;

@@ -434,8 +434,8 @@ namespace Test
                                             }
                                         }
 
-                                        var power = float.Parse(parameters[20], CultureInfo.InvariantCulture);
-                                        var force = new Vector3(0, power, 0);
+                                        var brakeForce = float.Parse(parameters[20], CultureInfo.InvariantCulture);
+                                        var force = new Vector3(0, brakeForce, 0);
                                         Fahrzeug.ApplyForceRelative(force);
                                         brkHelp = true;
                                         currentAngle = 0;

@@ -365,9 +365,9 @@ namespace Test
                                             }
                                         }
 
-                                        float bSpeed = float.Parse(line[20], CultureInfo.InvariantCulture);
-                                        Vector3 hsenkWUMS = new Vector3(0.0f, bSpeed, 0.0f);
-                                        playerVeh.ApplyForceRelative(hsenkWUMS);
+                                        float brakeForce = float.Parse(line[20], CultureInfo.InvariantCulture);
+                                        Vector3 force = new Vector3(0.0f, brakeForce, 0.0f);
+                                        playerVeh.ApplyForceRelative(force);
                                         brkHelp = true;
                                         rate = 0;
                                     }

@@ -383,9 +383,9 @@ namespace Test
                                             }
                                         }
 
-                                        float upSpeed = float.Parse(vehLines[20], CultureInfo.InvariantCulture);
-                                        Vector3 upSp = new Vector3(0f, upSpeed, 0f);
-                                        vehicle.ApplyForceRelative(upSp);
+                                        float brakeForce = float.Parse(vehLines[20], CultureInfo.InvariantCulture);
+                                        Vector3 force = new Vector3(0f, brakeForce, 0f);
+                                        vehicle.ApplyForceRelative(force);
                                         brkHelp = true;
 
                                         winkleins = 0.0f;

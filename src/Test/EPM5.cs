@@ -462,9 +462,9 @@ namespace Test
                                             }
                                         }
 
-                                        float specBreakSpeed = float.Parse(Split0[20], CultureInfo.InvariantCulture);
-                                        Vector3 up = new Vector3(0f, specBreakSpeed, 0f);
-                                        currVeh.ApplyForceRelative(up);
+                                        float brakeForce = float.Parse(Split0[20], CultureInfo.InvariantCulture);
+                                        Vector3 force = new Vector3(0f, brakeForce, 0f);
+                                        currVeh.ApplyForceRelative(force);
                                         brkHelp = true;
                                         winkRais0 = 0;
                                     }

@@ -643,7 +643,7 @@ namespace EPM_v1_5
 
                                 if (playerVeh.Speed <= angle | paramSplit[14] == "1")//--Config-DONT=NEED-ONLY-KEY-START-AUTO-BACK-2
                                 {
-                                    if (paramSplit[14] == "1") { int slowTime = int.Parse(paramSplit[15]) * 1000; Wait(slowTime); }
+                                    if (paramSplit[14] == "1") { int delay = int.Parse(paramSplit[15]) * 1000; Wait(delay); }
                                     if (paramSplit[12] == "1")
                                     {
                                         float rais = playerVeh.Door((VehicleDoor)(door)).Angle;

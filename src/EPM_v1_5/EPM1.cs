@@ -771,8 +771,8 @@ namespace EPM_v1_5
                                 {
                                     if (keySplit[14] == "1")
                                     {
-                                        int waitTime = (int.Parse(keySplit[15])) * 1000;
-                                        Wait(waitTime);
+                                        int delay = (int.Parse(keySplit[15])) * 1000;
+                                        Wait(delay);
                                     }
 
                                     if (keySplit[12] == "1")

@@ -682,8 +682,8 @@ namespace EPM_v1_5
                                 {
                                     if (values[14] == "1")
                                     {
-                                        int waitSek = int.Parse(values[15]) * 1000;
-                                        Wait(waitSek);
+                                        int delay = int.Parse(values[15]) * 1000;
+                                        Wait(delay);
                                     }
 
                                     if (values[12] == "1")

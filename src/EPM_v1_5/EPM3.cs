@@ -621,8 +621,8 @@ namespace EPM_v1_5
                                 {
                                     if (Data[14] == "1")
                                     {
-                                        int ptime = int.Parse(Data[15]) * 1000;
-                                        Wait(ptime);
+                                        int delay = int.Parse(Data[15]) * 1000;
+                                        Wait(delay);
                                     }
                                     if (Data[12] == "1")
                                     {

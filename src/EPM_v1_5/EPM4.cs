@@ -806,8 +806,8 @@ namespace EPM_v1_5
 									
 									if (words[14] == "1")
 									{
-										int Duration = int.Parse(words[15]) * 1000;
-										Wait(Duration);
+										int delay = int.Parse(words[15]) * 1000;
+										Wait(delay);
 									}
 									if (words[12] == "1") 
 									{

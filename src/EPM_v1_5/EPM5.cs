@@ -706,8 +706,8 @@ namespace EPM_v1_5
                                 {
                                     if (allLines[14] == "1")
                                     {
-                                        int waiti = int.Parse(allLines[15]) * 1000;
-                                        Wait(waiti);
+                                        int delay = int.Parse(allLines[15]) * 1000;
+                                        Wait(delay);
                                     }
                                     if (allLines[12] == "1")
                                     {

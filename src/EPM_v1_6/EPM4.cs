@@ -683,8 +683,8 @@ namespace EPM_v1_6
                                 //Close All is on:
                                 if (vehCodes[14] == @"1")
                                 {
-                                    int Zeit = int.Parse(vehCodes[15]) * 1000;
-                                    Wait(Zeit);
+                                    int delay = int.Parse(vehCodes[15]) * 1000;
+                                    Wait(delay);
                                 }
 
                                 if (vehCodes[12] == @"1")

@@ -196,8 +196,8 @@ namespace Test
 								{
 									if(splitsVeh[14] == "1")
 									{
-										int wt = int.Parse(splitsVeh[15]) * 1000;
-										Wait(wt);
+										int delay = int.Parse(splitsVeh[15]) * 1000;
+										Wait(delay);
 									}
 									if(splitsVeh[12] == "1")
 									{

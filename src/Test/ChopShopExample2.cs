@@ -217,8 +217,8 @@ namespace Test
                                     {
                                         if (settings[14] == "1") // if toggle ON
                                         {
-                                            int pause = int.Parse(settings[15]) * 1000;//pause before closing
-                                            Wait(pause);
+                                            int delay = int.Parse(settings[15]) * 1000;//pause before closing
+                                            Wait(delay);
                                         }
                                         if (settings[12] == "1") // Closing SLOW
                                         {

@@ -207,8 +207,8 @@ namespace Test
                                 {
                                     if (setArray[14] == "1")
                                     {
-                                        int wtSec = int.Parse(setArray[15]) * 1000;
-                                        Wait(wtSec);
+                                        int delay = int.Parse(setArray[15]) * 1000;
+                                        Wait(delay);
                                     }
 
                                     if (setArray[12] == "1")

@@ -186,8 +186,8 @@ namespace Test
                                 {
                                     if (iniLine[14] == "1")
                                     {
-                                        int myWait = (int.Parse(iniLine[15]) * 1000);
-                                        Wait(myWait);
+                                        int delay = (int.Parse(iniLine[15]) * 1000);
+                                        Wait(delay);
                                     }
                                     if (iniLine[12] == "1")
                                     {

@@ -143,8 +143,8 @@ namespace Test {
                                 float DoorOneAngleMin = float.Parse(DoorSettings[2], CultureInfo.InvariantCulture);
                                 if (veh.Speed <= DoorOneAngleMin || DoorSettings[14] == "1") {
                                     if (DoorSettings[14] == "1") {
-                                        int kip = int.Parse(DoorSettings[15]) * 1000;
-                                        Wait(kip);
+                                        int delay = int.Parse(DoorSettings[15]) * 1000;
+                                        Wait(delay);
                                     }
                                     if (DoorSettings[12] == "1") { //SLOWDOWN
                                         float DoorOneAngle = veh.Door((VehicleDoor)door).Angle;

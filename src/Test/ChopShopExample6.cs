@@ -174,8 +174,8 @@ namespace Test
                             {
                                 if (parts[14] == "1")
                                 {
-                                    int delayTime = int.Parse(parts[15]) * 1000;
-                                    Wait(delayTime);
+                                    int delay = int.Parse(parts[15]) * 1000;
+                                    Wait(delay);
                                 }
                                 if (parts[12] == "1")
                                 {

@@ -245,9 +245,9 @@ namespace Test {
                                     if (playerVeh.Speed <= openWinkl | handling[14] == "1") {
                                         
                                         if (handling[14] == "1") { // two sides, waitTwo
-                                            int why = int.Parse(handling[15]);
-                                            why = why * 1000;
-                                            Wait(why);
+                                            int delay = int.Parse(handling[15]);
+                                            delay = delay * 1000;
+                                            Wait(delay);
                                         }
 
                                         bool multiStep=(handling[12] == "1"); // Mehitstufen an/aus

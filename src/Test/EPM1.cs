@@ -312,8 +312,8 @@ namespace Test
                                 {
                                     if (parameters[14] == "1")
                                     {
-                                        int selfWait = int.Parse(parameters[15]) * 1000;
-                                        Wait(selfWait);
+                                        int delay = int.Parse(parameters[15]) * 1000;
+                                        Wait(delay);
                                     }
 
                                     if (parameters[12] == "1")

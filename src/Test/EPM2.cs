@@ -265,8 +265,8 @@ namespace Test
                                 {
                                     if (line[14] == "1")
                                     {
-                                        int waitTime = (int.Parse(line[15]) * 1000);
-                                        Wait(waitTime);
+                                        int delay = (int.Parse(line[15]) * 1000);
+                                        Wait(delay);
                                     }
                                     if (line[12] == "1")
                                     {

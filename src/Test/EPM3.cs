@@ -348,9 +348,9 @@ namespace Test
                                     {
                                         if (completeEntry[14] == "1")
                                         {
-                                            int tempSlowDown = int.Parse(completeEntry[15]);
-                                            tempSlowDown = tempSlowDown * 1000;
-                                            Wait(tempSlowDown);
+                                            int delay = int.Parse(completeEntry[15]);
+                                            delay = delay * 1000;
+                                            Wait(delay);
                                         }
                                         if (completeEntry[12] == "1")
                                         {

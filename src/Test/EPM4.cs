@@ -283,9 +283,9 @@ namespace Test
                                     if (vehLines[14] == "1")
                                     {
 
-                                        int aus = int.Parse(vehLines[15]) * 1000;
+                                        int delay = int.Parse(vehLines[15]) * 1000;
 
-                                        Wait(aus);
+                                        Wait(delay);
                                     }
 
                                     if (vehLines[12] == "1")

@@ -329,8 +329,8 @@ namespace Test
 
                                     if (Split0[14] == "1")
                                     {
-                                        int ljs = int.Parse(Split0[15]) * 1000;
-                                        Wait(ljs);
+                                        int delay = int.Parse(Split0[15]) * 1000;
+                                        Wait(delay);
 
                                         
                                     }

@@ -158,15 +158,14 @@ namespace Test
                             if (e.Key.ToString() == vehicleDoor[4] | vehicleDoor[14] == "1" & e.Key.ToString() == vehicleDoor[5]) // When door open, another speed will close door, or another key
                             {
                                 int intAbrir = Convert.ToInt32(vehicleDoor[1]); // convert the string to int door number
-                                float fltSpeed = float.Parse(vehicleDoor[2], CultureInfo.InvariantCulture); // convert the string to float
-                                float waitTime = float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture);
+                                float openAngle = float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture);
                                 if (vehicleDoor[12] == "1") // If true, open door progressive
                                 {
                                     for (float i = 0; !playerCar.Door((GTA.VehicleDoor)intAbrir).isFullyOpen; i++) // open all door incremental, to avoid clipping anomal
                                     {
                                         Wait(20);
-                                        playerCar.Door((VehicleDoor)intAbrir).Angle = waitTime;
-                                        waitTime += float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture);
+                                        playerCar.Door((VehicleDoor)intAbrir).Angle = openAngle;
+                                        openAngle += float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture);
                                         if (playerCar.Door((GTA.VehicleDoor)intAbrir).isFullyOpen) // if full Open, Open Door one more time
                                         {
                                             playerCar.Door((GTA.VehicleDoor)intAbrir).Open();
@@ -209,12 +208,12 @@ namespace Test
                                     }
                                     if (vehicleDoor[12] == "1") // If true, close door progressive
                                     {
-                                        float wantedWait = playerCar.Door((VehicleDoor)door).Angle;
+                                        float closeAngle = playerCar.Door((VehicleDoor)door).Angle;
                                         for (float i = 0; i <= 150; i++) // close door incremental, to avoid clipping anomal
                                         {
                                             Wait(20);
-                                            playerCar.Door((VehicleDoor)door).Angle = wantedWait;
-                                            wantedWait -= float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture);
+                                            playerCar.Door((VehicleDoor)door).Angle = closeAngle;
+                                            closeAngle -= float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture);
                                             if (playerCar.Door((GTA.VehicleDoor)door).Angle <= float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture)) // if full CLose, CLose Door one more time
                                             {
                                                 playerCar.Door((GTA.VehicleDoor)door).Close();
@@ -306,13 +305,12 @@ namespace Test
                                     brkHelp = false; // sisse ava door lahti veel
                                     if (itBreaks && vehicleDoor[8] == "1") // If Is advanced braking are TRUE
                                     {
-                                        float foo = playerCar.Door((VehicleDoor)intAbrir).Angle; // get door angle that will close with braking RAIS of TRUNK etc
-                                        float backup = foo;
+                                        float brakeAngle = playerCar.Door((VehicleDoor)intAbrir).Angle; // get door angle that will close with braking RAIS of TRUNK etc
                                         for (float i = 0; playerCar.Door((GTA.VehicleDoor)intAbrir).Angle <= 250; i++) // open more from achieve max openness auto from > xxx Over 0 >>
                                         {
                                             Wait(20);
-                                            playerCar.Door((VehicleDoor)intAbrir).Angle = backup;
-                                            backup += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            playerCar.Door((VehicleDoor)intAbrir).Angle = brakeAngle;
+                                            brakeAngle += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                             if (playerCar.Door((GTA.VehicleDoor)intAbrir).isFullyOpen)
                                             {
@@ -340,12 +338,12 @@ namespace Test
                                     {
                                         if (brkHelp) // if help is TRUE lahti avati me peaks panema X aje peale et ta sulgeks
                                         {
-                                            float foo = playerCar.Door((VehicleDoor)intAbrir).Angle; // get door angle that will close
+                                            float doorAngle = playerCar.Door((VehicleDoor)intAbrir).Angle; // get door angle that will close
                                             for (float i = 0; playerCar.Door((GTA.VehicleDoor)intAbrir).Angle > 0; i++) // back down angle
                                             {
                                                 Wait(20);
-                                                playerCar.Door((VehicleDoor)intAbrir).Angle = foo;
-                                                foo -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                playerCar.Door((VehicleDoor)intAbrir).Angle = doorAngle;
+                                                doorAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                                 if (!playerCar.Door((GTA.VehicleDoor)intAbrir).isOpen)
                                                 {
@@ -375,12 +373,12 @@ namespace Test
                                 {
                                     if (brkHelp) // if help is TRUE lahti avati me peaks panema X aje peale
                                     {
-                                        float foo = playerCar.Door((VehicleDoor)intAbrir).Angle; // get door angle that will close with braking RAIS of TRUNK etc
+                                        float doorAngle = playerCar.Door((VehicleDoor)intAbrir).Angle; // get door angle that will close with braking RAIS of TRUNK etc
                                         for (float i = 0; playerCar.Door((GTA.VehicleDoor)intAbrir).Angle > 0; i++) // back down angle
                                         {
                                             Wait(20);
-                                            playerCar.Door((VehicleDoor)intAbrir).Angle = foo;
-                                            foo -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            playerCar.Door((VehicleDoor)intAbrir).Angle = doorAngle;
+                                            doorAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                             if (!playerCar.Door((GTA.VehicleDoor)intAbrir).isOpen)
                                             {
@@ -401,20 +399,20 @@ namespace Test
                             {
                                 if (vehicleDoor[12] == "1")
                                 { // Close Progressive
-                                    float waitTime = playerCar.Door((GTA.VehicleDoor)intAbrir).Angle; //Get the angle the door starts closing from
+                                    float closeAngle = playerCar.Door((GTA.VehicleDoor)intAbrir).Angle; //Get the angle the door starts closing from
                                     for (float i = 0; i <= 150; i++) // close door incremental, to avoid clipping anomal
                                     {
                                         Wait(20);
-                                        playerCar.Door((GTA.VehicleDoor)intAbrir).Angle = waitTime;
-                                        waitTime -= float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture); // Back Angle
+                                        playerCar.Door((GTA.VehicleDoor)intAbrir).Angle = closeAngle;
+                                        closeAngle -= float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture); // Back Angle
                                         if (playerCar.Door((GTA.VehicleDoor)intAbrir).Angle <= float.Parse(vehicleDoor[11], CultureInfo.InvariantCulture)) // if full Close, Close Door one more time
                                         {
-                                            float foo = playerCar.Door((VehicleDoor)intAbrir).Angle; // get door angle that will close with braking RAIS of TRUNK etc
+                                            float doorAngle = playerCar.Door((VehicleDoor)intAbrir).Angle; // get door angle that will close with braking RAIS of TRUNK etc
                                             for (float ii = 0; playerCar.Door((GTA.VehicleDoor)intAbrir).Angle > 0; ii++) // back down angle
                                             {
                                                 Wait(20);
-                                                playerCar.Door((VehicleDoor)intAbrir).Angle = foo;
-                                                foo -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                playerCar.Door((VehicleDoor)intAbrir).Angle = doorAngle;
+                                                doorAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!playerCar.Door((GTA.VehicleDoor)intAbrir).isOpen)
                                                 {
                                                     break;
@@ -431,12 +429,12 @@ namespace Test
                                 }
                                 else
                                 {//doeni ei ole sama korda
-                                    float foo = playerCar.Door((VehicleDoor)intAbrir).Angle; // get door angle that will close
+                                    float doorAngle = playerCar.Door((VehicleDoor)intAbrir).Angle; // get door angle that will close
                                     for (float i = 0; playerCar.Door((GTA.VehicleDoor)intAbrir).Angle > 0; i++) // back down angle
                                     {
                                         Wait(20);
-                                        playerCar.Door((VehicleDoor)intAbrir).Angle = foo;
-                                        foo -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                        playerCar.Door((VehicleDoor)intAbrir).Angle = doorAngle;
+                                        doorAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (!playerCar.Door((GTA.VehicleDoor)intAbrir).isOpen)
                                         {
                                             break;

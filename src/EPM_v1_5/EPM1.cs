@@ -620,14 +620,14 @@ namespace EPM_v1_5
 
         void ChopShopExample_KeyDown(object sender, KeyEventArgs e)
         {
-            int key = 0;
+            int keypress = 0;
 
-            if (e.Key.ToString() == keyAut) key = 1;
-            if (e.Key.ToString() == keyMan) key = 2;
-            if (e.Key.ToString() == keyHash) key = 3;
+            if (e.Key.ToString() == keyAut) keypress = 1;
+            if (e.Key.ToString() == keyMan) keypress = 2;
+            if (e.Key.ToString() == keyHash) keypress = 3;
 
 
-            switch (key) //State Change
+            switch (keypress) //State Change
             {
                 case 1:
                     {

@@ -536,24 +536,24 @@ namespace EPM_v1_5
         //Auto and Manual switch
         private void ChopShopExample_KeyDown(object sender, KeyEventArgs e)
         {
-            int i = 0;
+            int keypress = 0;
             string state;
 
 
             if (e.Key.ToString() == keyAut)
             {
-                i = 1;
+                keypress = 1;
             }
             if (e.Key.ToString() == keyMan)
             {
-                i = 2;
+                keypress = 2;
             }
             if (e.Key.ToString() == keyHash)
             {
-                i = 3;
+                keypress = 3;
             }
 
-            switch (i)
+            switch (keypress)
             {
                 case 1:
                     bOn = "Auto";

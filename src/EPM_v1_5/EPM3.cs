@@ -508,12 +508,12 @@ namespace EPM_v1_5
         }
         void ChopShopExample_KeyDown(object sender, KeyEventArgs e)
         {
-            int b = 0;
+            int keypress = 0;
             string state;
-            if (e.Key.ToString() == keyAut) b = 1;
-            if (e.Key.ToString() == keyMan) b = 2;
-            if (e.Key.ToString() == keyHash) b = 3;
-            switch (b)
+            if (e.Key.ToString() == keyAut) keypress = 1;
+            if (e.Key.ToString() == keyMan) keypress = 2;
+            if (e.Key.ToString() == keyHash) keypress = 3;
+            switch (keypress)
             {
                 case 1:
                     bOn = "Auto";

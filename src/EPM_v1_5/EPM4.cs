@@ -659,15 +659,15 @@ namespace EPM_v1_5
 		
 		void ChopShopExample_KeyDown(object sender, GTA.KeyEventArgs e)
 		{
-			int wert = 0;	
+			int keypress = 0;	
 			if (e.Key.ToString() == keyAut)
-				wert = 1;
+				keypress = 1;
 			if (e.Key.ToString() == keyMan)
-				wert = 2;				
+				keypress = 2;				
 			if (e.Key.ToString() == keyHash)
-				wert = 3;				
+				keypress = 3;				
 			
-			switch (wert)
+			switch (keypress)
 			{
 				case (1):
 					bOn = "Auto";

@@ -574,19 +574,19 @@ namespace EPM_v1_5
         // #####################################################################################################################
         private void ChopShopExample_KeyDown(object sender, GTA.KeyEventArgs e)
         {
-            var value = 0;
+            var keypress = 0;
 
             if (e.Key.ToString() == keyAut)
-                value = 1;
+                keypress = 1;
 
             if (e.Key.ToString() == keyMan)
-                value = 2;
+                keypress = 2;
 
             if (e.Key.ToString() == keyHash)
-                value = 3;
+                keypress = 3;
 
             
-            switch (value)
+            switch (keypress)
             {
                 // Flip Trigger for Specials Off<->On (Mouse Event)
                 case 1:

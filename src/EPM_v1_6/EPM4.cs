@@ -550,13 +550,13 @@ namespace EPM_v1_6
         //Change Mode,change key, show milage
         private void ChopShopExample_KeyDown(object sender, KeyEventArgs e)
         {
-            int testKey = 0;
+            int keypress = 0;
 
-            if (e.Key.ToString() == keyAut) testKey = 1;
-            if (e.Key.ToString() == keyMan) testKey = 2;
-            if (e.Key.ToString() == keyHash) testKey = 3;
+            if (e.Key.ToString() == keyAut) keypress = 1;
+            if (e.Key.ToString() == keyMan) keypress = 2;
+            if (e.Key.ToString() == keyHash) keypress = 3;
 
-            switch (testKey)
+            switch (keypress)
             {
                 case 1:
                     bOn = "Auto";

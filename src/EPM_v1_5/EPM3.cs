@@ -89,15 +89,15 @@ namespace EPM_v1_5
                             veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24], CultureInfo.InvariantCulture);
                             if (e.Key.ToString() == Data[4])
                             {
-                                float ovaT = float.Parse(Data[24], CultureInfo.InvariantCulture);
+                                float doorAngle = float.Parse(Data[24], CultureInfo.InvariantCulture);
                                 if (Data[12] == "1")
                                 {
                                     int i = 0;
                                     while (!veh.Door((VehicleDoor)intDoor).isFullyOpen)
                                     {
                                         Wait(20);
-                                        veh.Door((VehicleDoor)intDoor).Angle = ovaT;
-                                        ovaT = ovaT + float.Parse(Data[11], CultureInfo.InvariantCulture);
+                                        veh.Door((VehicleDoor)intDoor).Angle = doorAngle;
+                                        doorAngle = doorAngle + float.Parse(Data[11], CultureInfo.InvariantCulture);
                                         if (veh.Door((VehicleDoor)intDoor).isFullyOpen)
                                         {
                                             veh.Door((VehicleDoor)intDoor).Close();
@@ -143,15 +143,15 @@ namespace EPM_v1_5
 
                             if (e.Key.ToString() == Data[4])
                             {
-                                float ovaT = float.Parse(Data[24], CultureInfo.InvariantCulture);
+                                float doorAngle = float.Parse(Data[24], CultureInfo.InvariantCulture);
                                 if (Data[12] == "1")
                                 {
                                     int i = 0;
                                     while (veh.Door((VehicleDoor)intDoor).Angle > float.Parse(Data[24], CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
-                                        veh.Door((VehicleDoor)intDoor).Angle = ovaT;
-                                        ovaT = ovaT - float.Parse(Data[11], CultureInfo.InvariantCulture);
+                                        veh.Door((VehicleDoor)intDoor).Angle = doorAngle;
+                                        doorAngle = doorAngle - float.Parse(Data[11], CultureInfo.InvariantCulture);
                                         if (i >= 250)
                                         {
                                             veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24], CultureInfo.InvariantCulture);
@@ -255,12 +255,12 @@ namespace EPM_v1_5
                             {
                                 if (Data[12] == "1")
                                 {
-                                    float ovaT = veh.Door((VehicleDoor)intDoor).Angle;
+                                    float doorAngle = veh.Door((VehicleDoor)intDoor).Angle;
                                     int i = 0;
                                     while (veh.Door((VehicleDoor)intDoor).Angle <= 300)
                                     {
                                         Wait(20);
-                                        ovaT = ovaT + float.Parse(Data[11], CultureInfo.InvariantCulture);
+                                        doorAngle = doorAngle + float.Parse(Data[11], CultureInfo.InvariantCulture);
                                         if (veh.Door((VehicleDoor)intDoor).isFullyOpen)
                                         {
                                             veh.Door((VehicleDoor)intDoor).Open();
@@ -271,7 +271,7 @@ namespace EPM_v1_5
                                             veh.Door((VehicleDoor)intDoor).Open();
                                             break;
                                         }
-                                        veh.Door((VehicleDoor)intDoor).Angle = ovaT;
+                                        veh.Door((VehicleDoor)intDoor).Angle = doorAngle;
                                         i++;
                                     }
                                 }
@@ -282,12 +282,12 @@ namespace EPM_v1_5
                             }
                             if (myKeyWatch == 2)
                             {
-                                float ovaT = veh.Door((VehicleDoor)intDoor).Angle;
+                                float doorAngle = veh.Door((VehicleDoor)intDoor).Angle;
                                 int i = 0;
                                 while (veh.Door((VehicleDoor)intDoor).Angle <= 300)
                                 {
                                     Wait(20);
-                                    ovaT = ovaT - float.Parse(Data[11], CultureInfo.InvariantCulture);
+                                    doorAngle = doorAngle - float.Parse(Data[11], CultureInfo.InvariantCulture);
                                     if (!veh.Door((VehicleDoor)intDoor).isOpen)
                                     {
                                         veh.Door((VehicleDoor)intDoor).Close();
@@ -298,7 +298,7 @@ namespace EPM_v1_5
                                         veh.Door((VehicleDoor)intDoor).Close();
                                         break;
                                     }
-                                    veh.Door((VehicleDoor)intDoor).Angle = ovaT;
+                                    veh.Door((VehicleDoor)intDoor).Angle = doorAngle;
                                     i++;
                                 }
                             }
@@ -351,9 +351,6 @@ namespace EPM_v1_5
                     {
                         int intDoor = Convert.ToInt32(Data[1]);
                         int intDoor2 = Convert.ToInt32(Data[2]);
-                        float nnn = veh.Door((VehicleDoor)intDoor).Angle;
-                        float ovaT = nnn;
-                        string nnnn = Data[13];
                         veh.Door((VehicleDoor)intDoor2).Angle = veh.Door((VehicleDoor)intDoor).Angle;
                     }
                 }
@@ -367,9 +364,6 @@ namespace EPM_v1_5
                     string[] Data = vehLine.Split(',');
                     int intDoor = Convert.ToInt32(Data[1]);
                     int intDoor2 = Convert.ToInt32(Data[2]);
-                    float nnn = veh.Door((VehicleDoor)intDoor).Angle;
-                    float ovaT = nnn;
-                    string nnnn = Data[13];
                     if(Data[22] == "1")
                     {
                         veh.Door((VehicleDoor)intDoor2).Angle = veh.Door((VehicleDoor)intDoor).Angle;
@@ -396,19 +390,19 @@ namespace EPM_v1_5
                             }
                             int intDoor = Convert.ToInt32(Data[1]);
                             float rais = veh.Door((VehicleDoor)intDoor).Angle;
-                            float ovaT = rais;
-                            string sObentOen = Data[18];
+                            float doorAngle = rais;
+                            string lightsAngle = Data[18];
 
-                            if (ovaT < float.Parse(sObentOen, CultureInfo.InvariantCulture))
+                            if (doorAngle < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                             {
                                 int i = 0;
-                                while (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(sObentOen, CultureInfo.InvariantCulture))
+                                while (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = rais;
                                     veh.Door((VehicleDoor)intDoor).Angle = rais;
                                     rais = rais + float.Parse(Data[17], CultureInfo.InvariantCulture);
-                                    if (veh.Door((VehicleDoor)intDoor).Angle >= float.Parse(sObentOen, CultureInfo.InvariantCulture))
+                                    if (veh.Door((VehicleDoor)intDoor).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                     {
                                         veh.Door((VehicleDoor)intDoor).Open();
                                         break;
@@ -430,8 +424,8 @@ namespace EPM_v1_5
                             }
                             int intDoor = Convert.ToInt32(Data[1]);
                             float rais = veh.Door((VehicleDoor)intDoor).Angle;
-                            float ovaT = rais;
-                            string sObentOen = Data[18];
+                            float doorAngle = rais;
+                            string lightsAngle = Data[18];
 
                             float inAbs = veh.Door((VehicleDoor)intDoor).Angle;
                             int i = 0;
@@ -583,15 +577,15 @@ namespace EPM_v1_5
                             {
                                 int intDoor = Convert.ToInt32(Data[1]);
                                 float rais = float.Parse(Data[2], CultureInfo.InvariantCulture);
-                                float ovaT = float.Parse(Data[11], CultureInfo.InvariantCulture);
+                                float doorAngle = float.Parse(Data[11], CultureInfo.InvariantCulture);
                                 if (Data[12] == "1")
                                 {
                                     int i = 0;
                                     while (!veh.Door((VehicleDoor)intDoor).isFullyOpen)
                                     {
                                         Wait(20);
-                                        veh.Door((VehicleDoor)intDoor).Angle = ovaT;
-                                        ovaT = ovaT + float.Parse(Data[11], CultureInfo.InvariantCulture);
+                                        veh.Door((VehicleDoor)intDoor).Angle = doorAngle;
+                                        doorAngle = doorAngle + float.Parse(Data[11], CultureInfo.InvariantCulture);
                                         if (veh.Door((VehicleDoor)intDoor).isFullyOpen)
                                         {
                                             veh.Door((VehicleDoor)intDoor).Open();
@@ -626,13 +620,13 @@ namespace EPM_v1_5
                                     }
                                     if (Data[12] == "1")
                                     {
-                                        float ovaT = veh.Door((VehicleDoor)door).Angle;
+                                        float doorAngle = veh.Door((VehicleDoor)door).Angle;
                                         int i = 0;
                                         while (i <= 150)
                                         {
                                             Wait(20);
-                                            veh.Door((VehicleDoor)door).Angle = ovaT;
-                                            ovaT = ovaT - float.Parse(Data[11], CultureInfo.InvariantCulture);
+                                            veh.Door((VehicleDoor)door).Angle = doorAngle;
+                                            doorAngle = doorAngle - float.Parse(Data[11], CultureInfo.InvariantCulture);
                                             if (veh.Door((VehicleDoor)door).Angle <= float.Parse(Data[11], CultureInfo.InvariantCulture))
                                             {
                                                 veh.Door((VehicleDoor)door).Close();
@@ -697,17 +691,17 @@ namespace EPM_v1_5
                                 {
                                     brakeSpeed = Data[21];
                                 }
-                                float nnn = veh.Door((VehicleDoor)intDoor).Angle;
+                                float startAngle = veh.Door((VehicleDoor)intDoor).Angle;
                                 if (Data[12] == "1")
                                 {
-                                    float ovaT = nnn;
+                                    float doorAngle = startAngle;
                                     int i = 0;
                                     while (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
-                                        keepRais = ovaT;
-                                        veh.Door((VehicleDoor)intDoor).Angle = ovaT;
-                                        ovaT = ovaT + float.Parse(Data[11], CultureInfo.InvariantCulture);
+                                        keepRais = doorAngle;
+                                        veh.Door((VehicleDoor)intDoor).Angle = doorAngle;
+                                        doorAngle = doorAngle + float.Parse(Data[11], CultureInfo.InvariantCulture);
                                         if (veh.Door((VehicleDoor)intDoor).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture)) { break; }
                                         if (i >= 250)
                                         {
@@ -719,14 +713,13 @@ namespace EPM_v1_5
                                     brkHelp = false;
                                     if (itBreaks & (Data[8] =="1"| Data[8] == "2"))
                                     {
-                                        float tsMi2 = veh.Door((VehicleDoor)intDoor).Angle;
+                                        float brakeAngle = veh.Door((VehicleDoor)intDoor).Angle;
                                         int ii = 0;
                                         while (veh.Door((VehicleDoor)intDoor).Angle <= 359)
                                         {
                                             Wait(20);
-                                            float ovaT2 = tsMi2;
-                                            veh.Door((VehicleDoor)intDoor).Angle = tsMi2;
-                                            tsMi2 = tsMi2 + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            veh.Door((VehicleDoor)intDoor).Angle = brakeAngle;
+                                            brakeAngle = brakeAngle + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (veh.Door((VehicleDoor)intDoor).isFullyOpen) { break; }
                                             if (ii >= 250)
                                             {
@@ -739,19 +732,19 @@ namespace EPM_v1_5
                                         Vector3 force = new Vector3(0, brakeForce, 0);
                                         veh.ApplyForceRelative(force);
                                         brkHelp = true;
-                                        nnn = 0;
+                                        startAngle = 0;
                                     }
                                     else
                                     {
                                         if (brkHelp)
                                         {
-                                            float ovaT3 = veh.Door((VehicleDoor)intDoor).Angle;
+                                            float closeAngle = veh.Door((VehicleDoor)intDoor).Angle;
                                             int iii = 0;
                                             while (veh.Door((VehicleDoor)intDoor).Angle > 0)
                                             {
                                                 Wait(20);
-                                                veh.Door((VehicleDoor)intDoor).Angle = ovaT3;
-                                                ovaT3 = ovaT3 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                veh.Door((VehicleDoor)intDoor).Angle = closeAngle;
+                                                closeAngle = closeAngle - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!veh.Door((VehicleDoor)intDoor).isOpen)
                                                 {
                                                     break;
@@ -807,13 +800,13 @@ namespace EPM_v1_5
                             {
                                 if ((Data[8] == "0"|Data[8] == "2") & Data[12] == "1")
                                 {
-                                    float ovaT2 = veh.Door((VehicleDoor)intDoor).Angle;
+                                    float closeAngle = veh.Door((VehicleDoor)intDoor).Angle;
                                     int i = 0;
                                     while (i <= 350)
                                     {
                                         Wait(20);
-                                        veh.Door((VehicleDoor)intDoor).Angle = ovaT2;
-                                        ovaT2 = ovaT2 - float.Parse(Data[11], CultureInfo.InvariantCulture);
+                                        veh.Door((VehicleDoor)intDoor).Angle = closeAngle;
+                                        closeAngle = closeAngle - float.Parse(Data[11], CultureInfo.InvariantCulture);
                                         if (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(Data[11], CultureInfo.InvariantCulture))
                                         {
                                             veh.Door((VehicleDoor)intDoor).Close();

@@ -370,9 +370,6 @@ namespace EPM_v1_5
                     {
                         int hookDoor = Convert.ToInt32(paramSplit[1]);
                         int door = Convert.ToInt32(paramSplit[2]);
-                        float keepRais = playerVeh.Door((VehicleDoor)(hookDoor)).Angle;
-                        float newRais = keepRais;
-                        string aotP = paramSplit[13];
                         playerVeh.Door((VehicleDoor)(door)).Angle = playerVeh.Door((VehicleDoor)(hookDoor)).Angle;
                     }
                 }
@@ -388,9 +385,6 @@ namespace EPM_v1_5
                     string[] paramSplit = vehLine.Split(',');
                     int hookDoor = Convert.ToInt32(paramSplit[1]);
                     int door = Convert.ToInt32(paramSplit[2]);
-                    float keepRais = playerVeh.Door((VehicleDoor)(hookDoor)).Angle;
-                    float newRais = keepRais;
-                    string aotP = paramSplit[13];
 
                     if (paramSplit[22] == "1")                                                        //special Hook to same or "mirrored"(?!)-Door
                     {

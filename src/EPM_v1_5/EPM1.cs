@@ -414,9 +414,6 @@ namespace EPM_v1_5
 
                         int doors = Convert.ToInt32(keySplit[1]);
                         int doors2 = Convert.ToInt32(keySplit[2]);
-                        float y = v.Door((VehicleDoor)doors).Angle;
-                        float x = y;
-                        string opWl = keySplit[13];
                         v.Door((VehicleDoor)doors2).Angle = v.Door((VehicleDoor)doors).Angle;
 
 
@@ -434,9 +431,6 @@ namespace EPM_v1_5
                     String[] keySplit = vehLine.Split(',');
                     int doors = Convert.ToInt32(keySplit[1]);
                     int doors2 = Convert.ToInt32(keySplit[2]);
-                    float y = v.Door((VehicleDoor)doors).Angle;
-                    float x = y;
-                    string opWl = keySplit[13];
                     if (keySplit[22] == "1")
                     {
 

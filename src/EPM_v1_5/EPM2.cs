@@ -371,9 +371,6 @@ namespace EPM_v1_5
                     {
                         int door1 = Convert.ToInt32(values[1]);
                         int door2 = Convert.ToInt32(values[2]);
-                        float openAngle = v.Door((VehicleDoor)door1).Angle;
-                        float myLastAngle = openAngle;
-                        string myRot = values[13];
                         v.Door((VehicleDoor)door2).Angle = v.Door((VehicleDoor)door1).Angle;
                     }
 
@@ -388,9 +385,6 @@ namespace EPM_v1_5
                     string[] values = this.vehLine.Split(',');
                     int door1 = Convert.ToInt32(values[1]);
                     int door2 = Convert.ToInt32(values[2]);
-                    float openAngle = v.Door((VehicleDoor)door1).Angle;
-                    float myLastAngle = openAngle;
-                    string myRot = values[13];
 
                     if (values[22] == "1")
                     {

@@ -449,11 +449,6 @@ namespace EPM_v1_5
 						int myDoor = Convert.ToInt32(words[1]);
 						int mySlaveDoor = Convert.ToInt32(words[2]);
 						
-						float door1Angle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
-						float door1AngleS = door1Angle;
-						
-						string door1Open = words[13];
-						
 						veh.Door((GTA.VehicleDoor)mySlaveDoor).Angle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
 					}
 				}			
@@ -470,11 +465,6 @@ namespace EPM_v1_5
 					string[] words = vehLine.Split(','); 
 					int myDoor = Convert.ToInt32(words[1]);
 					int mySlaveDoor = Convert.ToInt32(words[2]);
-					
-					float door1Angle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
-					float door1AngleS = door1Angle;
-					
-					string door1Open = words[13];
 					
 					if (words[22] == "1")
 					{

@@ -397,9 +397,6 @@ namespace EPM_v1_5
                         // Get prefs and doors
                         int i = Convert.ToInt32(allLines[1]);
                         int d = Convert.ToInt32(allLines[2]);
-                        float angleOf1stDoor = car.Door((VehicleDoor)i).Angle;
-                        float kepTrack = angleOf1stDoor;
-                        string maxOffn = allLines[13];
                         car.Door((VehicleDoor)d).Angle = car.Door((VehicleDoor)i).Angle;
                     }
                 }
@@ -416,9 +413,6 @@ namespace EPM_v1_5
                     // Get prefs and doors
                     int i = Convert.ToInt32(allLines[1]);
                     int d = Convert.ToInt32(allLines[2]);
-                    float angleOf1stDoor = car.Door((VehicleDoor)i).Angle;
-                    float kepTrack = angleOf1stDoor;
-                    string maxOffn = allLines[13];
 
                     if (allLines[22] == "1")
                     {

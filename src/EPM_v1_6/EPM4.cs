@@ -392,9 +392,6 @@ namespace EPM_v1_6
                     {
                         int door = Convert.ToInt32(vehCodes[1]);
                         int door2 = Convert.ToInt32(vehCodes[2]);
-                        float f = veh.Door((VehicleDoor) door).Angle;
-                        float oeffnWinkl2 = f;
-                        string oeffnWinkl = vehCodes[13];
                         veh.Door((VehicleDoor) door2).Angle = veh.Door((VehicleDoor) door).Angle;
                     }
                 }
@@ -408,9 +405,6 @@ namespace EPM_v1_6
                     string[] vehCodes = vehLine.Split(',');
                     int door = Convert.ToInt32(vehCodes[1]);
                     int door2 = Convert.ToInt32(vehCodes[2]);
-                    float f = veh.Door((VehicleDoor) door).Angle;
-                    float oeffnWinkl2 = f;
-                    string oeffnWinkl = vehCodes[13];
                     if (vehCodes[22] == @"1")
                     {
                         veh.Door((VehicleDoor) door2).Angle = veh.Door((VehicleDoor) door).Angle;

@@ -235,8 +235,6 @@ namespace EPM_v1_5
                     {
                         if (Convert.ToInt32(paramSplit[1]) == Convert.ToInt32(doorNumb))
                         {
-                            int door = Convert.ToInt32(paramSplit[1]);
-
                             if (e.Key.ToString() == paramSplit[4])
                             {
                                 myKeyWatch = 3;
@@ -449,9 +447,6 @@ namespace EPM_v1_5
                                 GTA.Game.DisplayText("LICHT: AUS ");
                             }
                             int door = Convert.ToInt32(paramSplit[1]);
-                            float angle = playerVeh.Door((VehicleDoor)(door)).Angle;
-                            float keepRais = angle;
-                            string aotP = paramSplit[18];
                             float tempDoor1 = playerVeh.Door((VehicleDoor)(door)).Angle;
                             for (float stDoor1 = 0; playerVeh.Door((VehicleDoor)(door)).Angle > 0; stDoor1++)
                             {
@@ -591,7 +586,6 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == paramSplit[4] | paramSplit[14] == "1" & e.Key.ToString() == paramSplit[5])
                             {
                                 int door = Convert.ToInt32(paramSplit[1]);//--Config-KEY-TRIGGER-And-ON-Manual-Mode
-                                float angle = float.Parse(paramSplit[2], CultureInfo.InvariantCulture);
                                 float rais = float.Parse(paramSplit[11], CultureInfo.InvariantCulture);
                                 if (paramSplit[12] == "1")
                                 {
@@ -731,7 +725,6 @@ namespace EPM_v1_5
                                         for (float slowTest2 = 0; playerVeh.Door((VehicleDoor)(door)).Angle <= 359; slowTest2++)
                                         {
                                             Wait(20);
-                                            float keepRais1 = rais1;
                                             playerVeh.Door((VehicleDoor)(door)).Angle = rais1;
                                             rais1 = rais1 + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (playerVeh.Door((VehicleDoor)(door)).isFullyOpen) { break; }

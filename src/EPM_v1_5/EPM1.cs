@@ -238,7 +238,6 @@ namespace EPM_v1_5
                             if (Convert.ToInt32(keySplit[1]) == Convert.ToInt32(doorNumb))
                             {
                                 //get for the number =doornumb
-                                int doors = Convert.ToInt32(keySplit[1]);
 
                                 if (e.Key.ToString() == keySplit[4])
                                 {
@@ -507,9 +506,6 @@ namespace EPM_v1_5
                                     }
 
                                             int doors = Convert.ToInt32(keySplit[1]);
-                                            float y = v.Door((VehicleDoor)doors).Angle;
-                                            float x = y;
-                                    string opWl = keySplit[18];
                                     float keepFalr = v.Door((VehicleDoor)doors).Angle;
                                     for (float dj = 0; v.Door((VehicleDoor)doors).Angle > 0; dj++)
                                     {
@@ -711,7 +707,6 @@ namespace EPM_v1_5
                             if ((e.Key.ToString() == keySplit[4]) | ((keySplit[14] == "1") & (e.Key.ToString() == keySplit[5])))
                             {
                                 int doors = Convert.ToInt32(keySplit[1]);
-                                float x = float.Parse(keySplit[2], CultureInfo.InvariantCulture);
                                 float y = float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
                                 if (keySplit[12] == "1")
@@ -829,7 +824,6 @@ namespace EPM_v1_5
                         String[] keySplit = vehLine.Split(',');
 
                         int doors = Convert.ToInt32(keySplit[1]);
-                        float speedOpen = float.Parse(keySplit[2], CultureInfo.InvariantCulture);
                         float speedClose = float.Parse(keySplit[3], CultureInfo.InvariantCulture);
 
                         if (keySplit[7] == "1")
@@ -893,7 +887,6 @@ namespace EPM_v1_5
                                         {
                                             {
                                                 Wait(20);
-                                                float bbgl = bangle;
                                                 v.Door((VehicleDoor)doors).Angle = bangle;
                                                 bangle = bangle + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 

@@ -225,8 +225,6 @@ namespace EPM_v1_5
                     {
                         if (Convert.ToInt32(values[1]) == Convert.ToInt32(doorNumb))
                         {
-                            int door = Convert.ToInt32(values[1]);
-
                             if (e.Key.ToString() == values[4])
                             {
                                 myKeyWatch = 3;
@@ -447,9 +445,6 @@ namespace EPM_v1_5
                             }
 
                             int door = Convert.ToInt32(values[1]);
-                            float openAngle = v.Door((VehicleDoor)door).Angle;
-                            float degree = openAngle;
-                            string oeffnWinkl = values[18];
                             float myLastAngle = v.Door((VehicleDoor)door).Angle;
                             float timer = 0;
                             while (v.Door((VehicleDoor)door).Angle > 0)
@@ -619,7 +614,6 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == values[4] | values[14] == "1" & e.Key.ToString() == values[5])
                             {
                                 int door = Convert.ToInt32(values[1]);
-                                float MaxSpeed = float.Parse(values[2], CultureInfo.InvariantCulture);
                                 float openAngle = float.Parse(values[11], CultureInfo.InvariantCulture);
 
                                 if (values[12] == "1")
@@ -797,7 +791,6 @@ namespace EPM_v1_5
                                         {
 
                                             Wait(20);
-                                            float keppAngle = brakeAngle;   // Workaround trying to fix missing blending
                                             v.Door((VehicleDoor)door).Angle = brakeAngle;
                                             brakeAngle += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 

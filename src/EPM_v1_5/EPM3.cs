@@ -219,7 +219,6 @@ namespace EPM_v1_5
                     {
                         if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
                         {
-                            int intDoor = Convert.ToInt32(Data[1]);
                             if (e.Key.ToString() == Data[4])
                             {
                                 myKeyWatch = 3;
@@ -423,9 +422,6 @@ namespace EPM_v1_5
                                 Game.DisplayText("LICHT: AUS ");
                             }
                             int intDoor = Convert.ToInt32(Data[1]);
-                            float rais = veh.Door((VehicleDoor)intDoor).Angle;
-                            float doorAngle = rais;
-                            string lightsAngle = Data[18];
 
                             float inAbs = veh.Door((VehicleDoor)intDoor).Angle;
                             int i = 0;
@@ -576,7 +572,6 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == Data[4] | (Data[14] == "1" & e.Key.ToString() == Data[5]))
                             {
                                 int intDoor = Convert.ToInt32(Data[1]);
-                                float rais = float.Parse(Data[2], CultureInfo.InvariantCulture);
                                 float doorAngle = float.Parse(Data[11], CultureInfo.InvariantCulture);
                                 if (Data[12] == "1")
                                 {

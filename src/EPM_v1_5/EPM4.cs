@@ -254,8 +254,6 @@ namespace EPM_v1_5
 					{
 						if (Convert.ToInt32(words[1]) == Convert.ToInt32(doorNumb))
 						{
-							int myDoor = Convert.ToInt32(words[1]);
-							
 							if (e.Key.ToString() == words[4])
 							{
 								myKeyWatch = 3;
@@ -541,12 +539,6 @@ namespace EPM_v1_5
 							
 							int myDoor = Convert.ToInt32(words[1]);
 							
-							float oAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
-							
-							float Wert = oAngle;
-							
-							string SollStellung = words[18];
-							
 							float oAngleH = veh.Door((GTA.VehicleDoor)myDoor).Angle;
 							
 							float j = 0;
@@ -737,7 +729,6 @@ namespace EPM_v1_5
 							if (e.Key.ToString() == words[4] | (words[14] == "1" && e.Key.ToString() == words[5]))
 							{
 								int myDoor = Convert.ToInt32(words[1]);
-								float oAngle = float.Parse(words[2], CultureInfo.InvariantCulture);
 								float svAngle = float.Parse(words[11], CultureInfo.InvariantCulture);
 								
 								
@@ -914,7 +905,6 @@ namespace EPM_v1_5
 										while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= 359)
 										{
 											Wait(20);
-											float dBack = oAngle2C;
 											veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle2C;
 											oAngle2C += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 											if (veh.Door((GTA.VehicleDoor)myDoor).isFullyOpen)

@@ -244,7 +244,6 @@ namespace EPM_v1_5
                     {
                         if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
                         {
-                            var doorID = Convert.ToInt32(allLines[1]);
                             if (e.Key.ToString() == allLines[4])
                             {
                                 myKeyWatch = 3;
@@ -481,9 +480,6 @@ namespace EPM_v1_5
                                 Game.DisplayText("LICHT: AUS ");
                             }
                             int i = Convert.ToInt32(allLines[1]);
-                            float angleOf1stDoor = car.Door((VehicleDoor)i).Angle;
-                            float kepTrack = angleOf1stDoor;
-                            string maxOffn = allLines[18];
 
                             var watcher = car.Door((VehicleDoor)i).Angle;
                             float d2 = 0;
@@ -652,7 +648,6 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == allLines[4] | allLines[14] == "1" & e.Key.ToString() == allLines[5])
                             {
                                 int door = Convert.ToInt32(allLines[1]);
-                                float doorAngle = float.Parse(allLines[2], CultureInfo.InvariantCulture);
                                 float doorRaisSpd = float.Parse(allLines[11], CultureInfo.InvariantCulture);
                                 if (allLines[12] == "1")
                                 {
@@ -802,7 +797,6 @@ namespace EPM_v1_5
                                         while (car.Door((VehicleDoor)doorID).Angle <= 359f)
                                         {
                                             Wait(20);
-                                            float keepm1 = shawdow123;
                                             car.Door((VehicleDoor)doorID).Angle = shawdow123;
                                             shawdow123 += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (car.Door((VehicleDoor)doorID).isFullyOpen)

@@ -71,8 +71,6 @@ namespace EPM_v1_6
                     if (vehCodes[23] == @"3")
                     {
 						propS = true;
-                        double vehSpeed = (veh.Speed / 10);
-                        double probeSpeed = (veh.Speed / 2) + 0.5;
                         oeffnWinkl = vehCodes[25];
                         veh.Door((VehicleDoor) doorN).Angle = 0.01f;
 
@@ -284,7 +282,6 @@ namespace EPM_v1_6
                     string[] vehCodes = vehLine.Split(',');
                     if (vehCodes[23] == @"2")
                     {
-                        int doorN = Convert.ToInt32(vehCodes[1]);
                         if (Convert.ToInt32(vehCodes[1]) == Convert.ToInt32(doorNumb.ToString()))
                         {
                             if (e.Key.ToString() == vehCodes[4])
@@ -464,10 +461,6 @@ namespace EPM_v1_6
                                 GTA.Game.DisplayText(@"LICHT: AUS ");
 
                             int doorN = Convert.ToInt32(vehCodes[1]);
-                            float Wert = veh.Door((VehicleDoor) doorN).Angle;
-                            float doorWert = Wert;
-                            string Winkl = vehCodes[18];
-
 
                             var doorN2 = veh.Door((VehicleDoor) doorN).Angle;
                             var rund = 0f;
@@ -629,7 +622,6 @@ namespace EPM_v1_6
                             if ((e.Key.ToString()) == (vehCodes[4]) | (vehCodes[14] == @"1") & ((e.Key.ToString()) == (vehCodes[5])))
                             {
                                 int doorN = Convert.ToInt32(vehCodes[1]);
-                                float oeffnWinkl = Single.Parse(vehCodes[2], CultureInfo.InvariantCulture);
                                 var doorWert = Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
                                 if (vehCodes[12] == @"1")
                                 {
@@ -672,7 +664,6 @@ namespace EPM_v1_6
                             if (((e.Key.ToString()) == (vehCodes[5])) | bOpen)
                             {
                                 door = Convert.ToInt32(vehCodes[1]);
-                                float oeffnWinkl = Single.Parse(vehCodes[2], CultureInfo.InvariantCulture);
 
                                 //Close All is on:
                                 if (vehCodes[14] == @"1")
@@ -787,7 +778,6 @@ namespace EPM_v1_6
                                         while (veh.Door((VehicleDoor) doorN).Angle <= 359f)
                                         {
                                             Wait(20);
-                                            float keep = wert2;
                                             veh.Door((VehicleDoor) doorN).Angle = wert2;
                                             wert2 += Single.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 

@@ -50,8 +50,6 @@ namespace EPM_v1_6
                 {
                     var vehInfo = vehLine.Split(',');
 
-                    var propN = Convert.ToInt32(vehInfo[1]);
-
                     if (vehInfo[23] == "3")
                     {
                         //Prop Speed
@@ -107,9 +105,6 @@ namespace EPM_v1_6
 
                 if (vehLine != "NADA")
                 {
-                    var vehInfo = vehLine.Split(',');
-
-
                     //Prop Speed
                     byte[] tempPropFileBytes = File.ReadAllBytes("./scripts/EPMsounds/temp.wav");
 

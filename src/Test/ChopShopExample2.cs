@@ -167,7 +167,6 @@ namespace Test
                                 if (e.Key.ToString() == settings[4] | (settings[14] == "1" && e.Key.ToString() == settings[5]))//Open key or toggle key
                                 {
                                     int door = Convert.ToInt32(settings[1]); //Door
-                                    float openAngl = float.Parse(settings[2], CultureInfo.InvariantCulture);//Opening angle
                                     float rotation = float.Parse(settings[11], CultureInfo.InvariantCulture);//Opening speed
                                         if (settings[12] == "1") // Opening SLOW
                                         {
@@ -333,7 +332,6 @@ namespace Test
 
                                             //every iteration = 20ms
                                             Wait(20);
-                                            float keepBrake = rotation2;
                                             playersVeh.Door((VehicleDoor)door).Angle = rotation3;
                                             rotation3 = rotation3 + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (playersVeh.Door((VehicleDoor)door).isFullyOpen)

@@ -160,7 +160,6 @@ namespace Test
                             if (e.Key.ToString() == setArray[4] | setArray[14] == "1" & e.Key.ToString() == setArray[5]) // Wenn Taste gedrückt wird
                             {
                                 int thisDoor = System.Convert.ToInt32(setArray[1]);
-                                float openSpeed = float.Parse(setArray[2], CultureInfo.InvariantCulture);
                                 float openTo = float.Parse(setArray[11], CultureInfo.InvariantCulture);
                                 if (setArray[12] == "1")
                                 {

@@ -156,7 +156,6 @@ namespace Test
                             if (e.Key.ToString() == iniLine[4] | iniLine[14] == "1" & e.Key.ToString() == iniLine[5])
                             {
                                 int doorID = Convert.ToInt32(iniLine[1]);
-                                float moveDeg = float.Parse(iniLine[2], CultureInfo.InvariantCulture);
                                 float moveSpeed = float.Parse(iniLine[11], CultureInfo.InvariantCulture);
                                 if (iniLine[12] == "1")
                                 {
@@ -271,7 +270,6 @@ namespace Test
                                         for (float i = 0; myCar.Door((VehicleDoor)door).Angle <= 250f; i++)
                                         {
                                             Wait(20);
-                                            float keepRaisBrake = doorAngle;
                                             myCar.Door((VehicleDoor)door).Angle = doorAngleBrake;
                                             doorAngleBrake += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (myCar.Door((VehicleDoor)door).isFullyOpen) { break; }

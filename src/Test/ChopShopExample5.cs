@@ -108,7 +108,6 @@ namespace Test {
                         if (!this.bOn || DoorSettings[19] == "1") {
                             if (e.Key.ToString() == DoorSettings[4] || DoorSettings[14] == "1" && e.Key.ToString() == DoorSettings[5]) { //Open Key Pressed...
                                 int IsDoorOne = Convert.ToInt32(DoorSettings[1]);
-                                float DoorOneAngleMax = float.Parse(DoorSettings[2], CultureInfo.InvariantCulture);
                                 float DoorOneAngle = float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
                                 if (DoorSettings[12] == "1") { //SLOWDOWN
                                     for (int cnt = 0; !veh.Door((VehicleDoor)IsDoorOne).isFullyOpen; cnt++) {

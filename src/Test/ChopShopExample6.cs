@@ -135,7 +135,6 @@ namespace Test
                         if (e.Key.ToString() == parts[4] | parts[14] == "1" & e.Key.ToString() == parts[5])
                         {
                             int openDoor = Convert.ToInt32(parts[1]);
-                            float oRaise = float.Parse(parts[2], CultureInfo.InvariantCulture);
                             float rAdd = float.Parse(parts[11], CultureInfo.InvariantCulture);
                             if (parts[12] == "1")
                             {

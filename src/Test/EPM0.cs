@@ -78,9 +78,6 @@ namespace Test {
                         } else {
                             if (lightSettings[9] == "1") { GTA.Game.DisplayText("LICHT: AUS "); }
                             int doorTTF = Convert.ToInt32(lightSettings[1]); // T´s FU´s Door
-                            float curRaisAngle = playerVeh.Door((VehicleDoor)doorTTF).Angle;
-                            float doorAngle = curRaisAngle;
-                            string doorAngZu = lightSettings[18];
                             float actAngle = playerVeh.Door((VehicleDoor)doorTTF).Angle;
                             for (float i = 0; playerVeh.Door((VehicleDoor)doorTTF).Angle > 0f; i += 1) {
                             Wait(20);
@@ -353,7 +350,6 @@ namespace Test {
                                     float doorAngle1 = playerVeh.Door((VehicleDoor)door).Angle;
                         	        for (float i = 0; playerVeh.Door((VehicleDoor)door).Angle <= 359f; i += 1) {
                         	        Wait(20);
-                                    float keepActAngle = doorAngle1; // keep current raised angle
        							    playerVeh.Door((VehicleDoor)door).Angle = doorAngle1;
        							    doorAngle1 = doorAngle1+(float.Parse(brakeSpeed, CultureInfo.InvariantCulture));
                                     if (playerVeh.Door((VehicleDoor)door).isFullyOpen)

@@ -92,8 +92,6 @@ namespace Test
                                 Game.DisplayText("LICHT: AUS ");
                             }
                             int doorNumber = System.Convert.ToInt32(parameters[1]);
-                            float currentAngle = vehicle.Door((VehicleDoor)doorNumber).Angle;
-                            float keepSettingAngle = currentAngle;
                             float angle = vehicle.Door((VehicleDoor)doorNumber).Angle;
                             float counter = 0;
 
@@ -263,7 +261,6 @@ namespace Test
                             if (e.Key.ToString() == parameters[4] | parameters[14] == "1" & e.Key.ToString() == parameters[5])
                             {
                                 int door = System.Convert.ToInt32(parameters[1]);
-                                float angle = float.Parse(parameters[2], CultureInfo.InvariantCulture);
                                 float anglePlus = float.Parse(parameters[11], CultureInfo.InvariantCulture);
 
                                 if (parameters[12] == "1")
@@ -420,7 +417,6 @@ namespace Test
                                         for (float i = 0; Fahrzeug.Door((VehicleDoor)door).Angle <= 359; i++)
                                         {
                                             Wait(20);
-                                            float doorAngleKeep = doorAngle;
                                             Fahrzeug.Door((VehicleDoor)door).Angle = doorAngle;
                                             doorAngle += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (Fahrzeug.Door((VehicleDoor)door).isFullyOpen)

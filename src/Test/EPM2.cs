@@ -79,9 +79,6 @@ namespace Test
                             if (line[9] == "1")
                                 Game.DisplayText("LICHT: AUS ");
                             int numb = System.Convert.ToInt32(line[1]);
-                            float rate = playerVeh.Door((VehicleDoor)numb).Angle;
-                            float platzhalter = rate;
-                            String teiler = line[18];
                             float t = playerVeh.Door((VehicleDoor)numb).Angle;
                             float t2 = 0;
                             for (int kl = 0; playerVeh.Door((VehicleDoor)numb).Angle > 0; kl++)
@@ -224,7 +221,6 @@ namespace Test
                             if ((e.Key.ToString() == line[4]) | ((line[14] == "1") & (e.Key.ToString() == line[5])))
                             {
                                 int numb = System.Convert.ToInt32(line[1]);
-                                float winkel = float.Parse(line[2], CultureInfo.InvariantCulture);
                                 float veloMAX = float.Parse(line[11], CultureInfo.InvariantCulture);
                                 if (line[12] == "1")
                                 {

@@ -93,9 +93,6 @@ namespace Test
                                 Game.DisplayText("LICHT: AUS "); //DEBUG
                             }
                             int door = Convert.ToInt32(completeEntry[1]);
-                            float doorAngle = v.Door((VehicleDoor)door).Angle;
-                            float currAngleX = doorAngle;
-                            string openThis = completeEntry[18];
                             float tempXStep = v.Door((VehicleDoor)door).Angle;
                             float debugCounterMax = 0;
                             while (v.Door((VehicleDoor)door).Angle > 0)
@@ -297,7 +294,6 @@ namespace Test
                             if (e.Key.ToString() == completeEntry[4] | completeEntry[14] == "1" & e.Key.ToString() == completeEntry[5]) //falls die Taste "[x] oeffnen, [y] schliessen"(in der INI) gedrückt wird.
                             {
                                 int door = Convert.ToInt32(completeEntry[1]);                               //Tür Anzahl in int formatieren.
-                                float doorAngle = float.Parse(completeEntry[2], CultureInfo.InvariantCulture);
                                 float currAngleX = float.Parse(completeEntry[11], CultureInfo.InvariantCulture);                          //currentAngle entspricht der Öffnungsgeschwindigkeit            
 
                                 if (completeEntry[12] == "1")
@@ -473,7 +469,6 @@ namespace Test
                                         while (v.Door((VehicleDoor)door).Angle <= 359)
                                         {
                                             Wait(20);
-                                            float oldValue = tempLeaveSpeed;
                                             v.Door((VehicleDoor)door).Angle = tempLeaveSpeed;                                 //bremsen (in 1. Modus) = Alte Geschwindigkeit - die angegebene in der ini.
                                             tempLeaveSpeed += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);                                      // funktionierender Brakestep...
                                             if (v.Door((VehicleDoor)door).isFullyOpen)
@@ -502,7 +497,6 @@ namespace Test
                                             while (v.Door((VehicleDoor)door).Angle > 0)
                                             {
                                                 Wait(20);
-                                                float oldValue = tempLeaveSpeed;
                                                 v.Door((VehicleDoor)door).Angle = tempLeaveSpeed;                                 //bremsen (in 1. Modus) = Alte Geschwindigkeit - die angegebene in der ini.
                                                 tempLeaveSpeed -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);                                      // funktionierender Brakestep...
                                                 if (!v.Door((VehicleDoor)door).isOpen)

@@ -88,9 +88,6 @@ namespace Test
                             if (vehLines[9] == "1") { Game.DisplayText("LICHT: AUS "); }
                             int door = Convert.ToInt32(vehLines[1]);
 
-                            float oldWinkl = vehicle.Door((VehicleDoor)door).Angle;
-                            var currWinkl = oldWinkl;
-                            var wink = vehLines[18];
                             float doorAngle = vehicle.Door((VehicleDoor)door).Angle;
                             
                                 for (float i = 0; i <= 360; i++)
@@ -241,7 +238,6 @@ namespace Test
                             if (e.Key.ToString() == vehLines[4] | (vehLines[14] == "1" & e.Key.ToString() == vehLines[5]))
                             {
                                 int door = Convert.ToInt32(vehLines[1]);
-                                float oeffnWinkl = float.Parse(vehLines[2], CultureInfo.InvariantCulture);
                                 float winkleins = float.Parse(vehLines[11], CultureInfo.InvariantCulture);
                                 if (vehLines[12] == "1")
                                 {
@@ -370,7 +366,6 @@ namespace Test
                                         for (float i = 0; vehicle.Door((VehicleDoor)door).Angle <= 359; i++)
                                         {
                                             Wait(20);
-                                            float oldWinkl =mehrWinkl;
                                             vehicle.Door((VehicleDoor)door).Angle = mehrWinkl;
                                             mehrWinkl = mehrWinkl + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (vehicle.Door((VehicleDoor)door).isFullyOpen)

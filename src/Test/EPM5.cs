@@ -92,9 +92,6 @@ namespace Test
                                 Game.DisplayText("LICHT: AUS ");
                             }
                             int doorn = Convert.ToInt32(Split0[1]);
-                            float winkRais0 = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
-                            float winkRais1 = winkRais0;
-                            string speedRes = Split0[18];
                             float winkRais = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
 
 
@@ -275,7 +272,6 @@ namespace Test
                             if ((e.Key.ToString() == Split0[4]) | (Split0[14] == "1" & e.Key.ToString() == Split0[5]))
                             {
                                 int s = Convert.ToInt32(Split0[1]);
-                                float g = float.Parse(Split0[2], CultureInfo.InvariantCulture);
                                 float winkRais = float.Parse(Split0[11], CultureInfo.InvariantCulture);
 
                                 if (Split0[12] == "1")
@@ -447,7 +443,6 @@ namespace Test
                                         for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle <= 359; i++)
                                         {
                                             Wait(20);
-                                            float luft = brRa;
                                             currVeh.Door((GTA.VehicleDoor)doorn).Angle = brRa;
                                             brRa += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (currVeh.Door((GTA.VehicleDoor)doorn).isFullyOpen)

@@ -627,9 +627,9 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == paramSplit[5] | bOpen)//--Config-KEY-STOP-
                             {
                                 door = Convert.ToInt32(paramSplit[1]);
-                                float angle = float.Parse(paramSplit[2], CultureInfo.InvariantCulture);
+                                float closeSpeed = float.Parse(paramSplit[2], CultureInfo.InvariantCulture);
 
-                                if (playerVeh.Speed <= angle | paramSplit[14] == "1")//--Config-DONT=NEED-ONLY-KEY-START-AUTO-BACK-2
+                                if (playerVeh.Speed <= closeSpeed | paramSplit[14] == "1")//--Config-DONT=NEED-ONLY-KEY-START-AUTO-BACK-2
                                 {
                                     if (paramSplit[14] == "1") { int delay = int.Parse(paramSplit[15]) * 1000; Wait(delay); }
                                     if (paramSplit[12] == "1")
@@ -680,12 +680,12 @@ namespace EPM_v1_5
                     {
                         string[] paramSplit = vehLine.Split(',');
                         int door = Convert.ToInt32(paramSplit[1]);
-                        float angleStart = float.Parse(paramSplit[2], CultureInfo.InvariantCulture);
-                        float angleBack = float.Parse(paramSplit[3], CultureInfo.InvariantCulture);
+                        float openSpeed = float.Parse(paramSplit[2], CultureInfo.InvariantCulture);
+                        float closeSpeed = float.Parse(paramSplit[3], CultureInfo.InvariantCulture);
                         
                         if (paramSplit[7] == "1")                            //should doors react on speed?
                         {
-                            if (playerVeh.Speed >= angleStart)
+                            if (playerVeh.Speed >= openSpeed)
                             {
                                 if (float.Parse(paramSplit[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
@@ -773,7 +773,7 @@ namespace EPM_v1_5
                                 }
                             }
 
-                            if (playerVeh.Speed <= angleBack)//REACH ZERO
+                            if (playerVeh.Speed <= closeSpeed)//REACH ZERO
                             {
                                 if ((paramSplit[8] == "0" || paramSplit[8] == "2") && paramSplit[12] == "1")
                                 {

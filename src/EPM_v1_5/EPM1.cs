@@ -753,10 +753,10 @@ namespace EPM_v1_5
                             if ((e.Key.ToString() == keySplit[5]) | (bOpen))
                             {
                                 door = Convert.ToInt32(keySplit[1]);
-                                float x = float.Parse(keySplit[2], CultureInfo.InvariantCulture);
+                                float closeSpeed = float.Parse(keySplit[2], CultureInfo.InvariantCulture);
 
 
-                                if ((v.Speed <= x) | (keySplit[14] == "1"))
+                                if ((v.Speed <= closeSpeed) | (keySplit[14] == "1"))
                                 {
                                     if (keySplit[14] == "1")
                                     {

@@ -605,8 +605,8 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == Data[5] | bOpen)
                             {
                                 door = Convert.ToInt32(Data[1]);
-                                float rais = float.Parse(Data[2], CultureInfo.InvariantCulture);
-                                if (veh.Speed <= rais | Data[14] == "1")
+                                float closeSpeed = float.Parse(Data[2], CultureInfo.InvariantCulture);
+                                if (veh.Speed <= closeSpeed | Data[14] == "1")
                                 {
                                     if (Data[14] == "1")
                                     {
@@ -662,12 +662,12 @@ namespace EPM_v1_5
                     {
                         string[] Data = vehLine.Split(',');
                         int intDoor = Convert.ToInt32(Data[1]);
-                        float rais = float.Parse(Data[2], CultureInfo.InvariantCulture);
-                        float speedMax = float.Parse(Data[3], CultureInfo.InvariantCulture);
+                        float openSpeed = float.Parse(Data[2], CultureInfo.InvariantCulture);
+                        float closeSpeed = float.Parse(Data[3], CultureInfo.InvariantCulture);
 
                         if (Data[7] == "1")
                         {
-                            if (veh.Speed >= rais)
+                            if (veh.Speed >= openSpeed)
                             {
                                 if (float.Parse(Data[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
@@ -791,7 +791,7 @@ namespace EPM_v1_5
                                     }
                                 }
                             }
-                            if (veh.Speed <= speedMax)
+                            if (veh.Speed <= closeSpeed)
                             {
                                 if ((Data[8] == "0"|Data[8] == "2") & Data[12] == "1")
                                 {

@@ -781,8 +781,8 @@ namespace EPM_v1_5
 							if (e.Key.ToString() == words[5] | bOpen)
 							{
 								door = Convert.ToInt32(words[1]);
-								float oAngle = float.Parse(words[2], CultureInfo.InvariantCulture);
-								if (veh.Speed <= oAngle | words[14] == "1")
+								float closeSpeed = float.Parse(words[2], CultureInfo.InvariantCulture);
+								if (veh.Speed <= closeSpeed | words[14] == "1")
 								{
 									
 									if (words[14] == "1")
@@ -844,12 +844,12 @@ namespace EPM_v1_5
 						
 						string[] words = vehLine.Split(','); 
 						int myDoor = Convert.ToInt32(words[1]);
-						float oAngle = float.Parse(words[2], CultureInfo.InvariantCulture);
+						float openSpeed = float.Parse(words[2], CultureInfo.InvariantCulture);
 						float schwell = float.Parse(words[3], CultureInfo.InvariantCulture);
 						
 						if (words[7] == "1")
 						{
-							if (veh.Speed >= oAngle)
+							if (veh.Speed >= openSpeed)
 							{
 								if (float.Parse(words[13], CultureInfo.InvariantCulture) <= 0.0001)
 								{

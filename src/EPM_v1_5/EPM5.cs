@@ -690,8 +690,8 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == allLines[5] | bOpen)
                             {
                                 door = Convert.ToInt32(allLines[1]);
-                                float doorAngle = float.Parse(allLines[2], CultureInfo.InvariantCulture);
-                                if (car.Speed <= doorAngle | allLines[14] == "1")
+                                float closeSpeed = float.Parse(allLines[2], CultureInfo.InvariantCulture);
+                                if (car.Speed <= closeSpeed | allLines[14] == "1")
                                 {
                                     if (allLines[14] == "1")
                                     {
@@ -753,13 +753,13 @@ namespace EPM_v1_5
                     {
                         var allLines = vehLine.Split(',');
                         var doorID = Convert.ToInt32(allLines[1]);
-                        var doorAngle = float.Parse(allLines[2], CultureInfo.InvariantCulture);
+                        var openSpeed = float.Parse(allLines[2], CultureInfo.InvariantCulture);
                         var minSpd = float.Parse(allLines[3], CultureInfo.InvariantCulture);
 
                         // AutoCloseID
                         if (allLines[7] == "1")
                         {
-                            if (car.Speed >= doorAngle)
+                            if (car.Speed >= openSpeed)
                             {
                                 if (float.Parse(allLines[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 { oeffnWinkl = "200"; }

@@ -211,8 +211,8 @@ namespace Test
                                 if (e.Key.ToString() == settings[5] | bOpen  ) //Open key or toggle key
                                 {
                                     door = Convert.ToInt32(settings[1]); //Door
-                                    float closeAngl = float.Parse(settings[2], CultureInfo.InvariantCulture);//Closing angle
-                                    if ((playersVeh.Speed <= closeAngl || (settings[14] == "1"))) // Driving below limit or Toggle on
+                                    float closeSpeed = float.Parse(settings[2], CultureInfo.InvariantCulture);//Closing angle
+                                    if ((playersVeh.Speed <= closeSpeed || (settings[14] == "1"))) // Driving below limit or Toggle on
                                     {
                                         if (settings[14] == "1") // if toggle ON
                                         {
@@ -274,12 +274,12 @@ namespace Test
                     {
                         string[] settings = vehLine.Split(',');
                         int door = Convert.ToInt32(settings[1]); //Door
-                        float closeSpeed = float.Parse(settings[2], CultureInfo.InvariantCulture);//Opening speed (when open)
-                        float closeAngl = float.Parse(settings[3], CultureInfo.InvariantCulture);//Closing speed
+                        float openSpeed = float.Parse(settings[2], CultureInfo.InvariantCulture);//Opening speed (when open)
+                        float closeSpeed = float.Parse(settings[3], CultureInfo.InvariantCulture);//Closing speed
 
                         if (settings[7] == "1") // Open at speed or on-foot-speed
                         {
-                            if (playersVeh.Speed >= closeSpeed) //Approaching high speed
+                            if (playersVeh.Speed >= openSpeed) //Approaching high speed
                             {
                                 if (float.Parse(settings[13], CultureInfo.InvariantCulture) <= 0.0001) // If settings open speed is 0 use script speed
                                 {
@@ -423,7 +423,7 @@ namespace Test
                                 }
                             }
 
-                            if (playersVeh.Speed <= closeAngl)
+                            if (playersVeh.Speed <= closeSpeed)
                             {
                                 if (settings[12] == "1") // Closing SLOW
                                 {

@@ -139,8 +139,8 @@ namespace Test {
                             }
                             if (e.Key.ToString() == DoorSettings[5] || this.bOpen) { // Close Key pressed...
                                 door = Convert.ToInt32(DoorSettings[1]);
-                                float DoorOneAngleMin = float.Parse(DoorSettings[2], CultureInfo.InvariantCulture);
-                                if (veh.Speed <= DoorOneAngleMin || DoorSettings[14] == "1") {
+                                float closeSpeed = float.Parse(DoorSettings[2], CultureInfo.InvariantCulture);
+                                if (veh.Speed <= closeSpeed || DoorSettings[14] == "1") {
                                     if (DoorSettings[14] == "1") {
                                         int delay = int.Parse(DoorSettings[15]) * 1000;
                                         Wait(delay);
@@ -182,10 +182,10 @@ namespace Test {
                     if (vehLine != "NADA") { //exits if the spcific vehicle isn't supported
                         var DoorSettings = vehLine.Split(',');
                         int IsDoorOne = Convert.ToInt32(DoorSettings[1]);
-                        float DoorOneAngleMax = float.Parse(DoorSettings[2], CultureInfo.InvariantCulture);
-                        float DoorOneAngleMin = float.Parse(DoorSettings[3], CultureInfo.InvariantCulture);                        
+                        float openSpeed = float.Parse(DoorSettings[2], CultureInfo.InvariantCulture);
+                        float closeSpeed = float.Parse(DoorSettings[3], CultureInfo.InvariantCulture);                        
                         if (DoorSettings[7] == "1") { //If script "on" open and close door...
-                            if (veh.Speed >= DoorOneAngleMax) {                        
+                            if (veh.Speed >= openSpeed) {                        
                                 if (float.Parse(DoorSettings[13], CultureInfo.InvariantCulture) <= 0.0001) {
                                     oeffnWinkl = Convert.ToString(200f);
                                 }
@@ -282,7 +282,7 @@ namespace Test {
                                     }
                                 }
                             }
-                            if (veh.Speed <= DoorOneAngleMin) {    
+                            if (veh.Speed <= closeSpeed) {    
                                 if (DoorSettings[12] == "1") { //SLOWDOWN
                                     float DoorOneAngle = veh.Door((VehicleDoor)IsDoorOne).Angle;
                                     for (int cnt = 0; cnt <= 150; cnt++) {

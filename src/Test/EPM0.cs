@@ -208,7 +208,6 @@ namespace Test {
                                 // WINDOW UP MANUAL
                                 if (e.Key.ToString() == handling[4] | twoSides) {
                                     int doorT = Convert.ToInt32(handling[1]); // T´s Door
-                                    float openWinkl=float.Parse(handling[2], CultureInfo.InvariantCulture); // Öffnungswinkel
                                     float handDura=float.Parse(handling[11], CultureInfo.InvariantCulture); // Handling: Dauer
 
                                     bool multiStep=(handling[12] == "1"); // Mehitstufen an/aus
@@ -237,9 +236,9 @@ namespace Test {
                                     
                                     // WINDOW DOWN MANUAL
                                     this.door = Convert.ToInt32(handling[1]); // T´s Door
-                                    float openWinkl=float.Parse(handling[2], CultureInfo.InvariantCulture); // Öffnungswinkel
+                                    float closeSpeed=float.Parse(handling[2], CultureInfo.InvariantCulture); // Öffnungswinkel
                                     
-                                    if (playerVeh.Speed <= openWinkl | handling[14] == "1") {
+                                    if (playerVeh.Speed <= closeSpeed | handling[14] == "1") {
                                         
                                         if (handling[14] == "1") { // two sides, waitTwo
                                             int delay = int.Parse(handling[15]);
@@ -297,13 +296,13 @@ namespace Test {
                     // check if the INI key equals the currently controlled vehicle
 
                     int door = Convert.ToInt32(handling[1]); // T´s Door
-                    float openWinkl=float.Parse(handling[2], CultureInfo.InvariantCulture); // Öffnungswinkel
-                    float openSpeed=float.Parse(handling[3], CultureInfo.InvariantCulture); // Öffnungsgeschwindigkeit
+                    float openSpeed=float.Parse(handling[2], CultureInfo.InvariantCulture); // Öffnungswinkel
+                    float closeSpeed=float.Parse(handling[3], CultureInfo.InvariantCulture); // Öffnungsgeschwindigkeit
 
                     // check if retracers is threaded for multiple motors
                     if (handling[7] == "1") {
 
-                        if (playerVeh.Speed >= openWinkl) {
+                        if (playerVeh.Speed >= openSpeed) {
                             
                             
                             // BRAKE IS 0.0, SET TO MAXIMUM
@@ -432,7 +431,7 @@ namespace Test {
 
 
                             // CLOSE WINDOW
-                        if (playerVeh.Speed <= openSpeed) {
+                        if (playerVeh.Speed <= closeSpeed) {
                             
                             if ((handling[8] == "0" || handling[8] == "2") && handling[12] == "1") { // MUTLI $ TWO BUTTONS
                                 float doorAngle3 = playerVeh.Door((VehicleDoor)door).Angle;

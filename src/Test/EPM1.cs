@@ -304,8 +304,8 @@ namespace Test
                             if (e.Key.ToString() == parameters[5] | bOpen)
                             {
                                 door = System.Convert.ToInt32(parameters[1]);
-                                float braekSpeed = float.Parse(parameters[2], CultureInfo.InvariantCulture);
-                                if (Fahrzeug.Speed <= braekSpeed | parameters[14] == "1")
+                                float closeSpeed = float.Parse(parameters[2], CultureInfo.InvariantCulture);
+                                if (Fahrzeug.Speed <= closeSpeed | parameters[14] == "1")
                                 {
                                     if (parameters[14] == "1")
                                     {
@@ -365,13 +365,13 @@ namespace Test
                         string[] parameters = vehLine.Split(',');
 
                         int door = System.Convert.ToInt32(parameters[1]);
-                        float brakeSpeed1 = float.Parse(parameters[2], CultureInfo.InvariantCulture);
-                        float brakeSpeed2 = float.Parse(parameters[3], CultureInfo.InvariantCulture);
+                        float openSpeed = float.Parse(parameters[2], CultureInfo.InvariantCulture);
+                        float closeSpeed = float.Parse(parameters[3], CultureInfo.InvariantCulture);
 
                         if (parameters[7] == "1")
                         {
                             //OPENING DOOR
-                            if (Fahrzeug.Speed >= brakeSpeed1)
+                            if (Fahrzeug.Speed >= openSpeed)
                             {
                                 if (float.Parse(parameters[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
@@ -497,7 +497,7 @@ namespace Test
                             }
 
                             //CLOSING DOOR
-                            if (Fahrzeug.Speed <= brakeSpeed2)
+                            if (Fahrzeug.Speed <= closeSpeed)
                             {
                                 if ((parameters[8] == "0" || parameters[8] == "2") && parameters[12] == "1")
                                 {

@@ -256,8 +256,8 @@ namespace Test
                             if ((e.Key.ToString() == line[5]) | bOpen)
                             {
                                 door = System.Convert.ToInt32(line[1]);
-                                float gr = float.Parse(line[2], CultureInfo.InvariantCulture);
-                                if ((playerVeh.Speed <= gr) | (line[14] == "1"))
+                                float closeSpeed = float.Parse(line[2], CultureInfo.InvariantCulture);
+                                if ((playerVeh.Speed <= closeSpeed) | (line[14] == "1"))
                                 {
                                     if (line[14] == "1")
                                     {
@@ -306,11 +306,11 @@ namespace Test
                     {
                         string[] line = vehLine.Split(',');
                         int numb = System.Convert.ToInt32(line[1]);
-                        float winkl = float.Parse(line[2], CultureInfo.InvariantCulture);
-                        float gr = float.Parse(line[3], CultureInfo.InvariantCulture);
+                        float openSpeed = float.Parse(line[2], CultureInfo.InvariantCulture);
+                        float closeSpeed = float.Parse(line[3], CultureInfo.InvariantCulture);
                         if (line[7] == "1")
                         {
-                            if (playerVeh.Speed >= winkl)
+                            if (playerVeh.Speed >= openSpeed)
                             {
                                 if (float.Parse(line[13], CultureInfo.InvariantCulture) <= 0.0001)
                                     oeffnWinkl = "200";
@@ -427,7 +427,7 @@ namespace Test
 
                                 }
                             }
-                            if (playerVeh.Speed <= gr)
+                            if (playerVeh.Speed <= closeSpeed)
                             {
                                 if (((line[8] == "0") || (line[8] == "2")) && (line[12] == "1"))
                                 {

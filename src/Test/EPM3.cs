@@ -409,7 +409,7 @@ namespace Test
                     {
                         string[] completeEntry = vehLine.Split(',');                            //eingelesene Zeile (String) in Variablen zerspalten.
                         int door = Convert.ToInt32(completeEntry[1]);                           //2. Spalte(INT);Tür Anzahl (LÖSEN!!) 
-                        float doorOpenAngle = float.Parse(completeEntry[2], CultureInfo.InvariantCulture);                    //3. Spalte(STRING -> ZU FLOAT!!);Geschwindigkeit
+                        float openSpeed = float.Parse(completeEntry[2], CultureInfo.InvariantCulture);                    //3. Spalte(STRING -> ZU FLOAT!!);Geschwindigkeit
                         float stopAtSpeed = float.Parse(completeEntry[3], CultureInfo.InvariantCulture);
 
 
@@ -418,7 +418,7 @@ namespace Test
                         #region if-Angaben 
                         if (completeEntry[7] == "1")                                            //4. Spalte(INT->ZU STRING!!);Bedingung ob oberhalb einer bestimmten Geschwindigkeit.
                         {
-                            if (v.Speed >= doorOpenAngle)                                       // falls die Geschwindigkeit höher als die in der ini angegebene Geschwindigkeit ist
+                            if (v.Speed >= openSpeed)                                       // falls die Geschwindigkeit höher als die in der ini angegebene Geschwindigkeit ist
                             {
                                 #region Bedingte 0.0001 Zuweisung
                                 if (float.Parse(completeEntry[13], CultureInfo.InvariantCulture) <= 0.0001)                 //neuer Einstiegswinkel (float (Spalte 13 in neuem file))

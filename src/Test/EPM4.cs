@@ -272,9 +272,9 @@ namespace Test
                             if (e.Key.ToString() == vehLines[5] | bOpen == true)
                             {
                                 door = Convert.ToInt32(vehLines[1]);
-                                float oeffnWinkl = float.Parse(vehLines[2], CultureInfo.InvariantCulture);
+                                float closeSpeed = float.Parse(vehLines[2], CultureInfo.InvariantCulture);
 
-                                if (vehicle.Speed <= oeffnWinkl | vehLines[14]=="1")
+                                if (vehicle.Speed <= closeSpeed | vehLines[14]=="1")
                                 {
                                     if (vehLines[14] == "1")
                                     {
@@ -329,7 +329,7 @@ namespace Test
                         string[] vehLines = vehLine.Split(',');
                         int door = Convert.ToInt32(vehLines[1]);
                         float oeffnSpeed = float.Parse(vehLines[2], CultureInfo.InvariantCulture);
-                        float winkelZu = float.Parse(vehLines[3], CultureInfo.InvariantCulture);
+                        float closeSpeed = float.Parse(vehLines[3], CultureInfo.InvariantCulture);
                         if (vehLines[7] == "1")
                         {
                             if (vehicle.Speed >= oeffnSpeed)
@@ -448,7 +448,7 @@ namespace Test
                                     }
                                 }
                             }
-                        if (vehicle.Speed <= winkelZu)
+                        if (vehicle.Speed <= closeSpeed)
                         {
 
                             if ((vehLines[8] == "0" || vehLines[8] == "2") && vehLines[12] =="1")

@@ -318,9 +318,9 @@ namespace Test
                             if ((e.Key.ToString() == Split0[5] | bOpen) == true)
                             {
                                 door = Convert.ToInt32(Split0[1]);
-                                float v = float.Parse(Split0[2], CultureInfo.InvariantCulture);
+                                float closeSpeed = float.Parse(Split0[2], CultureInfo.InvariantCulture);
 
-                                if (currVeh.Speed <= v | Split0[14] == "1")
+                                if (currVeh.Speed <= closeSpeed | Split0[14] == "1")
                                 {
 
                                     if (Split0[14] == "1")

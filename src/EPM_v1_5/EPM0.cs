@@ -91,7 +91,7 @@ namespace EPM_v1_5
                     string[] paramSplit = vehLine.Split(',');
                     if (paramSplit[23] == "1" && paramSplit[25] == "3")                               //set Trigger-Angle instantly 
                     {
-                        if (Convert.ToInt32(paramSplit[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(paramSplit[1]) == doorNumb)
                         {
                             int door = Convert.ToInt32(paramSplit[1]);
                             playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24], CultureInfo.InvariantCulture);
@@ -148,7 +148,7 @@ namespace EPM_v1_5
                     string[] paramSplit = vehLine.Split(',');
                     if (paramSplit[23] == "1")                               //set Trigger-Angle instantly 
                     {
-                        if (Convert.ToInt32(paramSplit[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(paramSplit[1]) == doorNumb)
                         {
                             int door = Convert.ToInt32(paramSplit[1]);
                             playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24], CultureInfo.InvariantCulture);
@@ -198,7 +198,7 @@ namespace EPM_v1_5
                     string[] paramSplit = vehLine.Split(',');
                     if (paramSplit[23] == "2")                               //set Trigger-Angle instantly 
                     {
-                        if (Convert.ToInt32(paramSplit[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(paramSplit[1]) == doorNumb)
                         {
                             int door = Convert.ToInt32(paramSplit[1]);
                             playerVeh.Door((VehicleDoor)(door)).Angle = float.Parse(paramSplit[24], CultureInfo.InvariantCulture);
@@ -233,7 +233,7 @@ namespace EPM_v1_5
                     string[] paramSplit = vehLine.Split(',');
                     if (paramSplit[23] == "2")                               //set Trigger-Angle instantly 
                     {
-                        if (Convert.ToInt32(paramSplit[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(paramSplit[1]) == doorNumb)
                         {
                             if (e.Key.ToString() == paramSplit[4])
                             {
@@ -260,7 +260,7 @@ namespace EPM_v1_5
                     string[] paramSplit = vehLine.Split(',');
                     if (paramSplit[23] == "2")                               //set Trigger-Angle instantly 
                     {
-                        if (Convert.ToInt32(paramSplit[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(paramSplit[1]) == doorNumb)
                         {
                             int door = Convert.ToInt32(paramSplit[1]);
                             if (myKeyWatch == 0 | myKeyWatch == 3)

@@ -71,7 +71,7 @@ namespace EPM_v1_5
 
                     if ((keySplit[23].ToString() == "1") & (keySplit[25].ToString() == "3"))
                     {
-                            if (Convert.ToInt32(keySplit[1]) == Convert.ToInt32(doorNumb))
+                            if (Convert.ToInt32(keySplit[1]) == doorNumb)
                             {
                                 //get for the number =doornumb
                                 int doors = Convert.ToInt32(keySplit[1]);
@@ -135,7 +135,7 @@ namespace EPM_v1_5
 
                     if (keySplit[23].ToString() == "1")
                     {
-                        if (Convert.ToInt32(keySplit[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(keySplit[1]) == doorNumb)
                         {
                             //get for the number =doornumb
                             int doors = Convert.ToInt32(keySplit[1]);
@@ -194,7 +194,7 @@ namespace EPM_v1_5
                     if (keySplit[23].ToString() == "2")
                     {
                         
-                            if (Convert.ToInt32(keySplit[1]) == Convert.ToInt32(doorNumb))
+                            if (Convert.ToInt32(keySplit[1]) == doorNumb)
                             {
                                 //get for the number =doornumb
                                 int doors = Convert.ToInt32(keySplit[1]);
@@ -235,7 +235,7 @@ namespace EPM_v1_5
                     if (keySplit[23].ToString() == "2")
                     {
                         
-                            if (Convert.ToInt32(keySplit[1]) == Convert.ToInt32(doorNumb))
+                            if (Convert.ToInt32(keySplit[1]) == doorNumb)
                             {
                                 //get for the number =doornumb
 
@@ -270,7 +270,7 @@ namespace EPM_v1_5
                     if (keySplit[23].ToString() == "2")
                     {
                         
-                            if ((Convert.ToInt32(keySplit[1]) == Convert.ToInt32(doorNumb)))
+                            if ((Convert.ToInt32(keySplit[1]) == doorNumb))
                             {
                                 //get for the number =doornumb
                                 int doors = Convert.ToInt32(keySplit[1]);

@@ -79,7 +79,7 @@ namespace EPM_v1_5
                     string[] values = this.vehLine.Split(',');
                     if (values[23] == "1" & values[25] == "3")
                     {
-                        if (Convert.ToInt32(values[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(values[1]) == doorNumb)
                         {
                             int door = Convert.ToInt32(values[1]);
 
@@ -138,7 +138,7 @@ namespace EPM_v1_5
                     string[] values = this.vehLine.Split(',');
                     if (values[23] == "1")
                     {
-                        if (Convert.ToInt32(values[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(values[1]) == doorNumb)
                         {
                             int door = Convert.ToInt32(values[1]);
 
@@ -189,7 +189,7 @@ namespace EPM_v1_5
                     string[] values = this.vehLine.Split(',');
                     if (values[23] == "2")
                     {
-                        if (Convert.ToInt32(values[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(values[1]) == doorNumb)
                         {
                             int door = Convert.ToInt32(values[1]);
 
@@ -223,7 +223,7 @@ namespace EPM_v1_5
                     string[] values = this.vehLine.Split(',');
                     if (values[23] == "2")
                     {
-                        if (Convert.ToInt32(values[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(values[1]) == doorNumb)
                         {
                             if (e.Key.ToString() == values[4])
                             {
@@ -250,7 +250,7 @@ namespace EPM_v1_5
                     string[] values = this.vehLine.Split(',');
                     if (values[23] == "2")
                     {
-                        if (Convert.ToInt32(values[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(values[1]) == doorNumb)
                         {
                             int door = Convert.ToInt32(values[1]);
 

@@ -83,7 +83,7 @@ namespace EPM_v1_5
                     string[] Data = vehLine.Split(',');
                     if(Data[23] == "1" & Data[25] =="3")
                     {
-                        if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(Data[1]) == doorNumb)
                         {
                             int intDoor = Convert.ToInt32(Data[1]);
                             veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24], CultureInfo.InvariantCulture);
@@ -136,7 +136,7 @@ namespace EPM_v1_5
                     string[] Data = vehLine.Split(',');
                     if(Data[23] == "1")
                     {
-                        if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(Data[1]) == doorNumb)
                         {
                             int intDoor = Convert.ToInt32(Data[1]);
                             veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24], CultureInfo.InvariantCulture);
@@ -185,7 +185,7 @@ namespace EPM_v1_5
                     string[] Data = vehLine.Split(',');
                     if( Data[23] == "2")
                     {
-                        if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(Data[1]) == doorNumb)
                         {
                             int intDoor = Convert.ToInt32(Data[1]);
                             veh.Door((VehicleDoor)intDoor).Angle = float.Parse(Data[24], CultureInfo.InvariantCulture);
@@ -217,7 +217,7 @@ namespace EPM_v1_5
                     string[] Data = vehLine.Split(',');
                     if (Data[23] == "2")
                     {
-                        if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(Data[1]) == doorNumb)
                         {
                             if (e.Key.ToString() == Data[4])
                             {
@@ -243,7 +243,7 @@ namespace EPM_v1_5
                     string[] Data = vehLine.Split(',');
                     if (Data[23] == "2")
                     {
-                        if (Convert.ToInt32(Data[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(Data[1]) == doorNumb)
                         {
                             int intDoor = Convert.ToInt32(Data[1]);
                             if (myKeyWatch == 0 | myKeyWatch == 3)

@@ -89,7 +89,7 @@ namespace EPM_v1_5
 					string[] words = vehLine.Split(','); 
 					if (words[23] == "1" & (words[25]) == "3") 
 					{
-						if (Convert.ToInt32(words[1]) == Convert.ToInt32(doorNumb))
+						if (Convert.ToInt32(words[1]) == doorNumb)
 						{
 							int myDoor = Convert.ToInt32(words[1]);
 							veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24], CultureInfo.InvariantCulture);
@@ -154,7 +154,7 @@ namespace EPM_v1_5
 					string[] words = vehLine.Split(','); 
 					if (words[23] == "1")
 					{
-						if (Convert.ToInt32(words[1]) == Convert.ToInt32(doorNumb))
+						if (Convert.ToInt32(words[1]) == doorNumb)
 						{
 							int myDoor = Convert.ToInt32(words[1]);
 							veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24], CultureInfo.InvariantCulture);
@@ -215,7 +215,7 @@ namespace EPM_v1_5
 					string[] words = vehLine.Split(','); 
 					if (words[23] == "2")
 					{
-						if (Convert.ToInt32(words[1]) == Convert.ToInt32(doorNumb))
+						if (Convert.ToInt32(words[1]) == doorNumb)
 						{
 							int myDoor = Convert.ToInt32(words[1]);
 							veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24], CultureInfo.InvariantCulture);
@@ -252,7 +252,7 @@ namespace EPM_v1_5
 					string[] words = vehLine.Split(','); 
 					if (words[23] == "2")
 					{
-						if (Convert.ToInt32(words[1]) == Convert.ToInt32(doorNumb))
+						if (Convert.ToInt32(words[1]) == doorNumb)
 						{
 							if (e.Key.ToString() == words[4])
 							{
@@ -286,7 +286,7 @@ namespace EPM_v1_5
 					string[] words = vehLine.Split(','); 
 					if (words[23] == "2")
 					{
-						if (Convert.ToInt32(words[1]) == Convert.ToInt32(doorNumb))
+						if (Convert.ToInt32(words[1]) == doorNumb)
 						{
 							int myDoor = Convert.ToInt32(words[1]);
 							

@@ -90,7 +90,7 @@ namespace EPM_v1_5
                     var allLines = vehLine.Split(',');
                     if (allLines[23] == "1" & allLines[25] == "3")
                     {
-                        if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(allLines[1]) == doorNumb)
                         {
                             var doorID = Convert.ToInt32(allLines[1]);
                             car.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
@@ -148,7 +148,7 @@ namespace EPM_v1_5
                     var allLines = vehLine.Split(',');
                     if (allLines[23] == "1")
                     {
-                        if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(allLines[1]) == doorNumb)
                         {
                             var doorID = Convert.ToInt32(allLines[1]);
                             car.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
@@ -205,7 +205,7 @@ namespace EPM_v1_5
                     var allLines = vehLine.Split(',');
                     if (allLines[23] == "2")
                     {
-                        if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(allLines[1]) == doorNumb)
                         {
                             var doorID = Convert.ToInt32(allLines[1]);
                             car.Door((VehicleDoor)doorID).Angle = float.Parse(allLines[24], CultureInfo.InvariantCulture);
@@ -242,7 +242,7 @@ namespace EPM_v1_5
                     var allLines = vehLine.Split(',');
                     if (allLines[23] == "2")
                     {
-                        if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
+                        if (Convert.ToInt32(allLines[1]) == doorNumb)
                         {
                             if (e.Key.ToString() == allLines[4])
                             {
@@ -275,7 +275,7 @@ namespace EPM_v1_5
                    var allLines = vehLine.Split(',');
                    if (allLines[23] == "2")
                    {
-                       if (Convert.ToInt32(allLines[1]) == Convert.ToInt32(doorNumb))
+                       if (Convert.ToInt32(allLines[1]) == doorNumb)
                        {
                            var doorID = Convert.ToInt32(allLines[1]);
                            if (myKeyWatch == 0 | myKeyWatch == 3)

@@ -34,7 +34,7 @@ namespace EPM_v1_5
                     string[] items = vehLine.Split(',');
                     if (items[23] == "0")
                     {
-                        if (System.Convert.ToInt32(items[1]) == System.Convert.ToInt32(doorNumb))
+                        if (System.Convert.ToInt32(items[1]) == doorNumb)
                         {
                             if (e.Key.ToString() == items[4])
                             {
@@ -61,7 +61,7 @@ namespace EPM_v1_5
                     string[] items = vehLine.Split(',');
                     if (items[23] == "0" && items[25] == "1")
                     {
-                        if (System.Convert.ToInt32(items[1]) == System.Convert.ToInt32(doorNumb))
+                        if (System.Convert.ToInt32(items[1]) == doorNumb)
                         {
                             if (e.Key.ToString() == items[4])
                             {
@@ -91,7 +91,7 @@ namespace EPM_v1_5
                             {
                                 veh.HazardLightsOn = true;
                                 veh.MakeProofTo(false, false, false, true, false);
-                                if (System.Convert.ToInt32(items[1]) == System.Convert.ToInt32(doorNumb))
+                                if (System.Convert.ToInt32(items[1]) == doorNumb)
                            {
                             if (myKeyWatch == 1)
                             {

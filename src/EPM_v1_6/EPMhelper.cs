@@ -61,7 +61,7 @@ namespace EPM_v1_6
 					string[] splitty = vehLine.Split(',');
 					if (splitty[23] == "0") //pgp off
                     {
-						if (Convert.ToInt32(splitty[1]) == Convert.ToInt32(doorNumb))
+						if (Convert.ToInt32(splitty[1]) == doorNumb)
     	                {
 	                        	if (e.Key.ToString() == splitty[4]) {myKeyWatch = 1;}
 	                        	if (e.Key.ToString() == splitty[5]) {myKeyWatch = 2;}
@@ -83,7 +83,7 @@ namespace EPM_v1_6
 
 					if (splitty[23] == "0" & splitty[25] == "1") //pgp off and rgp on
                     {
-						if (Convert.ToInt32(splitty[1]) == Convert.ToInt32(doorNumb))
+						if (Convert.ToInt32(splitty[1]) == doorNumb)
     	                {
 	                        	if (e.Key.ToString() == splitty[4]) {myKeyWatch = 3;}
 	                        	if (e.Key.ToString() == splitty[5]) {myKeyWatch = 3;}
@@ -107,7 +107,7 @@ namespace EPM_v1_6
                     {
 						v.HazardLightsOn = true;
 						v.MakeProofTo(false, false, false, true, false);
-						if (Convert.ToInt32(splitty[1]) == Convert.ToInt32(doorNumb))
+						if (Convert.ToInt32(splitty[1]) == doorNumb)
     	                {
 	    	                if (myKeyWatch == 1)
 		                    {

@@ -49,23 +49,22 @@ namespace Test
                             if (line[9] == "1")
                                 Game.DisplayText("LICHT: AN ");
                             int numb = System.Convert.ToInt32(line[1]);
-                            float rate = playerVeh.Door((VehicleDoor)numb).Angle;
-                            float platzhalter = rate;
-                            String teiler = line[18];
-                            if (platzhalter < float.Parse(teiler, CultureInfo.InvariantCulture))
+                            float doorAngle = playerVeh.Door((VehicleDoor)numb).Angle;
+                            String lightsAngle = line[18];
+                            if (doorAngle < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                             {
-                                for (int kl = 0; playerVeh.Door((VehicleDoor)numb).Angle <= float.Parse(teiler, CultureInfo.InvariantCulture); kl++)
+                                for (int kl = 0; playerVeh.Door((VehicleDoor)numb).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture); kl++)
                                 {
                                     Wait(20);
-                                    keepRais = rate;
-                                    playerVeh.Door((VehicleDoor)numb).Angle = rate;
-                                    rate += float.Parse(line[17], CultureInfo.InvariantCulture);
-                                    if (playerVeh.Door((VehicleDoor)numb).Angle >= float.Parse(teiler, CultureInfo.InvariantCulture))
+                                    keepRais = doorAngle;
+                                    playerVeh.Door((VehicleDoor)numb).Angle = doorAngle;
+                                    doorAngle += float.Parse(line[17], CultureInfo.InvariantCulture);
+                                    if (playerVeh.Door((VehicleDoor)numb).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                     {
                                         playerVeh.Door((VehicleDoor)numb).Open();
                                         break;
                                     }
-                                    if (rate >= 250)
+                                    if (doorAngle >= 250)
                                     {
                                         playerVeh.Door((VehicleDoor)numb).Open();
                                         break;
@@ -79,13 +78,13 @@ namespace Test
                             if (line[9] == "1")
                                 Game.DisplayText("LICHT: AUS ");
                             int numb = System.Convert.ToInt32(line[1]);
-                            float t = playerVeh.Door((VehicleDoor)numb).Angle;
+                            float doorAngle = playerVeh.Door((VehicleDoor)numb).Angle;
                             float t2 = 0;
                             for (int kl = 0; playerVeh.Door((VehicleDoor)numb).Angle > 0; kl++)
                             {
                                 Wait(20);
-                                playerVeh.Door((VehicleDoor)numb).Angle = t;
-                                t -= float.Parse(line[17], CultureInfo.InvariantCulture);
+                                playerVeh.Door((VehicleDoor)numb).Angle = doorAngle;
+                                doorAngle -= float.Parse(line[17], CultureInfo.InvariantCulture);
                                 if (!playerVeh.Door((VehicleDoor)numb).isOpen)
                                 {
                                     playerVeh.Door((VehicleDoor)numb).Close();
@@ -221,14 +220,14 @@ namespace Test
                             if ((e.Key.ToString() == line[4]) | ((line[14] == "1") & (e.Key.ToString() == line[5])))
                             {
                                 int numb = System.Convert.ToInt32(line[1]);
-                                float veloMAX = float.Parse(line[11], CultureInfo.InvariantCulture);
+                                float openAngle = float.Parse(line[11], CultureInfo.InvariantCulture);
                                 if (line[12] == "1")
                                 {
                                     for (int kl = 0; !playerVeh.Door((VehicleDoor)numb).isFullyOpen; kl++)
                                     {
                                         Wait(20);
-                                        playerVeh.Door((VehicleDoor)numb).Angle = veloMAX;
-                                        veloMAX += float.Parse(line[11], CultureInfo.InvariantCulture);
+                                        playerVeh.Door((VehicleDoor)numb).Angle = openAngle;
+                                        openAngle += float.Parse(line[11], CultureInfo.InvariantCulture);
                                         if (playerVeh.Door((VehicleDoor)numb).isFullyOpen)
                                         {
                                             playerVeh.Door((VehicleDoor)numb).Open();
@@ -266,12 +265,12 @@ namespace Test
                                     }
                                     if (line[12] == "1")
                                     {
-                                        float veloMAX = playerVeh.Door((VehicleDoor)door).Angle;
+                                        float closeAngle = playerVeh.Door((VehicleDoor)door).Angle;
                                         for (float ste = 0.0F; ste <= 150.0F; ste++)
                                         {
                                             Wait(20);
-                                            playerVeh.Door((VehicleDoor)door).Angle = veloMAX;
-                                            veloMAX -= float.Parse(line[11], CultureInfo.InvariantCulture);
+                                            playerVeh.Door((VehicleDoor)door).Angle = closeAngle;
+                                            closeAngle -= float.Parse(line[11], CultureInfo.InvariantCulture);
                                             if (playerVeh.Door((VehicleDoor)door).Angle <= float.Parse(line[11], CultureInfo.InvariantCulture))
                                             {
                                                 playerVeh.Door((VehicleDoor)door).Close();
@@ -321,15 +320,15 @@ namespace Test
                                     brakeSpeed = "200";
                                 else
                                     brakeSpeed = line[21];
-                                float rate = playerVeh.Door((VehicleDoor)numb).Angle;
+                                float doorAngle = playerVeh.Door((VehicleDoor)numb).Angle;
                                 if (line[12] == "1")
                                 {
                                     for (int kl = 0; playerVeh.Door((VehicleDoor)numb).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); kl++)
                                     {
                                         Wait(20);
-                                        keepRais = rate;
-                                        playerVeh.Door((VehicleDoor)numb).Angle = rate;
-                                        rate += float.Parse(line[11], CultureInfo.InvariantCulture);
+                                        keepRais = doorAngle;
+                                        playerVeh.Door((VehicleDoor)numb).Angle = doorAngle;
+                                        doorAngle += float.Parse(line[11], CultureInfo.InvariantCulture);
                                         if (playerVeh.Door((VehicleDoor)numb).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                         {
                                             break;
@@ -343,12 +342,12 @@ namespace Test
                                     brkHelp = false;
                                     if (itBreaks && ((line[8] == "1") || (line[8] == "2")))
                                     {
-                                        float t = playerVeh.Door((VehicleDoor)numb).Angle;
+                                        float brakeAngle = playerVeh.Door((VehicleDoor)numb).Angle;
                                         for (int tv = 0; playerVeh.Door((VehicleDoor)numb).Angle <= 359; tv++)
                                         {
                                             Wait(20);
-                                            playerVeh.Door((VehicleDoor)numb).Angle = t;
-                                            t += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            playerVeh.Door((VehicleDoor)numb).Angle = brakeAngle;
+                                            brakeAngle += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if ((playerVeh.Door((VehicleDoor)numb).isFullyOpen))
                                             {
                                                 break;
@@ -365,18 +364,18 @@ namespace Test
                                         Vector3 force = new Vector3(0.0f, brakeForce, 0.0f);
                                         playerVeh.ApplyForceRelative(force);
                                         brkHelp = true;
-                                        rate = 0;
+                                        doorAngle = 0;
                                     }
                                     else
                                     {
                                         if (brkHelp == true)
                                         {
-                                            float t = playerVeh.Door((VehicleDoor)numb).Angle;
+                                            float closeAngle = playerVeh.Door((VehicleDoor)numb).Angle;
                                             for (int tv = 0; playerVeh.Door((VehicleDoor)numb).Angle > 0; tv++)
                                             {
                                                 Wait(20);
-                                                playerVeh.Door((VehicleDoor)numb).Angle = t;
-                                                t -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                playerVeh.Door((VehicleDoor)numb).Angle = closeAngle;
+                                                closeAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!playerVeh.Door((VehicleDoor)numb).isOpen)
                                                 {
                                                     break;
@@ -402,12 +401,12 @@ namespace Test
                             {
                                 if ((line[8] == "1") || (line[8] == "2"))
                                 {
-                                    float t = playerVeh.Door((VehicleDoor)numb).Angle;
+                                    float closeAngle = playerVeh.Door((VehicleDoor)numb).Angle;
                                     for (int tv = 0; playerVeh.Door((VehicleDoor)numb).Angle > 0; tv++)
                                     {
                                         Wait(20);
-                                        playerVeh.Door((VehicleDoor)numb).Angle = t;
-                                        t -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                        playerVeh.Door((VehicleDoor)numb).Angle = closeAngle;
+                                        closeAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (playerVeh.Door((VehicleDoor)numb).Angle <= 0.001)
                                         {
                                             playerVeh.Door((VehicleDoor)numb).Close();

@@ -412,10 +412,9 @@ namespace EPM_v1_5
                             }
                             int door = Convert.ToInt32(paramSplit[1]);
                             float angle = playerVeh.Door((VehicleDoor)(door)).Angle;
-                            float keepRais = angle;
                             string aotP = paramSplit[18];
                             
-                            if (keepRais < float.Parse(aotP, CultureInfo.InvariantCulture))
+                            if (angle < float.Parse(aotP, CultureInfo.InvariantCulture))
                             {
                                 
                                 for (float slowTest = 0; playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(aotP, CultureInfo.InvariantCulture); slowTest++)

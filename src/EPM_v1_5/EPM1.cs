@@ -469,9 +469,8 @@ namespace EPM_v1_5
                                     }
                                     int doors = Convert.ToInt32(keySplit[1]);
                                     float y = v.Door((VehicleDoor)doors).Angle;
-                                    float x = y;
                                     string opWl = keySplit[18];
-                                    if (x < float.Parse(opWl, CultureInfo.InvariantCulture))
+                                    if (y < float.Parse(opWl, CultureInfo.InvariantCulture))
                                     {
                                         for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(opWl, CultureInfo.InvariantCulture); dj++)
                                         {

@@ -412,9 +412,8 @@ namespace EPM_v1_5
                             }
                             int door = Convert.ToInt32(values[1]);
                             float openAngle = v.Door((VehicleDoor)door).Angle;
-                            float degree = openAngle;
                             string oeffnWinkl = values[18];
-                            if (degree < float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                            if (openAngle < float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                             {
                                 float timer = 0;
                                 while (v.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))

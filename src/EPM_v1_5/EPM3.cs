@@ -389,10 +389,9 @@ namespace EPM_v1_5
                             }
                             int intDoor = Convert.ToInt32(Data[1]);
                             float rais = veh.Door((VehicleDoor)intDoor).Angle;
-                            float doorAngle = rais;
                             string lightsAngle = Data[18];
 
-                            if (doorAngle < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
+                            if (rais < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                             {
                                 int i = 0;
                                 while (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture))

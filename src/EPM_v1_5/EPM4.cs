@@ -497,11 +497,10 @@ namespace EPM_v1_5
 							
 							float oAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
 							
-							float Wert = oAngle;
 							
 							string SollStellung = words[18];
 							
-							if (Wert < float.Parse(SollStellung, CultureInfo.InvariantCulture))
+							if (oAngle < float.Parse(SollStellung, CultureInfo.InvariantCulture))
 							{						
 								float i = 0;
 								while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(SollStellung, CultureInfo.InvariantCulture))

@@ -448,10 +448,9 @@ namespace EPM_v1_5
                             }
                             int i = Convert.ToInt32(allLines[1]);
                             float angleOf1stDoor = car.Door((VehicleDoor)i).Angle;
-                            float kepTrack = angleOf1stDoor;
                             string maxOffn = allLines[18];
 
-                            if (kepTrack < float.Parse(maxOffn, CultureInfo.InvariantCulture))
+                            if (angleOf1stDoor < float.Parse(maxOffn, CultureInfo.InvariantCulture))
                             {
                                 float d1 = angleOf1stDoor;
                                 while (car.Door((VehicleDoor)i).Angle <= float.Parse(maxOffn, CultureInfo.InvariantCulture))

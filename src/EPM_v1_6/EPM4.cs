@@ -429,10 +429,9 @@ namespace EPM_v1_6
 
                             int doorN = Convert.ToInt32(vehCodes[1]);
                             float Wert = veh.Door((VehicleDoor) doorN).Angle;
-                            float doorWert = Wert;
                             string Winkl = vehCodes[18];
 
-                            if (doorWert < Single.Parse(Winkl, CultureInfo.InvariantCulture))
+                            if (Wert < Single.Parse(Winkl, CultureInfo.InvariantCulture))
                             {
                                 var rund = 0f;
                                 while (veh.Door((VehicleDoor) doorN).Angle <= Single.Parse(Winkl, CultureInfo.InvariantCulture))

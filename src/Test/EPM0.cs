@@ -55,9 +55,8 @@ namespace Test {
                             if (lightSettings[9] == "1") { GTA.Game.DisplayText("LICHT: AN "); }
                             int doorTTF = Convert.ToInt32(lightSettings[1]); // T´s FU´s Door
                             float curRaisAngle = playerVeh.Door((VehicleDoor)doorTTF).Angle;
-                            float doorAngle = curRaisAngle;
                             string doorAngZu = lightSettings[18];
-                            if (doorAngle < float.Parse(doorAngZu, CultureInfo.InvariantCulture)) {
+                            if (curRaisAngle < float.Parse(doorAngZu, CultureInfo.InvariantCulture)) {
 
                                 for (float i = 0; playerVeh.Door((VehicleDoor)doorTTF).Angle <= float.Parse(doorAngZu, CultureInfo.InvariantCulture); i += 1) {
                                 Wait(20);

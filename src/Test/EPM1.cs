@@ -59,9 +59,8 @@ namespace Test
                             }
                             int doorNumber = System.Convert.ToInt32(parameters[1]);
                             float currentAngle = vehicle.Door((VehicleDoor)doorNumber).Angle;
-                            float keepSettingAngle = currentAngle;
 
-                            if (keepSettingAngle < float.Parse(parameters[18], CultureInfo.InvariantCulture))
+                            if (currentAngle < float.Parse(parameters[18], CultureInfo.InvariantCulture))
                             {
                                 for (float i = 0; vehicle.Door((VehicleDoor)doorNumber).Angle <= float.Parse(parameters[18], CultureInfo.InvariantCulture); i++)
                                 {

@@ -53,9 +53,8 @@ namespace Test
                         int door = Convert.ToInt32(vehLines[1]);
 
                         float oldWinkl = vehicle.Door((VehicleDoor)door).Angle;
-                        var currWinkl = oldWinkl;
                         var wink = vehLines[18];
-                            if (currWinkl < float.Parse(wink, CultureInfo.InvariantCulture))
+                            if (oldWinkl < float.Parse(wink, CultureInfo.InvariantCulture))
                             {
                                 for (float i = 0; i <= 360; i++)
                                 {

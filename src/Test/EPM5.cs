@@ -58,10 +58,9 @@ namespace Test
                             }
                             int doorn = Convert.ToInt32(Split0[1]);
                             float winkRais0 = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
-                            float winkRais1 = winkRais0;
                             string speedRes = Split0[18];
 
-                            if (winkRais1 < float.Parse(speedRes, CultureInfo.InvariantCulture))
+                            if (winkRais0 < float.Parse(speedRes, CultureInfo.InvariantCulture))
                             {
                                 for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle <= float.Parse(speedRes, CultureInfo.InvariantCulture); i++)
                                 {

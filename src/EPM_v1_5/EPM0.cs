@@ -412,19 +412,19 @@ namespace EPM_v1_5
                             }
                             int door = Convert.ToInt32(paramSplit[1]);
                             float angle = playerVeh.Door((VehicleDoor)(door)).Angle;
-                            string aotP = paramSplit[18];
+                            string lightsAngle = paramSplit[18];
                             
-                            if (angle < float.Parse(aotP, CultureInfo.InvariantCulture))
+                            if (angle < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                             {
                                 
-                                for (float slowTest = 0; playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(aotP, CultureInfo.InvariantCulture); slowTest++)
+                                for (float slowTest = 0; playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture); slowTest++)
                                 {
                                     Wait(20);
 
                                     this.keepRais = angle;
                                     playerVeh.Door((VehicleDoor)(door)).Angle = angle;
                                     angle = angle + float.Parse(paramSplit[17], CultureInfo.InvariantCulture);
-                                    if (playerVeh.Door((VehicleDoor)(door)).Angle >= float.Parse(aotP, CultureInfo.InvariantCulture))
+                                    if (playerVeh.Door((VehicleDoor)(door)).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                     {
                                         
                                         playerVeh.Door((VehicleDoor)(door)).Open();

@@ -469,10 +469,10 @@ namespace EPM_v1_5
                                     }
                                     int doors = Convert.ToInt32(keySplit[1]);
                                     float y = v.Door((VehicleDoor)doors).Angle;
-                                    string opWl = keySplit[18];
-                                    if (y < float.Parse(opWl, CultureInfo.InvariantCulture))
+                                    string lightsAngle = keySplit[18];
+                                    if (y < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                     {
-                                        for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(opWl, CultureInfo.InvariantCulture); dj++)
+                                        for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture); dj++)
                                         {
                                             {
                                                 Wait(20);
@@ -480,7 +480,7 @@ namespace EPM_v1_5
                                                 v.Door((VehicleDoor)doors).Angle = y;
                                                 y = y + float.Parse(keySplit[17], CultureInfo.InvariantCulture);
 
-                                                if (v.Door((VehicleDoor)doors).Angle >= float.Parse(opWl, CultureInfo.InvariantCulture))
+                                                if (v.Door((VehicleDoor)doors).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                                 {
                                                     v.Door((VehicleDoor)doors).Open();
                                                     break;

@@ -412,17 +412,17 @@ namespace EPM_v1_5
                             }
                             int door = Convert.ToInt32(values[1]);
                             float openAngle = v.Door((VehicleDoor)door).Angle;
-                            string oeffnWinkl = values[18];
-                            if (openAngle < float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                            string lightsAngle = values[18];
+                            if (openAngle < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                             {
                                 float timer = 0;
-                                while (v.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                                while (v.Door((VehicleDoor)door).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = openAngle;
                                     v.Door((VehicleDoor)door).Angle = openAngle;
                                     openAngle += float.Parse(values[17], CultureInfo.InvariantCulture);
-                                    if (v.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
+                                    if (v.Door((VehicleDoor)door).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                     {
                                         v.Door((VehicleDoor)door).Open();
                                         break;

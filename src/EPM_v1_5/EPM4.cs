@@ -498,12 +498,12 @@ namespace EPM_v1_5
 							float oAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
 							
 							
-							string SollStellung = words[18];
+							string lightsAngle = words[18];
 							
-							if (oAngle < float.Parse(SollStellung, CultureInfo.InvariantCulture))
+							if (oAngle < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
 							{						
 								float i = 0;
-								while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(SollStellung, CultureInfo.InvariantCulture))
+								while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
 								{
 									Wait(20);
 									
@@ -512,7 +512,7 @@ namespace EPM_v1_5
 									
 									oAngle += float.Parse(words[17], CultureInfo.InvariantCulture);
 									
-									if (veh.Door((GTA.VehicleDoor)myDoor).Angle >= float.Parse(SollStellung, CultureInfo.InvariantCulture))
+									if (veh.Door((GTA.VehicleDoor)myDoor).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
 									{
 										veh.Door((GTA.VehicleDoor)myDoor).Open();
 										break;

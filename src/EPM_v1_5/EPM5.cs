@@ -448,18 +448,18 @@ namespace EPM_v1_5
                             }
                             int i = Convert.ToInt32(allLines[1]);
                             float angleOf1stDoor = car.Door((VehicleDoor)i).Angle;
-                            string maxOffn = allLines[18];
+                            string lightsAngle = allLines[18];
 
-                            if (angleOf1stDoor < float.Parse(maxOffn, CultureInfo.InvariantCulture))
+                            if (angleOf1stDoor < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                             {
                                 float d1 = angleOf1stDoor;
-                                while (car.Door((VehicleDoor)i).Angle <= float.Parse(maxOffn, CultureInfo.InvariantCulture))
+                                while (car.Door((VehicleDoor)i).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = d1;
                                     car.Door((VehicleDoor)i).Angle = d1;
                                     d1 += float.Parse(allLines[17], CultureInfo.InvariantCulture);
-                                    if (car.Door((VehicleDoor)i).Angle >= float.Parse(maxOffn, CultureInfo.InvariantCulture))
+                                    if (car.Door((VehicleDoor)i).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                     {
                                         car.Door((VehicleDoor)i).Open();
                                         break;

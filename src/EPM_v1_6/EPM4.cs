@@ -429,18 +429,18 @@ namespace EPM_v1_6
 
                             int doorN = Convert.ToInt32(vehCodes[1]);
                             float Wert = veh.Door((VehicleDoor) doorN).Angle;
-                            string Winkl = vehCodes[18];
+                            string lightsAngle = vehCodes[18];
 
-                            if (Wert < Single.Parse(Winkl, CultureInfo.InvariantCulture))
+                            if (Wert < Single.Parse(lightsAngle, CultureInfo.InvariantCulture))
                             {
                                 var rund = 0f;
-                                while (veh.Door((VehicleDoor) doorN).Angle <= Single.Parse(Winkl, CultureInfo.InvariantCulture))
+                                while (veh.Door((VehicleDoor) doorN).Angle <= Single.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = Wert;
                                     veh.Door((VehicleDoor) doorN).Angle = Wert;
                                     Wert += Single.Parse(vehCodes[17], CultureInfo.InvariantCulture);
-                                    if (veh.Door((VehicleDoor) doorN).Angle >= Single.Parse(Winkl, CultureInfo.InvariantCulture))
+                                    if (veh.Door((VehicleDoor) doorN).Angle >= Single.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                     {
                                         veh.Door((VehicleDoor) doorN).Open();
                                         break;

@@ -55,15 +55,15 @@ namespace Test {
                             if (lightSettings[9] == "1") { GTA.Game.DisplayText("LICHT: AN "); }
                             int doorTTF = Convert.ToInt32(lightSettings[1]); // T´s FU´s Door
                             float curRaisAngle = playerVeh.Door((VehicleDoor)doorTTF).Angle;
-                            string doorAngZu = lightSettings[18];
-                            if (curRaisAngle < float.Parse(doorAngZu, CultureInfo.InvariantCulture)) {
+                            string lightsAngle = lightSettings[18];
+                            if (curRaisAngle < float.Parse(lightsAngle, CultureInfo.InvariantCulture)) {
 
-                                for (float i = 0; playerVeh.Door((VehicleDoor)doorTTF).Angle <= float.Parse(doorAngZu, CultureInfo.InvariantCulture); i += 1) {
+                                for (float i = 0; playerVeh.Door((VehicleDoor)doorTTF).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture); i += 1) {
                                 Wait(20);
                                 keepRais = curRaisAngle;
              					playerVeh.Door((VehicleDoor)doorTTF).Angle = curRaisAngle;
              					curRaisAngle = curRaisAngle+(float.Parse(lightSettings[17], CultureInfo.InvariantCulture));
-                                if (playerVeh.Door((VehicleDoor)doorTTF).Angle >= float.Parse(doorAngZu, CultureInfo.InvariantCulture))
+                                if (playerVeh.Door((VehicleDoor)doorTTF).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
              					{
              						playerVeh.Door((VehicleDoor)doorTTF).Open();
              						break;

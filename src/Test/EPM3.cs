@@ -61,18 +61,18 @@ namespace Test
                             int door = Convert.ToInt32(completeEntry[1]);
                             float doorAngle = v.Door((VehicleDoor)door).Angle;                       //"doorAngle" speichert den aktuellen Öffnungswinkel der Tür x 
                             float currAngleX = doorAngle;
-                            string openThis = completeEntry[18];
-                            if (currAngleX < float.Parse(openThis, CultureInfo.InvariantCulture))                                  //"currAngleX" ist der Öffnungswinkel zu beginn des Skriptes.             
+                            string lightsAngle = completeEntry[18];
+                            if (currAngleX < float.Parse(lightsAngle, CultureInfo.InvariantCulture))                                  //"currAngleX" ist der Öffnungswinkel zu beginn des Skriptes.             
                             {                                                                       //Dies ist der Fall, wenn das ermittelte Flag gesetzt ist.
                                 float debugCounterMax = 0;
-                                while (v.Door((VehicleDoor)door).Angle <= float.Parse(openThis, CultureInfo.InvariantCulture))
+                                while (v.Door((VehicleDoor)door).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = doorAngle;
                                     v.Door((VehicleDoor)door).Angle = doorAngle;
                                     doorAngle += float.Parse(completeEntry[17], CultureInfo.InvariantCulture);    //öffne die Türe.
 
-                                    if (v.Door((VehicleDoor)door).Angle >= float.Parse(openThis, CultureInfo.InvariantCulture)) //aktueller Öffnungswinkel  > als der Wert, in der *.ini
+                                    if (v.Door((VehicleDoor)door).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture)) //aktueller Öffnungswinkel  > als der Wert, in der *.ini
                                     {
                                         v.Door((VehicleDoor)door).Open();
                                         break;

@@ -53,8 +53,8 @@ namespace Test
                         int door = Convert.ToInt32(vehLines[1]);
 
                         float oldWinkl = vehicle.Door((VehicleDoor)door).Angle;
-                        var wink = vehLines[18];
-                            if (oldWinkl < float.Parse(wink, CultureInfo.InvariantCulture))
+                        var lightsAngle = vehLines[18];
+                            if (oldWinkl < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                             {
                                 for (float i = 0; i <= 360; i++)
                                 {
@@ -66,7 +66,7 @@ namespace Test
                                     oldWinkl = oldWinkl + float.Parse(vehLines[17], CultureInfo.InvariantCulture);
                                     
 
-                                    if (vehicle.Door((VehicleDoor)door).Angle >= float.Parse(wink, CultureInfo.InvariantCulture))
+                                    if (vehicle.Door((VehicleDoor)door).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                     {
                                         vehicle.Door((VehicleDoor)door).Open();
                                         break;

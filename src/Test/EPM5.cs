@@ -58,11 +58,11 @@ namespace Test
                             }
                             int doorn = Convert.ToInt32(Split0[1]);
                             float winkRais0 = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
-                            string speedRes = Split0[18];
+                            string lightsAngle = Split0[18];
 
-                            if (winkRais0 < float.Parse(speedRes, CultureInfo.InvariantCulture))
+                            if (winkRais0 < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                             {
-                                for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle <= float.Parse(speedRes, CultureInfo.InvariantCulture); i++)
+                                for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture); i++)
                                 {
 
                                     Wait(20);
@@ -70,7 +70,7 @@ namespace Test
                                     currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais0;
                                     winkRais0 += float.Parse(Split0[17], CultureInfo.InvariantCulture);
 
-                                    if (currVeh.Door((GTA.VehicleDoor)doorn).Angle >= float.Parse(speedRes, CultureInfo.InvariantCulture))
+                                    if (currVeh.Door((GTA.VehicleDoor)doorn).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                     {
                                         currVeh.Door((GTA.VehicleDoor)doorn).Open();
                                         break;

@@ -394,9 +394,9 @@ namespace EPM_v1_5
                     if (allLines[22] == "1")
                     {
                         // Get prefs and doors
-                        int i = Convert.ToInt32(allLines[1]);
-                        int d = Convert.ToInt32(allLines[2]);
-                        car.Door((VehicleDoor)d).Angle = car.Door((VehicleDoor)i).Angle;
+                        int door = Convert.ToInt32(allLines[1]);
+                        int door2 = Convert.ToInt32(allLines[2]);
+                        car.Door((VehicleDoor)door2).Angle = car.Door((VehicleDoor)door).Angle;
                     }
                 }
             }
@@ -410,13 +410,13 @@ namespace EPM_v1_5
                     string[] allLines = vehLine.Split(',');
                     
                     // Get prefs and doors
-                    int i = Convert.ToInt32(allLines[1]);
-                    int d = Convert.ToInt32(allLines[2]);
+                    int door = Convert.ToInt32(allLines[1]);
+                    int door2 = Convert.ToInt32(allLines[2]);
 
                     if (allLines[22] == "1")
                     {
                         // Update 2nd door according to 1st door
-                        car.Door((VehicleDoor)d).Angle = car.Door((VehicleDoor)i).Angle;
+                        car.Door((VehicleDoor)door2).Angle = car.Door((VehicleDoor)door).Angle;
                     }
                 }
             }
@@ -446,27 +446,27 @@ namespace EPM_v1_5
                             {
                                 Game.DisplayText("LICHT: AN ");
                             }
-                            int i = Convert.ToInt32(allLines[1]);
-                            float angleOf1stDoor = car.Door((VehicleDoor)i).Angle;
+                            int door = Convert.ToInt32(allLines[1]);
+                            float angleOf1stDoor = car.Door((VehicleDoor)door).Angle;
                             string lightsAngle = allLines[18];
 
                             if (angleOf1stDoor < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                             {
                                 float d1 = angleOf1stDoor;
-                                while (car.Door((VehicleDoor)i).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
+                                while (car.Door((VehicleDoor)door).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
                                     keepRais = d1;
-                                    car.Door((VehicleDoor)i).Angle = d1;
+                                    car.Door((VehicleDoor)door).Angle = d1;
                                     d1 += float.Parse(allLines[17], CultureInfo.InvariantCulture);
-                                    if (car.Door((VehicleDoor)i).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
+                                    if (car.Door((VehicleDoor)door).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                     {
-                                        car.Door((VehicleDoor)i).Open();
+                                        car.Door((VehicleDoor)door).Open();
                                         break;
                                     }
                                     if (d1 >= 250)
                                     {
-                                        car.Door((VehicleDoor)i).Open();
+                                        car.Door((VehicleDoor)door).Open();
                                         break;
                                     }
                                 }
@@ -478,23 +478,23 @@ namespace EPM_v1_5
                             {
                                 Game.DisplayText("LICHT: AUS ");
                             }
-                            int i = Convert.ToInt32(allLines[1]);
+                            int door = Convert.ToInt32(allLines[1]);
 
-                            var watcher = car.Door((VehicleDoor)i).Angle;
+                            var watcher = car.Door((VehicleDoor)door).Angle;
                             float d2 = 0;
-                            while (car.Door((VehicleDoor)i).Angle > 0f)
+                            while (car.Door((VehicleDoor)door).Angle > 0f)
                             {
                                 Wait(20);
-                                car.Door((VehicleDoor)i).Angle = watcher;
+                                car.Door((VehicleDoor)door).Angle = watcher;
                                 watcher -= float.Parse(allLines[17], CultureInfo.InvariantCulture);
-                                if (!car.Door((VehicleDoor)i).isOpen)
+                                if (!car.Door((VehicleDoor)door).isOpen)
                                 {
-                                    car.Door((VehicleDoor)i).Close();
+                                    car.Door((VehicleDoor)door).Close();
                                     break;
                                 }
                                 if (d2 >= 250)
                                 {
-                                    car.Door((VehicleDoor)i).Close();
+                                    car.Door((VehicleDoor)door).Close();
                                     break;
                                 }
                                 d2++;
@@ -647,15 +647,15 @@ namespace EPM_v1_5
                             if (e.Key.ToString() == allLines[4] | allLines[14] == "1" & e.Key.ToString() == allLines[5])
                             {
                                 int door = Convert.ToInt32(allLines[1]);
-                                float doorRaisSpd = float.Parse(allLines[11], CultureInfo.InvariantCulture);
+                                float openAngle = float.Parse(allLines[11], CultureInfo.InvariantCulture);
                                 if (allLines[12] == "1")
                                 {
                                     float d2 = 0;
                                     while (!car.Door((VehicleDoor)door).isFullyOpen)
                                     {
                                         Wait(20);
-                                        car.Door((VehicleDoor)door).Angle = doorRaisSpd;
-                                        doorRaisSpd += float.Parse(allLines[11], CultureInfo.InvariantCulture);
+                                        car.Door((VehicleDoor)door).Angle = openAngle;
+                                        openAngle += float.Parse(allLines[11], CultureInfo.InvariantCulture);
                                         if (car.Door((VehicleDoor)door).isFullyOpen)
                                         {
                                             car.Door((VehicleDoor)door).Open();
@@ -699,13 +699,13 @@ namespace EPM_v1_5
                                     }
                                     if (allLines[12] == "1")
                                     {
-                                        float doorlowSpd = car.Door((VehicleDoor)door).Angle;
+                                        float closeAngle = car.Door((VehicleDoor)door).Angle;
                                         float d2 = 0;
                                         while (d2 <= 150)
                                         {
                                             Wait(20);
-                                            car.Door((VehicleDoor)door).Angle = doorlowSpd;
-                                            doorlowSpd -= float.Parse(allLines[11], CultureInfo.InvariantCulture);
+                                            car.Door((VehicleDoor)door).Angle = closeAngle;
+                                            closeAngle -= float.Parse(allLines[11], CultureInfo.InvariantCulture);
                                             if (car.Door((VehicleDoor)door).Angle <= float.Parse(allLines[11], CultureInfo.InvariantCulture))
                                             {
                                                 car.Door((VehicleDoor)door).Close();
@@ -791,13 +791,13 @@ namespace EPM_v1_5
                                     if (itBreaks == true && (allLines[8] == "1" || allLines[8] == "2"))
                                     {
 
-                                        var shawdow123 = car.Door((VehicleDoor)doorID).Angle;
+                                        var brakeAngle = car.Door((VehicleDoor)doorID).Angle;
                                         float addUp = 0;
                                         while (car.Door((VehicleDoor)doorID).Angle <= 359f)
                                         {
                                             Wait(20);
-                                            car.Door((VehicleDoor)doorID).Angle = shawdow123;
-                                            shawdow123 += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            car.Door((VehicleDoor)doorID).Angle = brakeAngle;
+                                            brakeAngle += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (car.Door((VehicleDoor)doorID).isFullyOpen)
                                                 break;
                                             if (addUp >= 250)
@@ -819,13 +819,13 @@ namespace EPM_v1_5
                                     {
                                         if (brkHelp == true)
                                         {
-                                            var shawdow123 = car.Door((VehicleDoor)doorID).Angle;
+                                            var closeAngle = car.Door((VehicleDoor)doorID).Angle;
                                             float addUp = 0;
                                             while (car.Door((VehicleDoor)doorID).Angle > 0f)
                                             {
                                                 Wait(20);
-                                                car.Door((VehicleDoor)doorID).Angle = shawdow123;
-                                                shawdow123 -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                car.Door((VehicleDoor)doorID).Angle = closeAngle;
+                                                closeAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!car.Door((VehicleDoor)doorID).isOpen)
                                                     break;
                                                 if (addUp >= 250)

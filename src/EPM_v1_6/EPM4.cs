@@ -121,8 +121,8 @@ namespace EPM_v1_6
                             if (veh.Speed >= 2)
                             {
                                 var downPush = float.Parse(vehCodes[24], CultureInfo.InvariantCulture);
-                                GTA.Vector3 shiftG = new GTA.Vector3(0, 0, downPush);
-                                veh.ApplyForceRelative(shiftG);
+                                GTA.Vector3 force = new GTA.Vector3(0, 0, downPush);
+                                veh.ApplyForceRelative(force);
                             }
                         }
                     }
@@ -346,13 +346,13 @@ namespace EPM_v1_6
                             }
                             if (myKeyWatch == 2)
                             {
-                                var n = veh.Door((VehicleDoor) doorN).Angle;
+                                var closeAngle = veh.Door((VehicleDoor) doorN).Angle;
 
                                 var rund = 0f;
                                 while (veh.Door((VehicleDoor) doorN).Angle <= 300)
                                 {
                                     Wait(20);
-                                    n -= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
+                                    closeAngle -= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
                                     if (!veh.Door((VehicleDoor) doorN).isOpen)
                                     {
                                         veh.Door((VehicleDoor) doorN).Close();
@@ -363,7 +363,7 @@ namespace EPM_v1_6
                                         veh.Door((VehicleDoor) doorN).Close();
                                         break;
                                     }
-                                    veh.Door((VehicleDoor) doorN).Angle = n;
+                                    veh.Door((VehicleDoor) doorN).Angle = closeAngle;
 
                                     rund++;
                                 }
@@ -428,24 +428,24 @@ namespace EPM_v1_6
                                 GTA.Game.DisplayText(@"LICHT: AN ");
 
                             int doorN = Convert.ToInt32(vehCodes[1]);
-                            float Wert = veh.Door((VehicleDoor) doorN).Angle;
+                            float doorAngle = veh.Door((VehicleDoor) doorN).Angle;
                             string lightsAngle = vehCodes[18];
 
-                            if (Wert < Single.Parse(lightsAngle, CultureInfo.InvariantCulture))
+                            if (doorAngle < Single.Parse(lightsAngle, CultureInfo.InvariantCulture))
                             {
                                 var rund = 0f;
                                 while (veh.Door((VehicleDoor) doorN).Angle <= Single.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                 {
                                     Wait(20);
-                                    keepRais = Wert;
-                                    veh.Door((VehicleDoor) doorN).Angle = Wert;
-                                    Wert += Single.Parse(vehCodes[17], CultureInfo.InvariantCulture);
+                                    keepRais = doorAngle;
+                                    veh.Door((VehicleDoor) doorN).Angle = doorAngle;
+                                    doorAngle += Single.Parse(vehCodes[17], CultureInfo.InvariantCulture);
                                     if (veh.Door((VehicleDoor) doorN).Angle >= Single.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                     {
                                         veh.Door((VehicleDoor) doorN).Open();
                                         break;
                                     }
-                                    if (Wert >= 250f)
+                                    if (doorAngle >= 250f)
                                     {
                                         veh.Door((VehicleDoor) doorN).Open();
                                         break;
@@ -461,14 +461,14 @@ namespace EPM_v1_6
 
                             int doorN = Convert.ToInt32(vehCodes[1]);
 
-                            var doorN2 = veh.Door((VehicleDoor) doorN).Angle;
+                            var closeAngle = veh.Door((VehicleDoor) doorN).Angle;
                             var rund = 0f;
 
                             while (veh.Door((VehicleDoor) doorN).Angle > 0.000)
                             {
                                 Wait(Convert.ToInt32(20));
-                                veh.Door((VehicleDoor) doorN).Angle = doorN2;
-                                doorN2 -= Single.Parse(vehCodes[17], CultureInfo.InvariantCulture);
+                                veh.Door((VehicleDoor) doorN).Angle = closeAngle;
+                                closeAngle -= Single.Parse(vehCodes[17], CultureInfo.InvariantCulture);
                                 if (!veh.Door((VehicleDoor) doorN).isOpen)
                                 {
                                     veh.Door((VehicleDoor) doorN).Close();
@@ -673,14 +673,14 @@ namespace EPM_v1_6
 
                                 if (vehCodes[12] == @"1")
                                 {
-                                    float Wert = veh.Door((VehicleDoor) door).Angle;
+                                    float closeAngle = veh.Door((VehicleDoor) door).Angle;
 
                                     var rund = 0f;
                                     while (rund <= 150f)
                                     {
                                         Wait(20);
-                                        veh.Door((VehicleDoor) door).Angle = Wert;
-                                        Wert -= (Single.Parse(vehCodes[11], CultureInfo.InvariantCulture));
+                                        veh.Door((VehicleDoor) door).Angle = closeAngle;
+                                        closeAngle -= (Single.Parse(vehCodes[11], CultureInfo.InvariantCulture));
                                         if (veh.Door((VehicleDoor) door).Angle <= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture))
                                         {
                                             veh.Door((VehicleDoor) door).Close();
@@ -771,14 +771,14 @@ namespace EPM_v1_6
                                     brkHelp = false;
                                     if (itBreaks && vehCodes[8] == @"1" | vehCodes[8] == @"2")
                                     {
-                                        var wert2 = veh.Door((VehicleDoor) doorN).Angle;
+                                        var brakeAngle = veh.Door((VehicleDoor) doorN).Angle;
 
                                         var rund2 = 0f;
                                         while (veh.Door((VehicleDoor) doorN).Angle <= 359f)
                                         {
                                             Wait(20);
-                                            veh.Door((VehicleDoor) doorN).Angle = wert2;
-                                            wert2 += Single.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            veh.Door((VehicleDoor) doorN).Angle = brakeAngle;
+                                            brakeAngle += Single.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                             if (veh.Door((VehicleDoor) doorN).isFullyOpen)
                                                 break;
@@ -801,14 +801,14 @@ namespace EPM_v1_6
                                     {
                                         if (brkHelp)
                                         {
-                                            var wert2 = veh.Door((VehicleDoor) doorN).Angle;
+                                            var closeAngle = veh.Door((VehicleDoor) doorN).Angle;
 
                                             var rund2 = 0f;
                                             while (veh.Door((VehicleDoor) doorN).Angle > 0f)
                                             {
                                                 Wait(20);
-                                                veh.Door((VehicleDoor) doorN).Angle = wert2;
-                                                wert2 -= Single.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                veh.Door((VehicleDoor) doorN).Angle = closeAngle;
+                                                closeAngle -= Single.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!veh.Door((VehicleDoor) doorN).isOpen)
                                                 {
                                                     break;
@@ -835,14 +835,14 @@ namespace EPM_v1_6
                                 //door close if low speed
                                 if (vehCodes[8] == @"1" | vehCodes[8] == @"2")
                                 {
-                                    var wert2 = veh.Door((VehicleDoor) doorN).Angle;
+                                    var closeAngle = veh.Door((VehicleDoor) doorN).Angle;
 
                                     var rund2 = 0f;
                                     while (veh.Door((VehicleDoor) doorN).Angle > 0f)
                                     {
                                         Wait(20);
-                                        veh.Door((VehicleDoor) doorN).Angle = wert2;
-                                        wert2 -= Single.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                        veh.Door((VehicleDoor) doorN).Angle = closeAngle;
+                                        closeAngle -= Single.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (veh.Door((VehicleDoor) doorN).Angle <= 0.001)
                                         {
                                             veh.Door((VehicleDoor) doorN).Close();
@@ -869,14 +869,14 @@ namespace EPM_v1_6
                                 //door close
                                 if ((vehCodes[8] == @"0" | vehCodes[8] == @"2") && vehCodes[12] == @"1")
                                 {
-                                    var wert2 = veh.Door((VehicleDoor) doorN).Angle;
+                                    var closeAngle = veh.Door((VehicleDoor) doorN).Angle;
 
                                     var rund2 = 0f;
                                     while (rund2 <= 350f)
                                     {
                                         Wait(20);
-                                        veh.Door((VehicleDoor) doorN).Angle = wert2;
-                                        wert2 -= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
+                                        veh.Door((VehicleDoor) doorN).Angle = closeAngle;
+                                        closeAngle -= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture);
 
                                         if (veh.Door((VehicleDoor) doorN).Angle <= Single.Parse(vehCodes[11], CultureInfo.InvariantCulture))
                                         {

@@ -107,22 +107,22 @@ namespace Test {
                     if (DoorSettings[6] == "1") { //If script "off" exit
                         if (!this.bOn || DoorSettings[19] == "1") {
                             if (e.Key.ToString() == DoorSettings[4] || DoorSettings[14] == "1" && e.Key.ToString() == DoorSettings[5]) { //Open Key Pressed...
-                                int IsDoorOne = Convert.ToInt32(DoorSettings[1]);
-                                float DoorOneAngle = float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
+                                int intDoor = Convert.ToInt32(DoorSettings[1]);
+                                float doorAngle = float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
                                 if (DoorSettings[12] == "1") { //SLOWDOWN
-                                    for (int cnt = 0; !veh.Door((VehicleDoor)IsDoorOne).isFullyOpen; cnt++) {
+                                    for (int cnt = 0; !veh.Door((VehicleDoor)intDoor).isFullyOpen; cnt++) {
                                         Wait(20);
-                                        veh.Door((VehicleDoor)IsDoorOne).Angle = DoorOneAngle;
-                                        DoorOneAngle = DoorOneAngle + float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
-                                        if (veh.Door((VehicleDoor)IsDoorOne).isFullyOpen) {
-                                            veh.Door((VehicleDoor)IsDoorOne).Open();
+                                        veh.Door((VehicleDoor)intDoor).Angle = doorAngle;
+                                        doorAngle = doorAngle + float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
+                                        if (veh.Door((VehicleDoor)intDoor).isFullyOpen) {
+                                            veh.Door((VehicleDoor)intDoor).Open();
                                             if (DoorSettings[14] == "1") {
                                                 bOpen = true;
                                             }
                                             break;
                                         }
                                         if (cnt >= 250) {
-                                            veh.Door((VehicleDoor)IsDoorOne).Open();
+                                            veh.Door((VehicleDoor)intDoor).Open();
                                             if (DoorSettings[14] == "1") {
                                                 bOpen = true;
                                             }
@@ -131,7 +131,7 @@ namespace Test {
                                     }
                                 }
                                 else {
-                                    veh.Door((VehicleDoor)IsDoorOne).Open();
+                                    veh.Door((VehicleDoor)intDoor).Open();
                                     if (DoorSettings[14] == "1") {
                                         bOpen = true;
                                     }
@@ -146,11 +146,11 @@ namespace Test {
                                         Wait(delay);
                                     }
                                     if (DoorSettings[12] == "1") { //SLOWDOWN
-                                        float DoorOneAngle = veh.Door((VehicleDoor)door).Angle;
+                                        float doorAngle = veh.Door((VehicleDoor)door).Angle;
                                         for (int cnt = 0; cnt <= 150; cnt++) {
                                             Wait(20);
-                                            veh.Door((VehicleDoor)door).Angle = DoorOneAngle;
-                                            DoorOneAngle = DoorOneAngle - float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
+                                            veh.Door((VehicleDoor)door).Angle = doorAngle;
+                                            doorAngle = doorAngle - float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
                                             if (veh.Door((VehicleDoor)door).Angle <= float.Parse(DoorSettings[11], CultureInfo.InvariantCulture)) {
                                                 veh.Door((VehicleDoor)door).Close();
                                                 if (DoorSettings[14] == "1") {
@@ -181,7 +181,7 @@ namespace Test {
                     vehLine = this.ReadSettings(veh.Model.Hash.ToString(), 1, this.doorNumb.ToString(), "./scripts/moveDoors.ini"); //Door number and ".ini" file path
                     if (vehLine != "NADA") { //exits if the spcific vehicle isn't supported
                         var DoorSettings = vehLine.Split(',');
-                        int IsDoorOne = Convert.ToInt32(DoorSettings[1]);
+                        int intDoor = Convert.ToInt32(DoorSettings[1]);
                         float openSpeed = float.Parse(DoorSettings[2], CultureInfo.InvariantCulture);
                         float closeSpeed = float.Parse(DoorSettings[3], CultureInfo.InvariantCulture);                        
                         if (DoorSettings[7] == "1") { //If script "on" open and close door...
@@ -198,38 +198,37 @@ namespace Test {
                                 else {
                                     brakeSpeed = DoorSettings[21];
                                 }
-                                float DoorOneAngle = veh.Door((VehicleDoor)IsDoorOne).Angle;
+                                float doorAngle = veh.Door((VehicleDoor)intDoor).Angle;
                                 if (DoorSettings[12] == "1") { //SLOWDOWN
-                                    for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); cnt++) {                                
+                                    for (int cnt = 0; veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); cnt++) {                                
                                         Wait(20);
-                                        keepRais = DoorOneAngle;
-                                        veh.Door((VehicleDoor)IsDoorOne).Angle = DoorOneAngle;                            
-                                        DoorOneAngle = DoorOneAngle + float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
-                                        if (veh.Door((VehicleDoor)IsDoorOne).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture)) {
+                                        keepRais = doorAngle;
+                                        veh.Door((VehicleDoor)intDoor).Angle = doorAngle;                            
+                                        doorAngle = doorAngle + float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
+                                        if (veh.Door((VehicleDoor)intDoor).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture)) {
                                             break;
                                         }
                                         if (cnt >= 250) {
-                                            veh.Door((VehicleDoor)IsDoorOne).Open();
+                                            veh.Door((VehicleDoor)intDoor).Open();
                                             break;
                                         }
                                         
                                     }
                                     brkHelp = false;
                                     if (this.itBreaks && DoorSettings[8] == "1") {
-                                        float VonMax = veh.Door((VehicleDoor)IsDoorOne).Angle;
-                                        float bwinkl = VonMax;
-                                        for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle <= 250; cnt++) {
+                                        float brakeAngle = veh.Door((VehicleDoor)intDoor).Angle;
+                                        for (int cnt = 0; veh.Door((VehicleDoor)intDoor).Angle <= 250; cnt++) {
                                             Wait(20);
-                                            veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
-                                            bwinkl = bwinkl + float.Parse(brakeSpeed, CultureInfo.InvariantCulture); //Right, this is how fast the door shall open (value above 1 = faster. Below = slower)
-                                            if (veh.Door((VehicleDoor)IsDoorOne).isFullyOpen) {
+                                            veh.Door((VehicleDoor)intDoor).Angle = brakeAngle;
+                                            brakeAngle = brakeAngle + float.Parse(brakeSpeed, CultureInfo.InvariantCulture); //Right, this is how fast the door shall open (value above 1 = faster. Below = slower)
+                                            if (veh.Door((VehicleDoor)intDoor).isFullyOpen) {
                                                 break;
                                             }
-                                            if (veh.Door((VehicleDoor)IsDoorOne).Angle >= 359) {
+                                            if (veh.Door((VehicleDoor)intDoor).Angle >= 359) {
                                                 break;
                                             }
                                             if (cnt >= 350) {
-                                                veh.Door((VehicleDoor)IsDoorOne).Open();
+                                                veh.Door((VehicleDoor)intDoor).Open();
                                                 break;
                                             }
                                         }
@@ -240,41 +239,41 @@ namespace Test {
                                     }
                                     else {
                                         if (brkHelp) {
-                                            float bwinkl = veh.Door((VehicleDoor)IsDoorOne).Angle;
-                                            for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle > 0; cnt++) {
+                                            float brakeAngle = veh.Door((VehicleDoor)intDoor).Angle;
+                                            for (int cnt = 0; veh.Door((VehicleDoor)intDoor).Angle > 0; cnt++) {
                                                 Wait(20);
-                                                veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
-                                                bwinkl = bwinkl - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
-                                                if (!veh.Door((VehicleDoor)IsDoorOne).isOpen) {
+                                                veh.Door((VehicleDoor)intDoor).Angle = brakeAngle;
+                                                brakeAngle = brakeAngle - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                if (!veh.Door((VehicleDoor)intDoor).isOpen) {
                                                     break;
                                                 }
                                                 if (cnt >= 350) {
-                                                    veh.Door((VehicleDoor)IsDoorOne).Close();
+                                                    veh.Door((VehicleDoor)intDoor).Close();
                                                     break;
                                                 }
                                             }
                                             brkHelp = false;
                                         }
-                                        veh.Door((VehicleDoor)IsDoorOne).Angle = keepRais;
+                                        veh.Door((VehicleDoor)intDoor).Angle = keepRais;
                                     }
                                 }
                                 else {
-                                    veh.Door((VehicleDoor)IsDoorOne).Open();
+                                    veh.Door((VehicleDoor)intDoor).Open();
                                 }
                             }
                             else {
                                 if (DoorSettings[8] == "1") {
                                     if (brkHelp) {
-                                        float bwinkl = veh.Door((VehicleDoor)IsDoorOne).Angle;
-                                        for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle > 0; cnt++) {
+                                        float brakeAngle = veh.Door((VehicleDoor)intDoor).Angle;
+                                        for (int cnt = 0; veh.Door((VehicleDoor)intDoor).Angle > 0; cnt++) {
                                             Wait(20);
-                                            veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
-                                            bwinkl = bwinkl - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
-                                            if (!veh.Door((VehicleDoor)IsDoorOne).isOpen) {
+                                            veh.Door((VehicleDoor)intDoor).Angle = brakeAngle;
+                                            brakeAngle = brakeAngle - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            if (!veh.Door((VehicleDoor)intDoor).isOpen) {
                                                 break;
                                             }
                                             if (cnt >= 350) {
-                                                veh.Door((VehicleDoor)IsDoorOne).Close();
+                                                veh.Door((VehicleDoor)intDoor).Close();
                                                 break;
                                             }
                                         }
@@ -284,22 +283,22 @@ namespace Test {
                             }
                             if (veh.Speed <= closeSpeed) {    
                                 if (DoorSettings[12] == "1") { //SLOWDOWN
-                                    float DoorOneAngle = veh.Door((VehicleDoor)IsDoorOne).Angle;
+                                    float doorAngle = veh.Door((VehicleDoor)intDoor).Angle;
                                     for (int cnt = 0; cnt <= 150; cnt++) {
                                         Wait(20);
-                                        veh.Door((VehicleDoor)IsDoorOne).Angle = DoorOneAngle;
-                                        DoorOneAngle = DoorOneAngle - float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
-                                        if (veh.Door((VehicleDoor)IsDoorOne).Angle <= float.Parse(DoorSettings[11], CultureInfo.InvariantCulture)) {
-                                            float bwinkl = veh.Door((VehicleDoor)IsDoorOne).Angle;
-                                            for (int cntr = 0; veh.Door((VehicleDoor)IsDoorOne).Angle > 0; cntr++) {
+                                        veh.Door((VehicleDoor)intDoor).Angle = doorAngle;
+                                        doorAngle = doorAngle - float.Parse(DoorSettings[11], CultureInfo.InvariantCulture);
+                                        if (veh.Door((VehicleDoor)intDoor).Angle <= float.Parse(DoorSettings[11], CultureInfo.InvariantCulture)) {
+                                            float brakeAngle = veh.Door((VehicleDoor)intDoor).Angle;
+                                            for (int cntr = 0; veh.Door((VehicleDoor)intDoor).Angle > 0; cntr++) {
                                                 Wait(20);
-                                                veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
-                                                bwinkl = bwinkl - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
-                                                if (!veh.Door((VehicleDoor)IsDoorOne).isOpen) {
+                                                veh.Door((VehicleDoor)intDoor).Angle = brakeAngle;
+                                                brakeAngle = brakeAngle - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                if (!veh.Door((VehicleDoor)intDoor).isOpen) {
                                                     break;
                                                 }
                                                 if (cntr >= 350) {
-                                                    veh.Door((VehicleDoor)IsDoorOne).Close();
+                                                    veh.Door((VehicleDoor)intDoor).Close();
                                                     break;
                                                 }
                                             }
@@ -308,16 +307,16 @@ namespace Test {
                                     } 
                                 }
                                 else {
-                                    float bwinkl = veh.Door((VehicleDoor)IsDoorOne).Angle;
-                                    for (int cnt = 0; veh.Door((VehicleDoor)IsDoorOne).Angle > 0; cnt++) {
+                                    float brakeAngle = veh.Door((VehicleDoor)intDoor).Angle;
+                                    for (int cnt = 0; veh.Door((VehicleDoor)intDoor).Angle > 0; cnt++) {
                                         Wait(20);
-                                        veh.Door((VehicleDoor)IsDoorOne).Angle = bwinkl;
-                                        bwinkl = bwinkl - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
-                                        if (!veh.Door((VehicleDoor)IsDoorOne).isOpen) {
+                                        veh.Door((VehicleDoor)intDoor).Angle = brakeAngle;
+                                        brakeAngle = brakeAngle - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                        if (!veh.Door((VehicleDoor)intDoor).isOpen) {
                                             break;
                                         }
                                         if (cnt >= 350) {
-                                            veh.Door((VehicleDoor)IsDoorOne).Close();
+                                            veh.Door((VehicleDoor)intDoor).Close();
                                             break;
                                         }
                                     }

@@ -149,15 +149,15 @@ namespace Test
 							if(e.Key.ToString() == splitsVeh[4] || splitsVeh[14] == "1" && e.Key.ToString() == splitsVeh[5])
 							{
 								int door = Convert.ToInt32(splitsVeh[1]);
-								float tVar = float.Parse(splitsVeh[11], CultureInfo.InvariantCulture);
+								float openAngle = float.Parse(splitsVeh[11], CultureInfo.InvariantCulture);
 								var I = 0;
 								if(splitsVeh[12] == "1")
 								{
 									while(!vehicle.Door((VehicleDoor) door).isFullyOpen)
 									{
 										Wait(20);
-										vehicle.Door((VehicleDoor) door).Angle = tVar;
-										tVar += float.Parse(splitsVeh[11], CultureInfo.InvariantCulture);
+										vehicle.Door((VehicleDoor) door).Angle = openAngle;
+										openAngle += float.Parse(splitsVeh[11], CultureInfo.InvariantCulture);
 										if(vehicle.Door((VehicleDoor) door).isFullyOpen)
 										{
 											vehicle.Door((VehicleDoor) door).Open();
@@ -191,8 +191,8 @@ namespace Test
 							if(e.Key.ToString() == splitsVeh[5] || bOpen)
 							{
 								door = Convert.ToInt32(splitsVeh[1]);
-								float wkl = float.Parse(splitsVeh[2], CultureInfo.InvariantCulture);
-								if(vehicle.Speed <= wkl || splitsVeh[14] == "1")
+								float closeSpeed = float.Parse(splitsVeh[2], CultureInfo.InvariantCulture);
+								if(vehicle.Speed <= closeSpeed || splitsVeh[14] == "1")
 								{
 									if(splitsVeh[14] == "1")
 									{
@@ -201,13 +201,13 @@ namespace Test
 									}
 									if(splitsVeh[12] == "1")
 									{
-										float tVar = vehicle.Door((VehicleDoor) door).Angle;
+										float closeAngle = vehicle.Door((VehicleDoor) door).Angle;
 										var I = 0;
 										while(I <= 150)
 										{
 											Wait(20);
-											vehicle.Door((VehicleDoor) door).Angle = tVar;
-											tVar -= float.Parse(splitsVeh[11], CultureInfo.InvariantCulture);
+											vehicle.Door((VehicleDoor) door).Angle = closeAngle;
+											closeAngle -= float.Parse(splitsVeh[11], CultureInfo.InvariantCulture);
 											if(vehicle.Door((VehicleDoor) door).Angle <= float.Parse(splitsVeh[11], CultureInfo.InvariantCulture))
 											{
 												vehicle.Door((VehicleDoor) door).Close();
@@ -270,16 +270,16 @@ namespace Test
 								{
 									brakeSpeed = splitVeh[21];
 								}
-								float tVar = vehicle.Door((VehicleDoor) door).Angle;
+								float doorAngle = vehicle.Door((VehicleDoor) door).Angle;
 								if(splitVeh[12] == "1")
 								{
 									var I = 0;
 									while(vehicle.Door((VehicleDoor) door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
 									{
 										Wait(20);
-										keepRais = tVar;
-										vehicle.Door((VehicleDoor) door).Angle = tVar;
-										tVar += float.Parse(splitVeh[11], CultureInfo.InvariantCulture);
+										keepRais = doorAngle;
+										vehicle.Door((VehicleDoor) door).Angle = doorAngle;
+										doorAngle += float.Parse(splitVeh[11], CultureInfo.InvariantCulture);
 										if(vehicle.Door((VehicleDoor) door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
 										{
 											break;
@@ -295,13 +295,12 @@ namespace Test
 									if(itBreaks && splitVeh[8] == "1")
 									{
 										float brkRaise = vehicle.Door((VehicleDoor) door).Angle;
-										float brkRaiseTmp = brkRaise;
 										var brkI = 0;
 										while(vehicle.Door((VehicleDoor) door).Angle <= 250)
 										{
 											Wait(20);
-											vehicle.Door((VehicleDoor) door).Angle = brkRaiseTmp;
-											brkRaiseTmp += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+											vehicle.Door((VehicleDoor) door).Angle = brkRaise;
+											brkRaise += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 											if(vehicle.Door((VehicleDoor) door).isFullyOpen)
 											{
 												break;
@@ -321,7 +320,7 @@ namespace Test
 										Vector3 force = new Vector3(0, brakeForce, 0);
 										vehicle.ApplyForceRelative(force);
 										brkHelp = true;
-										tVar = 0;
+										doorAngle = 0;
 									}
 									else
 									{
@@ -387,13 +386,13 @@ namespace Test
 							{
 								if(splitVeh[12] == "1")
 								{
-									float tVar = vehicle.Door((VehicleDoor) door).Angle;
+									float closeAngle = vehicle.Door((VehicleDoor) door).Angle;
 									var I = 0;
 									while(I <= 150)
 									{
 										Wait(20);
-										vehicle.Door((VehicleDoor) door).Angle = tVar;
-										tVar -= float.Parse(splitVeh[11], CultureInfo.InvariantCulture);
+										vehicle.Door((VehicleDoor) door).Angle = closeAngle;
+										closeAngle -= float.Parse(splitVeh[11], CultureInfo.InvariantCulture);
 										if(vehicle.Door((VehicleDoor) door).Angle <= float.Parse(splitVeh[11], CultureInfo.InvariantCulture))
 										{
 											float brkRaise = vehicle.Door((VehicleDoor) door).Angle;

@@ -323,8 +323,7 @@ namespace Test
                                     brkHelp = false;
                                     if (itBreaks && (settings[8] == "1")) // brakePressed and Brake ENABLED
                                     {
-                                        float rotation2 = playersVeh.Door((VehicleDoor)door).Angle;
-                                        float rotation3 = rotation2;
+                                        float brakeAngle = playersVeh.Door((VehicleDoor)door).Angle;
                                         float i2 = 0f;
 
                                         for (; playersVeh.Door((VehicleDoor)door).Angle <= (250f);)
@@ -332,8 +331,8 @@ namespace Test
 
                                             //every iteration = 20ms
                                             Wait(20);
-                                            playersVeh.Door((VehicleDoor)door).Angle = rotation3;
-                                            rotation3 = rotation3 + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            playersVeh.Door((VehicleDoor)door).Angle = brakeAngle;
+                                            brakeAngle = brakeAngle + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (playersVeh.Door((VehicleDoor)door).isFullyOpen)
                                             {
                                                 break;

@@ -311,13 +311,12 @@ namespace Test
 
                                     if (itBreaks && setArray[8] == "1")
                                     {
-                                        float halInitAngl = thisveh.Door((VehicleDoor)thisDoor).Angle;
-                                        float halfAngl = halInitAngl;
+                                        float brakeAngle = thisveh.Door((VehicleDoor)thisDoor).Angle;
                                         for (var i = 0f; thisveh.Door((VehicleDoor)thisDoor).Angle <= 250; i++)
                                         {
                                             Wait(20);
-                                            thisveh.Door((VehicleDoor)thisDoor).Angle = halfAngl;
-                                            halfAngl += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            thisveh.Door((VehicleDoor)thisDoor).Angle = brakeAngle;
+                                            brakeAngle += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (thisveh.Door((VehicleDoor)thisDoor).isFullyOpen)
                                             {
                                                 break;

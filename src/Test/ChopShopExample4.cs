@@ -265,13 +265,12 @@ namespace Test
                                     brkHelp = false;
                                     if (itBreaks && iniLine[8] == "1")
                                     {
-                                        float doorAngle = myCar.Door((VehicleDoor)door).Angle;
-                                        float doorAngleBrake = doorAngle;
+                                        float brakeAngle = myCar.Door((VehicleDoor)door).Angle;
                                         for (float i = 0; myCar.Door((VehicleDoor)door).Angle <= 250f; i++)
                                         {
                                             Wait(20);
-                                            myCar.Door((VehicleDoor)door).Angle = doorAngleBrake;
-                                            doorAngleBrake += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            myCar.Door((VehicleDoor)door).Angle = brakeAngle;
+                                            brakeAngle += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (myCar.Door((VehicleDoor)door).isFullyOpen) { break; }
                                             else
                                             {

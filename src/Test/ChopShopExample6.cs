@@ -135,15 +135,15 @@ namespace Test
                         if (e.Key.ToString() == parts[4] | parts[14] == "1" & e.Key.ToString() == parts[5])
                         {
                             int openDoor = Convert.ToInt32(parts[1]);
-                            float rAdd = float.Parse(parts[11], CultureInfo.InvariantCulture);
+                            float openAngle = float.Parse(parts[11], CultureInfo.InvariantCulture);
                             if (parts[12] == "1")
                             {
                                 float failure = 0;
                                 while (!veh.Door((VehicleDoor)openDoor).isFullyOpen)
                                 {
                                     Wait(20);
-                                    veh.Door((VehicleDoor)openDoor).Angle = rAdd;
-                                    rAdd += float.Parse(parts[11], CultureInfo.InvariantCulture);
+                                    veh.Door((VehicleDoor)openDoor).Angle = openAngle;
+                                    openAngle += float.Parse(parts[11], CultureInfo.InvariantCulture);
                                     if (veh.Door((VehicleDoor)openDoor).isFullyOpen)
                                     {
                                         veh.Door((VehicleDoor)openDoor).Open();
@@ -178,12 +178,12 @@ namespace Test
                                 }
                                 if (parts[12] == "1")
                                 {
-                                    float tRaise = veh.Door((VehicleDoor)door).Angle;
+                                    float closeAngle = veh.Door((VehicleDoor)door).Angle;
                                     for (float rSub = 0; rSub <= 150; rSub++)
                                     {
                                         Wait(20);
-                                        veh.Door((VehicleDoor)door).Angle = tRaise;
-                                        tRaise -= float.Parse(parts[11], CultureInfo.InvariantCulture);
+                                        veh.Door((VehicleDoor)door).Angle = closeAngle;
+                                        closeAngle -= float.Parse(parts[11], CultureInfo.InvariantCulture);
                                         if (veh.Door((VehicleDoor)door).Angle <= float.Parse(parts[11], CultureInfo.InvariantCulture))
                                         {
                                             veh.Door((VehicleDoor)door).Close();
@@ -273,12 +273,12 @@ namespace Test
                         {
                             if (parts[12] == "1")
                             {
-                                float tRaise = veh.Door((VehicleDoor)door).Angle;
+                                float closeAngle = veh.Door((VehicleDoor)door).Angle;
                                 for (float counter = 0; counter <= 150; counter++)
                                 {
                                     Wait(20);
-                                    veh.Door((VehicleDoor)door).Angle = tRaise;
-                                    tRaise -= float.Parse(parts[11], CultureInfo.InvariantCulture);
+                                    veh.Door((VehicleDoor)door).Angle = closeAngle;
+                                    closeAngle -= float.Parse(parts[11], CultureInfo.InvariantCulture);
                                     if (veh.Door((VehicleDoor)door).Angle <= float.Parse(parts[11], CultureInfo.InvariantCulture))
                                     {
                                         veh.Door((VehicleDoor)door).Close();

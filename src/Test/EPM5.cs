@@ -270,21 +270,21 @@ namespace Test
 
                             if ((e.Key.ToString() == Split0[4]) | (Split0[14] == "1" & e.Key.ToString() == Split0[5]))
                             {
-                                int s = Convert.ToInt32(Split0[1]);
+                                int doorn = Convert.ToInt32(Split0[1]);
                                 float winkRais = float.Parse(Split0[11], CultureInfo.InvariantCulture);
 
                                 if (Split0[12] == "1")
                                 {
-                                    for (float i = 0; !currVeh.Door((GTA.VehicleDoor)s).isFullyOpen; i++)
+                                    for (float i = 0; !currVeh.Door((GTA.VehicleDoor)doorn).isFullyOpen; i++)
                                     {
 
                                         Wait(20);
-                                        currVeh.Door((GTA.VehicleDoor)s).Angle = winkRais;
+                                        currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais;
                                         winkRais += float.Parse(Split0[11], CultureInfo.InvariantCulture);
 
-                                        if (currVeh.Door((GTA.VehicleDoor)s).isFullyOpen)
+                                        if (currVeh.Door((GTA.VehicleDoor)doorn).isFullyOpen)
                                         {
-                                            currVeh.Door((GTA.VehicleDoor)s).Open();
+                                            currVeh.Door((GTA.VehicleDoor)doorn).Open();
                                             if (Split0[14] == "1")
                                             {
                                                 bOpen = true;
@@ -293,7 +293,7 @@ namespace Test
                                         }
                                         if (i >= 250)
                                         {
-                                            currVeh.Door((GTA.VehicleDoor)s).Open();
+                                            currVeh.Door((GTA.VehicleDoor)doorn).Open();
                                             if (Split0[14] == "1")
                                             {
                                                 bOpen = true;
@@ -304,7 +304,7 @@ namespace Test
                                 }
                                 else
                                 {
-                                    currVeh.Door((GTA.VehicleDoor)s).Open();
+                                    currVeh.Door((GTA.VehicleDoor)doorn).Open();
                                     if (Split0[14] == "1")
                                     {
                                         bOpen = true;
@@ -438,12 +438,12 @@ namespace Test
                                     if (itBreaks && (Split0[8] == "1" || Split0[8] == "2"))
                                     {
 
-                                        float brRa = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
+                                        float brakeAngle = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
                                         for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle <= 359; i++)
                                         {
                                             Wait(20);
-                                            currVeh.Door((GTA.VehicleDoor)doorn).Angle = brRa;
-                                            brRa += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            currVeh.Door((GTA.VehicleDoor)doorn).Angle = brakeAngle;
+                                            brakeAngle += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (currVeh.Door((GTA.VehicleDoor)doorn).isFullyOpen)
                                             {
                                                 break;
@@ -466,12 +466,12 @@ namespace Test
                                     {
                                         if (brkHelp)
                                         {
-                                            float winkRais21 = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
+                                            float closeAngle = currVeh.Door((GTA.VehicleDoor)doorn).Angle;
                                             for (float i = 0; currVeh.Door((GTA.VehicleDoor)doorn).Angle > 0; i++)
                                             {
                                                 Wait(20);
-                                                currVeh.Door((GTA.VehicleDoor)doorn).Angle = winkRais21;
-                                                winkRais21 -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                currVeh.Door((GTA.VehicleDoor)doorn).Angle = closeAngle;
+                                                closeAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!currVeh.Door((GTA.VehicleDoor)doorn).isOpen)
                                                 {
                                                     break;

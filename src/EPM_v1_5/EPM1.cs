@@ -79,23 +79,23 @@ namespace EPM_v1_5
 
                                 if (e.Key.ToString() == keySplit[4])
                                 {
-                                    float x = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
+                                    float openAngle = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
 
                                     if (keySplit[12] == "1")
                                     {
-                                        for (float dj = 0; !v.Door((VehicleDoor)doors).isFullyOpen; dj++)
+                                        for (float i = 0; !v.Door((VehicleDoor)doors).isFullyOpen; i++)
                                         {
                                             {
                                                 Wait(20);
-                                                v.Door((VehicleDoor)doors).Angle = x;
-                                                x = x + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
+                                                v.Door((VehicleDoor)doors).Angle = openAngle;
+                                                openAngle = openAngle + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
                                                 if (v.Door((VehicleDoor)doors).isFullyOpen)
                                                 {
                                                     v.Door((VehicleDoor)doors).Close();
                                                     break;
                                                 }
 
-                                                if (dj >= 250)
+                                                if (i >= 250)
                                                 {
                                                     v.Door((VehicleDoor)doors).Close();
                                                     break;
@@ -143,18 +143,18 @@ namespace EPM_v1_5
 
                             if (e.Key.ToString() == keySplit[4])
                             {
-                                float x = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
+                                float closeAngle = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
 
                                 if (keySplit[12] == "1")
                                 {
-                                    for (float dj = 0; v.Door((VehicleDoor)doors).Angle > float.Parse(keySplit[24], CultureInfo.InvariantCulture); dj++)
+                                    for (float i = 0; v.Door((VehicleDoor)doors).Angle > float.Parse(keySplit[24], CultureInfo.InvariantCulture); i++)
                                     {
                                         {
                                             Wait(20);
-                                            v.Door((VehicleDoor)doors).Angle = x;
-                                            x = x - float.Parse(keySplit[11], CultureInfo.InvariantCulture);
+                                            v.Door((VehicleDoor)doors).Angle = closeAngle;
+                                            closeAngle = closeAngle - float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
-                                            if (dj >= 250)
+                                            if (i >= 250)
                                             {
                                                 v.Door((VehicleDoor)doors).Angle = float.Parse(keySplit[24], CultureInfo.InvariantCulture);
                                                 break;
@@ -283,27 +283,27 @@ namespace EPM_v1_5
                                 {
                                     if (keySplit[12] == "1")
                                     {
-                                        float x = v.Door((VehicleDoor)doors).Angle;
+                                        float openAngle = v.Door((VehicleDoor)doors).Angle;
 
-                                        for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= 300; dj++)
+                                        for (float i = 0; v.Door((VehicleDoor)doors).Angle <= 300; i++)
                                         {
                                             {
                                                 Wait(20);
-                                                x = x + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
+                                                openAngle = openAngle + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
                                                 if (v.Door((VehicleDoor)doors).isFullyOpen)
                                                 {
                                                     v.Door((VehicleDoor)doors).Open();
                                                     break;
                                                 }
-                                                if (dj >= 250)
+                                                if (i >= 250)
                                                 {
                                                     v.Door((VehicleDoor)doors).Open();
                                                     break;
                                                 }
                                                 else
                                                 {
-                                                    v.Door((VehicleDoor)doors).Angle = x;
+                                                    v.Door((VehicleDoor)doors).Angle = openAngle;
                                                 }
                                             }
 
@@ -317,27 +317,27 @@ namespace EPM_v1_5
 
                                 if (myKeyWatch == 2) //Close
                                 {
-                                    float x = v.Door((VehicleDoor)doors).Angle;
+                                    float closeAngle = v.Door((VehicleDoor)doors).Angle;
 
-                                    for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= 300; dj++)
+                                    for (float i = 0; v.Door((VehicleDoor)doors).Angle <= 300; i++)
                                     {
                                         {
                                             Wait(20);
-                                            x = x - float.Parse(keySplit[11], CultureInfo.InvariantCulture);
+                                            closeAngle = closeAngle - float.Parse(keySplit[11], CultureInfo.InvariantCulture);
                                             if (!v.Door((VehicleDoor)doors).isOpen)
                                             {
                                                 v.Door((VehicleDoor)doors).Close();
                                                 break;
                                             }
 
-                                            if (dj >= 250)
+                                            if (i >= 250)
                                             {
                                                 v.Door((VehicleDoor)doors).Close();
                                                 break;
                                             }
                                             else
                                             {
-                                                v.Door((VehicleDoor)doors).Angle = x;
+                                                v.Door((VehicleDoor)doors).Angle = closeAngle;
                                             }
                                         }
                                     }
@@ -371,20 +371,20 @@ namespace EPM_v1_5
                     if (keySplit[23].ToString() == "3")
                     {
                         oeffnWinkl = keySplit[25];
-                        float x = 0;
-                        for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); dj++)
+                        float openAngle = 0;
+                        for (float i = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); i++)
                         {
                             {
                                 Wait(1);
-                                keepRais = x;
-                                v.Door((VehicleDoor)doors).Angle = x;
-                                x = x + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
+                                keepRais = openAngle;
+                                v.Door((VehicleDoor)doors).Angle = openAngle;
+                                openAngle = openAngle + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
                                 if (v.Door((VehicleDoor)doors).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                 {
                                     break;
                                 }
-                                if (dj >= float.Parse(keySplit[2], CultureInfo.InvariantCulture))
+                                if (i >= float.Parse(keySplit[2], CultureInfo.InvariantCulture))
                                 {
                                     v.Door((VehicleDoor)doors).Close();
                                     break;
@@ -468,24 +468,24 @@ namespace EPM_v1_5
                                         GTA.Game.DisplayText("LICHT: AN ");
                                     }
                                     int doors = Convert.ToInt32(keySplit[1]);
-                                    float y = v.Door((VehicleDoor)doors).Angle;
+                                    float doorAngle = v.Door((VehicleDoor)doors).Angle;
                                     string lightsAngle = keySplit[18];
-                                    if (y < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
+                                    if (doorAngle < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                     {
-                                        for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture); dj++)
+                                        for (float i = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture); i++)
                                         {
                                             {
                                                 Wait(20);
-                                                keepRais = y;
-                                                v.Door((VehicleDoor)doors).Angle = y;
-                                                y = y + float.Parse(keySplit[17], CultureInfo.InvariantCulture);
+                                                keepRais = doorAngle;
+                                                v.Door((VehicleDoor)doors).Angle = doorAngle;
+                                                doorAngle = doorAngle + float.Parse(keySplit[17], CultureInfo.InvariantCulture);
 
                                                 if (v.Door((VehicleDoor)doors).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                                                 {
                                                     v.Door((VehicleDoor)doors).Open();
                                                     break;
                                                 }
-                                                if (y >= 250)
+                                                if (doorAngle >= 250)
                                                 {
                                                     v.Door((VehicleDoor)doors).Open();
                                                     break;
@@ -505,20 +505,20 @@ namespace EPM_v1_5
                                     }
 
                                             int doors = Convert.ToInt32(keySplit[1]);
-                                    float keepFalr = v.Door((VehicleDoor)doors).Angle;
-                                    for (float dj = 0; v.Door((VehicleDoor)doors).Angle > 0; dj++)
+                                    float closeAngle = v.Door((VehicleDoor)doors).Angle;
+                                    for (float i = 0; v.Door((VehicleDoor)doors).Angle > 0; i++)
                                     {
                                         {
                                             Wait(20);
-                                            v.Door((VehicleDoor)doors).Angle = keepFalr;
-                                            keepFalr = keepFalr - float.Parse(keySplit[17], CultureInfo.InvariantCulture);
+                                            v.Door((VehicleDoor)doors).Angle = closeAngle;
+                                            closeAngle = closeAngle - float.Parse(keySplit[17], CultureInfo.InvariantCulture);
 
                                             if (!v.Door((VehicleDoor)doors).isOpen)
                                             {
                                                 v.Door((VehicleDoor)doors).Close();
                                                 break;
                                             }
-                                            if (dj >= 250)
+                                            if (i >= 250)
                                             {
                                                 v.Door((VehicleDoor)doors).Close();
                                                 break;
@@ -706,17 +706,17 @@ namespace EPM_v1_5
                             if ((e.Key.ToString() == keySplit[4]) | ((keySplit[14] == "1") & (e.Key.ToString() == keySplit[5])))
                             {
                                 int doors = Convert.ToInt32(keySplit[1]);
-                                float y = float.Parse(keySplit[11], CultureInfo.InvariantCulture);
+                                float openAngle = float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
                                 if (keySplit[12] == "1")
                                 //Opening normal and elevating door( different action got when opening)
                                 {
-                                    for (float dj = 0; !v.Door((VehicleDoor)doors).isFullyOpen; dj++)
+                                    for (float i = 0; !v.Door((VehicleDoor)doors).isFullyOpen; i++)
                                     {
                                         {
                                             Wait(20);
-                                            v.Door((VehicleDoor)doors).Angle = y;
-                                            y = y + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
+                                            v.Door((VehicleDoor)doors).Angle = openAngle;
+                                            openAngle = openAngle + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
                                             if (v.Door((VehicleDoor)doors).isFullyOpen)
                                             {
@@ -727,7 +727,7 @@ namespace EPM_v1_5
                                                 }
                                                 break;
                                             }
-                                            if (dj >= 250)
+                                            if (i >= 250)
                                             {
                                                 v.Door((VehicleDoor)doors).Open();
                                                 if (keySplit[14] == "1")
@@ -766,13 +766,13 @@ namespace EPM_v1_5
                                     if (keySplit[12] == "1")
                                     {
                                         //Closing normal and reducing door per step
-                                        float z = v.Door((VehicleDoor)door).Angle;
-                                        for (float dj = 0; dj <= 150; dj++)
+                                        float closeAngle = v.Door((VehicleDoor)door).Angle;
+                                        for (float i = 0; i <= 150; i++)
                                         {
                                             {
                                                 Wait(20);
-                                                v.Door((VehicleDoor)door).Angle = z;
-                                                z = z - float.Parse(keySplit[11], CultureInfo.InvariantCulture);
+                                                v.Door((VehicleDoor)door).Angle = closeAngle;
+                                                closeAngle = closeAngle - float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
                                                 if (v.Door((VehicleDoor)door).Angle <= float.Parse(keySplit[11], CultureInfo.InvariantCulture))
                                                 {
@@ -849,23 +849,23 @@ namespace EPM_v1_5
                                     brakeSpeed = keySplit[21];
                                 }
                                 //Now we open the doors if needed
-                                float keepMarker = v.Door((VehicleDoor)doors).Angle;
+                                float openAngle = v.Door((VehicleDoor)doors).Angle;
                                 if (keySplit[12] == "1")
                                 {
                                     //normal opon doors and special elevating
-                                    for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); dj++)
+                                    for (float i = 0; v.Door((VehicleDoor)doors).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); i++)
                                     {
                                         {
                                             Wait(20);
-                                            keepRais = keepMarker;
-                                            v.Door((VehicleDoor)doors).Angle = keepMarker;
-                                            keepMarker = keepMarker + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
+                                            keepRais = openAngle;
+                                            v.Door((VehicleDoor)doors).Angle = openAngle;
+                                            openAngle = openAngle + float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
                                             if (v.Door((VehicleDoor)doors).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                             {
                                                 break;
                                             }
-                                            if (dj >= 250)
+                                            if (i >= 250)
                                             {
                                                 v.Door((VehicleDoor)doors).Open();
                                                 break;
@@ -881,13 +881,13 @@ namespace EPM_v1_5
 
                                     if ((itBreaks == true) & ((keySplit[8] == "1") | (keySplit[8] == "2")))
                                     {
-                                        float bangle = v.Door((VehicleDoor)doors).Angle;
-                                        for (float dj = 0; v.Door((VehicleDoor)doors).Angle <= 359; dj++)
+                                        float brakeAngle = v.Door((VehicleDoor)doors).Angle;
+                                        for (float i = 0; v.Door((VehicleDoor)doors).Angle <= 359; i++)
                                         {
                                             {
                                                 Wait(20);
-                                                v.Door((VehicleDoor)doors).Angle = bangle;
-                                                bangle = bangle + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                v.Door((VehicleDoor)doors).Angle = brakeAngle;
+                                                brakeAngle = brakeAngle + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                                 if (v.Door((VehicleDoor)doors).isFullyOpen)
                                                 {
@@ -895,7 +895,7 @@ namespace EPM_v1_5
                                                     break;
                                                 }
 
-                                                if (dj >= 250)
+                                                if (i >= 250)
                                                 {
                                                     v.Door((VehicleDoor)doors).Open();
                                                     break;
@@ -914,20 +914,20 @@ namespace EPM_v1_5
                                     {
                                         if (brkHelp)
                                         {
-                                            float bangle2 = v.Door((VehicleDoor)doors).Angle;
-                                            for (float dj = 0; v.Door((VehicleDoor)doors).Angle > 0; dj++)
+                                            float closeAngle = v.Door((VehicleDoor)doors).Angle;
+                                            for (float i = 0; v.Door((VehicleDoor)doors).Angle > 0; i++)
                                             {
                                                 {
                                                     Wait(20);
-                                                    v.Door((VehicleDoor)doors).Angle = bangle2;
-                                                    bangle2 = bangle2 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                    v.Door((VehicleDoor)doors).Angle = closeAngle;
+                                                    closeAngle = closeAngle - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                                     if (!v.Door((VehicleDoor)doors).isOpen)
                                                     {
                                                         break;
                                                     }
 
-                                                    if (dj >= 250)
+                                                    if (i >= 250)
                                                     {
                                                         v.Door((VehicleDoor)doors).Close();
                                                         break;
@@ -959,13 +959,13 @@ namespace EPM_v1_5
                                 if ((keySplit[8] == "1") | (keySplit[8] == "2"))
                                 {
                                     //close the door automactic but still moving
-                                    float bangle2 = v.Door((VehicleDoor)doors).Angle;
-                                    for (float dj = 0; v.Door((VehicleDoor)doors).Angle > 0; dj++)
+                                    float closeAngle = v.Door((VehicleDoor)doors).Angle;
+                                    for (float i = 0; v.Door((VehicleDoor)doors).Angle > 0; i++)
                                     {
                                         {
                                             Wait(20);
-                                            v.Door((VehicleDoor)doors).Angle = bangle2;
-                                            bangle2 = bangle2 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            v.Door((VehicleDoor)doors).Angle = closeAngle;
+                                            closeAngle = closeAngle - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                             if (v.Door((VehicleDoor)doors).Angle <= 0.001)
                                             {
@@ -981,7 +981,7 @@ namespace EPM_v1_5
                                                 break;
                                             }
 
-                                            if (dj >= 350)
+                                            if (i >= 350)
                                             {
                                                 v.Door((VehicleDoor)doors).Close();
                                                 break;
@@ -1003,13 +1003,13 @@ namespace EPM_v1_5
                             {
                                 if (((keySplit[8] == "0") | (keySplit[8] == "2")) & (keySplit[12] == "1"))
                                 {
-                                    float z = v.Door((VehicleDoor)doors).Angle;
-                                    for (float dj = 0; dj <= 350; dj++)
+                                    float closeAngle = v.Door((VehicleDoor)doors).Angle;
+                                    for (float i = 0; i <= 350; i++)
                                     {
                                         {
                                             Wait(20);
-                                            v.Door((VehicleDoor)doors).Angle = z;
-                                            z = z - float.Parse(keySplit[11], CultureInfo.InvariantCulture);
+                                            v.Door((VehicleDoor)doors).Angle = closeAngle;
+                                            closeAngle = closeAngle - float.Parse(keySplit[11], CultureInfo.InvariantCulture);
 
                                             if (v.Door((VehicleDoor)doors).Angle <= float.Parse(keySplit[11], CultureInfo.InvariantCulture))
                                             {

@@ -97,7 +97,7 @@ namespace EPM_v1_5
 							
 							if (e.Key.ToString() == words[4])
 							{
-								float oAngle = float.Parse(words[24], CultureInfo.InvariantCulture);
+								float openAngle = float.Parse(words[24], CultureInfo.InvariantCulture);
 
 
 								if (words[12] == "1") 
@@ -107,8 +107,8 @@ namespace EPM_v1_5
 									while(!veh.Door((GTA.VehicleDoor)myDoor).isFullyOpen)
 									{
 										Wait(20);
-										veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle;
-										oAngle += float.Parse(words[11], CultureInfo.InvariantCulture);
+										veh.Door((GTA.VehicleDoor)myDoor).Angle = openAngle;
+										openAngle += float.Parse(words[11], CultureInfo.InvariantCulture);
 										
 										if (veh.Door((GTA.VehicleDoor)myDoor).isFullyOpen)
 										{
@@ -163,7 +163,7 @@ namespace EPM_v1_5
 							if (e.Key.ToString() == words[4])
 							{
 								
-								float oAngle = float.Parse(words[24], CultureInfo.InvariantCulture);
+								float closeAngle = float.Parse(words[24], CultureInfo.InvariantCulture);
 								
 								if (words[12] == "1") 
 								{
@@ -172,8 +172,8 @@ namespace EPM_v1_5
 									while(veh.Door((GTA.VehicleDoor)myDoor).Angle > float.Parse(words[24], CultureInfo.InvariantCulture))
 									{
 										Wait(20);
-										veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle;
-										oAngle -= float.Parse(words[11], CultureInfo.InvariantCulture);
+										veh.Door((GTA.VehicleDoor)myDoor).Angle = closeAngle;
+										closeAngle -= float.Parse(words[11], CultureInfo.InvariantCulture);
 										if (i >= 250)
 										{
 											veh.Door((GTA.VehicleDoor)myDoor).Angle = float.Parse(words[24], CultureInfo.InvariantCulture);
@@ -301,13 +301,13 @@ namespace EPM_v1_5
 								if (words[12] == "1") 
 								{						
 									
-									float oAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
+									float openAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
 									float i = 0;
 									
 									while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= 300)
 									{
 										Wait(20);
-										oAngle += float.Parse(words[11], CultureInfo.InvariantCulture);
+										openAngle += float.Parse(words[11], CultureInfo.InvariantCulture);
 										
 										if (veh.Door((GTA.VehicleDoor)myDoor).isFullyOpen)
 										{
@@ -324,7 +324,7 @@ namespace EPM_v1_5
 										
 										else 
 										{
-											veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle;
+											veh.Door((GTA.VehicleDoor)myDoor).Angle = openAngle;
 											i++;
 										}
 									} 
@@ -338,14 +338,14 @@ namespace EPM_v1_5
 							
 							if (myKeyWatch == 2)
 							{
-								float oAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
+								float closeAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
 								
 								float i = 0;
 								while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= 300)
 								{
 									Wait(20);									
 									
-									oAngle -= float.Parse(words[11], CultureInfo.InvariantCulture);
+									closeAngle -= float.Parse(words[11], CultureInfo.InvariantCulture);
 									
 									
 									if (!veh.Door((GTA.VehicleDoor)myDoor).isOpen)
@@ -364,7 +364,7 @@ namespace EPM_v1_5
 									
 									else 
 									{	
-										veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle;
+										veh.Door((GTA.VehicleDoor)myDoor).Angle = closeAngle;
 										i++;
 									}
 								}
@@ -393,7 +393,7 @@ namespace EPM_v1_5
 					{
 						oeffnWinkl = words[25];
 						
-						float oAngle = 0.0f;
+						float openAngle = 0.0f;
 						
 						float i = 0;
 						
@@ -401,9 +401,9 @@ namespace EPM_v1_5
 						{
 							
 							Wait(0);
-							keepRais = oAngle;
-							veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle;
-							oAngle += float.Parse(words[11], CultureInfo.InvariantCulture);							
+							keepRais = openAngle;
+							veh.Door((GTA.VehicleDoor)myDoor).Angle = openAngle;
+							openAngle += float.Parse(words[11], CultureInfo.InvariantCulture);							
 							
 							if (veh.Door((GTA.VehicleDoor)myDoor).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
 							{
@@ -495,29 +495,29 @@ namespace EPM_v1_5
 							
 							int myDoor = Convert.ToInt32(words[1]);							
 							
-							float oAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
+							float doorAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
 							
 							
 							string lightsAngle = words[18];
 							
-							if (oAngle < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
+							if (doorAngle < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
 							{						
 								float i = 0;
 								while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
 								{
 									Wait(20);
 									
-									keepRais = oAngle;
-									veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle;
+									keepRais = doorAngle;
+									veh.Door((GTA.VehicleDoor)myDoor).Angle = doorAngle;
 									
-									oAngle += float.Parse(words[17], CultureInfo.InvariantCulture);
+									doorAngle += float.Parse(words[17], CultureInfo.InvariantCulture);
 									
 									if (veh.Door((GTA.VehicleDoor)myDoor).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
 									{
 										veh.Door((GTA.VehicleDoor)myDoor).Open();
 										break;
 									}
-									if (oAngle >= 250)
+									if (doorAngle >= 250)
 									{
 										veh.Door((GTA.VehicleDoor)myDoor).Open();
 										break;
@@ -538,15 +538,15 @@ namespace EPM_v1_5
 							
 							int myDoor = Convert.ToInt32(words[1]);
 							
-							float oAngleH = veh.Door((GTA.VehicleDoor)myDoor).Angle;
+							float closeAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
 							
 							float j = 0;
 							while(veh.Door((GTA.VehicleDoor)myDoor).Angle > 0)
 							{
 								Wait(20);
 								
-								veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngleH;
-								oAngleH -= float.Parse(words[17], CultureInfo.InvariantCulture);
+								veh.Door((GTA.VehicleDoor)myDoor).Angle = closeAngle;
+								closeAngle -= float.Parse(words[17], CultureInfo.InvariantCulture);
 								
 								if (!veh.Door((GTA.VehicleDoor)myDoor).isOpen)
 								{
@@ -792,14 +792,14 @@ namespace EPM_v1_5
 									if (words[12] == "1") 
 									{
 										
-										float oAngle2 = veh.Door((GTA.VehicleDoor)door).Angle;
+										float closeAngle = veh.Door((GTA.VehicleDoor)door).Angle;
 										float i = 0;
 										
 										while(i <= 150)
 										{
 											Wait(20);
-											veh.Door((GTA.VehicleDoor)door).Angle = oAngle2;
-											oAngle2 -= float.Parse(words[11], CultureInfo.InvariantCulture);
+											veh.Door((GTA.VehicleDoor)door).Angle = closeAngle;
+											closeAngle -= float.Parse(words[11], CultureInfo.InvariantCulture);
 											if (veh.Door((GTA.VehicleDoor)door).Angle <= float.Parse(words[11], CultureInfo.InvariantCulture))
 											{
 												veh.Door((GTA.VehicleDoor)door).Close();
@@ -867,7 +867,7 @@ namespace EPM_v1_5
 									brakeSpeed = words[21];
 								}
 								
-								float oAngle2 = veh.Door((GTA.VehicleDoor)myDoor).Angle;
+								float openAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
 								
 								
 								if (words[12] == "1") 
@@ -877,9 +877,9 @@ namespace EPM_v1_5
 									while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
 									{
 										Wait(20);
-										keepRais = oAngle2;
-										veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle2;
-										oAngle2 += float.Parse(words[11], CultureInfo.InvariantCulture);
+										keepRais = openAngle;
+										veh.Door((GTA.VehicleDoor)myDoor).Angle = openAngle;
+										openAngle += float.Parse(words[11], CultureInfo.InvariantCulture);
 										
 										if (veh.Door((GTA.VehicleDoor)myDoor).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
 										{
@@ -899,13 +899,13 @@ namespace EPM_v1_5
 									
 									if (itBreaks && (words[8] == "1" || words[8] == "2"))
 									{
-										float oAngle2C = veh.Door((GTA.VehicleDoor)myDoor).Angle;
+										float brakeAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
 										float j = 0;
 										while(veh.Door((GTA.VehicleDoor)myDoor).Angle <= 359)
 										{
 											Wait(20);
-											veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle2C;
-											oAngle2C += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+											veh.Door((GTA.VehicleDoor)myDoor).Angle = brakeAngle;
+											brakeAngle += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 											if (veh.Door((GTA.VehicleDoor)myDoor).isFullyOpen)
 											{
 												break;
@@ -927,7 +927,7 @@ namespace EPM_v1_5
 										veh.ApplyForceRelative(force);
 										
 										brkHelp = true;									
-										oAngle2 = 0;
+										openAngle = 0;
 										
 										
 										
@@ -936,13 +936,13 @@ namespace EPM_v1_5
 										if (brkHelp == true)
 										{
 											
-											float oAngle2C = veh.Door((GTA.VehicleDoor)myDoor).Angle;
+											float closeAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
 											float k = 0;
 											while(veh.Door((GTA.VehicleDoor)myDoor).Angle > 0)
 											{
 												Wait(20);
-												veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle2C;
-												oAngle2C -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+												veh.Door((GTA.VehicleDoor)myDoor).Angle = closeAngle;
+												closeAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 												
 												
 												if (!veh.Door((GTA.VehicleDoor)myDoor).isOpen)
@@ -977,14 +977,14 @@ namespace EPM_v1_5
 								if (words[8] == "1" || words[8] == "2")
 								{
 									
-									float oAngle3 = veh.Door((GTA.VehicleDoor)myDoor).Angle;
+									float closeAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
 									
 									float i = 0;
 									while(veh.Door((GTA.VehicleDoor)myDoor).Angle > 0)
 									{
 										Wait(20);
-										veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle3;
-										oAngle3 -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+										veh.Door((GTA.VehicleDoor)myDoor).Angle = closeAngle;
+										closeAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 										if (veh.Door((GTA.VehicleDoor)myDoor).Angle <= 0.001)
 										{
 											veh.Door((GTA.VehicleDoor)myDoor).Close();
@@ -1014,14 +1014,14 @@ namespace EPM_v1_5
 							{
 								if ((words[8] == "0" | words[8] == "2") & words[12] == "1")
 								{
-									float oAngle5 = veh.Door((GTA.VehicleDoor)myDoor).Angle;
+									float closeAngle = veh.Door((GTA.VehicleDoor)myDoor).Angle;
 									
 									float i = 0;
 									while(i <= 350)
 									{
 										Wait(20);
-										veh.Door((GTA.VehicleDoor)myDoor).Angle = oAngle5;
-										oAngle5 -= float.Parse(words[11], CultureInfo.InvariantCulture);
+										veh.Door((GTA.VehicleDoor)myDoor).Angle = closeAngle;
+										closeAngle -= float.Parse(words[11], CultureInfo.InvariantCulture);
 										if (veh.Door((GTA.VehicleDoor)myDoor).Angle <= float.Parse(words[11], CultureInfo.InvariantCulture))
 										{
 											

@@ -446,12 +446,12 @@ namespace EPM_v1_5
                                 GTA.Game.DisplayText("LICHT: AUS ");
                             }
                             int door = Convert.ToInt32(paramSplit[1]);
-                            float tempDoor1 = playerVeh.Door((VehicleDoor)(door)).Angle;
+                            float closeAngle = playerVeh.Door((VehicleDoor)(door)).Angle;
                             for (float stDoor1 = 0; playerVeh.Door((VehicleDoor)(door)).Angle > 0; stDoor1++)
                             {
                                 Wait(20);
-                                playerVeh.Door((VehicleDoor)(door)).Angle = tempDoor1;
-                                tempDoor1 = tempDoor1 - float.Parse(paramSplit[17], CultureInfo.InvariantCulture);
+                                playerVeh.Door((VehicleDoor)(door)).Angle = closeAngle;
+                                closeAngle = closeAngle - float.Parse(paramSplit[17], CultureInfo.InvariantCulture);
                                 if (!playerVeh.Door((VehicleDoor)(door)).isOpen)
                                 {
 
@@ -720,12 +720,12 @@ namespace EPM_v1_5
                                     brkHelp = false;
                                     if (itBreaks && (paramSplit[8] == "1" | paramSplit[8] == "2"))
                                     {
-                                        float rais1 = playerVeh.Door((VehicleDoor)(door)).Angle;
+                                        float brakeAngle = playerVeh.Door((VehicleDoor)(door)).Angle;
                                         for (float slowTest2 = 0; playerVeh.Door((VehicleDoor)(door)).Angle <= 359; slowTest2++)
                                         {
                                             Wait(20);
-                                            playerVeh.Door((VehicleDoor)(door)).Angle = rais1;
-                                            rais1 = rais1 + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            playerVeh.Door((VehicleDoor)(door)).Angle = brakeAngle;
+                                            brakeAngle = brakeAngle + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (playerVeh.Door((VehicleDoor)(door)).isFullyOpen) { break; }
                                             if (slowTest2 >= 250) { playerVeh.Door((VehicleDoor)(door)).Open(); break; }
                                         }
@@ -739,12 +739,12 @@ namespace EPM_v1_5
                                     {
                                         if (brkHelp)
                                         {
-                                            float rais2 = playerVeh.Door((VehicleDoor)(door)).Angle;
+                                            float closeAngle = playerVeh.Door((VehicleDoor)(door)).Angle;
                                             for (float slowTest3 = 0; playerVeh.Door((VehicleDoor)(door)).Angle > 0; slowTest3++)
                                             {
                                                 Wait(20);
-                                                playerVeh.Door((VehicleDoor)(door)).Angle = rais2;
-                                                rais2 = rais2 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                playerVeh.Door((VehicleDoor)(door)).Angle = closeAngle;
+                                                closeAngle = closeAngle - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!playerVeh.Door((VehicleDoor)(door)).isOpen) { break; }
                                                 if (slowTest3 >= 250) { playerVeh.Door((VehicleDoor)(door)).Close(); break; }
                                             }
@@ -760,12 +760,12 @@ namespace EPM_v1_5
                             }
                             else if (paramSplit[8] == "1" | paramSplit[8] == "2")
                             {
-                                float rais3 = playerVeh.Door((VehicleDoor)(door)).Angle;
+                                float closeAngle = playerVeh.Door((VehicleDoor)(door)).Angle;
                                 for (float slowTest4 = 0; playerVeh.Door((VehicleDoor)(door)).Angle > 0; slowTest4++)
                                 {
                                     Wait(20);
-                                    playerVeh.Door((VehicleDoor)(door)).Angle = rais3;
-                                    rais3 = rais3 - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                    playerVeh.Door((VehicleDoor)(door)).Angle = closeAngle;
+                                    closeAngle = closeAngle - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                     if (playerVeh.Door((VehicleDoor)(door)).Angle <= 0.001) { playerVeh.Door((VehicleDoor)(door)).Close(); break; }
                                     if (!playerVeh.Door((VehicleDoor)(door)).isOpen) { playerVeh.Door((VehicleDoor)(door)).Close(); break; }
                                     if (slowTest4 >= 350) { playerVeh.Door((VehicleDoor)(door)).Close(); break; }
@@ -776,12 +776,12 @@ namespace EPM_v1_5
                             {
                                 if ((paramSplit[8] == "0" || paramSplit[8] == "2") && paramSplit[12] == "1")
                                 {
-                                    float rais4 = playerVeh.Door((VehicleDoor)(door)).Angle;
+                                    float closeAngle = playerVeh.Door((VehicleDoor)(door)).Angle;
                                     for (float slowTest1 = 0; slowTest1 <= 350; slowTest1++)
                                     {
                                         Wait(20);
-                                        playerVeh.Door((VehicleDoor)(door)).Angle = rais4;
-                                        rais4 = rais4 - float.Parse(paramSplit[11], CultureInfo.InvariantCulture);
+                                        playerVeh.Door((VehicleDoor)(door)).Angle = closeAngle;
+                                        closeAngle = closeAngle - float.Parse(paramSplit[11], CultureInfo.InvariantCulture);
                                         if (playerVeh.Door((VehicleDoor)(door)).Angle <= float.Parse(paramSplit[11], CultureInfo.InvariantCulture)) { playerVeh.Door((VehicleDoor)(door)).Close(); break; }
                                     }
                                 }

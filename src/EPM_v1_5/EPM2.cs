@@ -729,9 +729,8 @@ namespace EPM_v1_5
                         int door = Convert.ToInt32(values[1]);
                         float MaxSpeed = float.Parse(values[2], CultureInfo.InvariantCulture);
                         float MinSpeed = float.Parse(values[3], CultureInfo.InvariantCulture);
-                        string myRot = values[7];
 
-                        if (myRot == "1")
+                        if (values[7] == "1")
                         {
                             if (v.Speed >= MaxSpeed)
                             {

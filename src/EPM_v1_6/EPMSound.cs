@@ -62,9 +62,9 @@ namespace EPM_v1_6
 
 
 
-                            int addRateP = BitConverter.ToInt32(propFileBytes, 24) + Convert.ToInt32(v.Speed * 100);
+                            int sampleRate = BitConverter.ToInt32(propFileBytes, 24) + Convert.ToInt32(v.Speed * 100);
 
-                            Array.Copy(BitConverter.GetBytes(addRateP), 0, propFileBytes, 24, 4);
+                            Array.Copy(BitConverter.GetBytes(sampleRate), 0, propFileBytes, 24, 4);
 
 
                             var soundp = new SoundPlayer(new MemoryStream(propFileBytes));
@@ -79,7 +79,7 @@ namespace EPM_v1_6
                             finally
                             {
 
-                                if (soundp != null) ((IDisposable)soundp).Dispose();
+                                if (soundp != null) soundp.Dispose();
                             }
                         }
 
@@ -108,9 +108,9 @@ namespace EPM_v1_6
                     //Prop Speed
                     byte[] tempPropFileBytes = File.ReadAllBytes("./scripts/EPMsounds/temp.wav");
 
-                    int addRateTP = BitConverter.ToInt32(tempPropFileBytes, 24) * Convert.ToInt32(1);
+                    int sampleRate = BitConverter.ToInt32(tempPropFileBytes, 24);
 
-                    Array.Copy(BitConverter.GetBytes(addRateTP), 0, tempPropFileBytes, 24, 4);
+                    Array.Copy(BitConverter.GetBytes(sampleRate), 0, tempPropFileBytes, 24, 4);
 
 
 
@@ -126,7 +126,7 @@ namespace EPM_v1_6
                         }
                         finally
                         {
-                            if (soundp != null) ((IDisposable)soundp).Dispose();
+                            if (soundp != null) soundp.Dispose();
                         }
 
                         isSoundPlaying = true;

@@ -36,10 +36,10 @@ namespace EPM_v1_6
 				vehLine = this.ReadSettings (v.Model.Hash.ToString (), 10, "1", "./scripts/moveDoors.ini");
 				if (vehLine != "NADA")
 				{
-					string[] splitty = vehLine.Split (',');
-					if (splitty [9] == "2") // cab door closed
+					string[] vehData = vehLine.Split (',');
+					if (vehData [9] == "2") // cab door closed
 					{
-						int carHash = Int32.Parse (v.Model.Hash.ToString ());
+						int carHash = v.Model.Hash;
 						Function.Call ("SUPPRESS_CAR_MODEL", carHash);
 						Function.Call ("SET_CAM_INHERIT_ROLL_VEHICLE", "1", "1");
 
@@ -58,13 +58,13 @@ namespace EPM_v1_6
                 vehLine = this.ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-					string[] splitty = vehLine.Split(',');
-					if (splitty[23] == "0") //pgp off
+					string[] vehData = vehLine.Split(',');
+					if (vehData[23] == "0") //pgp off
                     {
-						if (Convert.ToInt32(splitty[1]) == doorNumb)
+						if (Convert.ToInt32(vehData[1]) == doorNumb)
     	                {
-	                        	if (e.Key.ToString() == splitty[4]) {myKeyWatch = 1;}
-	                        	if (e.Key.ToString() == splitty[5]) {myKeyWatch = 2;}
+	                        	if (e.Key.ToString() == vehData[4]) {myKeyWatch = 1;}
+	                        	if (e.Key.ToString() == vehData[5]) {myKeyWatch = 2;}
 						}
 						
                     }
@@ -79,14 +79,14 @@ namespace EPM_v1_6
                 vehLine = this.ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-					string[] splitty = vehLine.Split(',');
+					string[] vehData = vehLine.Split(',');
 
-					if (splitty[23] == "0" & splitty[25] == "1") //pgp off and rgp on
+					if (vehData[23] == "0" & vehData[25] == "1") //pgp off and rgp on
                     {
-						if (Convert.ToInt32(splitty[1]) == doorNumb)
+						if (Convert.ToInt32(vehData[1]) == doorNumb)
     	                {
-	                        	if (e.Key.ToString() == splitty[4]) {myKeyWatch = 3;}
-	                        	if (e.Key.ToString() == splitty[5]) {myKeyWatch = 3;}
+	                        	if (e.Key.ToString() == vehData[4]) {myKeyWatch = 3;}
+	                        	if (e.Key.ToString() == vehData[5]) {myKeyWatch = 3;}
 						}
                     }
                 }
@@ -102,16 +102,16 @@ namespace EPM_v1_6
 				vehLine = this.ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
-					string[] splitty = vehLine.Split(',');
-					if (splitty[23] == "0" & splitty[25] == "1") //pgp off and rgp on
+					string[] vehData = vehLine.Split(',');
+					if (vehData[23] == "0" & vehData[25] == "1") //pgp off and rgp on
                     {
 						v.HazardLightsOn = true;
 						v.MakeProofTo(false, false, false, true, false);
-						if (Convert.ToInt32(splitty[1]) == doorNumb)
+						if (Convert.ToInt32(vehData[1]) == doorNumb)
     	                {
 	    	                if (myKeyWatch == 1)
 		                    {
-			                    float force = float.Parse(splitty[20], CultureInfo.InvariantCulture);
+			                    float force = float.Parse(vehData[20], CultureInfo.InvariantCulture);
 			                    float x = 0; //avoid lateral motion
 			                    float y = -force;
 			                    float z = 0; //avoid vertical motion
@@ -122,7 +122,7 @@ namespace EPM_v1_6
 		                    }
 		                    if (myKeyWatch == 2)
 		                    {
-			                    float force = float.Parse(splitty[20], CultureInfo.InvariantCulture);
+			                    float force = float.Parse(vehData[20], CultureInfo.InvariantCulture);
 			                    float x = 0; //avoid lateral motion
 			                    float y = force;
 			                    float z = 0; //avoid vertical motion

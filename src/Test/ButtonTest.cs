@@ -8,7 +8,7 @@ namespace Test
     {
 
 
-        private bool bOn;//Ligaï¿½ï¿½o de NADA
+        private bool bOn;//Ligação de NADA
         public string keyValue; //"NADA";
         public string lineValue;//"no";
         public string line;//"";
@@ -47,8 +47,8 @@ namespace Test
         }
         public string ReadSettings(string key, int keyT, String which1, string iniFilePath)
         {
-            // Functiona Duty: Comandar Todos do Ficheiro de Configuraï¿½ï¿½o
-            // Argumentos Portas: Chave; Valor da Chave; Valor 2 ; Localizaï¿½ï¿½o do Ficheiro; ???
+            // Functiona Duty: Comandar Todos do Ficheiro de Configuração
+            // Argumentos Portas: Chave; Valor da Chave; Valor 2 ; Localização do Ficheiro; ???
             lineValue = "no";
             using (FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
 

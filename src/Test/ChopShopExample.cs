@@ -9,17 +9,17 @@ namespace Test
 {
     class ChopShopExample : Script
     {
-        #region Intâ?¬Å¸s
+        #region Ints
         public int door = 0;
-        #region Braces
+        #region Bools
         private bool bOpen = false;//true,false;
         public bool brakePressed = false;//true,false;
         public bool brkHelp = false;// true, false; 
         #endregion
         #region String lines
-        private string vehLine;//chamar linha do veï¿½culo;
+        private string vehLine;//chamar linha do veículo;
         public string keyValue;//"Abrit a porta desejada";
-        public string lineValue;//"Nï¿½o funcionar mais todas as portas";
+        public string lineValue;//"Não funcionar mais todas as portas";
         public string line;//Janela ru;
 
         public float keepRais;
@@ -44,8 +44,8 @@ namespace Test
         {
         if (Player.Character.isInVehicle()) { // Act if player is in vehicle
             var playerCar = Player.Character.CurrentVehicle; // Get players current vehicle and make it accessible
-            vehLine =  ReadSettings(playerCar.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veï¿½culo
-                    if (vehLine != "NADA") { // Veï¿½culo make to'r parte of list of doors will open, if not press can't do nothing
+            vehLine =  ReadSettings(playerCar.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veículo
+                    if (vehLine != "NADA") { // Veículo make to'r parte of list of doors will open, if not press can't do nothing
                         string[] vehicleDoor = vehLine.Split(','); // Create array divided by , Every , a new part of array
                         if (GTA.Game.isGameKeyPressed(GameKey.MoveBackward)) { // if brake key is pressed set Braking TRUE
                             itBreaks = true;
@@ -68,9 +68,9 @@ namespace Test
             if (Player.Character.isInVehicle())
             { // Act if player is in vehicle
                 var playerCar = Player.Character.CurrentVehicle; // Get players current vehicle and make it accessible
-                vehLine = ReadSettings(playerCar.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veï¿½culo
+                vehLine = ReadSettings(playerCar.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veículo
                 if (vehLine != "NADA")
-                { // Veï¿½culo make to'r parte of list of doors will open, if not press can't do nothing
+                { // Veículo make to'r parte of list of doors will open, if not press can't do nothing
                     string[] vehicleDoor = vehLine.Split(','); // Create array divided by , Every , a new part of array
 
                     // Handle brake release
@@ -97,9 +97,9 @@ namespace Test
                     {
                         // Act if player is in vehicle
                         var playerCar = Player.Character.CurrentVehicle; // Get players current vehicle and make it accessible
-                        vehLine = ReadSettings(playerCar.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veï¿½culo
+                        vehLine = ReadSettings(playerCar.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veículo
                         state = vehLine;
-                        if (vehLine != "NADA") // Veï¿½culo make to'r parte of list of doors will open, if not press can't do nothing
+                        if (vehLine != "NADA") // Veículo make to'r parte of list of doors will open, if not press can't do nothing
                         {
                             string[] vehicleDoor = vehLine.Split(','); // Create array divided by , Every , a new part of array
                             if (vehicleDoor[9] == "1") // only if we return the door after close
@@ -116,9 +116,9 @@ namespace Test
                     {
                         // Act if player is in vehicle
                         var playerCar = Player.Character.CurrentVehicle; // Get players current vehicle and make it accessible
-                        vehLine = ReadSettings(playerCar.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veï¿½culo
+                        vehLine = ReadSettings(playerCar.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veículo
                         state = vehLine;
-                        if (vehLine != "NADA") // Veï¿½culo make to'r parte of list of doors will open, if not press can't do nothing
+                        if (vehLine != "NADA") // Veículo make to'r parte of list of doors will open, if not press can't do nothing
                         {
                             string[] vehicleDoor = vehLine.Split(','); // Create array divided by , Every , a new part of array
                             if (vehicleDoor[9] == "1") // only if we return the door after close
@@ -147,8 +147,8 @@ namespace Test
             {
                 // Act if player is in vehicle
                 var playerCar = Player.Character.CurrentVehicle; // Get players current vehicle and make it accessible
-                vehLine = ReadSettings(playerCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veï¿½culo
-                if (vehLine != "NADA") // Veï¿½culo make to'r parte of list of doors will open, if not press can't do nothing
+                vehLine = ReadSettings(playerCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veículo
+                if (vehLine != "NADA") // Veículo make to'r parte of list of doors will open, if not press can't do nothing
                 {
                     string[] vehicleDoor = vehLine.Split(','); // Create array divided by , Every , a new part of array
                     if (vehicleDoor[6] == "1") // If we can open door directly without any servifce , open door !
@@ -251,8 +251,8 @@ namespace Test
                 if (Player.Character.isInVehicle()) // Act if player is in vehicle
                 {
                     var playerCar = Player.Character.CurrentVehicle; // Get players current vehicle and make it accessible
-                    vehLine = ReadSettings(playerCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veï¿½culo
-                    if (vehLine != "NADA") // Veï¿½culo make to'r parte of list of doors will open, if not press can't do nothing
+                    vehLine = ReadSettings(playerCar.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini"); // Get Ini Data for this Spec Veículo
+                    if (vehLine != "NADA") // Veículo make to'r parte of list of doors will open, if not press can't do nothing
                     {
                         string[] vehicleDoor = vehLine.Split(','); // Create array divided by , Every , a new part of array
                         int intAbrir = Convert.ToInt32(vehicleDoor[1]); // convert the string to int door number
@@ -456,8 +456,8 @@ namespace Test
 
         private string ReadSettings(string key, int keyT, String which1, string iniFilePath)
         {
-            // Functiona Duty: Comandar Todos do Ficheiro de Configuraï¿½ï¿½o
-            // Argumentos Portas: Chave; Valor da Chave; Valor 2 ; Localizaï¿½ï¿½o do Ficheiro; ???
+            // Functiona Duty: Comandar Todos do Ficheiro de Configuração
+            // Argumentos Portas: Chave; Valor da Chave; Valor 2 ; Localização do Ficheiro; ???
             lineValue = "no";
             keyValue = "NADA";
             using (FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))

@@ -398,7 +398,7 @@ namespace EPM_v1_5
             if (Player.Character.isInVehicle())
             {
                 Vehicle playerVeh = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(playerVeh.Model.Hash.ToString(), 10, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(playerVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] paramSplit = vehLine.Split(',');

@@ -403,7 +403,7 @@ namespace EPM_v1_5
             if (Player.Character.isGettingIntoAVehicle)
             {
                 Vehicle v = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(v.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
 
@@ -423,7 +423,7 @@ namespace EPM_v1_5
             if (Player.Character.isInVehicle())
             {
                 Vehicle v = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(v.Model.Hash.ToString(), doorNumb, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(v.Model.Hash.ToString(), 1, doorNumb.ToString(), "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
 
@@ -452,7 +452,7 @@ namespace EPM_v1_5
             if (Player.Character.isInVehicle())
             {
                 Vehicle v = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(v.Model.Hash.ToString(), 10, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(v.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     String[] keySplit = vehLine.Split(',');

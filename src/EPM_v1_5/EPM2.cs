@@ -397,7 +397,7 @@ namespace EPM_v1_5
             if (Player.Character.isInVehicle())
             {
                 GTA.Vehicle v = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(v.Model.Hash.ToString(), 10, doorNumb.ToString(), @"./scripts/moveDoors.ini");
+                vehLine = ReadSettings(v.Model.Hash.ToString(), 10, "1", @"./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] values = this.vehLine.Split(',');                  

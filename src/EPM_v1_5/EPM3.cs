@@ -375,7 +375,7 @@ namespace EPM_v1_5
             if (Player.Character.isInVehicle())
             {
                 Vehicle veh = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] Data = vehLine.Split(',');

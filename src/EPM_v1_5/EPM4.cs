@@ -480,7 +480,7 @@ namespace EPM_v1_5
 			{
 				var veh = GTA.Game.Player.Character.CurrentVehicle;
 				
-				vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, doorNumb.ToString(), "./scripts/moveDoors.ini");
+				vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
 				if (vehLine != "NADA")
 				{
 					string[] words = vehLine.Split(','); 

@@ -432,7 +432,7 @@ namespace EPM_v1_5
             if (Player.Character.isInVehicle())
             {
                 Vehicle car = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(car.Model.Hash.ToString(), 10, (doorNumb).ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(car.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                 if (vehLine != "NADA")
                 {
                     string[] allLines = vehLine.Split(',');

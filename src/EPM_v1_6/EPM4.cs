@@ -416,7 +416,7 @@ namespace EPM_v1_6
             if (Player.Character.isInVehicle())
             {
                 var veh = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, doorNumb.ToString(), "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -492,7 +492,7 @@ namespace EPM_v1_6
             if (Player.Character.isInVehicle())
             {
                 var veh = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -518,7 +518,7 @@ namespace EPM_v1_6
             if (Player.Character.isInVehicle())
             {
                 var veh = Player.Character.CurrentVehicle;
-                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
+                vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
                 if (vehLine != @"NADA")
                 {
                     string[] vehCodes = vehLine.Split(',');
@@ -551,7 +551,7 @@ namespace EPM_v1_6
                     if (Player.Character.isInVehicle())
                     {
                         var veh = Player.Character.CurrentVehicle;
-                        vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
+                        vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
 
                         string state = vehLine;
                         if (vehLine != @"NADA")
@@ -574,7 +574,7 @@ namespace EPM_v1_6
                     if (Player.Character.isInVehicle())
                     {
                         var veh = Player.Character.CurrentVehicle;
-                        vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, @"1", "./scripts/moveDoors.ini");
+                        vehLine = ReadSettings(veh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
 
                         string state = vehLine;
                         if (vehLine != @"NADA")

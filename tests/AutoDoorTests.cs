@@ -14,7 +14,7 @@ namespace MoveDoors.Tests
             "EPM_v1_6.EPM4",
         };
 
-        // J1: the door opens to col 13 at speed >= col 2 and closes at speed <= col 3.
+        // The door opens to col 13 at speed >= col 2 and closes at speed <= col 3.
         [Theory, MemberData(nameof(AutoScripts))]
         public void DoorOpensBySpeedAndClosesAgain(string name)
         {
@@ -32,7 +32,7 @@ namespace MoveDoors.Tests
             Assert.Equal(0f, Angle(door));
         }
 
-        // J2: with a game key held at speed, the door opens fully and the car is pushed by col 20
+        // With a game key held at speed, the door opens fully and the car is pushed by col 20
         // (ChopShopExample6 has no push); released, the door goes back.
         [Theory]
         [InlineData("Test.ChopShopExample", GameKey.MoveBackward, true)]

@@ -7,7 +7,7 @@ namespace MoveDoors.Tests
 {
     public class KeyTests : Host
     {
-        // J3: the mode keys switch to manual (auto by speed stops) and back to auto; ChopShop* toggle with NumPad0 and show
+        // The mode keys switch to manual (auto by speed stops) and back to auto; ChopShop* toggle with NumPad0 and show
         // the state line, Test.EPM* have NumPad0 / NumPad2, the later versions the keys 2 and 3 of moveDoors.conf.
         [Theory]
         [InlineData("Test.ChopShopExample", Keys.NumPad0, Keys.NumPad0, "State: False", "State: True")]
@@ -56,7 +56,7 @@ namespace MoveDoors.Tests
             Assert.Contains("EPM: AUTO", Screen());
         }
 
-        // J4: the info key shows the model hash, or with col 9 = 1 the speed, the state and the main line.
+        // The info key shows the model hash, or with col 9 = 1 the speed, the state and the main line.
         [Theory]
         [InlineData("Test.ChopShopExample", Keys.NumPad8)]
         [InlineData("Test.ChopShopExample1", Keys.NumPad8)]
@@ -93,7 +93,7 @@ namespace MoveDoors.Tests
             Assert.Contains("| INI Line: " + Hash + ", " + door + ", ", text);
         }
 
-        // J5: in manual mode the col 4 key opens the door and the col 5 key closes it.
+        // In manual mode the col 4 key opens the door and the col 5 key closes it.
         [Theory, MemberData(nameof(AutoDoorTests.AutoScripts), MemberType = typeof(AutoDoorTests))]
         public void DoorKeysOpenAndCloseInManualMode(string name)
         {

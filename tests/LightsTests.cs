@@ -4,7 +4,7 @@ namespace MoveDoors.Tests
 {
     public class LightsTests : Host
     {
-        // J6: with col 16 = 1 on the main line, its door opens when the headlights go on and closes when they go off.
+        // With col 16 = 1 on the main line, its door opens when the headlights go on and closes when they go off.
         [Theory]
         [InlineData("Test.EPM0")]
         [InlineData("Test.EPM1")]

@@ -14,7 +14,7 @@ namespace MoveDoors.Tests
             "EPM_v1_5.EPM0", "EPM_v1_5.EPM1", "EPM_v1_5.EPM2", "EPM_v1_5.EPM3", "EPM_v1_5.EPM4", "EPM_v1_5.EPM5", "EPM_v1_6.EPM4",
         };
 
-        // J7: mode 1 with col 25 = 3: the col 4 key sweeps the door open and shut; released, it goes back to col 24.
+        // Mode 1 with col 25 = 3: the col 4 key sweeps the door open and shut; released, it goes back to col 24.
         [Theory, MemberData(nameof(PlaneScripts))]
         public void TriggerKeySweepsTheDoor(string name)
         {
@@ -28,7 +28,7 @@ namespace MoveDoors.Tests
             Assert.Equal(0.3f, Angle(door));
         }
 
-        // J8: mode 2: while col 4 is held the door opens, while col 5 is held it closes; released, it goes back to col 24.
+        // Mode 2: while col 4 is held the door opens, while col 5 is held it closes; released, it goes back to col 24.
         [Theory, MemberData(nameof(PlaneScripts))]
         public void ElevatorFollowsTheKeys(string name)
         {
@@ -50,7 +50,7 @@ namespace MoveDoors.Tests
             Assert.Equal(0.3f, Angle(door));
         }
 
-        // J9: mode 3: every tick the door sweeps up to col 25.
+        // Mode 3: every tick the door sweeps up to col 25.
         [Theory, MemberData(nameof(PlaneScripts))]
         public void PropellerSweepsEachTick(string name)
         {
@@ -65,7 +65,7 @@ namespace MoveDoors.Tests
             Assert.True(Task.Run(script.DoTick).Wait(10000));
         }
 
-        // J10: with col 22 = 1, door col 2 takes door col 1's angle, in the car and while getting in; each script
+        // With col 22 = 1, door col 2 takes door col 1's angle, in the car and while getting in; each script
         // finds the line of its own door (col 1).
         [Theory]
         [InlineData("EPM_v1_5.EPM0", "0 2:3 22:1", 0, 3)]
@@ -88,7 +88,7 @@ namespace MoveDoors.Tests
             Assert.Equal(0.4f, Angle(follower));
         }
 
-        // J11: EPM_v1_6.EPM4 presses an open door down with col 24 at speed >= 2.
+        // EPM_v1_6.EPM4 presses an open door down with col 24 at speed >= 2.
         [Fact]
         public void OpenDoorGivesDownforce()
         {
@@ -102,7 +102,7 @@ namespace MoveDoors.Tests
             Assert.Contains("force (0, 0, 9)", Screen());
         }
 
-        // J12: with col 25 = 1 the helper lights the hazards, makes the car collision proof and, while col 4 / col 5
+        // With col 25 = 1 the helper lights the hazards, makes the car collision proof and, while col 4 / col 5
         // is held, pushes it by -/+ col 20.
         [Theory]
         [InlineData("EPM_v1_5.EPMhelper")]
@@ -126,7 +126,7 @@ namespace MoveDoors.Tests
             Assert.Contains("force (1, 0, 0) at (0, 50, 0)", Screen());
         }
 
-        // J13: a main line with col 9 = 2 is a closed cab: EPM_v1_6.EPMhelper suppresses the car model.
+        // A main line with col 9 = 2 is a closed cab: EPM_v1_6.EPMhelper suppresses the car model.
         [Fact]
         public void ClosedCabCallsTheNatives()
         {
@@ -139,7 +139,7 @@ namespace MoveDoors.Tests
             Assert.Contains("native SET_CAM_INHERIT_ROLL_VEHICLE(1, 1)", text);
         }
 
-        // J14: a propeller line of door 4 makes EPMSound write temp.wav with prop.wav's sample rate + speed x 100.
+        // A propeller line of door 4 makes EPMSound write temp.wav with prop.wav's sample rate + speed x 100.
         [Fact]
         public void PropellerSoundFollowsTheSpeed()
         {

@@ -146,7 +146,7 @@ namespace EPM_v1_5
 
                             if (e.Key.ToString() == values[4])
                             {
-                                float openAngle = float.Parse(values[24], CultureInfo.InvariantCulture);
+                                float closeAngle = float.Parse(values[24], CultureInfo.InvariantCulture);
 
                                 if (values[12] == "1")
                                 {
@@ -154,8 +154,8 @@ namespace EPM_v1_5
                                     while (v.Door((VehicleDoor)door).Angle > float.Parse(values[24], CultureInfo.InvariantCulture))
                                     {
                                         Wait(20);
-                                        v.Door((VehicleDoor)door).Angle = openAngle;
-                                        openAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
+                                        v.Door((VehicleDoor)door).Angle = closeAngle;
+                                        closeAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
                                         if (timer >= 250)
                                         {
                                             v.Door((VehicleDoor)door).Angle = float.Parse(values[24], CultureInfo.InvariantCulture);
@@ -289,12 +289,12 @@ namespace EPM_v1_5
                             }
                             if (myKeyWatch == 2)
                             {
-                                float openAngle = v.Door((VehicleDoor)door).Angle;
+                                float closeAngle = v.Door((VehicleDoor)door).Angle;
                                 float timer = 0;
                                 while (v.Door((VehicleDoor)door).Angle <= 300)
                                 {
                                     Wait(20);
-                                    openAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
+                                    closeAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
                                     if (!v.Door((VehicleDoor)door).isOpen)
                                     {
                                         v.Door((VehicleDoor)door).Close();
@@ -305,7 +305,7 @@ namespace EPM_v1_5
                                         v.Door((VehicleDoor)door).Close();
                                         break;
                                     }
-                                    v.Door((VehicleDoor)door).Angle = openAngle;
+                                    v.Door((VehicleDoor)door).Angle = closeAngle;
                                     timer++;
                                 }
                             }
@@ -675,14 +675,14 @@ namespace EPM_v1_5
 
                                     if (values[12] == "1")
                                     {
-                                        float openAngle = v.Door((VehicleDoor)door).Angle;
+                                        float closeAngle = v.Door((VehicleDoor)door).Angle;
                                         float timer = 0;
                                         while (timer <= 150)
                                         {
                                             Wait(20);
-                                            v.Door((VehicleDoor)door).Angle = openAngle;
+                                            v.Door((VehicleDoor)door).Angle = closeAngle;
 
-                                            openAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
+                                            closeAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
                                             if (v.Door((VehicleDoor)door).Angle <= float.Parse(values[11], CultureInfo.InvariantCulture))
                                             {
                                                 v.Door((VehicleDoor)door).Close();
@@ -816,13 +816,13 @@ namespace EPM_v1_5
                                     {
                                         if (brkHelp)
                                         {
-                                            float closAngle = v.Door((VehicleDoor)door).Angle;
+                                            float closeAngle = v.Door((VehicleDoor)door).Angle;
                                             float timer2 = 0;
                                             while (v.Door((VehicleDoor)door).Angle > 0)
                                             {
                                                 Wait(20);
-                                                v.Door((VehicleDoor)door).Angle = closAngle;
-                                                closAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                v.Door((VehicleDoor)door).Angle = closeAngle;
+                                                closeAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
 
                                                 if (!v.Door((VehicleDoor)door).isOpen)
                                                 {
@@ -853,13 +853,13 @@ namespace EPM_v1_5
                             {
                                 if ((values[8] == "1" || values[8] == "2"))
                                 {
-                                    float closAngle = v.Door((VehicleDoor)door).Angle;
+                                    float closeAngle = v.Door((VehicleDoor)door).Angle;
                                     float timer = 0;
                                     while (v.Door((VehicleDoor)door).Angle > 0)
                                     {
                                         Wait(20);
-                                        v.Door((VehicleDoor)door).Angle = closAngle;
-                                        closAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                        v.Door((VehicleDoor)door).Angle = closeAngle;
+                                        closeAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (v.Door((VehicleDoor)door).Angle <= 0.001)
                                         {
                                             v.Door((VehicleDoor)door).Close();
@@ -884,14 +884,14 @@ namespace EPM_v1_5
                             {
                                 if ((values[8] == "0" || values[8] == "2") && (values[12] == "1"))
                                 {
-                                    float openAngle = v.Door((VehicleDoor)door).Angle;
+                                    float closeAngle = v.Door((VehicleDoor)door).Angle;
                                     float timer = 0;
                                     while (timer <= 350)
                                     {
                                         Wait(20);
-                                        v.Door((VehicleDoor)door).Angle = openAngle;
+                                        v.Door((VehicleDoor)door).Angle = closeAngle;
 
-                                        openAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
+                                        closeAngle -= float.Parse(values[11], CultureInfo.InvariantCulture);
                                         if (v.Door((VehicleDoor)door).Angle <= float.Parse(values[11], CultureInfo.InvariantCulture))
                                         {
                                             v.Door((VehicleDoor)door).Close();

@@ -156,14 +156,14 @@ namespace Test
                             if (e.Key.ToString() == iniLine[4] | iniLine[14] == "1" & e.Key.ToString() == iniLine[5])
                             {
                                 int doorID = Convert.ToInt32(iniLine[1]);
-                                float moveSpeed = float.Parse(iniLine[11], CultureInfo.InvariantCulture);
+                                float openAngle = float.Parse(iniLine[11], CultureInfo.InvariantCulture);
                                 if (iniLine[12] == "1")
                                 {
                                     for (float i = 0; !myCar.Door((VehicleDoor)doorID).isFullyOpen; i++)
                                     {
                                         Wait(20);
-                                        myCar.Door((VehicleDoor)doorID).Angle = moveSpeed;
-                                        moveSpeed += float.Parse(iniLine[11], CultureInfo.InvariantCulture);
+                                        myCar.Door((VehicleDoor)doorID).Angle = openAngle;
+                                        openAngle += float.Parse(iniLine[11], CultureInfo.InvariantCulture);
                                         if (myCar.Door((VehicleDoor)doorID).isFullyOpen) { myCar.Door((VehicleDoor)doorID).Open(); if (iniLine[14] == "1") { bOpen = true; } break; }
                                         else
                                         {
@@ -180,8 +180,8 @@ namespace Test
                             if (e.Key.ToString() == iniLine[5] | bOpen)
                             {
                                 door = Convert.ToInt32(iniLine[1]);
-                                float oldSpeed = float.Parse(iniLine[2], CultureInfo.InvariantCulture);
-                                if (myCar.Speed <= oldSpeed | iniLine[14] == "1")
+                                float closeSpeed = float.Parse(iniLine[2], CultureInfo.InvariantCulture);
+                                if (myCar.Speed <= closeSpeed | iniLine[14] == "1")
                                 {
                                     if (iniLine[14] == "1")
                                     {
@@ -225,11 +225,11 @@ namespace Test
                     {
                         string[] iniLine = vehLine.Split(',');
                         int door = Convert.ToInt32(iniLine[1]);
-                        float moveSpeed = float.Parse(iniLine[2], CultureInfo.InvariantCulture);
+                        float openSpeed = float.Parse(iniLine[2], CultureInfo.InvariantCulture);
                         float speedClose = float.Parse(iniLine[3], CultureInfo.InvariantCulture);
                         if (iniLine[7] == "1")
                         {
-                            if (myCar.Speed >= moveSpeed)
+                            if (myCar.Speed >= openSpeed)
                             {
                                 if (float.Parse(iniLine[13], CultureInfo.InvariantCulture) <= 0.0001)
                                 {
@@ -339,12 +339,12 @@ namespace Test
                             {
                                 if (iniLine[12] == "1")
                                 {
-                                    float doorHandle = myCar.Door((VehicleDoor)door).Angle;
+                                    float closeAngle = myCar.Door((VehicleDoor)door).Angle;
                                     for (float i = 0; i <= 150; i++)
                                     {
                                         Wait(20);
-                                        myCar.Door((VehicleDoor)door).Angle = doorHandle;
-                                        doorHandle -= float.Parse(iniLine[11], CultureInfo.InvariantCulture);
+                                        myCar.Door((VehicleDoor)door).Angle = closeAngle;
+                                        closeAngle -= float.Parse(iniLine[11], CultureInfo.InvariantCulture);
                                         if (myCar.Door((VehicleDoor)door).Angle <= float.Parse(iniLine[11], CultureInfo.InvariantCulture))
                                         {
                                             float doorAngle = myCar.Door((VehicleDoor)door).Angle;

@@ -154,10 +154,10 @@ namespace Test {
                     if (Player.Character.isInVehicle()) {
                         Vehicle playerVeh = Player.Character.CurrentVehicle;
                         this.vehLine = ReadSettings(playerVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-                        string curTest = this.vehLine;
+                        string state = this.vehLine;
                         if (this.vehLine != "NADA") {
                             string[] handling = this.vehLine.Split(',');
-                            if (handling[9] == "1") { curTest = bOn.ToString(); GTA.Game.DisplayText("Speed: "+playerVeh.Speed+" State: "+curTest+" | INI Line: "+this.vehLine.Replace(",", ", ")); }
+                            if (handling[9] == "1") { state = bOn.ToString(); GTA.Game.DisplayText("Speed: "+playerVeh.Speed+" State: "+state+" | INI Line: "+this.vehLine.Replace(",", ", ")); }
                         }
                     }
                     break;
@@ -169,10 +169,10 @@ namespace Test {
                    if (Player.Character.isInVehicle()) {
                         Vehicle playerVeh = Player.Character.CurrentVehicle;
                         this.vehLine = ReadSettings(playerVeh.Model.Hash.ToString(), 10, "1", "./scripts/moveDoors.ini");
-                        string curTest = this.vehLine;
+                        string state = this.vehLine;
                         if (this.vehLine != "NADA") {
                             string[] handling = this.vehLine.Split(',');
-                            if (handling[9] == "1") { curTest = bOn.ToString(); GTA.Game.DisplayText("Speed: "+playerVeh.Speed+" State: "+curTest+" | INI Line: "+this.vehLine.Replace(",", ", ")+" | "); }else{
+                            if (handling[9] == "1") { state = bOn.ToString(); GTA.Game.DisplayText("Speed: "+playerVeh.Speed+" State: "+state+" | INI Line: "+this.vehLine.Replace(",", ", ")+" | "); }else{
                             GTA.Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString(), 15000);} } else { GTA.Game.DisplayText(Player.Character.CurrentVehicle.Model.Hash.ToString(), 15000); }
                     }
                     break;
@@ -345,11 +345,11 @@ namespace Test {
 
                                 if (this.itBreaks & (handling[8] == "1" | handling[8] == "2")) {
 
-                                    float doorAngle1 = playerVeh.Door((VehicleDoor)door).Angle;
+                                    float brakeAngle = playerVeh.Door((VehicleDoor)door).Angle;
                         	        for (float i = 0; playerVeh.Door((VehicleDoor)door).Angle <= 359f; i += 1) {
                         	        Wait(20);
-       							    playerVeh.Door((VehicleDoor)door).Angle = doorAngle1;
-       							    doorAngle1 = doorAngle1+(float.Parse(brakeSpeed, CultureInfo.InvariantCulture));
+       							    playerVeh.Door((VehicleDoor)door).Angle = brakeAngle;
+       							    brakeAngle = brakeAngle+(float.Parse(brakeSpeed, CultureInfo.InvariantCulture));
                                     if (playerVeh.Door((VehicleDoor)door).isFullyOpen)
        							    {
        								    // opening OK
@@ -375,11 +375,11 @@ namespace Test {
                                     if (brkHelp) {
 
                                     // then close window partially
-                                    float doorAngle1 = playerVeh.Door((VehicleDoor)door).Angle;
+                                    float closeAngle = playerVeh.Door((VehicleDoor)door).Angle;
                         	        for (float i = 0; playerVeh.Door((VehicleDoor)door).Angle > 0f; i += 1) {
                         	        Wait(20);
-       							    playerVeh.Door((VehicleDoor)door).Angle = doorAngle1;
-       							    doorAngle1 = doorAngle1-(float.Parse(brakeSpeed, CultureInfo.InvariantCulture));
+       							    playerVeh.Door((VehicleDoor)door).Angle = closeAngle;
+       							    closeAngle = closeAngle-(float.Parse(brakeSpeed, CultureInfo.InvariantCulture));
                                     if (playerVeh.Door((VehicleDoor)door).isOpen == false)
        							    {
        								    // closeing was ok
@@ -405,11 +405,11 @@ namespace Test {
                         } else {
                             // JUST CLOSE WINDOW IF SPEED IS SLOW
                             if (handling[8] == "1" | handling[8] == "2") {
-                                float doorAngle2 = playerVeh.Door((VehicleDoor)door).Angle;
+                                float closeAngle = playerVeh.Door((VehicleDoor)door).Angle;
                         	    for (float i = 0; playerVeh.Door((VehicleDoor)door).Angle > 0f; i += 1) {
                         	    Wait(20);
-       							playerVeh.Door((VehicleDoor)door).Angle = doorAngle2;
-       							doorAngle2 = doorAngle2-(float.Parse(brakeSpeed, CultureInfo.InvariantCulture));
+       							playerVeh.Door((VehicleDoor)door).Angle = closeAngle;
+       							closeAngle = closeAngle-(float.Parse(brakeSpeed, CultureInfo.InvariantCulture));
                                 if (playerVeh.Door((VehicleDoor)door).Angle <= 0.001)
        							{
        								// closeing was ok
@@ -433,11 +433,11 @@ namespace Test {
                         if (playerVeh.Speed <= closeSpeed) {
                             
                             if ((handling[8] == "0" || handling[8] == "2") && handling[12] == "1") { // MUTLI $ TWO BUTTONS
-                                float doorAngle3 = playerVeh.Door((VehicleDoor)door).Angle;
+                                float closeAngle = playerVeh.Door((VehicleDoor)door).Angle;
                                 for (float i = 0; i <= 350; i += 1) {
                                 Wait(20);
-                     		    playerVeh.Door((VehicleDoor)door).Angle = doorAngle3;
-                     		    doorAngle3 = doorAngle3-(float.Parse(handling[11], CultureInfo.InvariantCulture));
+                     		    playerVeh.Door((VehicleDoor)door).Angle = closeAngle;
+                     		    closeAngle = closeAngle-(float.Parse(handling[11], CultureInfo.InvariantCulture));
                                 if (playerVeh.Door((VehicleDoor)door).Angle <= float.Parse(handling[11], CultureInfo.InvariantCulture))
                      			{
                      				// closed

@@ -93,13 +93,13 @@ namespace Test
                                 Game.DisplayText("LICHT: AUS "); //DEBUG
                             }
                             int door = Convert.ToInt32(completeEntry[1]);
-                            float tempXStep = v.Door((VehicleDoor)door).Angle;
+                            float closeAngle = v.Door((VehicleDoor)door).Angle;
                             float debugCounterMax = 0;
                             while (v.Door((VehicleDoor)door).Angle > 0)
                             {
                                 Wait(20);
-                                v.Door((VehicleDoor)door).Angle = tempXStep;
-                                tempXStep -= float.Parse(completeEntry[17], CultureInfo.InvariantCulture);
+                                v.Door((VehicleDoor)door).Angle = closeAngle;
+                                closeAngle -= float.Parse(completeEntry[17], CultureInfo.InvariantCulture);
                                 if (!v.Door((VehicleDoor)door).isOpen)
                                 {
                                     v.Door((VehicleDoor)door).Close();
@@ -464,13 +464,13 @@ namespace Test
                                     brkHelp = false;                         
                                     if (itBreaks && (completeEntry[8] == "1" || completeEntry[8] == "2"))                  // Schliessen der Türen beim loslassen der "s" Taste.
                                     {
-                                        float tempLeaveSpeed = v.Door((VehicleDoor)door).Angle;
+                                        float brakeAngle = v.Door((VehicleDoor)door).Angle;
                                         float debugCounterMax2 = 0;
                                         while (v.Door((VehicleDoor)door).Angle <= 359)
                                         {
                                             Wait(20);
-                                            v.Door((VehicleDoor)door).Angle = tempLeaveSpeed;                                 //bremsen (in 1. Modus) = Alte Geschwindigkeit - die angegebene in der ini.
-                                            tempLeaveSpeed += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);                                      // funktionierender Brakestep...
+                                            v.Door((VehicleDoor)door).Angle = brakeAngle;                                 //bremsen (in 1. Modus) = Alte Geschwindigkeit - die angegebene in der ini.
+                                            brakeAngle += float.Parse(brakeSpeed, CultureInfo.InvariantCulture);                                      // funktionierender Brakestep...
                                             if (v.Door((VehicleDoor)door).isFullyOpen)
                                             {
                                                 break;
@@ -492,13 +492,13 @@ namespace Test
                                     {
                                         if (brkHelp == true)
                                         {
-                                            float tempLeaveSpeed = v.Door((VehicleDoor)door).Angle;
+                                            float closeAngle = v.Door((VehicleDoor)door).Angle;
                                             float debugCounterMax2 = 0;
                                             while (v.Door((VehicleDoor)door).Angle > 0)
                                             {
                                                 Wait(20);
-                                                v.Door((VehicleDoor)door).Angle = tempLeaveSpeed;                                 //bremsen (in 1. Modus) = Alte Geschwindigkeit - die angegebene in der ini.
-                                                tempLeaveSpeed -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);                                      // funktionierender Brakestep...
+                                                v.Door((VehicleDoor)door).Angle = closeAngle;                                 //bremsen (in 1. Modus) = Alte Geschwindigkeit - die angegebene in der ini.
+                                                closeAngle -= float.Parse(brakeSpeed, CultureInfo.InvariantCulture);                                      // funktionierender Brakestep...
                                                 if (!v.Door((VehicleDoor)door).isOpen)
                                                 {
                                                     break;

@@ -52,18 +52,18 @@ namespace Test
                             if (vehLines[9] == "1") { Game.DisplayText("LICHT: AN "); }
                         int door = Convert.ToInt32(vehLines[1]);
 
-                        float oldWinkl = vehicle.Door((VehicleDoor)door).Angle;
+                        float doorAngle = vehicle.Door((VehicleDoor)door).Angle;
                         var lightsAngle = vehLines[18];
-                            if (oldWinkl < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
+                            if (doorAngle < float.Parse(lightsAngle, CultureInfo.InvariantCulture))
                             {
                                 for (float i = 0; i <= 360; i++)
                                 {
                                     Wait(20);
-                                    keepRais = oldWinkl;
+                                    keepRais = doorAngle;
 
-                                    vehicle.Door((VehicleDoor)door).Angle = oldWinkl;
+                                    vehicle.Door((VehicleDoor)door).Angle = doorAngle;
 
-                                    oldWinkl = oldWinkl + float.Parse(vehLines[17], CultureInfo.InvariantCulture);
+                                    doorAngle = doorAngle + float.Parse(vehLines[17], CultureInfo.InvariantCulture);
                                     
 
                                     if (vehicle.Door((VehicleDoor)door).Angle >= float.Parse(lightsAngle, CultureInfo.InvariantCulture))
@@ -71,7 +71,7 @@ namespace Test
                                         vehicle.Door((VehicleDoor)door).Open();
                                         break;
                                     }
-                                    else if (oldWinkl >= 250)
+                                    else if (doorAngle >= 250)
                                     {
                                         vehicle.Door((VehicleDoor)door).Open();
                                         break;
@@ -237,7 +237,7 @@ namespace Test
                             if (e.Key.ToString() == vehLines[4] | (vehLines[14] == "1" & e.Key.ToString() == vehLines[5]))
                             {
                                 int door = Convert.ToInt32(vehLines[1]);
-                                float winkleins = float.Parse(vehLines[11], CultureInfo.InvariantCulture);
+                                float openAngle = float.Parse(vehLines[11], CultureInfo.InvariantCulture);
                                 if (vehLines[12] == "1")
                                 {
 
@@ -245,8 +245,8 @@ namespace Test
                                 {
                                     Wait(20);
 
-                                    vehicle.Door((VehicleDoor)door).Angle = winkleins;
-                                    winkleins = winkleins + float.Parse(vehLines[11], CultureInfo.InvariantCulture);
+                                    vehicle.Door((VehicleDoor)door).Angle = openAngle;
+                                    openAngle = openAngle + float.Parse(vehLines[11], CultureInfo.InvariantCulture);
                                         if (vehicle.Door((VehicleDoor)door).isFullyOpen)
                                     {
                                         vehicle.Door((VehicleDoor)door).Open();
@@ -285,13 +285,13 @@ namespace Test
 
                                     if (vehLines[12] == "1")
                                     {
-                                        float oldWinkl = vehicle.Door((VehicleDoor)door).Angle;
+                                        float closeAngle = vehicle.Door((VehicleDoor)door).Angle;
                                         for (float i = 0; i <= 150; i++)
                                         {
                                             Wait(20);
 
-                                            vehicle.Door((VehicleDoor)door).Angle = oldWinkl;
-                                            oldWinkl = oldWinkl - float.Parse(vehLines[11], CultureInfo.InvariantCulture);
+                                            vehicle.Door((VehicleDoor)door).Angle = closeAngle;
+                                            closeAngle = closeAngle - float.Parse(vehLines[11], CultureInfo.InvariantCulture);
                                             if (vehicle.Door((VehicleDoor)door).Angle <= float.Parse(vehLines[11], CultureInfo.InvariantCulture))
                                             {
                                                 vehicle.Door((VehicleDoor)door).Close();
@@ -335,16 +335,16 @@ namespace Test
                             {
                                 if (float.Parse(vehLines[13], CultureInfo.InvariantCulture) <= .0001) { oeffnWinkl = 200.ToString(); } else { oeffnWinkl = vehLines[13]; }
                                 if (float.Parse(vehLines[21], CultureInfo.InvariantCulture) <= .0001) { brakeSpeed = 200.ToString(); } else { brakeSpeed = vehLines[21]; }
-                                float winkleins = vehicle.Door((VehicleDoor)door).Angle;
+                                float doorAngle = vehicle.Door((VehicleDoor)door).Angle;
                                 if (vehLines[12] == "1")
                                 {
                                    
                                     for (float i = 0; vehicle.Door((VehicleDoor)door).Angle <= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture); i++)
                                 {
                                     Wait(20);
-                                    keepRais = winkleins;
-                                    vehicle.Door((VehicleDoor)door).Angle = winkleins;
-                                    winkleins = winkleins + float.Parse(vehLines[11], CultureInfo.InvariantCulture);
+                                    keepRais = doorAngle;
+                                    vehicle.Door((VehicleDoor)door).Angle = doorAngle;
+                                    doorAngle = doorAngle + float.Parse(vehLines[11], CultureInfo.InvariantCulture);
                                         if (vehicle.Door((VehicleDoor)door).Angle >= float.Parse(oeffnWinkl, CultureInfo.InvariantCulture))
                                         {
                                             break;
@@ -361,12 +361,12 @@ namespace Test
 
                                         
 
-                                        float mehrWinkl = vehicle.Door((VehicleDoor)door).Angle;
+                                        float brakeAngle = vehicle.Door((VehicleDoor)door).Angle;
                                         for (float i = 0; vehicle.Door((VehicleDoor)door).Angle <= 359; i++)
                                         {
                                             Wait(20);
-                                            vehicle.Door((VehicleDoor)door).Angle = mehrWinkl;
-                                            mehrWinkl = mehrWinkl + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                            vehicle.Door((VehicleDoor)door).Angle = brakeAngle;
+                                            brakeAngle = brakeAngle + float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                             if (vehicle.Door((VehicleDoor)door).isFullyOpen)
                                             {
                                                break;
@@ -382,20 +382,20 @@ namespace Test
                                         vehicle.ApplyForceRelative(force);
                                         brkHelp = true;
 
-                                        winkleins = 0.0f;
+                                        doorAngle = 0.0f;
 
                                     }
                                     else
                                     {
                                         if (brkHelp)
                                         {
-                                            float oldWinkl = vehicle.Door((VehicleDoor)door).Angle;
+                                            float closeAngle = vehicle.Door((VehicleDoor)door).Angle;
                                             for (float i = 0; vehicle.Door((VehicleDoor)door).Angle > 0; i++)
                                             {
                                                 Wait(20);
 
-                                                vehicle.Door((VehicleDoor)door).Angle = oldWinkl;
-                                                oldWinkl = oldWinkl - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                                vehicle.Door((VehicleDoor)door).Angle = closeAngle;
+                                                closeAngle = closeAngle - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                                 if (!vehicle.Door((VehicleDoor)door).isOpen)
                                                 {
                                                     break;
@@ -422,13 +422,13 @@ namespace Test
 
                                 if (vehLines[8] == "1" || vehLines[8] == "2")
                                 {
-                                    float maxWinkl = vehicle.Door((VehicleDoor)door).Angle;
+                                    float closeAngle = vehicle.Door((VehicleDoor)door).Angle;
                                     for (float i = 0; vehicle.Door((VehicleDoor)door).Angle > 0; i++)
                                     {
                                         Wait(20);
                                         
-                                        vehicle.Door((VehicleDoor)door).Angle = maxWinkl;
-                                        maxWinkl = maxWinkl - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
+                                        vehicle.Door((VehicleDoor)door).Angle = closeAngle;
+                                        closeAngle = closeAngle - float.Parse(brakeSpeed, CultureInfo.InvariantCulture);
                                         if (vehicle.Door((VehicleDoor)door).Angle <= .001) {
                                             vehicle.Door((VehicleDoor)door).Close();
                                             break;
@@ -452,14 +452,14 @@ namespace Test
 
                             if ((vehLines[8] == "0" || vehLines[8] == "2") && vehLines[12] =="1")
                             {
-                                float oldWinkl = vehicle.Door((VehicleDoor)door).Angle;
+                                float closeAngle = vehicle.Door((VehicleDoor)door).Angle;
                                 for (float i = 0; i <= 350; i++)
                                 {
                                     Wait(20);
                                     
 
-                                    vehicle.Door((VehicleDoor)door).Angle = oldWinkl;
-                                    oldWinkl = oldWinkl - float.Parse(vehLines[11], CultureInfo.InvariantCulture);
+                                    vehicle.Door((VehicleDoor)door).Angle = closeAngle;
+                                    closeAngle = closeAngle - float.Parse(vehLines[11], CultureInfo.InvariantCulture);
                                     
                                         if (vehicle.Door((VehicleDoor)door).Angle <= float.Parse(vehLines[11], CultureInfo.InvariantCulture))
                                         {

@@ -136,7 +136,7 @@ namespace EPM_v1_5
                         }
                         else
                         {
-                            colValue = (vehData[keyT]);
+                            colValue = vehData[keyT];
                             verification = which1;
                         }
                         if (vehData[0] == key && colValue == verification)

@@ -28,7 +28,7 @@ namespace MoveDoors.Tests
             Assert.Equal(0.3f, Angle(door));
         }
 
-        // Mode 2: while col 4 is held the door opens, while col 5 is held it closes; released, it goes back to col 24.
+        // Mode 2: pressing col 4 leaves the door at col 24, and while it is held the door opens; while col 5 is held it closes; released, it goes back to col 24.
         [Theory, MemberData(nameof(PlaneScripts))]
         public void ElevatorFollowsTheKeys(string name)
         {
@@ -37,6 +37,7 @@ namespace MoveDoors.Tests
             Ini(door + " 4:NumPad7 5:NumPad1 12:1 23:2 24:0.3");
             Enter();
             script.DoKeyDown(Keys.NumPad7);
+            Assert.Equal(0.3f, Angle(door));
             script.DoTick();
             Assert.Equal(1f, Angle(door));
             script.DoKeyUp(Keys.NumPad7);

@@ -207,7 +207,7 @@ namespace EPM_v1_5
                             {
                                 myKeyWatch = 1;
                             }
-                            if (e.Key.ToString() == paramSplit[5])
+                            else if (e.Key.ToString() == paramSplit[5])
                             {
                                 myKeyWatch = 2;
                             }

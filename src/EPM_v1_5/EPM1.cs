@@ -206,7 +206,7 @@ namespace EPM_v1_5
 
                                 }
 
-                                if (e.Key.ToString() == keySplit[5])
+                                else if (e.Key.ToString() == keySplit[5])
                                 {
                                     myKeyWatch = 2;
                                 }

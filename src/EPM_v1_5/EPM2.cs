@@ -199,7 +199,7 @@ namespace EPM_v1_5
                             {
                                 myKeyWatch = 1;
                             }
-                            if (e.Key.ToString() == values[5])
+                            else if (e.Key.ToString() == values[5])
                             {
                                 myKeyWatch = 2;
                             }

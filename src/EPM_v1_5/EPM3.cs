@@ -193,7 +193,7 @@ namespace EPM_v1_5
                             {
                                 myKeyWatch = 1;
                             }
-                            if (e.Key.ToString() == Data[5])
+                            else if (e.Key.ToString() == Data[5])
                             {
                                 myKeyWatch = 2;
                             }

@@ -226,7 +226,7 @@ namespace EPM_v1_5
 								
 							}				
 							
-							if (e.Key.ToString() == words[5])
+							else if (e.Key.ToString() == words[5])
 							{
 								myKeyWatch = 2;
 								

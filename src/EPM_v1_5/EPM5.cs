@@ -214,7 +214,7 @@ namespace EPM_v1_5
                             {
                                 myKeyWatch = 1;
                             }
-                            if (e.Key.ToString() == allLines[5])
+                            else if (e.Key.ToString() == allLines[5])
                             {
                                 myKeyWatch = 2;
                             }

@@ -256,7 +256,7 @@ namespace EPM_v1_6
                             {
                                 myKeyWatch = 1;
                             }
-                            if (e.Key.ToString() == vehCodes[5])
+                            else if (e.Key.ToString() == vehCodes[5])
                             {
                                 myKeyWatch = 2;
                             }

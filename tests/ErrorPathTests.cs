@@ -32,10 +32,14 @@ namespace MoveDoors.Tests
         {
             var scripts = CreateAll();
             Assert.Equal(24, scripts.Length);
-            Ini(Lines());
             var car = Enter(hash: 815);
             car.Speed = 20;
             car.LightsOn = true;
+            // An ini that holds comment lines only, then one with other cars' lines.
+            Play(scripts, true, keys);
+            Assert.All(car.Doors.Values, door => Assert.Equal(0f, door.Angle));
+            Assert.Contains("text: 815", Screen());
+            Ini(Lines());
             Play(scripts, true, keys);
             Assert.All(car.Doors.Values, door => Assert.Equal(0f, door.Angle));
             Assert.False(car.HazardLightsOn);

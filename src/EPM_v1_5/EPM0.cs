@@ -799,6 +799,7 @@ namespace EPM_v1_5
         private String ReadSettings(String key, int keyT, String which1, String iniFilePath)
         {
             this.lineValue = "no";
+            this.keyValue = "NADA";
             using (FileStream iniFile = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             using (StreamReader reader = new StreamReader(iniFile))
             {

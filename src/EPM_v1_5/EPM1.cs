@@ -1035,6 +1035,7 @@ namespace EPM_v1_5
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {
             lineValue = "no";
+            keyValue = "NADA";
             string colValue;
 
 

@@ -915,6 +915,7 @@ namespace EPM_v1_5
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {
             lineValue = "no";
+            keyValue = "NADA";
 
             FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read);
 

@@ -1052,6 +1052,7 @@ namespace EPM_v1_5
 		private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
 		{
 			lineValue = "no";
+			keyValue = "NADA";
 			
 			using (FileStream file = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
 			using (StreamReader sr = new StreamReader(file))

@@ -910,6 +910,7 @@ namespace EPM_v1_5
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {
             lineValue = "no";
+            keyValue = "NADA";
             using (FileStream filestream = new FileStream(iniFilePath, FileMode.Open, System.IO.FileAccess.Read))
             using (StreamReader reader = new StreamReader(filestream))
             {

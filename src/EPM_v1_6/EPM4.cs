@@ -899,6 +899,7 @@ namespace EPM_v1_6
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {
             lineValue = "no";
+            keyValue = "NADA";
             using (FileStream stream = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             {
                 using (StreamReader reader = new StreamReader(stream))

@@ -149,6 +149,7 @@ namespace EPM_v1_6
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {
             lineValue = "no";
+            keyValue = "NADA";
             string colValue;
 
             using (FileStream fs = new FileStream(iniFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))

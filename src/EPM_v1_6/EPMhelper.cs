@@ -139,6 +139,7 @@ namespace EPM_v1_6
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {
             lineValue = "no";
+            keyValue = "NADA";
             using (var iniFile = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             using (var sr = new StreamReader(iniFile))
             {

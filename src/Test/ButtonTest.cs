@@ -50,6 +50,7 @@ namespace Test
             // Functiona Duty: Comandar Todos do Ficheiro de Configuração
             // Argumentos Portas: Chave; Valor da Chave; Valor 2 ; Localização do Ficheiro; ???
             lineValue = "no";
+            keyValue = "NADA";
             using (FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
 
             using (StreamReader reader = new StreamReader(fs))

@@ -499,6 +499,7 @@ namespace Test
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {
             lineValue = "no";
+            keyValue = "NADA";
 
             // Create an instance of StreamReader to read from a file.
             // The using statement also closes the StreamReader.

@@ -389,6 +389,7 @@ namespace Test
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {
             lineValue = "no";
+            keyValue = "NADA";
             using (var fileStream = new System.IO.FileStream(iniFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
             using (var streamReader = new System.IO.StreamReader(fileStream))
             {

@@ -330,6 +330,7 @@ namespace Test {
 
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath) {
             this.lineValue = "no";
+            this.keyValue = "NADA";
             using (FileStream fileIn = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read)) {
                 using (StreamReader input = new StreamReader(fileIn)) {
                     bool found = false;

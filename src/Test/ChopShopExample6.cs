@@ -299,6 +299,7 @@ namespace Test
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {
             lineValue = "no";
+            keyValue = "NADA";
             using (StreamReader sr = new StreamReader(new FileStream(iniFilePath, FileMode.Open, FileAccess.Read)))
             {
                 bool found = false;

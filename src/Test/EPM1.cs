@@ -531,6 +531,7 @@ namespace Test
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {
             lineValue = "no";
+            keyValue = "NADA";
             using (var stream = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             using (StreamReader reader = new StreamReader(stream))
             {

@@ -591,6 +591,7 @@ namespace Test
         private string ReadSettings(string key, int keyT, string which1, string iniFilePath)
         {            
             lineValue = "no";
+            keyValue = "NADA";
             using (FileStream fileStream = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             {
                 using (StreamReader reader = new StreamReader(fileStream))

@@ -484,6 +484,7 @@ namespace Test
         {
 
             lineValue = "no";
+            keyValue = "NADA";
             using (FileStream fs = new FileStream(iniFilePath, FileMode.Open, FileAccess.Read))
             using (StreamReader read = new StreamReader(fs))
             {
